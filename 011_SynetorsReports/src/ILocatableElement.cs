@@ -1,0 +1,14 @@
+namespace Synetors.Reports
+{
+    /// <summary>
+    /// Elements that carry a settable name.
+    /// </summary>
+    internal interface ILocatableElement
+    {
+        string Name
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Resources;
+
+namespace Synetors.Reports
+{
+	using System;
+	using Synetors.Models.Data;
+	using Synetors.Models.Data.Serialization;
+	using System.CodeDom.Compiler;
+    
+    
+	/// <summary>
+	/// Provides data model for the Page Header Section report element.
+	/// </summary>
+	[GeneratedCode("Synetors.Models.Data.Language", "1.0.0.0")]
+	internal class PageHeaderSection : PageSection
+	{
+				
+		/// <summary>
+		/// Initializes a new instance of <see cref="PageHeaderSection"/>.
+		/// </summary>
+		public PageHeaderSection() : 
+				base()
+		{
+		}
+		
+		/// <summary>
+		/// Gets the Runtime Type Name for this instance.
+		/// </summary>
+		/// <returns>An instance of the <see cref="DataType"/> class representing the Runtime Type Name of this object.</returns>
+		public override DataType GetDataType()
+		{
+			return DataTypeInstance;
+		}
+		
+		/// <summary>
+		/// The data type metadata for this object.
+		/// </summary>
+		public static readonly DataType DataTypeInstance = new DataType("Synetors.Reports", "PageHeaderSection", DataTypeKind.Regular, typeof(PageHeaderSection), typeof(PageSection), null, (dataType) => 
+		{
+			return new PageHeaderSection();
+		}, null, null);
+    }
+}
+
+#pragma warning restore 1591
