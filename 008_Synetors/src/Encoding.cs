@@ -69,7 +69,7 @@ namespace Synetors
             get { return QuestionMark; }
         }
 
-        public new int CodePage
+        public override int CodePage
         {
             get { return _codePage; }
         }
@@ -543,7 +543,7 @@ namespace Synetors
         /// <summary>
         /// Gets the code page number of the encoding.
         /// </summary>
-        public new int CodePage { get { return codePage; } }
+        public override int CodePage { get { return codePage; } }
 
         /// <summary>
         /// Gets the name of the encoding.
