@@ -22,7 +22,14 @@ namespace Synetors.Models.Data
         CompositeType,
         Enum,
         Bindings,
-        ViewModel
+        ViewModel,
+        System = CompositeType,
+        Object = CompositeType,
+        Regular = CompositeType,
+        Value = CompositeType,
+        Structural = CompositeType,
+        DataObject = CompositeType,
+        Default = CompositeType
     }
 
     [Flags, GeneratedCode("Synetors.Models.Data.Language", "1.0.0.0")]
@@ -40,7 +47,14 @@ namespace Synetors.Models.Data
         None = 0,
         Parent = 0x20,
         ParentProperty = 0x40,
-        ReadWriteCalculated = 0x10
+        ReadWriteCalculated = 0x10,
+        Default = None,
+        Serializable = None,
+        DataObject = None,
+        Accessor = None,
+        ReadWrite = None,
+        Virtual = Extension,
+        Runtime = NotPersistent
     }
 }
 
@@ -436,7 +450,9 @@ namespace Synetors.Models.Data.Serialization
     public enum DataXmlFormat
     {
         ModelsXml,
-        Xaml
+        Xaml,
+        XmlSerializer = ModelsXml,
+        XmlStream = ModelsXml
     }
 
     public delegate void Errback(string message);

@@ -1,7 +1,6 @@
 namespace Synetors.Models.Data {
     using System;
     using System.Collections.Generic;
-    using Synetors.Models.Data.Sys;
     using System.Reflection;
     using System.Windows;
     using System.Linq;

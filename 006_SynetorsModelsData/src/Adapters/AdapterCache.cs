@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Synetors.Models.Data.Language;
 
 namespace Synetors.Models.Data.Adapters
 {

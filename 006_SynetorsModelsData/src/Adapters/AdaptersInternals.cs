@@ -1,5 +1,4 @@
 using System;
-using Synetors.Models.Data.Language;
 
 namespace Synetors.Models.Data.Adapters
 {

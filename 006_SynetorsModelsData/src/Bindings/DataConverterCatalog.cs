@@ -5,8 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
 using System.Linq;
 using Synetors.Models.Data.Bindings.Evaluation;
-using Synetors.Models.Extensibility;
-using Synetors.Shared;
 
 namespace Synetors.Models.Data.Bindings
 {

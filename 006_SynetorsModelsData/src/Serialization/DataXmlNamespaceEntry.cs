@@ -1,5 +1,4 @@
 using System.CodeDom.Compiler;
-using Synetors.Shared;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Synetors.Models.Data.Serialization

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
-using Synetors.Shared;
 
 namespace Synetors.Models.Data.Serialization
 {

@@ -1,5 +1,3 @@
-using Synetors.Shared;
-using Synetors.Serialization;
 
 namespace Synetors.Models.Data.Serialization
 {

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using Synetors.Shared;
 
 namespace Synetors.Models.Data.Serialization
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Synetors.Shared;
 
 namespace Synetors.Models.Data.Bindings.Evaluation
 {
