@@ -286,8 +286,8 @@ namespace Synetors.Models.Data
             if (ownerProperty != null && ownerProperty.IsHidden) return;
 
             int dependencyVersion;
-            // Dependencies are taken with a version number, which is passed on to the update so it
-            // can check it.
+            // The out value is the number of entries in use in the dependency array, which the
+            // update reads up to.
             DataDependency[] dependencies = collection.BeginUpdateDependencies(out dependencyVersion);
             DataEventHandler[] eventHandlers = DataEventManager.BeginRaiseEvent(collection);
             try

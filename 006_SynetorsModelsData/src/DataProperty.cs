@@ -497,7 +497,7 @@ namespace Synetors.Models.Data
 		/// </summary>
         public static readonly DataProperty FlagsProperty = DataProperty.Create(DataTypeInstance,
 			/* property name            */ "Flags",
-			/* property type            */ DataPropertyFlagsDataType.Instance,
+			/* property type            */ typeof(DataPropertyFlags),
 			/* default value            */ DataPropertyFlags.None,
 			/* flags                    */ DataPropertyFlags.None);
 
@@ -581,6 +581,22 @@ namespace Synetors.Models.Data
 				dataType,
 				defaultValue,
 				flags);
+		}
+
+		/// <summary>
+		/// Creates a regular property without flags.
+		/// </summary>
+		public static DataProperty Create(DataType ownerDataType, String name, Type instanceType, object defaultValue)
+		{
+			return Create(ownerDataType, name, instanceType, defaultValue, DataPropertyFlags.None);
+		}
+
+		/// <summary>
+		/// Creates a regular property of a data type without flags.
+		/// </summary>
+		public static DataProperty Create(DataType ownerDataType, String name, DataType dataType, object defaultValue)
+		{
+			return Create(ownerDataType, name, dataType, defaultValue, DataPropertyFlags.None);
 		}
 
 		/// <summary>

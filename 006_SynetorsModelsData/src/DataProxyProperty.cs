@@ -20,8 +20,10 @@ namespace Synetors.Models.Data
             if (value == null || !this.Type.IsProxy || this.Type.IsEnumType)
                 return value;
 
-            // The as-cast gives null when Type is not a DataProxyType.
-            IDataProxy valueProxy = DataProxyMapper.GetProxy<object>(value, this.Type as DataProxyType);
+            // The as-cast gives null when Type is not a DataProxyType. A boxed value type is never an
+            // IDataProxy<object>, so its proxy comes from the type's own factory.
+            DataProxyType proxyType = this.Type as DataProxyType;
+            IDataProxy valueProxy = proxyType != null && proxyType.IsProxyValueType ? proxyType.CreateProxy(value) : DataProxyMapper.GetProxy<object>(value, proxyType);
             // The parent proxy is registered only when RegisterParentProxy returns true, so a
             // repeated get does not register the same link twice.
             if (valueProxy.RegisterParentProxy(proxy, this))

@@ -45,6 +45,15 @@ namespace Synetors.Models.Data
         }
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="DataType"/> class without a serializer.
+        /// </summary>
+        public DataType(string ns, string name, DataTypeKind kind, Type instanceType, Type baseType, Type[] typeArguments,
+            Func<DataType, object> createInstanceFunc, Action<DataType, DataCollection<DataMember>> loadMembersAction)
+            : this(ns, name, kind, instanceType, baseType, typeArguments, createInstanceFunc, loadMembersAction, null)
+        {
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="DataType"/> class.
         /// </summary>
         /// <param name="ns">Namespace of the type.</param>

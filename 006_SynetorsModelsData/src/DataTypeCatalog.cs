@@ -339,7 +339,7 @@ namespace Synetors.Models.Data {
         /// <param name="throwExceptionIfNotFound"></param>
         public static DataType GetDataType(string xmlNamespace, string typeName, bool allowProxys, bool throwExceptionIfNotFound)
         {
-            return GetDataType(xmlNamespace, typeName, null, allowProxys, throwExceptionIfNotFound);
+            return GetDataType(xmlNamespace, typeName, DataType.EmptyTypes, allowProxys, throwExceptionIfNotFound);
         }
 
         /// <summary>
@@ -713,8 +713,7 @@ namespace Synetors.Models.Data {
                         // resource stream.
                         if (part.Source == assemblyFile)
                         {
-                            StreamResourceInfo resource = Application.GetResourceStream(new Uri(part.Source, UriKind.Relative));
-                            assembly = new AssemblyPart().Load(resource.Stream);
+                            assembly = part.Assembly ?? LoadPart(part);
                             break;
                         }
                     }
@@ -753,7 +752,7 @@ namespace Synetors.Models.Data {
                         case "System.Windows":
                             assembly = typeof(global::System.Windows.Point).Assembly;
                             break;
-                        case "System.Window.Browser":
+                        case "System.Windows.Browser":
                             assembly = typeof(global::System.Windows.Browser.HtmlPage).Assembly;
                             break;
                     }
@@ -1145,12 +1144,11 @@ namespace Synetors.Models.Data {
                         // Loads every assembly defined in Deployment.Current.Parts, but the assemblies has to be loaded
                         // maunally calling the Load method of AssemblyPart, because if they are not loaded the 
                         // xml namespaces will not be loaded.
-                        LoadXmlNamespacesFromAssembly(typeof(Brush).Assembly);
-
+                        // The parts of this host are all the loaded assemblies, the presentation
+                        // assembly of Brush among them once it is loaded.
                         foreach (AssemblyPart part in Deployment.Current.Parts)
                         {
-                            StreamResourceInfo resource = Application.GetResourceStream(new Uri(part.Source, UriKind.Relative));
-                            var assembly = new AssemblyPart().Load(resource.Stream);
+                            var assembly = part.Assembly ?? LoadPart(part);
                             LoadXmlNamespacesFromAssembly(assembly);
                         }
 
@@ -1177,6 +1175,17 @@ namespace Synetors.Models.Data {
                 // In addition, types in assemblies not already loaded will be loaded later.
                 return true;
             }
+        }
+
+        /// <summary>
+        /// Loads a part that is not loaded yet from the application package. Application and
+        /// StreamResourceInfo are PresentationFramework types, which Mono lacks, so they stay in this
+        /// method: the parts of this host are all loaded already and never reach it.
+        /// </summary>
+        private static Assembly LoadPart(AssemblyPart part)
+        {
+            StreamResourceInfo resource = Application.GetResourceStream(new Uri(part.Source, UriKind.Relative));
+            return new AssemblyPart().Load(resource.Stream);
         }
 
         private static void LoadXmlNamespacesFromAssembly(Assembly assembly)

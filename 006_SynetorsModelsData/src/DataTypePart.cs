@@ -26,10 +26,11 @@ namespace Synetors.Models.Data
         public static readonly DataProperty NamespaceProperty = DataProperty.Create(DataTypeInstance, "Namespace", typeof(string), string.Empty, DataPropertyFlags.None);
         public static readonly DataProperty NameProperty = DataProperty.Create(DataTypeInstance, "Name", typeof(string), string.Empty, DataPropertyFlags.None);
         /// <summary>
-        /// The default here is 0, not a DataTypeKind value, because the property is typed by
-        /// DataTypeKindDataType rather than by a CLR enum type.
+        /// The default here is 0, not a DataTypeKind value, because enum values are held as ints.
+        /// The property type, DataTypeKindDataType, is found from the CLR enum when first read:
+        /// enum types are data objects, so building one here would start a static-init cycle.
         /// </summary>
-        public static readonly DataProperty KindProperty = DataProperty.Create(DataTypeInstance, "Kind", DataTypeKindDataType.Instance, 0, DataPropertyFlags.None);
+        public static readonly DataProperty KindProperty = DataProperty.Create(DataTypeInstance, "Kind", typeof(DataTypeKind), 0, DataPropertyFlags.None);
         public static readonly DataProperty BaseTypeProperty = DataProperty.Create(DataTypeInstance, "BaseType", typeof(DataType), null, DataPropertyFlags.None);
         public static readonly DataProperty TypeArgumentsProperty = DataProperty.Create(DataTypeInstance, "TypeArguments", typeof(DataType[]), null, DataPropertyFlags.None);
         public static readonly DataProperty ImplementsProperty = DataProperty.Create(DataTypeInstance, "Implements", typeof(DataCollection<DataType>), null, DataPropertyFlags.None);

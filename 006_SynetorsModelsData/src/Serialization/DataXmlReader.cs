@@ -249,7 +249,7 @@ namespace Synetors.Models.Data.Serialization
 			public Reader(TextReader input, DataXmlReaderSettings settings, bool updateObject)
 				: this(XmlReader.Create(input, new XmlReaderSettings
 					{
-						ConformanceLevel = ConformanceLevel.Document,
+						ConformanceLevel = ConformanceLevel.Fragment,
 					}), settings, updateObject)
 			{
 			}
@@ -510,6 +510,8 @@ namespace Synetors.Models.Data.Serialization
 							{
 								break;
 							}
+							// A "{{" pair is an escaped brace, so both of its braces are passed over.
+							startIndex--;
 						}
 					}
 
@@ -1118,8 +1120,13 @@ namespace Synetors.Models.Data.Serialization
 				int collectionIndex = 0;
 				while (index < value.Length)
 				{
-					int indexOfComma = value.IndexOf(',', index);
-					if (indexOfComma == -1)
+					// A comma escaped by a backslash belongs to the item, so escaped characters are passed over.
+					int indexOfComma = index;
+					while (indexOfComma < value.Length && value[indexOfComma] != ',')
+					{
+						indexOfComma += (value[indexOfComma] == '\\') ? 2 : 1;
+					}
+					if (indexOfComma > value.Length)
 					{
 						indexOfComma = value.Length;
 					}

@@ -850,6 +850,9 @@ namespace Synetors.Models.Data.Serialization
 								}
 
 								contentStringValue = Serialize(valueType, values[i].Value);
+								// The reader reads content text like an attribute value, so a leading marker is escaped the same way.
+								if (contentStringValue.Length > 0 && ((_format == DataXmlFormat.XmlSerializer && contentStringValue[0] == '#') || (_format == DataXmlFormat.Xaml && contentStringValue[0] == '{')))
+									contentStringValue = (_format == DataXmlFormat.Xaml ? "{}" : "#") + contentStringValue;
 								contentPreserveSpaces = CheckNeedXmlSpacePreserve(contentStringValue);
 							}
 						}
@@ -1581,7 +1584,7 @@ namespace Synetors.Models.Data.Serialization
 						if (value != null && value.Length == 0)
 						{
 							// Empty string without escaping is null for bindings - need to add a non-empty space
-							if (_format == DataXmlFormat.XmlSerializer)
+							if (_format == DataXmlFormat.Xaml)
 								_output.Append("{}");
 							else if (_format == DataXmlFormat.XmlSerializer)
 								_output.Append("#empty");

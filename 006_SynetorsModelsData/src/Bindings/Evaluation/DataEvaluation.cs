@@ -198,10 +198,20 @@ namespace Synetors.Models.Data.Bindings.Evaluation
 			System.Windows.DependencyObject dependencyObject = obj as System.Windows.DependencyObject;
 			if (dependencyObject != null)
 			{
-				return ObserverDependencyObject.GetObserver(dependencyObject);
+				return GetDependencyObjectObserver(dependencyObject);
 			}
 
 			return ObserverObject.GetObserver(obj);
+		}
+
+		/// <summary>
+		/// Kept apart from GetObserver because ObserverDependencyObject needs PresentationFramework,
+		/// which is not everywhere: only DependencyObject sources load it.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static IEvaluationObserver GetDependencyObjectObserver(System.Windows.DependencyObject dependencyObject)
+		{
+			return ObserverDependencyObject.GetObserver(dependencyObject);
 		}
 
 		internal void NotifyBindingGroupCreatedObject(object source, object newObject)

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Synetors.Models.Data;
+using Synetors.Models.Data.Serialization;
+using Synetors.Tests.Model;
+using Xunit;
+
+namespace Synetors.Tests
+{
+    public class ModelsDataTests
+    {
+        [Fact]
+        public void ObjectsKeepTypedValuesParentsAndRaiseChanges()
+        {
+            var shape = new Shape();
+            Assert.Equal("unnamed", shape.Name);
+            Assert.Equal(1, shape.Size);
+            var changes = new List<string>();
+            shape.PropertyChanged += (s, e) => changes.Add(e.Property.Name);
+            shape.Size = 5;
+            shape.Name = "box";
+            var child = new Shape();
+            shape.Child = child;
+            Assert.Same(shape, child.Parent);
+            Assert.Equal(new[] { "Size", "Name", "Child" }, changes);
+
+            var added = new List<object>();
+            shape.Items.CollectionChanged += (s, e) => added.Add(e);
+            var item = new Shape();
+            shape.Items.Add(item);
+            Assert.Single(added);
+            Assert.Same(shape, item.Parent);
+
+            Shape.SizeProperty.Reset(shape);
+            Assert.Equal(1, shape.Size);
+            Assert.Equal(new[] { "Size", "Name", "Child", "Size" }, changes);
+        }
+
+        [Fact]
+        public void XmlRoundTripKeepsValuesAndReferences()
+        {
+            var root = new Shape { Name = "root", Size = 3, Fill = Color.Green };
+            var a = new Shape { Name = "a" };
+            root.Items.Add(a);
+            root.Child = new Shape { Name = "child", Link = a };
+            string xml = DataXmlWriter.SaveToString(root);
+            var back = DataXmlReader.LoadFromString<Shape>(xml);
+            Assert.Equal("root", back.Name);
+            Assert.Equal(3, back.Size);
+            Assert.Equal(Color.Green, back.Fill);
+            Assert.Equal("a", back.Items.Single().Name);
+            Assert.Same(back.Items[0], back.Child.Link);
+        }
+    
+        [Fact]
+        public void ExtensionPropertiesAndUuidsLiveBesideTheTypedValues()
+        {
+            var shape = new Shape();
+            Assert.Equal(Guid.Empty, DataId.GetUuid(shape));
+            Assert.True(DataId.UuidExtensionProperty.HasDefaultValue(shape));
+            Guid id = DataId.GenerateUuid(shape);
+            Assert.NotEqual(Guid.Empty, id);
+            Assert.Equal(id, DataId.GenerateUuid(shape));
+            Assert.False(DataId.UuidExtensionProperty.HasDefaultValue(shape));
+            DataId.UuidExtensionProperty.Reset(shape);
+            Assert.Equal(Guid.Empty, DataId.GetUuid(shape));
+        }
+
+        [Fact]
+        public void CatalogFindsTypesByClrTypeNameAndXmlName()
+        {
+            Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType(typeof(Shape)));
+            Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType("Synetors.Tests.Model.Shape, " + typeof(Shape).Assembly.GetName().Name));
+            Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType("urn:synetors-tests", "Shape", DataType.EmptyTypes));
+            Assert.Equal("urn:synetors-tests", DataTypeCatalog.GetXmlNamespace(typeof(Shape).Assembly.GetName().Name, "Synetors.Tests.Model"));
+            Assert.True(DataTypeCatalog.GetDataType(typeof(Color)).IsEnumType);
+            Assert.IsType<DataArrayType>(DataTypeCatalog.GetDataType(typeof(int[])));
+            Assert.Same(DataTypeCatalog.GetDataType(typeof(int)), DataTypeCatalog.GetDataType(typeof(int[])).ItemType);
+            Assert.Equal(typeof(int?), DataTypeCatalog.GetDataType(typeof(int?)).InstanceType);
+        }
+
+        [Fact]
+        public void XamlFormatUpdateAndSeveralTopLevelObjects()
+        {
+            var root = new Shape { Name = "{braced}", Size = 0 };
+            root.Child = new Shape { Name = "" };
+            var xaml = new DataXmlWriterSettings { Format = DataXmlFormat.Xaml };
+            string xml = DataXmlWriter.SaveToString(root, xaml);
+            var back = DataXmlReader.LoadFromString<Shape>(xml, new DataXmlReaderSettings(DataXmlFormat.Xaml));
+            Assert.Equal("{braced}", back.Name);
+            Assert.Equal(0, back.Size);
+            Assert.Equal("", back.Child.Name);
+
+            var target = new Shape { Name = "old", Size = 9 };
+            DataXmlReader.UpdateFromString(target, DataXmlWriter.SaveToString(new Shape { Name = "new" }));
+            Assert.Equal("new", target.Name);
+
+            string two = DataXmlWriter.SaveToString(new Shape { Name = "one" }) + DataXmlWriter.SaveToString(new Shape { Name = "two" });
+            Assert.Equal(new[] { "one", "two" }, DataXmlReader.LoadObjectsFromString<Shape>(two).Select(s => s.Name));
+        }
+
+        [Fact]
+        public void HarmlessMistakesGiveTheMeantExceptions()
+        {
+            var shape = new Shape();
+            Assert.Contains("Name", Assert.Throws<InvalidOperationException>(() => shape.Name = null).Message);
+            Assert.Throws<InvalidCastException>(() => Shape.SizeProperty.SetValue(shape, "five"));
+            var e = Assert.Throws<InvalidOperationException>(() => Shape.ItemsProperty.SetValue(shape, new DataCollection<Shape>()));
+            Assert.Contains("Items", e.Message);
+        }
+    }
+}
