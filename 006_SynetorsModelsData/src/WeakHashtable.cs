@@ -293,7 +293,7 @@ namespace Synetors.Models.Data
 
         #region GetHashCode
 
-        private static int GetHashCode(TKey key)
+        private int GetHashCode(TKey key)
         {
             int hashcode = 0;
 
@@ -301,7 +301,7 @@ namespace Synetors.Models.Data
             {
                 // Masking the sign bit keeps the hash non-negative so the modulo below yields a
                 // valid index; a null key always hashes to bucket 0.
-                hashcode = key.GetHashCode() & int.MaxValue;
+                hashcode = _keyComparer.GetHashCode(key) & int.MaxValue;
             }
 
             return hashcode;
@@ -397,9 +397,10 @@ namespace Synetors.Models.Data
 
                 if (compareResult == 1)
                 {
-                    // This always writes the bucket head, even when the match was found further
-                    // down the chain.
-                    entries[index].ReplaceValue(CreateWeakValue(value));
+                    if (entryRef == HashEntryReference<TEntryKey>.First)
+                        entries[index].ReplaceValue(CreateWeakValue(value));
+                    else
+                        entryRef.Entry.ReplaceValue(CreateWeakValue(value));
                     return;
                 }
                 else if ((compareResult == 2) || (entry.Value != null && !entry.Value.IsAlive))

@@ -170,6 +170,7 @@ namespace Synetors.Models.Data.Visitors {
                 else {
                     entry = this._entryPool;
                     this._entryPool = this._entryPool.Next;
+                    entry.Next = null;
                 }
                 entry.Object = item;
                 return entry;
