@@ -17,6 +17,11 @@ namespace Synetors.Models.Data.Bindings
         /// </summary>
         IEvaluationDependency[] _dependencies;
 
+        /// <summary>
+        /// Set by Unbind: an update still called from a change being notified is then ignored.
+        /// </summary>
+        bool _unbound;
+
         internal DataBinding(
             DataBindingRelation relation,
             DataBindingDefinition definition)
@@ -71,6 +76,7 @@ namespace Synetors.Models.Data.Bindings
         /// </summary>
         public virtual void Unbind()
         {
+            _unbound = true;
             this.RemoveDependencies();
         }
 
@@ -112,6 +118,9 @@ namespace Synetors.Models.Data.Bindings
         /// </summary>
         internal void UpdateSource()
         {
+            if (_unbound)
+                return;
+
             // Old dependencies are dropped first so only those registered by this evaluation stay
             // active.
             RemoveDependencies();
@@ -123,6 +132,9 @@ namespace Synetors.Models.Data.Bindings
         /// </summary>
         internal void UpdateTarget()
         {
+            if (_unbound)
+                return;
+
             // Same order as UpdateSource: remove the old dependencies, then keep the ones the
             // definition returns, which may be null.
             RemoveDependencies();
