@@ -108,6 +108,8 @@ namespace Synetors.Tests
             Assert.Throws<InvalidCastException>(() => Shape.SizeProperty.SetValue(shape, "five"));
             var e = Assert.Throws<InvalidOperationException>(() => Shape.ItemsProperty.SetValue(shape, new DataCollection<Shape>()));
             Assert.Contains("Items", e.Message);
+            Assert.Equal("Property not defined in type: Size, Synetors.Models.Data.DataEnumValue.",
+                Assert.Throws<ArgumentException>(() => Shape.SizeProperty.GetValue(new DataEnumValue("x", 1))).Message);
         }
     }
 }
