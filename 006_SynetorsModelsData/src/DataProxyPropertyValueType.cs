@@ -14,7 +14,6 @@ namespace Synetors.Models.Data
     {
         #region Fields
 
-        private PropertyInfo _property;
         private MethodInfo _getMethod;
         private MethodInfo _setMethod;
 
@@ -31,21 +30,10 @@ namespace Synetors.Models.Data
 
         #endregion Constructors
 
-        #region Properties
-
-        /// <summary>Gets the CLR property this property stands for.</summary>
-        public PropertyInfo PropertyInfo
-        {
-            get { return this._property; }
-        }
-
-        #endregion Properties
-
         #region Methods
 
         void IDataProxyMemberProperty.Initialize(DataType ownerDataType, PropertyInfo property, DataType type)
         {
-            this._property = property;
             this._getMethod = property.GetGetMethod();
             this._setMethod = property.GetSetMethod();
             this.Initialize(ownerDataType, property.Name, type, default(TValue), DataProxyPropertyHelper.GetFlags(property, type));
