@@ -2,10 +2,7 @@ using System;
 using System.Security;
 
 
-using Synetors.Documents.Reports.Imaging;
 using Synetors.Documents.Reports;
-using Synetors.Documents.Reports.Compression;
-using Synetors.Documents.Reports.Text;
 using Synetors.Documents.Reports.Utils;
 using Drawing = System.Drawing;
 using Synetors.Documents.Reports.Graphics;

@@ -62,9 +62,9 @@ namespace Synetors.Documents.Reports.Utils
 
                 using (Stream responseStream = response.GetResponseStream())
                 {
-                    byte[] buffer = new byte[responseStream.Length];
-                    responseStream.Read(buffer, 0, buffer.Length);
-                    _downloadedData = buffer;
+                    MemoryStream buffer = new MemoryStream();
+                    responseStream.CopyTo(buffer);
+                    _downloadedData = buffer.ToArray();
                 }
             }
             catch (Exception)

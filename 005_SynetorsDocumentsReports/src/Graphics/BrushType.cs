@@ -1,0 +1,12 @@
+namespace Synetors.Documents.Reports.Graphics
+{
+    /// <summary>
+    /// The kind of a <see cref="Brush"/>.
+    /// </summary>
+    public enum BrushType
+    {
+        SolidColor,
+        LinearGradient,
+        RadialGradient
+    }
+}
