@@ -8,6 +8,7 @@ using Synetors.Documents.Reports.Report.Grid;
 using Synetors.Documents.Reports.Report.Section;
 using Synetors.Documents.Reports.Report.Text;
 using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.Graphics.Operations.General;
 using Xunit;
 using Image = Synetors.Documents.Reports.Graphics.Image;
 using PdfDocument = UglyToad.PdfPig.PdfDocument;
@@ -159,6 +160,12 @@ namespace Synetors.Tests.Documents
                 Word quarterly = Word(first, "Quarterly"), sales = Word(first, "sales");
                 Assert.Equal(36 + 100, (quarterly.BoundingBox.Left + sales.BoundingBox.Right) / 2, 0);
                 Assert.Contains("Bold", quarterly.Letters[0].FontName);
+                var (red, green, blue) = quarterly.Letters[0].Color.ToRGBValues();
+                Assert.Equal(200 / 255.0, red, 2);
+                Assert.Equal(0, green + blue, 2);
+
+                // The rule's dash-dot pen; the borders are solid.
+                Assert.Single(first.Operations.OfType<SetLineDashPattern>(), o => o.Pattern.Array.Count == 4);
 
                 // "Total" follows the two columns "Region" spans; "42" is in the third column.
                 Assert.InRange(Word(first, "Total").BoundingBox.Left, 36 + 1 + 160, 36 + 1 + 170);
