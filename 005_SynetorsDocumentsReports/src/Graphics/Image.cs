@@ -34,6 +34,22 @@ namespace Synetors.Documents.Reports.Graphics
             {
                 throw new ArgumentNullException("image");
             }
+            this.Read(image, keepAlpha);
+        }
+
+        /// <summary>
+        /// Reads an image file of any format System.Drawing decodes; its alpha is kept when it has one.
+        /// </summary>
+        public Image(Stream stream)
+        {
+            using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+            {
+                this.Read(image, true);
+            }
+        }
+
+        private void Read(System.Drawing.Image image, bool keepAlpha)
+        {
             this.Width = image.Width;
             this.Height = image.Height;
             bool alpha = keepAlpha && System.Drawing.Image.IsAlphaPixelFormat(image.PixelFormat);
@@ -74,14 +90,6 @@ namespace Synetors.Documents.Reports.Graphics
                     }
                 }
             }
-        }
-
-        /// <summary>
-        /// Reads an image file of any format System.Drawing decodes; its alpha is kept when it has one.
-        /// </summary>
-        public Image(Stream stream)
-            : this(System.Drawing.Image.FromStream(stream), true)
-        {
         }
 
         public int Width { get; private set; }

@@ -22,15 +22,5 @@ namespace Synetors.Documents.Reports.Graphics
         public abstract MemoryStream Compress(Image image, ImageConverter converter);
 
         public abstract bool Equals(ImageCompressor compressor);
-
-        public override bool Equals(object obj)
-        {
-            return this.Equals(obj as ImageCompressor);
-        }
-
-        public override int GetHashCode()
-        {
-            return this.Type.GetHashCode();
-        }
     }
 }
