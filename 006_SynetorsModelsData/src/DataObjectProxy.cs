@@ -268,7 +268,7 @@ namespace Synetors.Models.Data
                 }
             }
 
-            this.NotifyProxyValueSet(property, oldValue, value);
+            this.NotifyProxyValueSet(property, oldValue, this.GetValue(property, false));
         }
 
         /// <summary>

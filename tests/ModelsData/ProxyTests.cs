@@ -87,6 +87,8 @@ namespace Synetors.Tests
             Assert.IsType<DataProxyEnumType>(Prop(obj, "Mood").Type);
             Prop(obj, "Mood").SetValue(obj, 2);
             Assert.Equal(Mood.Angry, person.Mood);
+            Prop(obj, "Mood").SetValue(obj, 2);
+            Assert.Equal(new[] { "Name:Ann->Bob", "Mood:Calm->Angry" }, changes);
 
             var friends = Assert.IsType<DataProxyCollection<List<Person>>>(Prop(obj, "Friends").GetValue(obj));
             var listChanges = new List<string>();
