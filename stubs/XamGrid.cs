@@ -49,7 +49,7 @@ namespace Synetors.Controls.Grids
         public event EventHandler<RowExpansionChangedEventArgs> RowExpansionChanged;
 
         public ObservableCollection<Column> Columns { get; }
-        public ColumnLayout ColumnLayout { get; }
+        internal ColumnLayout ColumnLayout { get; }
         public GroupBySettings GroupBySettings { get; }
         public PagerSettings PagerSettings => ColumnLayout.PagerSettings;
         public RowCollection Rows => manager.Rows;
@@ -77,13 +77,20 @@ namespace Synetors.Controls.Grids
         public void ScrollCellIntoView(CellBase cell)
         {
             // Each level shows the page that holds the row, and each parent row is expanded.
+            bool moved = false;
             for (Row row = cell.Row; row != null; row = row.Manager.ParentRow)
             {
-                row.Manager.PageIndex = row.Manager.Rows.IndexOf(row) / PagerSettings.PageSize;
+                int page = row.Manager.Rows.IndexOf(row) / PagerSettings.PageSize;
+                if (PagerSettings.AllowPaging == PagingLocation.Bottom && row.Manager.PageIndex != page)
+                {
+                    row.Manager.PageIndex = page;
+                    moved = true;
+                }
                 if (row != cell.Row)
                     row.IsExpanded = true;
             }
-            Refresh();
+            if (moved)
+                Refresh();
             cell.Control.BringIntoView();
         }
 
@@ -145,7 +152,7 @@ namespace Synetors.Controls.Grids
                 Column column = GroupBySettings.GroupByColumns[level];
                 foreach (var group in items.GroupBy(column.GetValue, new GroupComparer(column.GroupByComparer)))
                 {
-                    var row = new Row(this, rows, new GroupByDataContext(group.Key, group.ToList()));
+                    var row = new Row(this, rows, new GroupByDataContext(group.Key));
                     row.Cells.Add(new CellBase(row, column));
                     var band = new ChildBand(new RowsManagerBase(this, row));
                     row.ChildBands.Add(band);
@@ -287,18 +294,15 @@ namespace Synetors.Controls.Grids
         public object Value { get; }
     }
 
-    /// <summary>The data of a group row: the group's value (that of its first item) and its items.</summary>
+    /// <summary>The data of a group row: the group's value, that of its first item.</summary>
     public class GroupByDataContext
     {
-        internal GroupByDataContext(object value, IList<object> records)
+        internal GroupByDataContext(object value)
         {
             Value = value;
-            Records = records;
         }
 
         public object Value { get; }
-        public IList<object> Records { get; }
-        public int Count => Records.Count;
     }
 
     public class ColumnLayout
@@ -327,7 +331,7 @@ namespace Synetors.Controls.Grids
             this.grid = grid;
         }
 
-        public int PageSize { get; set; } = 10;
+        internal int PageSize { get; } = 10;
 
         public PagingLocation AllowPaging
         {
@@ -516,7 +520,7 @@ namespace Synetors.Controls.Grids
         }
 
         public Row Row { get; }
-        public Column Column { get; }
+        internal Column Column { get; }
 
         /// <summary>The cell's element; a click on it makes the cell active.</summary>
         public FrameworkElement Control
