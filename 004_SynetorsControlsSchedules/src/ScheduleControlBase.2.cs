@@ -617,6 +617,9 @@ namespace Synetors.Controls.Schedules
 								break;
 							}
 						}
+
+						if (newActiveCalendar != null)
+							break;
 					}
 
 					// If no group has a matching calendar, the selected calendar of the first
@@ -1222,9 +1225,9 @@ namespace Synetors.Controls.Schedules
 		private CalendarGroupBase GetNextPreviousGroup(CalendarGroupBase group, bool next)
 		{
 			ReadOnlyNotifyCollection<CalendarGroupBase> groups = this.CalendarGroupsResolved;
-			int testPosition = groups.IndexOf(this._activeGroup);
+			int testPosition = groups.IndexOf(group);
 
-			// Returns null when the active group is not in the resolved list.
+			// Returns null when the group is not in the resolved list.
 			if (testPosition < 0)
 				return null;
 

@@ -191,7 +191,7 @@ namespace Synetors.Controls.Schedules
 
 				if (activity.IsInEdit && !wasSelected)
 				{
-					this.EndExistingEdit(activity, dm);
+					EndExistingEdit(activity, dm);
 
 					// If we could not end the existing edit then return
 					if (activity.IsInEdit)
@@ -574,7 +574,7 @@ namespace Synetors.Controls.Schedules
 
 							break;
 						}
-					case Key.Ctrl:
+					case Key.LeftCtrl: case Key.RightCtrl:
 						// Ctrl toggles on both key down and key up, so a press and release of Ctrl
 						// restores the prior state.
 						if (_dragController is ActivityDragController)
@@ -598,7 +598,7 @@ namespace Synetors.Controls.Schedules
 
 				switch (key)
 				{
-					case Key.Ctrl:
+					case Key.LeftCtrl: case Key.RightCtrl:
 						if (_dragController is ActivityDragController)
 						{
 							((ActivityDragController)_dragController).OnControlKeyToggled();

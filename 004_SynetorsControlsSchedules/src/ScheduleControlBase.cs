@@ -947,7 +947,7 @@ namespace Synetors.Controls.Schedules
 					this.ScrollBarStyle = colorScheme.ScrollBarStyle;
 				}
 			}
-			else if (sender is Resource)
+			else if (sender is Resource || sender is ResourceCalendar)
 			{
 				// if we changed the visibility of the active calendar that might alter the 
 				// calendar groups resolved collection so we need to invalidate that as well

@@ -17,7 +17,7 @@ namespace Synetors.Controls.Schedules.Primitives
         {
             // Called at most once per resource name per thread. The base class caches the result
             // and stores "" when this returns null.
-            return global::SR.GetString(this.ResourceName);
+            return Synetors.SR.GetString(this.ResourceName);
         }
 
         #endregion //LoadResourceString	 
