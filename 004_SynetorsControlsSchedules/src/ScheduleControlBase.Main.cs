@@ -130,7 +130,8 @@ namespace Synetors.Controls.Schedules
 			_supportedActivityTypes = ActivityType.Appointment;
 
 			_flags = InternalFlags.DataManagerChanged | InternalFlags.VisibleDatesChanged | InternalFlags.CurrentDateChanged
-				| InternalFlags.CalendarGroupsChanged | InternalFlags.CalendarGroupsResolvedChanged | InternalFlags.ActiveCalendarOrGroup;
+				| InternalFlags.CalendarGroupsChanged | InternalFlags.CalendarGroupsResolvedChanged | InternalFlags.ActiveCalendarOrGroup
+				| InternalFlags.RestoreSelectedTimeRange;
 
 			this.Loaded += this.OnLoaded;
 		}
@@ -594,8 +595,11 @@ namespace Synetors.Controls.Schedules
 				{
 					this.SetFlag(InternalFlags.RestoreSelectedTimeRange, false);
 
+					// the selection of the deleted activities, else the first timeslot of today or of the first visible date
+					DateTime today = this.ConvertToLogicalDate(DateTime.Now);
+
 					if (!this.SelectedTimeRange.HasValue && _visibleDates.Count > 0)
-						this.SetInitialSelectedTimeRange(_pendingSelectedTimeRange ?? this.GetDefaultSelectedRange(_visibleDates[0]));
+						this.SetInitialSelectedTimeRange(_pendingSelectedTimeRange ?? this.GetDefaultSelectedRange(_visibleDates.ContainsDate(today) ? today : _visibleDates[0]));
 				}
 
 				this.VerifyUIState();

@@ -125,6 +125,21 @@ namespace Synetors.Controls.Schedules
 		}
 
 		/// <summary>
+		/// The nearest element of the type up the visual tree from the element, or null.
+		/// </summary>
+		internal static T GetAncestor<T>(DependencyObject element)
+			where T : DependencyObject
+		{
+			for (DependencyObject d = element; d != null; d = d is Visual ? VisualTreeHelper.GetParent(d) : LogicalTreeHelper.GetParent(d))
+			{
+				if (d is T)
+					return (T)d;
+			}
+
+			return null;
+		}
+
+		/// <summary>
 		/// A diagnostic with the message of the resource id, formatted with the arguments.
 		/// </summary>
 		public static DataErrorInfo CreateDiagnosticFromId(object context, string id, params object[] args)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace Synetors.Controls.Schedules.Primitives
 {
@@ -19,6 +20,29 @@ namespace Synetors.Controls.Schedules.Primitives
 
 		/// <summary>The logical date the range belongs to.</summary>
 		public DateTime LogicalDate { get; internal set; }
+
+		/// <summary>
+		/// Starts selecting time by dragging from this range.
+		/// </summary>
+		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonDown(e);
+
+			ScheduleControlBase control = ScheduleUtilities.GetAncestor<ScheduleControlBase>(this);
+
+			if (!e.Handled && control != null)
+				e.Handled = control.EditHelper.BeginTimeSelectionDrag(this, e.GetPosition(control));
+		}
+
+		protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonUp(e);
+
+			ScheduleControlBase control = ScheduleUtilities.GetAncestor<ScheduleControlBase>(this);
+
+			if (control != null)
+				control.EditHelper.EndTimeSelectionDrag();
+		}
 	}
 
 	/// <summary>
@@ -383,6 +407,37 @@ namespace Synetors.Controls.Schedules.Primitives
 
 		/// <summary>True for the bar at the start.</summary>
 		public bool IsLeading { get; set; }
+
+		/// <summary>
+		/// Starts resizing the activity of the presenter holding the bar.
+		/// </summary>
+		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonDown(e);
+
+			ActivityPresenter presenter = ScheduleUtilities.GetAncestor<ActivityPresenter>(this);
+			ScheduleControlBase control = ScheduleUtilities.GetAncestor<ScheduleControlBase>(this);
+
+			if (!e.Handled && presenter != null && presenter.Activity != null && control != null)
+				e.Handled = control.EditHelper.BeginResize(presenter.Activity, this, false, 0, 0);
+		}
+
+		/// <summary>
+		/// Commits the resize.
+		/// </summary>
+		protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonUp(e);
+
+			ActivityPresenter presenter = ScheduleUtilities.GetAncestor<ActivityPresenter>(this);
+			ScheduleControlBase control = ScheduleUtilities.GetAncestor<ScheduleControlBase>(this);
+
+			if (presenter != null && presenter.Activity != null && control != null)
+			{
+				this.ReleaseMouseCapture();
+				control.EditHelper.EndEdit(presenter.Activity, false, false);
+			}
+		}
 	}
 
 	#endregion // Small elements
