@@ -753,8 +753,10 @@ namespace Synetors.Controls.Schedules
 						if (group == null || group == _activeGroup || !this.SelectCalendar(group.SelectedCalendar, true, group))
 							return false;
 
+						// the group changed; its first (or last) activity is selected when it has one
 						this.SelectActivity(null, false);
-						return this.NavigateActivities(next) || true;
+						this.NavigateActivities(next);
+						return true;
 					}
 
 				case ScheduleControlCommand.TimeslotAbove:

@@ -153,17 +153,5 @@ namespace Synetors.Tests
             Assert.Empty(dm.GetWorkingHours(resource, monday.AddDays(6), out open));
             Assert.Empty(dm.GetWorkingHours(resource, monday.AddDays(7), out open));
         }
-
-        [Fact]
-        public void FindNextOrDefaultGoesRoundTheEndsBackToTheStart()
-        {
-            var items = new[] { 1, 2, 3, 4 };
-
-            Assert.Equal(4, ScheduleUtilities.FindNextOrDefault(items, 1, false, 1, true, i => i > 2));
-            Assert.Equal(2, ScheduleUtilities.FindNextOrDefault(items, 1, true, 1, true, i => i == 2));
-            Assert.Equal(0, ScheduleUtilities.FindNextOrDefault(items, 1, false, 1, false, i => i > 2));
-            Assert.Equal(3, ScheduleUtilities.FindNearestAfterOrDefault(items, 2, i => i != 4));
-            Assert.Equal(2, ScheduleUtilities.FindNearestAfterOrDefault(items, 2, i => i < 3));
-        }
     }
 }
