@@ -56,7 +56,7 @@ namespace Synetors.Controls.Schedules
 		private InternalFlags _flags;
 		private ResourceCalendar _activeCalendar;
 		private CalendarGroupBase _activeGroup;
-		private double _activityColumnHeight = double.NaN;
+		private double _activityColumnHeight;
 		private double _activityGutterHeight;
 		private DateRange? _activitySelectedTimeRange;
 		private DateRange? _cachedSelectedTimeRange;

@@ -30,7 +30,7 @@ namespace Synetors.Controls.Schedules
 
 			/// <summary>
 			/// Adds a new activity of the type on the calendar, from start to end, and starts editing it in
-			/// place in a presenter of the control's template panel.
+			/// place in a new presenter.
 			/// </summary>
 			internal bool AddNew(DateTime start, DateTime end, bool isAllDay, ResourceCalendar calendar, out ActivityPresenter presenter, ActivityType activityType)
 			{
