@@ -52,7 +52,7 @@ namespace Synetors.Documents.Reports.Graphics
         {
             this.Width = image.Width;
             this.Height = image.Height;
-            bool alpha = keepAlpha && System.Drawing.Image.IsAlphaPixelFormat(image.PixelFormat);
+            bool alpha = keepAlpha && (System.Drawing.Image.IsAlphaPixelFormat(image.PixelFormat) || (image.Flags & (int)ImageFlags.HasAlpha) != 0);
 
             using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(image))
             {
