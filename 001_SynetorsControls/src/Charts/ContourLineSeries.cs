@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections;
 using System;
-using Microsoft.Windows;
 using System.Windows.Media;
 using Synetors.Controls;
 using Synetors.Controls.Charts.Util;
