@@ -29,7 +29,18 @@ namespace Synetors.Controls.Charts
         /// <param name="newValue">The new value of the property.</param>
         protected virtual void PropertyUpdated( string propertyName, object oldValue, object newValue )
         {
+            // Any property change of a scale raises Updated, which the series answers with a
+            // re-render.
+            if ( this.Updated != null )
+            {
+                this.Updated( this, System.EventArgs.Empty );
+            }
         }
         #endregion // Protected Methods
+
+        /// <summary>
+        /// Raised when a property of the scale changes.
+        /// </summary>
+        public event System.EventHandler Updated;
     }
 }

@@ -472,6 +472,7 @@ namespace Synetors.Controls.Charts
 		{
 			return base.ValidateSeries(viewportRect, windowRect)
 				&& ValueResolver != null
+				&& ValueColumn != null
 				&& XColumn != null
 				&& YColumn != null
 				&& TriangleVertexColumn1 != null
@@ -769,7 +770,8 @@ namespace Synetors.Controls.Charts
 						geometry.Figures.Add(figure);
 					}
 
-					// The pool is indexed by level, so one path is used per level.
+					// The pool is indexed by level, so one path is used per level; its count is
+					// set to the number of levels after the loop.
 					Paths[contourIndex].Data = geometry;
 
 					if (ContourLineModel.FillScale != null)
@@ -785,6 +787,9 @@ namespace Synetors.Controls.Charts
 
 					contourIndex++;
 				}
+
+				// Paths of levels that no longer exist leave the canvas.
+				Paths.Count = contourIndex;
 			}
 		}
 		#endregion

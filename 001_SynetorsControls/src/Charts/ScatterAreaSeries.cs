@@ -53,10 +53,10 @@ namespace Synetors.Controls.Charts
         
         public override void OnApplyTemplate()
         {
-            base.OnApplyTemplate();
-            // This is null when the template has no matching Image. The view reads it later in
-            // OnTemplateProvided.
+            // This is null when the template has no matching Image. It is looked up before the
+            // base call, which makes the view read it in OnTemplateProvided.
             this.RootImage = this.GetTemplateChild(RootImageElementName) as Image;
+            base.OnApplyTemplate();
         }
 
         protected override SeriesView CreateView()
@@ -80,16 +80,30 @@ namespace Synetors.Controls.Charts
         {
             get { return _ColorScale; }
             // Change notification is raised only when the reference differs. Mutating the same
-            // scale object raises nothing.
+            // scale object raises none; the scale's Updated event re-renders the series.
             set
             {
                 if (_ColorScale != value)
                 {
                     object old = _ColorScale;
+                    if (_ColorScale != null)
+                    {
+                        _ColorScale.Updated -= ColorScaleUpdated;
+                    }
                     _ColorScale = value;
+                    if (_ColorScale != null)
+                    {
+                        _ColorScale.Updated += ColorScaleUpdated;
+                    }
                     this.RaisePropertyChanged(ColorScalePropertyName, old, _ColorScale);
+                    this.RenderSeries(false);
                 }
             }
+        }
+
+        private void ColorScaleUpdated(object sender, EventArgs e)
+        {
+            this.RenderSeries(false);
         }
 
         public static readonly DependencyProperty ColorMemberPathProperty = DependencyProperty.Register(
@@ -240,6 +254,21 @@ namespace Synetors.Controls.Charts
 
                 rasterizer.RasterizeTriangle(p1, p2, p3, v1, v2, v3);
             }
+
+            // The pixels written are shown.
+            this.ScatterAreaSeriesView.Bitmap.Invalidate();
+        }
+
+        /// <summary>
+        /// Rendering also needs the colour column and the triangles' vertex columns.
+        /// </summary>
+        protected override bool ValidateSeries(Rect viewportRect, Rect windowRect)
+        {
+            return base.ValidateSeries(viewportRect, windowRect)
+                && this.ColorColumn != null
+                && this.TriangleVertexColumn1 != null
+                && this.TriangleVertexColumn2 != null
+                && this.TriangleVertexColumn3 != null;
         }
 
         #endregion

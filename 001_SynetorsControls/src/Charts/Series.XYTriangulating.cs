@@ -392,8 +392,11 @@ namespace Synetors.Controls.Charts
 				case TrianglesSourcePropertyName:
 					// Each TrianglesSource assignment creates a fresh FastItemsSource wrapper.
 					// Setting FastTrianglesSource then runs its own case below, which moves the
-					// vertex columns from the old wrapper to the new one.
-					FastTrianglesSource = new FastItemsSource() { ItemsSource = TrianglesSource };
+					// vertex columns from the old wrapper to the new one. A cleared source leaves
+					// no wrapper and drops the cached mesh, so automatic triangulation comes back.
+					if ( TrianglesSource == null )
+						RefreshAutoTriangulation();
+					FastTrianglesSource = TrianglesSource == null ? null : new FastItemsSource() { ItemsSource = TrianglesSource };
 					break;
 
 				// The vertex columns are dropped from the old triangle source before the new
