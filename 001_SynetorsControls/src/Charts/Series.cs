@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
-
 namespace Synetors.Controls.Charts
 {
     /// <summary>
@@ -30,6 +28,7 @@ namespace Synetors.Controls.Charts
 
         protected Series()
         {
+            GenericTheme.ApplyDefaultTemplate(this);
             // The view is created and handed on here, so subclasses hold it from construction on.
             View = CreateView();
             OnViewCreated(View);

@@ -25,6 +25,7 @@ namespace Synetors.Controls.Charts
         public ShapeControl()
         {
             this.DefaultStyleKey = typeof(ShapeControl);
+            GenericTheme.ApplyDefaultTemplate(this);
         }
         #endregion Constructors
 
