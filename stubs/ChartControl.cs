@@ -1,8 +1,8 @@
 // Stand-ins for the suite maker's chart control as the report core's chart adapter (011
 // Controls/ChartAdapterViewer.cs and its DataMappings) builds it: the chart (XamDataChart) with
 // its axes, category and financial series and legend, inside a docking panel (XamDock). They hold
-// what the adapter sets; XamDataChart joins its axes and series to itself (viewer and series index),
-// and XamDock lays out its children by dock edge. They draw no axes or category series: that is
+// what the adapter sets; XamDataChart joins its axes and series to itself (viewer and series index)
+// and shows its series over its whole area, and XamDock lays out its children by dock edge. They draw no axes or category series: that is
 // the maker's whole chart control, which no folder holds. The members that only the adapter sets
 // on the chart core's Series, Axis and NumericAxisBase are their parts here.
 using System.Collections.ObjectModel;
@@ -16,8 +16,12 @@ namespace Synetors.Controls.Charts
 {
     public class XamDataChart : SeriesViewer
     {
+        // The series are shown one over the other in the chart's whole area.
+        private readonly Grid _plotArea = new Grid();
+
         public XamDataChart()
         {
+            AddVisualChild(_plotArea);
             Axes = new ObservableCollection<Axis>();
             Series = new ObservableCollection<Series>();
             Axes.CollectionChanged += (sender, e) => { foreach (var axis in Axes) axis.SeriesViewer = this; };
@@ -30,6 +34,28 @@ namespace Synetors.Controls.Charts
 
         public Legend Legend { get; set; }
 
+        protected override int VisualChildrenCount
+        {
+            get { return 1; }
+        }
+
+        protected override Visual GetVisualChild(int index)
+        {
+            return _plotArea;
+        }
+
+        protected override Size MeasureOverride(Size constraint)
+        {
+            _plotArea.Measure(constraint);
+            return _plotArea.DesiredSize;
+        }
+
+        protected override Size ArrangeOverride(Size arrangeBounds)
+        {
+            _plotArea.Arrange(new Rect(arrangeBounds));
+            return arrangeBounds;
+        }
+
         private void OnSeriesChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.OldItems != null)
@@ -38,10 +64,12 @@ namespace Synetors.Controls.Charts
                     series.SeriesViewer = null;
             }
 
+            _plotArea.Children.Clear();
             for (int i = 0; i < Series.Count; i++)
             {
                 Series[i].SeriesViewer = this;
                 Series[i].Index = i;
+                _plotArea.Children.Add(Series[i]);
             }
         }
     }

@@ -213,7 +213,12 @@ namespace Synetors.Controls.Charts
             {
                 case ItemsSourcePropertyName:
                     var oldFastItemsSource = FastItemsSource;
-                    FastItemsSource = newValue == null ? null : new FastItemsSource { ItemsSource = (IEnumerable)newValue };
+                    var fastItemsSource = newValue == null ? null : new FastItemsSource();
+                    // The subclasses register their columns on the new source first; the items then
+                    // arrive as a reset, which brings the axes and the rendering up to date.
+                    FastItemsSource = fastItemsSource;
+                    if (fastItemsSource != null)
+                        fastItemsSource.ItemsSource = (IEnumerable)newValue;
                     if (oldFastItemsSource != null)
                         oldFastItemsSource.ItemsSource = null;
                     break;
