@@ -260,9 +260,10 @@ namespace Synetors.Controls.Charts
 
         private void OnFastItemsSourceEvent(object sender, FastItemsSourceEventArgs e)
         {
-            // The axes learn the new data range first, then the series answers the change.
-            InvalidateAxes();
+            // The series answers the change first (dropping what it derived from the old items),
+            // then the axes take the new data range, rendering the series again if it moved.
             DataUpdatedOverride(e.Action, e.Position, e.Count, e.PropertyName);
+            InvalidateAxes();
         }
 
         private void OnActualWindowRectChanged(object sender, RectChangedEventArgs e)
