@@ -232,7 +232,15 @@ namespace Synetors
 
         private static int ToInt(object value)
         {
-            return value == null ? 0 : Convert.ToInt32(value, CultureInfo.InvariantCulture);
+            // A value that is no number (as before the member path is set) reads as 0.
+            try
+            {
+                return value == null ? 0 : Convert.ToInt32(value, CultureInfo.InvariantCulture);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
+            {
+                return 0;
+            }
         }
 
         private interface IFastItemColumnInternal
