@@ -73,7 +73,8 @@ namespace Synetors.Controls.Charts.Util
 
     /// <summary>
     /// A pool of visual elements kept by key: reading a key takes (or creates) and activates its
-    /// element; Remove deactivates it and keeps it for reuse.
+    /// element; Remove deactivates it and keeps it for reuse, destroying spare elements beyond the
+    /// number in use.
     /// </summary>
     public class HashPool<TKey, TValue>
     {
@@ -128,6 +129,14 @@ namespace Synetors.Controls.Charts.Util
                 _active.Remove(key);
                 Disactivate(value);
                 _inactive.Add(value);
+
+                // Spare elements beyond the number in use are destroyed.
+                while (_inactive.Count > _active.Count)
+                {
+                    var spare = _inactive[_inactive.Count - 1];
+                    _inactive.RemoveAt(_inactive.Count - 1);
+                    Destroy(spare);
+                }
             }
         }
 
