@@ -21,7 +21,11 @@ namespace Synetors.Controls.Charts
             if (_dictionary == null)
                 _dictionary = (ResourceDictionary)Application.LoadComponent(new Uri("/Synetors;component/themes/generic.xaml", UriKind.Relative));
 
-            var style = _dictionary[control.GetType()] as Style;
+            // A control without a style of its own takes that of the nearest base class, as it
+            // would through its inherited DefaultStyleKey.
+            Style style = null;
+            for (var type = control.GetType(); style == null && type != typeof(Control); type = type.BaseType)
+                style = _dictionary[type] as Style;
             var template = style == null ? null : style.Setters.OfType<Setter>().FirstOrDefault(s => s.Property == Control.TemplateProperty);
             if (template != null)
                 control.SetCurrentValue(Control.TemplateProperty, template.Value);
