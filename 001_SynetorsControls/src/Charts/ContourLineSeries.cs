@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections;
 using System;
-using Microsoft.Windows;
 using System.Windows.Media;
 using Synetors.Controls;
 using Synetors.Controls.Charts.Util;
@@ -473,6 +472,7 @@ namespace Synetors.Controls.Charts
 		{
 			return base.ValidateSeries(viewportRect, windowRect)
 				&& ValueResolver != null
+				&& ValueColumn != null
 				&& XColumn != null
 				&& YColumn != null
 				&& TriangleVertexColumn1 != null
@@ -770,7 +770,8 @@ namespace Synetors.Controls.Charts
 						geometry.Figures.Add(figure);
 					}
 
-					// The pool is indexed by level, so one path is used per level.
+					// The pool is indexed by level, so one path is used per level; its count is
+					// set to the number of levels after the loop.
 					Paths[contourIndex].Data = geometry;
 
 					if (ContourLineModel.FillScale != null)
@@ -786,6 +787,9 @@ namespace Synetors.Controls.Charts
 
 					contourIndex++;
 				}
+
+				// Paths of levels that no longer exist leave the canvas.
+				Paths.Count = contourIndex;
 			}
 		}
 		#endregion
