@@ -5,21 +5,21 @@ namespace Synetors.Imaging
     using System.Windows.Media.Imaging;
 
     /// <summary>
-    /// A setting of an image encoder. The PNG encoder takes none.
+    /// A property that an image encoder is given; the PNG encoder takes none.
     /// </summary>
     public class EncodingProperty
     {
     }
 
     /// <summary>
-    /// Writes bitmaps as PNG files.
+    /// Writes a bitmap to a stream as a PNG file.
     /// </summary>
     public class PngImageEncoder
     {
-        public void Encode(BitmapSource image, List<EncodingProperty> properties, Stream stream)
+        public void Encode(BitmapSource bitmap, IList<EncodingProperty> properties, Stream stream)
         {
             var encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(image));
+            encoder.Frames.Add(BitmapFrame.Create(bitmap));
             encoder.Save(stream);
         }
     }
