@@ -66,6 +66,7 @@ namespace Synetors.Controls.Maps
         {
             // All imagery subclasses share the base class's default style and template.
             DefaultStyleKey = typeof( GeographicMapImagery );
+            Charts.GenericTheme.ApplyDefaultTemplate( this );
 
             TileSource      = tileSource;
         }
@@ -185,9 +186,9 @@ namespace Synetors.Controls.Maps
         /// </summary>
         protected override Size ArrangeOverride( Size finalSize )
         {
-            // This returns only when both world dimensions are non-positive. If MultiScaleImage is
-            // still null (no template yet), the Arrange call below throws.
-            if ( GeographicMap == null || ( GeographicMap.WorldRect.Width <= 0 && GeographicMap.WorldRect.Height <= 0 ) )
+            // This returns when both world dimensions are non-positive, or before the template
+            // gave the multi-scale image.
+            if ( MultiScaleImage == null || GeographicMap == null || ( GeographicMap.WorldRect.Width <= 0 && GeographicMap.WorldRect.Height <= 0 ) )
                 return finalSize;
 
             Rect arrangeRect     = new Rect( 0, 0, finalSize.Width, finalSize.Height );

@@ -159,6 +159,16 @@ namespace Synetors.Controls.Maps
 			}
 		}
 
+        /// <summary>
+        /// The hosted series is never laid out itself: it draws into this series' viewport.
+        /// </summary>
+        protected override void ViewportRectChangedOverride(Rect oldViewportRect, Rect newViewportRect)
+        {
+            base.ViewportRectChangedOverride(oldViewportRect, newViewportRect);
+            this.HostedSeries.View.Viewport = newViewportRect;
+            this.HostedSeries.RenderSeries(false);
+        }
+
         private void ApplyVisibleFromScale()
         {
 			// Without a viewer there is no window to compare against, so the current visibility is

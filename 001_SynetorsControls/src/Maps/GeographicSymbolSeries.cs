@@ -1,7 +1,6 @@
 using System.Windows;
 using Synetors.Controls.Charts;
 using System.Windows.Data;
-using Synetors.Platform;
 
 namespace Synetors.Controls.Maps
 {
@@ -228,7 +227,8 @@ namespace Synetors.Controls.Maps
         /// </summary>
         protected override ScatterSeries CreateSeries()
         {
-            return new ScatterSeries();
+            this.ScatterSeries = new ScatterSeries();
+            return this.ScatterSeries;
         }
         #endregion
     }

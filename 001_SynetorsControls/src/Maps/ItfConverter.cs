@@ -15,12 +15,13 @@ namespace Synetors.Controls.Maps
     {
         #region Dependency Properties
         /// <summary>
-        /// The change callback routes through PropertyUpdated, so setting Source starts an import;
+        /// The change callback routes through OnPropertyChanged, so setting Source raises
+        /// PropertyChanged and starts an import;
         /// clearing it to null leaves the current TriangulationSource unchanged.
         /// </summary>
         public static readonly DependencyProperty SourceProperty =
             DependencyProperty.Register("Source", typeof(Uri), typeof(ItfConverter),
-                new PropertyMetadata(null, (sender, e) => (sender as ItfConverter).PropertyUpdated("Source", e.OldValue, e.NewValue)));
+                new PropertyMetadata(null, (sender, e) => (sender as ItfConverter).OnPropertyChanged("Source", e.OldValue, e.NewValue)));
 
         public Uri Source
         {

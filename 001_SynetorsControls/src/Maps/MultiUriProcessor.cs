@@ -7,8 +7,8 @@ using System.IO;
 namespace Synetors.Controls.Maps
 {
     /// <summary>
-    /// Loads several URIs in parallel and raises one event once every one of them has reported
-    /// success.
+    /// Loads several URIs in parallel and raises one event once every one of them has completed,
+    /// with the error of the first one that failed.
     /// </summary>
     internal class MultiUriProcessor 
     {
@@ -37,8 +37,8 @@ namespace Synetors.Controls.Maps
             }
 
             // The list is a copy, so later changes to the caller's array do not affect this
-            // loader.
-            this.Uris = new List<Uri>(uris);
+            // loader; a URI named twice is loaded once.
+            this.Uris = new List<Uri>(new HashSet<Uri>(uris));
         }
 		#endregion //Constructor
 
@@ -52,17 +52,16 @@ namespace Synetors.Controls.Maps
 			// Shared by all callbacks and handed to the completion event; it holds null readers
 			// for failed loads.
 			Dictionary<Uri, BinaryReader> readers = new  Dictionary<Uri, BinaryReader>(this.Uris.Count);
+			Exception error = null;
 
-            // The monitor tracks each URI as a part; null entries are skipped and duplicate URIs
-            // make its constructor throw.
+            // The monitor tracks each URI as a part; null entries are skipped.
             ProgressMonitor monitor = new ProgressMonitor(this.Uris);
 
             monitor.Completed += new EventHandler(
                 (object sender, EventArgs e) =>
                 {
-                    // Error is always null here; callers find out about a failed URI through a
-                    // null reader in the dictionary.
-                    this.OnGetBinaryReadersCompleted(new GetBinaryReadersCompletedEventArgs(readers, null, false, null));
+                    // Error is that of the first URI that failed; its reader is null.
+                    this.OnGetBinaryReadersCompleted(new GetBinaryReadersCompletedEventArgs(readers, error, false, null));
                 }
             );
 
@@ -72,12 +71,19 @@ namespace Synetors.Controls.Maps
                 processor.GetBinaryReaderCompleted += new EventHandler<UriProcessor.GetBinaryReaderCompletedEventArgs>(
                     (object sender, UriProcessor.GetBinaryReaderCompletedEventArgs e) =>
                     {
-                        // Adding before registering guarantees that the dictionary already holds
-                        // this URI when the final registration raises completion.
-                        readers.Add(processor.Uri, e.Result);
-                        // A failed load marks its part as incomplete, so if any URI fails the
-                        // completion event is never raised.
-                        monitor.RegisterComplete(processor.Uri, e.Error == null);
+                        // Downloads complete on several threads when no UI thread serves them.
+                        lock (readers)
+                        {
+                            // Adding before registering guarantees that the dictionary already holds
+                            // this URI when the final registration raises completion.
+                            readers.Add(processor.Uri, e.Result);
+                            if (error == null)
+                            {
+                                error = e.Error;
+                            }
+                            // A failed load completes its part too, so the error is reported.
+                            monitor.RegisterComplete(processor.Uri, true);
+                        }
                     }
                 );
                 // A resource hit completes synchronously inside this call, so the monitor and

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.IO;
 using System.Text;
+using System.Globalization;
 
 
 namespace Synetors.Controls.Maps
@@ -255,13 +256,13 @@ namespace Synetors.Controls.Maps
 							// Values that cannot be parsed, such as blanks, are left out of Fields
 							// rather than stored as null, so a missing key can mean an empty
 							// value.
-							if (double.TryParse(fieldString, out DoubleValue))
+							if (double.TryParse(fieldString, NumberStyles.Float, CultureInfo.InvariantCulture, out DoubleValue))
 							{
 								// Add throws on a duplicate field name within one record.
 								r.Fields.Add(field.Name, DoubleValue);
 							} break;
                         case XBaseDataType.FloatingPoint:
-							if (float.TryParse(fieldString, out FloatValue))
+							if (float.TryParse(fieldString, NumberStyles.Float, CultureInfo.InvariantCulture, out FloatValue))
 							{
 								r.Fields.Add(field.Name, FloatValue);
 							} break;
@@ -269,7 +270,8 @@ namespace Synetors.Controls.Maps
                             r.Fields.Add(field.Name, fieldString.Trim());
                             break;
                         case XBaseDataType.Date:
-							if (DateTime.TryParse(fieldString, out DateValue))
+							// dBase dates are stored as YYYYMMDD.
+							if (DateTime.TryParseExact(fieldString.Trim(), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateValue))
 							{
 								r.Fields.Add(field.Name, DateValue);
 							} break;
@@ -375,7 +377,7 @@ namespace Synetors.Controls.Maps
                 // Each part runs to the next part's start, and the last one runs to numPoints; for
                 // parts 0,5 and 12 points the lengths are 5 and 7.
                 int len = (i < numParts - 1 ? parts[i + 1] : numPoints) - parts[i];
-                List<Point> s = new List<Point>(len - 1);
+                List<Point> s = new List<Point>(len);
                 for (int j = 0; j < len; j++)
                 {
                     p.X = shpReader.ReadDouble();

@@ -151,6 +151,13 @@ namespace Synetors.Controls.Maps
 			MultiUriProcessor processor = new MultiUriProcessor(new Uri[]{this.ShapefileSource, this.DatabaseSource});
 			processor.GetBinaryReadersCompleted += delegate(object sender, MultiUriProcessor.GetBinaryReadersCompletedEventArgs e)
             {
+                // A failed download is reported, with nothing read.
+                if (e.Error != null)
+                {
+                    this.OnImportCompleted(new AsyncCompletedEventArgs(e.Error, false, null));
+                    return;
+                }
+
                 BinaryReader shapefileReader = null;
                 BinaryReader databaseReader = null;
                 
@@ -225,8 +232,7 @@ namespace Synetors.Controls.Maps
                     databaseReader.Dispose();
                 }
                 
-                // Always reports no error and no cancellation. It is raised only if reading
-                // finished without throwing.
+                // Reports no error and no cancellation once reading finished without throwing.
                 this.OnImportCompleted(new AsyncCompletedEventArgs(null, false, null));
             };
             

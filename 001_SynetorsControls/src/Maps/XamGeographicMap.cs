@@ -112,6 +112,16 @@ namespace Synetors.Controls.Maps
             }
         }
 
+        /// <summary>
+        /// Gets the series shown over the map imagery, in order; each is joined to the map as its
+        /// viewer, with its index.
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<Series> Series
+        {
+            get;
+            private set;
+        }
+
         internal XamGeographicMapView XamGeographicMapView
         {
             get;
@@ -145,6 +155,9 @@ namespace Synetors.Controls.Maps
         public XamGeographicMap( )
         {
             this.DefaultStyleKey = typeof( XamGeographicMap );
+            Charts.GenericTheme.ApplyDefaultTemplate( this );
+            this.Series = new System.Collections.ObjectModel.ObservableCollection<Series>( );
+            this.Series.CollectionChanged += OnSeriesChanged;
             // Assigning BackgroundContent runs PropertyUpdatedOverride, which binds the imagery to
             // ActualWindowRect.
             this.BackgroundContent = new OpenStreetMapImagery( );
@@ -313,7 +326,27 @@ namespace Synetors.Controls.Maps
 
         private void RenderSeries()
         {
+            foreach ( var series in this.Series )
+            {
+                series.RenderSeries( false );
+            }
+        }
 
+        private void OnSeriesChanged( object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e )
+        {
+            if ( e.OldItems != null )
+            {
+                foreach ( Series series in e.OldItems )
+                {
+                    series.SeriesViewer = null;
+                }
+            }
+
+            for ( int i = 0; i < this.Series.Count; i++ )
+            {
+                this.Series[ i ].SeriesViewer = this;
+                this.Series[ i ].Index = i;
+            }
         }
 
         #endregion
