@@ -54,7 +54,6 @@ namespace Synetors.Controls.Maps
         internal void GetBinaryReaderAsync()
         {
             Uri resourceUri = null;
-            StreamResourceInfo sri = null;
             System.IO.Stream s = null;
 
             try
@@ -65,11 +64,10 @@ namespace Synetors.Controls.Maps
                 resourceUri = new Uri(this.Uri.OriginalString, UriKind.Relative);
                 // A missing resource yields null rather than an exception, which also leads to the
                 // web request.
-                sri = Application.GetResourceStream(resourceUri);
+                s = GetResourceStream(resourceUri);
                 {
-                    if (sri != null)
+                    if (s != null)
                     {
-                        s = sri.Stream;
                         // The resource path raises the completion event synchronously, before this
                         // method returns, so handlers must be attached before calling it.
                         this.OnGetBinaryReaderCompleted(new GetBinaryReaderCompletedEventArgs(new BinaryReader(s), null, false, null));
@@ -100,6 +98,16 @@ namespace Synetors.Controls.Maps
         }
 
 		#endregion //GetBinaryReaderAsync
+
+        /// <summary>
+        /// The application's resource at a relative URI, or null. Kept apart from the download so
+        /// that where the presentation framework is missing (Mono) only this lookup fails.
+        /// </summary>
+        private static Stream GetResourceStream(Uri resourceUri)
+        {
+            StreamResourceInfo sri = Application.GetResourceStream(resourceUri);
+            return sri == null ? null : sri.Stream;
+        }
 
         #region OnGetBinaryReaderCompleted
 
