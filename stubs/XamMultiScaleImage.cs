@@ -96,14 +96,14 @@ namespace Synetors.Controls.Maps
                     {
                         var layers = new List<object>();
                         source.GetTileLayers(level, x, y, layers);
-                        for (int i = 0; i < layers.Count; i++)
+                        foreach (Uri uri in layers)
                         {
-                            string key = level + "/" + x + "/" + y + "/" + i;
+                            string key = uri.OriginalString;
                             wanted.Add(key);
                             Image image;
                             if (!_shown.TryGetValue(key, out image))
                             {
-                                image = new Image { Source = new BitmapImage((Uri)layers[i]), Stretch = Stretch.Fill };
+                                image = new Image { Source = new BitmapImage(uri), Stretch = Stretch.Fill };
                                 _shown.Add(key, image);
                                 _tiles.Children.Add(image);
                             }

@@ -26,8 +26,10 @@ namespace Synetors.Controls.Maps
         {
             base.AttachUI(rootCanvas);
             T host = this.HostModel.HostedSeries;
-            // The wrapped series' view draws onto the same root canvas as this series.
+            // The wrapped series' view draws onto the same root canvas as this series, so the
+            // canvas shows while the wrapped series is visible.
             host.View.AttachUI(rootCanvas);
+            rootCanvas.SetBinding(UIElement.VisibilityProperty, new System.Windows.Data.Binding("Visibility") { Source = host });
         }
     }
 }
