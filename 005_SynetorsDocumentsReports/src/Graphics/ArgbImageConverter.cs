@@ -8,8 +8,7 @@ namespace Synetors.Documents.Reports.Graphics
 {
     /// <summary>
     /// Builds a 32bpp ARGB bitmap from colour data plus an optional separate alpha plane. Only
-    /// ToNative is implemented, and Type throws, so code that switches on Type must not receive
-    /// this converter.
+    /// ToNative is implemented; its Type is Gdi.
     /// </summary>
     internal class ArgbImageConverter : ImageConverter
     {
@@ -32,7 +31,7 @@ namespace Synetors.Documents.Reports.Graphics
 
         public override ConverterType Type
         {
-            get { throw new NotImplementedException(); }
+            get { return ConverterType.Gdi; }
         }
 
         public override Image ToImage(Image image)

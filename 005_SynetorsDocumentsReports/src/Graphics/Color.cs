@@ -13,6 +13,19 @@ namespace Synetors.Documents.Reports.Graphics
             this.B = b;
         }
 
+        /// <summary>
+        /// An opaque colour.
+        /// </summary>
+        public Color(byte r, byte g, byte b)
+            : this(255, r, g, b)
+        {
+        }
+
+        public Color(System.Drawing.Color color)
+            : this(color.A, color.R, color.G, color.B)
+        {
+        }
+
         public byte A { get; private set; }
 
         public byte R { get; private set; }
@@ -20,6 +33,11 @@ namespace Synetors.Documents.Reports.Graphics
         public byte G { get; private set; }
 
         public byte B { get; private set; }
+
+        internal System.Drawing.Color ToNative()
+        {
+            return System.Drawing.Color.FromArgb(this.A, this.R, this.G, this.B);
+        }
 
         public override bool Equals(object obj)
         {

@@ -7,6 +7,11 @@ namespace Synetors.Documents.Reports.Graphics
     {
         RGB,
         Grey,
-        BW
+        BW,
+
+        /// <summary>
+        /// ARGB through System.Drawing, alpha kept (<see cref="ArgbImageConverter"/>).
+        /// </summary>
+        Gdi
     }
 }

@@ -285,9 +285,10 @@ namespace Synetors.Documents.Reports.Graphics
             // Style is built up from Regular by OR-ing in the flags read from the native font.
             this._style = FontStyle.Regular;
 
-            // Bold cannot be extracted from the native font because bold 
-            // is achieved by using special native font in the WPF profile
-            this._style |= FontStyle.Bold;
+            if ((font.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold)
+            {
+                this._style |= FontStyle.Bold;
+            }
 
             if ((font.Style & System.Drawing.FontStyle.Italic) == System.Drawing.FontStyle.Italic)
             {
@@ -782,7 +783,7 @@ namespace Synetors.Documents.Reports.Graphics
                 // the system resolves for the name.
                 fs = System.Drawing.FontStyle.Regular;
                 if ((this._style & FontStyle.Bold) == FontStyle.Bold)
-                    fs |= System.Drawing.FontStyle.Regular;
+                    fs |= System.Drawing.FontStyle.Bold;
                 if ((this._style & FontStyle.Italic) == FontStyle.Italic)
                     fs |= System.Drawing.FontStyle.Italic;
 
@@ -824,7 +825,7 @@ namespace Synetors.Documents.Reports.Graphics
 
             fs = System.Drawing.FontStyle.Regular;
             if ((this._style & FontStyle.Bold) == FontStyle.Bold)
-                fs |= System.Drawing.FontStyle.Regular;
+                fs |= System.Drawing.FontStyle.Bold;
             if ((this._style & FontStyle.Italic) == FontStyle.Italic)
                 fs |= System.Drawing.FontStyle.Italic;
 

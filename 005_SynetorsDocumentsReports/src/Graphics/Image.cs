@@ -108,6 +108,16 @@ namespace Synetors.Documents.Reports.Graphics
         /// <summary>
         /// The installed encoder for a MIME type, or null.
         /// </summary>
+        /// <summary>
+        /// The pixel at column x, row y: its colour as <see cref="Data"/> holds it (premultiplied where
+        /// there is an alpha plane) and its alpha, 255 without a plane.
+        /// </summary>
+        public Color GetPixel(int x, int y)
+        {
+            int p = y * this.Width + x;
+            return new Color(this.AlphaChannel != null ? this.AlphaChannel[p] : (byte)255, this.Data[p * 3], this.Data[p * 3 + 1], this.Data[p * 3 + 2]);
+        }
+
         public static ImageCodecInfo GetEncoderInfo(string mimeType)
         {
             foreach (ImageCodecInfo codec in ImageCodecInfo.GetImageEncoders())

@@ -1,8 +1,6 @@
 using System;
 using System.Security;
 
-using Synetors.Documents.Reports.RTF;
-using Synetors.Documents.Reports.Serialization;
 using Synetors.Documents.Reports.Utils;
 
 namespace Synetors.Documents.Reports.Graphics

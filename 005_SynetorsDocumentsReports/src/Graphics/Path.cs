@@ -54,22 +54,19 @@ namespace Synetors.Documents.Reports.Graphics
             while (i < n)
             {
                 byte t = path.PathTypes[i];
-                // Clears the 0x02 flag, which is tested below for closing, leaving the point-kind
-                // code. Any value other than 0, 4 or 7 matches no case and does not advance i, so
-                // the while loop never ends.
-                int v = t & ~0x02;
+                // GDI+ point types: the low three bits give the kind (0 start, 1 line, 3 Bezier),
+                // 0x80 closes the figure at that point.
+                int v = t & 0x07;
                 switch (v)
                 {
-                    case 4:
+                    case 1:
                         {
                             ND.PointF p = path.PathPoints[i++];
                             this.LineTo(p.X, p.Y);
                             break;
                         }
-                    // A Bezier segment takes three consecutive points. Each of those points must
-                    // carry this type, or the loop reads points that belong to a different
-                    // command.
-                    case 0:
+                    // A Bezier segment takes three consecutive points, each of this type.
+                    case 3:
                         {
                             ND.PointF p1 = path.PathPoints[i++];
                             ND.PointF p2 = path.PathPoints[i++];
@@ -77,17 +74,17 @@ namespace Synetors.Documents.Reports.Graphics
                             this.CurveTo(p1.X, p1.Y, p2.X, p2.Y, p3.X, p3.Y);
                             break;
                         }
-                    case 7:
+                    case 0:
                         {
                             ND.PointF p = path.PathPoints[i++];
                             this.MoveTo(p.X, p.Y);
                             break;
                         }
                 }
-                // The close flag is taken from the first point's type byte, which was read before
-                // i advanced.
-                int mask = t & 0x02;
-                if (mask == 0x02)
+                // The close flag lies on the last point of the segment just read.
+                t = path.PathTypes[i - 1];
+                int mask = t & 0x80;
+                if (mask == 0x80)
                 {
                     this.ClosePath();
                 }

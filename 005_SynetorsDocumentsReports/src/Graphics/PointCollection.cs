@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security;
 
-using Synetors.Documents.Reports.RTF;
 using Synetors.Documents.Reports.Utils;
 
 namespace Synetors.Documents.Reports.Graphics

@@ -48,8 +48,12 @@ namespace Synetors.Documents.Reports.Report
                     new IO.Pdf.Writer(this).Write(stream);
                     break;
 
+                case FileFormat.XPS:
+                    new IO.Xps.Writer(this).Write(stream);
+                    break;
+
                 default:
-                    throw new NotSupportedException("The report cannot be published as " + format + " yet.");
+                    throw new NotSupportedException("The report cannot be published as " + format + ".");
             }
         }
     }

@@ -7,33 +7,33 @@ using System.Windows.Media.Animation;
 namespace Synetors.Documents.Reports.Utils
 {
     /// <summary>
-    /// Unmanaged memory is unavailable here. Every member throws NotSupportedException.
+    /// Unmanaged memory through System.Runtime.InteropServices.Marshal.
     /// </summary>
     internal class MarshalProxy
     {
         internal static IntPtr AllocHGlobal(int cb)
         {
-            throw new NotSupportedException("Silverlight incompatible");
+            return System.Runtime.InteropServices.Marshal.AllocHGlobal(cb);
         }
 
         internal static void Copy(IntPtr source, byte[] destination, int startIndex, int length)
         {
-            throw new NotSupportedException("Silverlight incompatible");
+            System.Runtime.InteropServices.Marshal.Copy(source, destination, startIndex, length);
         }
 
         internal static void Copy(byte[] source, int startIndex, IntPtr destination, int length)
         {
-            throw new NotSupportedException("Silverlight incompatible");
+            System.Runtime.InteropServices.Marshal.Copy(source, startIndex, destination, length);
         }
 
         internal static void FreeHGlobal(IntPtr hglobal)
         {
-            throw new NotSupportedException("Silverlight incompatible");
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(hglobal);
         }
 
         internal static int SizeOf(Type t)
         {
-            throw new NotSupportedException("Silverlight incompatible");
+            return System.Runtime.InteropServices.Marshal.SizeOf(t);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.IO;
 using System.Drawing.Imaging;
+using Synetors.Documents.Reports.Graphics;
 
 namespace Synetors.Documents.Reports.XPS
 {
@@ -79,7 +80,7 @@ namespace Synetors.Documents.Reports.XPS
 
         /// <summary>
         /// The format chosen here must agree with GetExtension: PNG when a transparent color is
-        /// set, JPEG for Deflate, otherwise PNG.
+        /// set, JPEG for the JPEG compressor, otherwise PNG.
         /// </summary>
         public virtual MemoryStream GetData()
         {
@@ -93,7 +94,7 @@ namespace Synetors.Documents.Reports.XPS
             }
             else
             {
-                if (_image.Preferences.Compressor.Type == ImageCompressorType.Deflate)
+                if (_image.Preferences.Compressor.Type == CompressorType.JPEG)
                 {
                     ImageCodecInfo myImageCodecInfo;
                     System.Drawing.Imaging.Encoder myEncoder;
@@ -103,8 +104,6 @@ namespace Synetors.Documents.Reports.XPS
                     myImageCodecInfo = Graphics.Image.GetEncoderInfo("image/jpeg");
                     myEncoder = System.Drawing.Imaging.Encoder.Quality;
                     myEncoderParameters = new EncoderParameters(1);
-                    // The cast requires the compressor to be a JPEGCompressor whenever its Type is
-                    // Deflate. Otherwise it throws InvalidCastException.
                     myEncoderParameter = new EncoderParameter(myEncoder, (long)((Graphics.JPEGCompressor)_image.Preferences.Compressor).Quality);
                     myEncoderParameters.Param[0] = myEncoderParameter;
                     bitmap.Save(stream, myImageCodecInfo, myEncoderParameters);
@@ -113,7 +112,7 @@ namespace Synetors.Documents.Reports.XPS
                 {
                     // With the GDI converter, images that have an alpha channel are converted
                     // again through the ARGB converter, so alpha reaches the PNG.
-                    if (this._image.AlphaChannel != null && _image.Preferences.Converter.Type == ImageConverterType.Gdi)
+                    if (this._image.AlphaChannel != null && _image.Preferences.Converter.Type == ConverterType.Gdi)
                         bitmap = ((Graphics.ArgbImageConverter)new Graphics.ArgbImageConverter()).ToNative(_image);
 
                     bitmap.Save(stream, ImageFormat.Png);
@@ -126,7 +125,7 @@ namespace Synetors.Documents.Reports.XPS
         public string GetExtension()
         {
             if (_transparentColor == null && 
-                _image.Preferences.Compressor.Type == ImageCompressorType.Deflate)
+                _image.Preferences.Compressor.Type == CompressorType.JPEG)
                 return ".jpg";
             return ".png";
         }

@@ -6,11 +6,12 @@ namespace Synetors.Documents.Reports.XPS
     internal class ImageFactory
     {
         /// <summary>
-        /// Always returns the Silverlight image, whose GetData overrides the System.Drawing path.
+        /// The System.Drawing image: the Silverlight one builds its PNG through
+        /// System.Windows.Media.Color, which this host's runtime does not have.
         /// </summary>
         public static Image Create(int index, int relationId, Graphics.Image image, Graphics.Color transparentColor)
         {
-            return new ImageSilverlight(index, relationId, image, transparentColor);
+            return new Image(index, relationId, image, transparentColor);
         }
     }
 }

@@ -12,12 +12,12 @@ namespace Synetors.Documents.Reports.XPS
         }
 
         /// <summary>
-        /// Deflate images are returned as their stored bytes without re-encoding. All others are
+        /// JPEG images are returned as their stored bytes without re-encoding. All others are
         /// rebuilt pixel by pixel as PNG.
         /// </summary>
         public override MemoryStream GetData()
         {
-            if (_image.Preferences.Compressor.Type == ImageCompressorType.Deflate)
+            if (_image.Preferences.Compressor.Type == CompressorType.JPEG)
             {
                 return new MemoryStream(_image.Data);
             }

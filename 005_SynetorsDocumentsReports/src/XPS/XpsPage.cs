@@ -6,6 +6,8 @@ using Path = Synetors.Documents.Reports.Graphics.Path;
 
 namespace Synetors.Documents.Reports.XPS
 {
+    using Graphics = Synetors.Documents.Reports.XPS.Drawing.Graphics;
+
     internal class XpsPage : IXpsPage
     {
         #region Fields

@@ -20,18 +20,25 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
     /// its container gives it: a site's elements at their own x and y from the inside of the site's
     /// box (the box less half of each border's width, the half that lies inside), a group's and a
     /// cell's one under another. An automatic size takes the room the container leaves, an image's
-    /// its own size.
+    /// its own size. The drawing itself goes through the virtual members that the XPS writer
+    /// (<see cref="Xps.Writer"/>) gives its own; only their geometry types are PDFsharp's.
     /// </summary>
     internal class Writer
     {
         private readonly Report _report;
         private readonly Dictionary<Image, XImage> _images = new Dictionary<Image, XImage>();
         private readonly Dictionary<Font, XFont> _fonts = new Dictionary<Font, XFont>();
+        private readonly Stack<XGraphicsState> _clips = new Stack<XGraphicsState>();
         private XGraphics _gfx;
 
         internal Writer(Report report)
         {
             this._report = report;
+        }
+
+        protected Report Report
+        {
+            get { return this._report; }
         }
 
         internal void Write(Stream stream)
@@ -44,20 +51,38 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
                     PdfPage page = document.AddPage();
                     page.Width = XUnit.FromPoint(section.PageSize.Width);
                     page.Height = XUnit.FromPoint(section.PageSize.Height);
-                    PageMargins margins = section.PageMargins;
                     using (this._gfx = XGraphics.FromPdfPage(page))
                     {
-                        double width = section.PageSize.Width - margins.Left - margins.Right;
-                        double height = section.PageSize.Height - margins.Top - margins.Bottom;
-                        this._gfx.IntersectClip(new XRect(margins.Left, margins.Top, Math.Max(0, width), Math.Max(0, height)));
-                        foreach (Site site in section.Sites)
-                        {
-                            this.DrawPlaced(site, margins.Left, margins.Top, width, height);
-                        }
+                        this.DrawSection(section);
                     }
                 }
                 document.Save(stream, false);
             }
+        }
+
+        // The section's sites within its margins.
+        protected void DrawSection(Section.Section section)
+        {
+            PageMargins margins = section.PageMargins;
+            double width = section.PageSize.Width - margins.Left - margins.Right;
+            double height = section.PageSize.Height - margins.Top - margins.Bottom;
+            this.PushClip(new XRect(margins.Left, margins.Top, Math.Max(0, width), Math.Max(0, height)));
+            foreach (Site site in section.Sites)
+            {
+                this.DrawPlaced(site, margins.Left, margins.Top, width, height);
+            }
+            this.PopClip();
+        }
+
+        protected virtual void PushClip(XRect box)
+        {
+            this._clips.Push(this._gfx.Save());
+            this._gfx.IntersectClip(box);
+        }
+
+        protected virtual void PopClip()
+        {
+            this._gfx.Restore(this._clips.Pop());
         }
 
         // An element of a site, at its own x and y from the site's inside; a site's paddings lie
@@ -94,7 +119,7 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
             }
         }
 
-        private static double Offset(Alignment alignment, double free)
+        protected static double Offset(Alignment alignment, double free)
         {
             switch (alignment)
             {
@@ -190,6 +215,11 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
             {
                 return;
             }
+            this.DrawLine(pen, x1, y1, x2, y2);
+        }
+
+        protected virtual void DrawLine(Pen pen, double x1, double y1, double x2, double y2)
+        {
             XPen xpen = new XPen(ToXColor(pen.Color), pen.Width);
             switch (pen.DashStyle)
             {
@@ -206,8 +236,13 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
         {
             if (background != null && background.Color != null && background.Color.A != 0 && box.Width > 0 && box.Height > 0)
             {
-                this._gfx.DrawRectangle(new XSolidBrush(ToXColor(background.Color)), box.X, box.Y, box.Width, box.Height);
+                this.FillRectangle(background.Color, box);
             }
+        }
+
+        protected virtual void FillRectangle(Color color, XRect box)
+        {
+            this._gfx.DrawRectangle(new XSolidBrush(ToXColor(color)), box.X, box.Y, box.Width, box.Height);
         }
 
         private static XColor ToXColor(Color color)
@@ -224,28 +259,43 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
             {
                 return;
             }
-            XFont font = this.ToXFont(text.Style.Font ?? new Font("DejaVu Sans", 10));
+            Font font = text.Style.Font ?? new Font("DejaVu Sans", 10);
             SolidColorBrush solid = text.Style.Brush as SolidColorBrush;
-            XBrush brush = solid != null && solid.Color != null ? new XSolidBrush(ToXColor(solid.Color)) : XBrushes.Black;
+            Color color = solid != null && solid.Color != null ? solid.Color : new Color(255, 0, 0, 0);
 
             List<string> lines = this.Wrap(content, font, inside.Width);
-            double lineHeight = font.GetHeight();
+            double lineHeight = this.LineHeight(font);
             double y = inside.Y + Offset(text.Alignment.Vertical, inside.Height - lines.Count * lineHeight);
-            XStringFormat format = text.Alignment.Horizontal == Alignment.Center ? XStringFormats.TopCenter
-                : text.Alignment.Horizontal == Alignment.Right ? XStringFormats.TopRight : XStringFormats.TopLeft;
 
-            XGraphicsState state = this._gfx.Save();
-            this._gfx.IntersectClip(box);
+            this.PushClip(box);
             foreach (string line in lines)
             {
-                this._gfx.DrawString(line, font, brush, new XRect(inside.X, y, inside.Width, lineHeight), format);
+                this.DrawString(line, font, color, new XRect(inside.X, y, inside.Width, lineHeight), text.Alignment.Horizontal);
                 y += lineHeight;
             }
-            this._gfx.Restore(state);
+            this.PopClip();
+        }
+
+        protected virtual double LineHeight(Font font)
+        {
+            return this.ToXFont(font).GetHeight();
+        }
+
+        protected virtual double MeasureWidth(string text, Font font)
+        {
+            return this._gfx.MeasureString(text, this.ToXFont(font)).Width;
+        }
+
+        // A line of text at the top of its box, placed across it by the alignment.
+        protected virtual void DrawString(string line, Font font, Color color, XRect box, Alignment horizontal)
+        {
+            XStringFormat format = horizontal == Alignment.Center ? XStringFormats.TopCenter
+                : horizontal == Alignment.Right ? XStringFormats.TopRight : XStringFormats.TopLeft;
+            this._gfx.DrawString(line, this.ToXFont(font), new XSolidBrush(ToXColor(color)), box, format);
         }
 
         // Lines of words that fit the width; a word wider than the width is broken between letters.
-        private List<string> Wrap(string content, XFont font, double width)
+        private List<string> Wrap(string content, Font font, double width)
         {
             List<string> lines = new List<string>();
             foreach (string paragraph in content.Replace("\r\n", "\n").Split('\n'))
@@ -254,7 +304,7 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
                 foreach (string word in paragraph.Split(' '))
                 {
                     string candidate = line.Length == 0 ? word : line + " " + word;
-                    if (line.Length == 0 || this._gfx.MeasureString(candidate, font).Width <= width)
+                    if (line.Length == 0 || this.MeasureWidth(candidate, font) <= width)
                     {
                         line.Clear().Append(candidate);
                     }
@@ -263,10 +313,10 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
                         lines.Add(line.ToString());
                         line.Clear().Append(word);
                     }
-                    while (line.Length > 1 && this._gfx.MeasureString(line.ToString(), font).Width > width)
+                    while (line.Length > 1 && this.MeasureWidth(line.ToString(), font) > width)
                     {
                         int fit = line.Length - 1;
-                        while (fit > 1 && this._gfx.MeasureString(line.ToString(0, fit), font).Width > width)
+                        while (fit > 1 && this.MeasureWidth(line.ToString(0, fit), font) > width)
                         {
                             fit--;
                         }
@@ -309,7 +359,12 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
                 double width = picture.Image.Width * scale, height = picture.Image.Height * scale;
                 target = new XRect(box.X + (box.Width - width) / 2, box.Y + (box.Height - height) / 2, width, height);
             }
-            this._gfx.DrawImage(this.ToXImage(picture.Image), target.X, target.Y, target.Width, target.Height);
+            this.DrawImage(picture.Image, target);
+        }
+
+        protected virtual void DrawImage(Image image, XRect box)
+        {
+            this._gfx.DrawImage(this.ToXImage(image), box.X, box.Y, box.Width, box.Height);
         }
 
         // The image as its preferences store it: JPEG as the JPEG compressor writes it, else (and
