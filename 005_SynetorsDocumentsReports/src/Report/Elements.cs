@@ -104,6 +104,11 @@ namespace Synetors.Documents.Reports.Report
         {
             get { return this._borders; }
         }
+
+        /// <summary>
+        /// Takes the visitor through the element and its content.
+        /// </summary>
+        public abstract void Process(Visitor visitor);
     }
 
     internal class Site : Element, ISite
@@ -146,6 +151,16 @@ namespace Synetors.Documents.Reports.Report
             return this.Add(new Rule(), x, y);
         }
 
+        public override void Process(Visitor visitor)
+        {
+            visitor.Process(this);
+            foreach (Element element in this._elements)
+            {
+                element.Process(visitor);
+            }
+            visitor.Exit(this);
+        }
+
         private T Add<T>(T element, float x, float y) where T : Element
         {
             element.X = x;
@@ -183,6 +198,16 @@ namespace Synetors.Documents.Reports.Report
             this._elements.Add(rule);
             return rule;
         }
+
+        public override void Process(Visitor visitor)
+        {
+            visitor.Process(this);
+            foreach (Element element in this._elements)
+            {
+                element.Process(visitor);
+            }
+            visitor.Exit(this);
+        }
     }
 
     internal class Picture : Element, IImage
@@ -195,10 +220,22 @@ namespace Synetors.Documents.Reports.Report
         internal Graphics.Image Image { get; private set; }
 
         public bool KeepRatio { get; set; }
+
+        public override void Process(Visitor visitor)
+        {
+            visitor.Process(this);
+            visitor.Exit(this);
+        }
     }
 
     internal class Rule : Element, IRule
     {
         public Graphics.Pen Pen { get; set; }
+
+        public override void Process(Visitor visitor)
+        {
+            visitor.Process(this);
+            visitor.Exit(this);
+        }
     }
 }

@@ -20,10 +20,27 @@ namespace Synetors.Documents.Reports.Report
     public class Report
     {
         private readonly List<Section.Section> _sections = new List<Section.Section>();
+        private readonly Info _info = new Info();
+
+        public IInfo Info
+        {
+            get { return this._info; }
+        }
 
         internal List<Section.Section> Sections
         {
             get { return this._sections; }
+        }
+
+        /// <summary>
+        /// Takes the visitor through the sections in order.
+        /// </summary>
+        internal void Process(Visitor visitor)
+        {
+            foreach (Section.Section section in this._sections)
+            {
+                section.Process(visitor);
+            }
         }
 
         public ISection AddSection()

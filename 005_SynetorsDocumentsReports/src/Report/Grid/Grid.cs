@@ -88,6 +88,19 @@ namespace Synetors.Documents.Reports.Report.Grid
             this._rows.Add(row);
             return row;
         }
+
+        public override void Process(Visitor visitor)
+        {
+            visitor.Process(this);
+            foreach (GridRow row in this._rows)
+            {
+                foreach (GridCell cell in row.Cells)
+                {
+                    cell.Process(visitor);
+                }
+            }
+            visitor.Exit(this);
+        }
     }
 
     internal class GridColumn : IGridColumn
@@ -172,6 +185,16 @@ namespace Synetors.Documents.Reports.Report.Grid
             Group group = new Group();
             this._elements.Add(group);
             return group;
+        }
+
+        public override void Process(Visitor visitor)
+        {
+            visitor.Process(this);
+            foreach (Element element in this._elements)
+            {
+                element.Process(visitor);
+            }
+            visitor.Exit(this);
         }
     }
 }

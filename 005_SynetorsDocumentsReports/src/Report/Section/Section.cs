@@ -46,5 +46,15 @@ namespace Synetors.Documents.Reports.Report.Section
             this._sites.Add(site);
             return site;
         }
+
+        internal void Process(Visitor visitor)
+        {
+            visitor.Process(this);
+            foreach (Site site in this._sites)
+            {
+                site.Process(visitor);
+            }
+            visitor.Exit(this);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 
 namespace Synetors.Documents.Reports.Report.Text
@@ -60,9 +61,29 @@ namespace Synetors.Documents.Reports.Report.Text
             get { return this._content.ToString(); }
         }
 
+        /// <summary>
+        /// The content, a character each.
+        /// </summary>
+        internal IEnumerable<Atoms.Atom> Atoms
+        {
+            get
+            {
+                for (int i = 0; i < this._content.Length; i++)
+                {
+                    yield return new Atoms.Char(this._content[i]);
+                }
+            }
+        }
+
         public void AddContent(string content)
         {
             this._content.Append(content);
+        }
+
+        public override void Process(Visitor visitor)
+        {
+            visitor.Process(this);
+            visitor.Exit(this);
         }
     }
 }
