@@ -95,9 +95,28 @@ namespace Synetors.Tests.Documents
                 {
                     Assert.NotNull(zip.GetEntry("Documents/1/" + resource.Substring(3)));
                 }
-                // The fonts are cut down to the glyphs used.
+                // The fonts are cut down to the glyphs used and obfuscated with the key their name
+                // gives (XPS 1.0, 9.1.7.3): undone, the bold one is DejaVu Sans Bold with its widths.
                 string boldFont = glyphs[0].Attribute("FontUri").Value;
-                Assert.InRange(zip.GetEntry("Documents/1/" + boldFont.Substring(3)).Length, 1000, new FileInfo("/usr/share/fonts/truetype/dejavu/DejaVuSans-Bold.ttf").Length / 2);
+                ZipArchiveEntry fontPart = zip.GetEntry("Documents/1/" + boldFont.Substring(3));
+                Assert.InRange(fontPart.Length, 1000, new FileInfo("/usr/share/fonts/truetype/dejavu/DejaVuSans-Bold.ttf").Length / 2);
+                MemoryStream data = new MemoryStream();
+                using (Stream part = fontPart.Open())
+                {
+                    part.CopyTo(data);
+                }
+                byte[] bytes = data.ToArray();
+                string key = System.IO.Path.GetFileNameWithoutExtension(boldFont).Replace("-", string.Empty);
+                for (int i = 0; i < 32; i++)
+                {
+                    bytes[i] ^= System.Convert.ToByte(key.Substring((15 - i % 16) * 2, 2), 16);
+                }
+                Synetors.Documents.Reports.TTF.Font font = new Synetors.Documents.Reports.TTF.Font(new MemoryStream(bytes));
+                Assert.False(font.Corrupted);
+                Assert.Equal("DejaVuSans-Bold", font.Name);
+                Assert.Equal(FontStyle.Bold, font.Style);
+                Assert.All(new[] { 'Q', 'u', ' ' }, c => Assert.NotEqual(0, font.GlyphId(c)));
+                Assert.StartsWith("," + (font.GlyphWidth('Q') / 10f).ToString(System.Globalization.CultureInfo.InvariantCulture) + ";", glyphs[0].Attribute("Indices").Value);
                 string imageName = resources.Single(r => r.EndsWith(".png"));
                 using (Stream png = zip.GetEntry("Documents/1/" + imageName.Substring(3)).Open())
                 using (System.Drawing.Bitmap read = new System.Drawing.Bitmap(png))

@@ -44,13 +44,15 @@ namespace Synetors.Documents.Reports.TTF
 
         /// <summary>
         /// Reads the font; a file whose tables cannot be read is <see cref="Corrupted"/>, with the
-        /// style it declares when that much can be read.
+        /// style it declares when that much can be read. Without a stream (a PDF font whose data
+        /// comes later) the font is empty and corrupted.
         /// </summary>
         public Font(Stream stream)
         {
             if (stream == null)
             {
-                throw new ArgumentNullException("stream");
+                this._corrupted = true;
+                return;
             }
             MemoryStream copy = new MemoryStream();
             stream.CopyTo(copy);
