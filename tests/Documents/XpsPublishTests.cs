@@ -126,5 +126,30 @@ namespace Synetors.Tests.Documents
                 }
             }
         }
+
+        // FixContent inserts link areas and targets before the page's closing markup, whose length
+        // it counts in bytes; with a file buffer each finished page waits in it until saved.
+        [Fact]
+        public void PageLinksAndTargetsGoInsideThePageMarkup()
+        {
+            string buffer = System.IO.Path.GetTempFileName();
+            Synetors.Documents.Reports.XPS.XpsDocument document = new Synetors.Documents.Reports.XPS.XpsDocument(new Synetors.Documents.Reports.Utils.FileBuffer(buffer));
+            document.AddPage(200, 100).Graphics.FillRectangle(new Color(255, 0, 0, 0), 0, 0, 10, 10);
+            Synetors.Documents.Reports.XPS.XpsPage second = (Synetors.Documents.Reports.XPS.XpsPage)document.AddPage(200, 100);
+            Synetors.Documents.Reports.XPS.Target target = second.GetTarget(5, 6);
+            document.Pages[0].AddHyperlink(new Rectangle(1, 1, 20, 10), new Synetors.Documents.Reports.XPS.GotoAction(target));
+            document.Pages[0].AddHyperlink(new Rectangle(21, 1, 20, 10), new Synetors.Documents.Reports.XPS.URIAction("http://example.org/"));
+            MemoryStream stream = new MemoryStream();
+            document.Save(stream);
+            document.FileBuffer.Close();
+
+            using (ZipArchive zip = new ZipArchive(new MemoryStream(stream.ToArray())))
+            {
+                XElement[] links = Read(zip, "Documents/1/Pages/1.fpage").Descendants(Xps + "Path")
+                    .Where(p => p.Attribute("FixedPage.NavigateUri") != null).ToArray();
+                Assert.Equal(new[] { "../FixedDocument.fdoc#Target0", "http://example.org/" }, links.Select(l => l.Attribute("FixedPage.NavigateUri").Value));
+                Assert.Equal("Target0", Read(zip, "Documents/1/Pages/2.fpage").Descendants(Xps + "Path").Single().Attribute("Name").Value);
+            }
+        }
     }
 }

@@ -21,6 +21,8 @@ namespace Synetors.Documents.Reports.XPS.Drawing
         private readonly XpsPage _page;
         private readonly Writer _writer;
         private int _clips;
+        private bool _drawn;
+        private bool _ended;
 
         public Graphics(XpsPage page)
         {
@@ -37,6 +39,7 @@ namespace Synetors.Documents.Reports.XPS.Drawing
 
         public void FillRectangle(Color color, float x, float y, float width, float height)
         {
+            this._drawn = true;
             this._writer.StartElement("Path");
             this._writer.SetAttribute("Data", Converter.ToString(Rectangle(x, y, width, height)));
             this._writer.SetAttribute("Fill", ToXps(color));
@@ -48,6 +51,7 @@ namespace Synetors.Documents.Reports.XPS.Drawing
             Path path = new Path();
             path.MoveTo(x1, y1);
             path.LineTo(x2, y2);
+            this._drawn = true;
             this._writer.StartElement("Path");
             this._writer.SetAttribute("Data", Converter.ToString(path));
             this._writer.SetAttribute("Stroke", ToXps(pen.Color));
@@ -86,6 +90,7 @@ namespace Synetors.Documents.Reports.XPS.Drawing
                 indices.Append(',').Append(Converter.ToString(xpsFont.GlyphWidth(ch) / 10f, 2));
             }
             FontStyle simulated = xpsFont.Style & ~xpsFont.InternalStyle;
+            this._drawn = true;
             this._writer.StartElement("Glyphs");
             this._writer.SetAttribute("Fill", ToXps(color));
             this._writer.SetAttribute("FontUri", xpsFont.ResourceName(true));
@@ -136,6 +141,7 @@ namespace Synetors.Documents.Reports.XPS.Drawing
         public void DrawImage(Synetors.Documents.Reports.Graphics.Image image, float x, float y, float width, float height)
         {
             Image xpsImage = this._page.GetImage(image, null);
+            this._drawn = true;
             this._writer.StartElement("Path");
             this._writer.SetAttribute("Data", Converter.ToString(Rectangle(x, y, width, height)));
             this._writer.StartElement("Path.Fill");
@@ -154,6 +160,7 @@ namespace Synetors.Documents.Reports.XPS.Drawing
 
         public void PushClip(float x, float y, float width, float height)
         {
+            this._drawn = true;
             this._writer.StartElement("Canvas");
             this._writer.SetAttribute("Clip", Converter.ToString(Rectangle(x, y, width, height)));
             this._clips++;
@@ -170,9 +177,21 @@ namespace Synetors.Documents.Reports.XPS.Drawing
 
         public void EndPage()
         {
+            if (this._ended)
+            {
+                return;
+            }
+            this._ended = true;
             while (this._clips > 0)
             {
                 this.PopClip();
+            }
+            if (!this._drawn)
+            {
+                // An empty canvas would close as "<Canvas ... />"; XpsPage.FixContent counts on the
+                // page ending in "</Canvas>" and "</FixedPage>".
+                this._writer.StartElement("Canvas");
+                this._writer.EndElement();
             }
             this._writer.EndElement();
             this._writer.EndElement();

@@ -158,9 +158,12 @@ namespace Synetors.Documents.Reports.XPS
 
 			_stream = stream;
 			var settings = new System.Xml.XmlWriterSettings();
-			settings.Encoding = System.Text.Encoding.UTF8;
+			// No byte order mark: XpsPage.FixContent cuts its wrapper elements at fixed offsets.
+			settings.Encoding = new System.Text.UTF8Encoding(false);
 			settings.Indent = true;
 			settings.IndentChars = "\t";
+			// Lines end in CR LF on every platform: XpsPage.FixContent counts the page footer's bytes.
+			settings.NewLineChars = "\r\n";
 			// No XML declaration is written, which is why StartDocument is a no-op.
 			settings.OmitXmlDeclaration = true;
 			// Repeated namespace declarations on nested elements are dropped from the output.

@@ -109,7 +109,7 @@ namespace Synetors.Documents.Reports.XPS
         void PopClip();
 
         /// <summary>
-        /// Closes the page's markup; nothing can be drawn afterwards.
+        /// Closes the page's markup (a second call does nothing); nothing can be drawn afterwards.
         /// </summary>
         void EndPage();
     }
@@ -135,7 +135,8 @@ namespace Synetors.Documents.Reports.XPS
         }
 
         /// <summary>
-        /// Pages finished with <see cref="XpsPage.Attach"/> keep their markup in the buffer until saved.
+        /// Each page is finished and its markup moved into the buffer (<see cref="XpsPage.Attach"/>)
+        /// when the next one is added, and read back when the document is saved.
         /// </summary>
         public XpsDocument(FileBuffer fileBuffer)
         {
@@ -154,6 +155,12 @@ namespace Synetors.Documents.Reports.XPS
 
         public IXpsPage AddPage(float width, float height)
         {
+            if (this._fileBuffer != null && this._pages.Count > 0)
+            {
+                XpsPage last = this._pages[this._pages.Count - 1];
+                last.Graphics.EndPage();
+                last.Attach();
+            }
             XpsPage page = new XpsPage(this, width, height);
             this._pages.Add(page);
             return page;
@@ -254,8 +261,8 @@ namespace Synetors.Documents.Reports.XPS
                 for (int i = 0; i < this._pages.Count; i++)
                 {
                     XpsPage page = this._pages[i];
-                    page.Detach();
                     page.Graphics.EndPage();
+                    page.Detach();
                     page.FixContent();
                     using (Stream entry = zip.CreateEntry("Documents/1/Pages/" + (i + 1) + ".fpage").Open())
                     {
