@@ -103,6 +103,7 @@ namespace Synetors.Reports {
 		/// </summary>
 		None = 0,
 		AppSettings = 1,
+		Server = 2,
 	}
 	#endregion
 	#region DataElementStyle
@@ -155,12 +156,17 @@ namespace Synetors.Reports {
 
 	/// <summary>
 	/// No explicit numbers here: Fatal is 0 and Warning 1, and inserting a member renumbers those
-	/// after it.
+	/// after it. The other names that callers use are aliases of Fatal.
 	/// </summary>
 	public enum ErrorSeverity
 	{
 		Fatal,
-		Warning
+		Warning,
+		Error = Fatal,
+		Critical = Fatal,
+		Catastrophic = Fatal,
+		High = Fatal,
+		Severe = Fatal
 	}
 	#endregion
 	#region FinancialPriceSeriesDisplayType
@@ -198,6 +204,8 @@ namespace Synetors.Reports {
 		FitProportional = 0,
 		Fit = 1,
 		Clip = 2,
+		FillImagePreserveScale = Fit,
+		CenterImage = Clip,
 	}
 	#endregion
 	#region ImageSource
@@ -433,6 +441,15 @@ namespace Synetors.Reports {
 		Inches = 4,
 		[DisplayName( "twip" )]
 		Twips = 5,
+		[DisplayName( "ch" )]
+		Character = 6,
+		Point = Points,
+		PostScriptPoint = Points,
+		Pixel = Pixels,
+		Centimeter = Centimeters,
+		Millimeter = Millimeters,
+		Inch = Inches,
+		Twip = Twips,
 	}
 	#endregion
 	#region ValidationErrorSeverity
@@ -455,6 +472,7 @@ namespace Synetors.Reports {
 		Top = 0,
 		Middle = 1,
 		Bottom = 2,
+		Center = Middle,
 	}
 	#endregion
 }

@@ -518,23 +518,23 @@ namespace Synetors.Reports.Server {
     /// <summary>
     /// Response returned when server encounters an exception while processing ReportProcessorService.
     /// </summary>
-    [System.Runtime.Serialization.DataContractAttribute(), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.InvalidSessionEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.CannotCreateRecordsEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.CannotReadReportEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ExporterEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ReportDefinitionNotFoundEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ReportItemProcessorEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.CancelExecutionEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.GeneralValidationEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.InvalidPageRangeEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.RecursiveParameterDefinitionEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.BindingEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ChartInvalidValueMemberPathEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ChartMemberPathEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.DataSourceNotFoundEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.EmptyDataSourceEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.InvalidDataSourceReferenceEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.InvalidFilterEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.InvalidGroupReferenceEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.InvalidGroupWithoutGroupExpressions)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ParseExpressionEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.PostProcessingExpressionLocationEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ParameterValueEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.WritePageEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.CreateNewSessionEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.DataEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.GetFragmentsEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.GetPageCountEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.GetPageEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ReportStructureEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.GetPageRangeEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.GetParametersEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ReportDefinitionDownloadTimeoutEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.PlannerEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ProcessingReportEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ReadPageEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.RepaginateEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ReportDefinitionEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.ReportStorageEngineError)), 
-    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.Server.RuntimeDataSourceEngineError))]
+    [System.Runtime.Serialization.DataContractAttribute(), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.InvalidSessionEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.CannotCreateRecordsEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.CannotReadReportEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ExporterEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ReportDefinitionNotFoundEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ReportItemProcessorEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.CancelExecutionEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.GeneralValidationEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.InvalidPageRangeEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.RecursiveParameterDefinitionEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.BindingEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ChartInvalidValueMemberPathEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ChartMemberPathEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.DataSourceNotFoundEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.EmptyDataSourceEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.InvalidDataSourceReferenceEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.InvalidFilterEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.InvalidGroupReferenceEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.InvalidGroupWithoutGroupExpressions)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ParseExpressionEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.PostProcessingExpressionLocationEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ParameterValueEngineError)), System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.WritePageEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.CreateNewSessionEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.DataEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.GetFragmentsEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.GetPageCountEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.GetPageEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ReportStructureEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.GetPageRangeEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.GetParametersEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ReportDefinitionDownloadTimeoutEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.PlannerEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ProcessingReportEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ReadPageEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.RepaginateEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ReportDefinitionEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.ReportStorageEngineError)), 
+    System.Runtime.Serialization.KnownTypeAttribute(typeof(Synetors.Reports.RuntimeDataSourceEngineError))]
     public class ReportProcessorServiceErrorData {
         
         /// <summary>
@@ -548,7 +548,7 @@ namespace Synetors.Reports.Server {
             this.Message = ex.Message;
             this.Detail = (includeDetail ? ex.ToString() : string.Empty);
             this.EngineErrorsList = (((internalEngineException == null) || (internalEngineException.Errors == null)) ? 
-                        new Synetors.Reports.Server.EngineError[0] : System.Linq.Enumerable.ToArray<Synetors.Reports.Server.EngineError>(internalEngineException.Errors));
+                        new Synetors.Reports.EngineError[0] : System.Linq.Enumerable.ToArray<Synetors.Reports.EngineError>(internalEngineException.Errors));
         }
         
         /// <summary>
@@ -576,7 +576,7 @@ namespace Synetors.Reports.Server {
         /// </summary>
         /// <value>The engine errors list.</value>
         [System.Runtime.Serialization.DataMemberAttribute()]
-        public Synetors.Reports.Server.EngineError[] EngineErrorsList {
+        public Synetors.Reports.EngineError[] EngineErrorsList {
             get;
             set;
         }
