@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Synetors.Models.Data;
+using DataObject = Synetors.Models.Data.DataObject;
 namespace Synetors.Reports
 {
     /// <summary>
