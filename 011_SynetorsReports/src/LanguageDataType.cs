@@ -1,5 +1,4 @@
 using Synetors.Models.Data;
-using Synetors.Reports.Exchange;
 namespace Synetors.Reports
 {
  /// <summary>

@@ -10,7 +10,6 @@ namespace Synetors.Reports
     using System.CodeDom.Compiler;
     using System.ComponentModel;
     using Synetors.Models.Data;
-    using Synetors.Models.Presentation.Serialization;
     using Synetors.Reports;
 
     /// <summary>

@@ -3,8 +3,7 @@ using Synetors.Models.Data.Bindings;
 using Synetors.Models.Data.Bindings.Evaluation;
 using Synetors.Models.Data.Serialization;
 using Synetors.Models.Data;
-using Synetors.Models.Presentation.Bindings;
-using Synetors.Models.Presentation.Controls.Annotations;
+using DataObject = Synetors.Models.Data.DataObject;
 
 namespace Synetors.Reports
 {

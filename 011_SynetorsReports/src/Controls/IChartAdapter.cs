@@ -2,13 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Synetors.Controls.Charts;
 using System.ComponentModel;
-using Synetors.Models.Presentation;
 using Synetors.Models.Data;
-using Synetors.Models.Presentation.Charts;
-using Synetors.Models.Presentation.DataVisualization;
-using Synetors.Models.Presentation.Data.Series;
 
 namespace Synetors.Reports.Controls
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using Synetors.Reports.Linq;
 
 namespace Synetors.Reports.Engine
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using Synetors.Reports.Imaging;
 
 namespace Synetors.Reports.Engine
 {

@@ -30,6 +30,7 @@ namespace Synetors.Reports.Engine
         int TotalPages
         {
             get;
+            set;
         }
 
         #endregion // properties

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Synetors.Reports.Linq;
 using Synetors.Reports.Expressions;
-using Argument = Synetors.Reports.Expressions.Argument;
 using System.Windows;
 using System.Reflection.Emit;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Synetors.Reports.Expressions;
-using Synetors.Reports.Linq;
 
 namespace Synetors.Reports.Engine
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Synetors.Reports.Expressions;
-using Synetors.Reports.Linq;
 
 namespace Synetors.Reports.Engine
 {

@@ -1,4 +1,3 @@
-using Synetors.Reports.Imaging;
 using Synetors.Reports.Instance;
 
 namespace Synetors.Reports.Engine

@@ -314,7 +314,7 @@ namespace Synetors.Reports.Expressions
     {
         public RightShiftExpression()
         {
-            Operator = Operators.Multiplication;
+            Operator = Operators.RightShift;
         }
 
         internal override void Accept(IExpressionVisitor visitor)
