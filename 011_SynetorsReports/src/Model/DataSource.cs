@@ -25,14 +25,16 @@ namespace Synetors.Reports
   }
   private static void LoadTypeMembers(DataType type, DataCollection<DataMember> collection)
   {
-   collection.Capacity = 3;
+   collection.Capacity = 4;
    collection.Add(NameProperty);
    collection.Add(FieldsProperty);
    collection.Add(ParametersProperty);
+   collection.Add(FiltersProperty);
   }
   public static readonly DataProperty NameProperty = DataProperty.Create(DataTypeInstance, "Name", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty FieldsProperty = DataProperty.Create(DataTypeInstance, "Fields", typeof(DataCollection<Field>), null, DataPropertyFlags.None);
   public static readonly DataProperty ParametersProperty = DataProperty.Create(DataTypeInstance, "Parameters", typeof(DataCollection<DataSourceParameter>), null, DataPropertyFlags.None);
+  public static readonly DataProperty FiltersProperty = DataProperty.Create(DataTypeInstance, "Filters", typeof(DataCollection<Filter>), null, DataPropertyFlags.None);
   public override DataType GetDataType()
   {
    return DataTypeInstance;
@@ -50,6 +52,10 @@ namespace Synetors.Reports
    {
     writer.WriteDataObject(ParametersProperty, _parameters);
    }
+   if (_filters != null)
+   {
+    writer.WriteDataObject(FiltersProperty, _filters);
+   }
    base.WriteValues(writer);
   }
   protected override object GetValue(DataProperty prop, bool createDefaultInstance)
@@ -61,6 +67,9 @@ namespace Synetors.Reports
     break;
    case 6:
     if (ReferenceEquals(prop, FieldsProperty)) return Fields;
+    break;
+   case 7:
+    if (ReferenceEquals(prop, FiltersProperty)) return Filters;
     break;
    case 10:
     if (ReferenceEquals(prop, ParametersProperty)) return Parameters;
@@ -77,6 +86,9 @@ namespace Synetors.Reports
     break;
    case 6:
     if (ReferenceEquals(prop, FieldsProperty)) DataObjectImpl.ThrowCannotSetCollectionProperty("Fields");
+    break;
+   case 7:
+    if (ReferenceEquals(prop, FiltersProperty)) DataObjectImpl.ThrowCannotSetCollectionProperty("Filters");
     break;
    case 10:
     if (ReferenceEquals(prop, ParametersProperty)) DataObjectImpl.ThrowCannotSetCollectionProperty("Parameters");
@@ -123,9 +135,23 @@ namespace Synetors.Reports
    }
   }
 
+  public DataCollection<Filter> Filters
+  {
+   get
+   {
+    if (_filters == null)
+    {
+     _filters = new DataCollection<Filter>(this, FiltersProperty);
+     DataObjectImpl.NotifyCollectionCreated(this, FiltersProperty, _filters);
+    }
+    return _filters;
+   }
+  }
+
   private string _name = string.Empty;
   private DataCollection<Field> _fields;
   private DataCollection<DataSourceParameter> _parameters;
+  private DataCollection<Filter> _filters;
 
   /// <summary>
   /// True when obj is a data source with the same settings; each kind compares its own.

@@ -5,7 +5,7 @@ using Synetors.Models.Data.Serialization;
 namespace Synetors.Reports
 {
     /// <summary>
-    /// A parameter passed to a data source: its name and an expression for its value.
+    /// A parameter passed to a data source: its name, the name of its type and an expression for its value.
     /// </summary>
     [GeneratedCode("Synetors.Models.Data.Language", "1.0.0.0")]
  internal class DataSourceParameter : DataObject
@@ -25,11 +25,13 @@ namespace Synetors.Reports
   }
   private static void LoadTypeMembers(DataType type, DataCollection<DataMember> collection)
   {
-   collection.Capacity = 2;
+   collection.Capacity = 3;
    collection.Add(NameProperty);
+   collection.Add(TypeProperty);
    collection.Add(ValueProperty);
   }
   public static readonly DataProperty NameProperty = DataProperty.Create(DataTypeInstance, "Name", typeof(string), string.Empty, DataPropertyFlags.None);
+  public static readonly DataProperty TypeProperty = DataProperty.Create(DataTypeInstance, "Type", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty ValueProperty = DataProperty.Create(DataTypeInstance, "Value", typeof(string), string.Empty, DataPropertyFlags.None);
   public override DataType GetDataType()
   {
@@ -40,6 +42,7 @@ namespace Synetors.Reports
   protected override void WriteValues(IDataPropertyWriter writer)
   {
    writer.WriteString(NameProperty, _name);
+   writer.WriteString(TypeProperty, _type);
    writer.WriteString(ValueProperty, _value);
    base.WriteValues(writer);
   }
@@ -49,6 +52,7 @@ namespace Synetors.Reports
    {
    case 4:
     if (ReferenceEquals(prop, NameProperty)) return Name;
+    if (ReferenceEquals(prop, TypeProperty)) return Type;
     break;
    case 5:
     if (ReferenceEquals(prop, ValueProperty)) return Value;
@@ -62,6 +66,7 @@ namespace Synetors.Reports
    {
    case 4:
     if (ReferenceEquals(prop, NameProperty)) { Name = ((string)value); return; }
+    if (ReferenceEquals(prop, TypeProperty)) { Type = ((string)value); return; }
     break;
    case 5:
     if (ReferenceEquals(prop, ValueProperty)) { Value = ((string)value); return; }
@@ -82,6 +87,18 @@ namespace Synetors.Reports
    }
   }
 
+  public string Type
+  {
+   get { return _type; }
+   set
+   {
+    if (_type != value)
+    {
+     DataObjectImpl.SetValue(this, TypeProperty, value, null, ref _type);
+    }
+   }
+  }
+
   public string Value
   {
    get { return _value; }
@@ -95,11 +112,12 @@ namespace Synetors.Reports
   }
 
   private string _name = string.Empty;
+  private string _type = string.Empty;
   private string _value = string.Empty;
 
   internal DataSourceParameter Clone()
   {
-   return new DataSourceParameter { Name = this.Name, Value = this.Value };
+   return new DataSourceParameter { Name = this.Name, Type = this.Type, Value = this.Value };
   }
  } // class DataSourceParameter
 

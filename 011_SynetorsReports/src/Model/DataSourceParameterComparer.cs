@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Synetors.Reports
 {
     /// <summary>
-    /// Two data source parameters are the same when name and value expression match, as
+    /// Two data source parameters are the same when name, type and value expression match, as
     /// ObjectDataSource.Unchanged needs.
     /// </summary>
     internal class DataSourceParameterComparer : IEqualityComparer<DataSourceParameter>
@@ -13,6 +13,7 @@ namespace Synetors.Reports
             if (ReferenceEquals(x, y)) return true;
             if (x == null || y == null) return false;
             return string.Equals(x.Name, y.Name, StringComparison.Ordinal)
+                && string.Equals(x.Type, y.Type, StringComparison.Ordinal)
                 && string.Equals(x.Value, y.Value, StringComparison.Ordinal);
         }
 
