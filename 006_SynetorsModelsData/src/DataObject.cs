@@ -306,6 +306,15 @@ namespace Synetors.Models.Data
         }
 
         /// <summary>
+        /// Sets a property kept in a field of the generated class and raises its notifications
+        /// (see <see cref="DataObjectImpl.SetValue{T}"/>).
+        /// </summary>
+        protected void SetValue<T>(DataProperty property, T value, Action<T, T> propertyChanged, ref T field)
+        {
+            DataObjectImpl.SetValue(this, property, value, propertyChanged, ref field);
+        }
+
+        /// <summary>
         /// Tries to get the value of a specified property.
         /// </summary>
         /// <typeparam name="T">The expected value type.</typeparam>

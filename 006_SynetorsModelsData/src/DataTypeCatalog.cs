@@ -492,7 +492,7 @@ namespace Synetors.Models.Data {
                 string dataTypeFieldName = GetDataTypeInstanceFieldName(allowProxys, dataObjectType, isStatic, throwExceptionIfNotFound, ref dataType, type, out dataTypeType);
                 if (dataTypeFieldName != null)
                 {
-                    FieldInfo dataTypeField = dataTypeType.GetField(dataTypeFieldName, BindingFlags.Static | BindingFlags.Public);
+                    FieldInfo dataTypeField = dataTypeType.GetField(dataTypeFieldName, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
                     if (dataTypeField == null)
                     {
                         // A static class without the expected field is not treated as an error.

@@ -96,10 +96,10 @@ namespace Synetors.Reports
 
                 // Sides the parser cannot read fall back to the default margins rather than to
                 // zero.
-                System.Windows.Thickness defaultThickness = new System.Windows.Thickness(defaultValue.Left,
+                Thickness defaultThickness = new Thickness(defaultValue.Left,
                     defaultValue.Top, defaultValue.Right, defaultValue.Bottom);
 
-                System.Windows.Thickness value_t = ThicknessConverter.ConvertFromStringToThickness(
+                Thickness value_t = ThicknessConverter.ConvertFromStringToThickness(
                     ruleString, defaultThickness);
 
                 bool isMetric = false;

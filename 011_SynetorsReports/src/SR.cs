@@ -460,6 +460,11 @@ namespace Synetors.Reports
 			return string.Format(_resourceCulture, ResourceManager.GetString("ChartMemberPathErrorMsg", _resourceCulture), arg0);
 		}
 
+		public static string ColorIsInvalidErrorMsg(Object arg0)
+		{
+			return string.Format(_resourceCulture, ResourceManager.GetString("ColorIsInvalidErrorMsg", _resourceCulture), arg0);
+		}
+
 		public static string CouldNotLoadTypeErrorMsg(Object arg0)
 		{
 			return string.Format(_resourceCulture, ResourceManager.GetString("CouldNotLoadTypeErrorMsg", _resourceCulture), arg0);
