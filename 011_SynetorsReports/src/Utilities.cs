@@ -5,7 +5,6 @@ namespace Synetors.Reports
     using System.Globalization;
     using System.Linq;
     using System.Text.RegularExpressions;
-    using System.Windows;
     using System.Windows.Media;
     using Synetors.Models.Data;
     using Synetors.Reports.Expressions;
@@ -84,7 +83,7 @@ namespace Synetors.Reports
         /// <summary>
         /// The nearest ancestor of the element in the visual tree that is a T, or null.
         /// </summary>
-        internal static T FindVisualParent<T>(DependencyObject element) where T : DependencyObject
+        internal static T FindVisualParent<T>(System.Windows.DependencyObject element) where T : System.Windows.DependencyObject
         {
             var parent = VisualTreeHelper.GetParent(element);
             while (parent != null && !(parent is T))

@@ -28,6 +28,26 @@ namespace Synetors.Reports
         {
             return _value;
         }
+
+        public override bool Equals(object obj)
+        {
+            return obj is Color && this == (Color)obj;
+        }
+
+        public override int GetHashCode()
+        {
+            return _value == null ? 0 : _value.GetHashCode();
+        }
+
+        public static bool operator ==(Color first, Color second)
+        {
+            return string.Equals(first._value, second._value, StringComparison.Ordinal);
+        }
+
+        public static bool operator !=(Color first, Color second)
+        {
+            return !(first == second);
+        }
     }
 
     internal static class ColorDataType
@@ -136,7 +156,7 @@ namespace Synetors.Reports
     /// <summary>
     /// A culture of the report, by its name ("en-US"); the empty name is the default culture.
     /// </summary>
-    internal struct Language
+    internal class Language
     {
         private readonly string _value;
 
@@ -184,12 +204,22 @@ namespace Synetors.Reports
 
         public override bool Equals(object obj)
         {
-            return obj is UntypedValue && ((UntypedValue)obj).ToString() == this.ToString();
+            return obj is UntypedValue && this == (UntypedValue)obj;
         }
 
         public override int GetHashCode()
         {
             return this.ToString().GetHashCode();
+        }
+
+        public static bool operator ==(UntypedValue first, UntypedValue second)
+        {
+            return first.ToString() == second.ToString();
+        }
+
+        public static bool operator !=(UntypedValue first, UntypedValue second)
+        {
+            return !(first == second);
         }
     }
 

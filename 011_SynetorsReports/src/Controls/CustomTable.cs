@@ -10,6 +10,8 @@ using Size = System.Windows.Size;
 
 namespace Synetors.Reports.Controls
 {
+    using Thickness = System.Windows.Thickness;
+
     /// <summary>
     ///     Class that is used to render a table with specified dimensions and cell spanning.
     /// </summary>

@@ -127,3 +127,27 @@ namespace Synetors.Reports
         }
     }
 }
+
+namespace Synetors.Reports.Engine
+{
+    /// <summary>
+    /// How far a processor got with its item. The engine's parts name the three states in several
+    /// ways: not started; suspended (the item goes on on the next page, the builder sees the page
+    /// BLOCKED); complete.
+    /// </summary>
+    internal enum ProcessingStatus
+    {
+        None = 0,
+        NotProcessedYet = None,
+        NotReady = None,
+        Suspended = 1,
+        BeingProcessed = Suspended,
+        BLOCKED = Suspended,
+        Complete = 2,
+        Processed = Complete,
+        Finished = Complete,
+        Done = Complete,
+        Ready = Complete,
+        FINISHED = Complete,
+    }
+}

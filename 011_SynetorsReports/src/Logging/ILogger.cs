@@ -31,7 +31,7 @@ namespace Synetors.Reports.Logging
     ///     Log levels from the most severe up: a threshold logs its own level and every level
     ///     before it (LogManager.ShouldLogLevel); Off logs nothing.
     /// </summary>
-    internal enum LogLevel
+    public enum LogLevel
     {
         Off = 0,
         Fatal = 1,
