@@ -95,7 +95,12 @@ namespace Synetors.Reports.Instance
   /// Unlike the other members, this one is flagged as a serializable data object, so the definition
   /// line is written as a nested object and not as a primitive value.
   /// </summary>
-  public static readonly DataProperty RelatedHorizontalLineProperty = DataProperty.Create(DataTypeInstance, "RelatedHorizontalLine", typeof(Synetors.Reports.HorizontalLine) , null, DataPropertyFlags.Serializable | DataPropertyFlags.DataObject);
+  public static readonly DataProperty RelatedHorizontalLineProperty = DataProperty.Create(DataTypeInstance, "RelatedHorizontalLine", typeof(Synetors.Reports.HorizontalLine) , null, DataPropertyFlags.Serializable | DataPropertyFlags.DataObject | DataPropertyFlags.NotSetParent);
+  static HorizontalLine()
+  {
+   // The definition line is shared with the report, so a copy points at the same one.
+   DataObjectImpl.AddMetadata(RelatedHorizontalLineProperty, new CloneRuleMetadata { Option = CloneOption.Shallow });
+  }
   public override DataType GetDataType()
   {
    return DataTypeInstance;

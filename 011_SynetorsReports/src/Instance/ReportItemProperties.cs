@@ -44,7 +44,7 @@ namespace Synetors.Reports.Instance
   /// Marked Runtime, so binding values belong to the live object; no Serializable flag is set here,
   /// unlike HorizontalLine.RelatedHorizontalLine.
   /// </summary>
-  public static readonly DataProperty BindingValuesExtensionProperty = DataProperty.Create(DataTypeInstance, "BindingValues", typeof(DataCollection<BindingValue>), null, DataPropertyFlags.Runtime);
+  public static readonly DataProperty BindingValuesExtensionProperty = DataProperty.Create(DataTypeInstance, "BindingValues", typeof(DataCollection<BindingValue>), null, DataPropertyFlags.Runtime | DataPropertyFlags.Extension);
  } // class ReportItemProperties
 
 } // namespace Synetors.Reports.Instance
