@@ -13,7 +13,7 @@ namespace Synetors.Reports
 	[DataContract]
 	public class CannotCreateRecordsEngineError : DataEngineError
 	{
-		public CannotCreateRecordsEngineError( string dataSourceName, ErrorSeverity errorSeverity )
+		public CannotCreateRecordsEngineError( string dataSourceName, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( dataSourceName, errorSeverity ) { }
 
 		public CannotCreateRecordsEngineError( string dataSourceName, Exception exception, ErrorSeverity errorSeverity )

@@ -15,7 +15,7 @@ namespace Synetors.Reports
         /// This constructor is public and takes no report item, because a definition that cannot be
         /// read has no item to point to.
         /// </summary>
-        public CannotReadReportEngineError(Uri reportUri, string detailedError, ErrorSeverity errorSeverity)
+        public CannotReadReportEngineError(Uri reportUri, string detailedError, ErrorSeverity errorSeverity = ErrorSeverity.Fatal)
             : base(errorSeverity)
         {
             // Both values are required because the message shows the report location together with

@@ -23,7 +23,7 @@ namespace Synetors.Reports
 			this.DataSourceName = dataSourceName;
 		}
 
-		public DataEngineError( string dataSourceName, Exception exception, ErrorSeverity errorSeverity )
+		public DataEngineError( string dataSourceName, Exception exception, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( exception, errorSeverity )
 		{
 			DataContract.NotNull( dataSourceName, "dataSourceName" );

@@ -13,7 +13,7 @@ namespace Synetors.Reports
 	[DataContract]
 	public class DataSourceNotFoundEngineError : DataEngineError
 	{
-		public DataSourceNotFoundEngineError( string dataSourceName, ErrorSeverity errorSeverity )
+		public DataSourceNotFoundEngineError( string dataSourceName, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( dataSourceName, errorSeverity ) { }
 
 		public DataSourceNotFoundEngineError( string dataSourceName, Exception exception, ErrorSeverity errorSeverity )

@@ -15,7 +15,7 @@ namespace Synetors.Reports
 	{
 		public ExporterEngineError( ErrorSeverity errorSeverity )
 			: base( errorSeverity ) { }
-		public ExporterEngineError( Exception exception, ErrorSeverity errorSeverity )
+		public ExporterEngineError( Exception exception, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( exception, errorSeverity ) { }
 
 		public override string Message

@@ -15,7 +15,7 @@ namespace Synetors.Reports
 	{
 		public GetPageRangeEngineError( ErrorSeverity errorSeverity )
 			: base( errorSeverity ) { }
-		public GetPageRangeEngineError( Exception exception, ErrorSeverity errorSeverity )
+		public GetPageRangeEngineError( Exception exception, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( exception, errorSeverity ) { }
 
 		public override string Message

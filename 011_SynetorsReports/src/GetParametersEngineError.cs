@@ -15,7 +15,7 @@ namespace Synetors.Reports
 	{
 		public GetParametersEngineError( ErrorSeverity errorSeverity )
 			: base( errorSeverity ) { }
-		public GetParametersEngineError( Exception exception, ErrorSeverity errorSeverity )
+		public GetParametersEngineError( Exception exception, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( exception, errorSeverity ) { }
 
 		public override string Message

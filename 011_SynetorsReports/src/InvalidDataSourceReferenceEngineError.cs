@@ -15,7 +15,7 @@ namespace Synetors.Reports
 	{
 
 		#region Constructor
-		internal InvalidDataSourceReferenceEngineError( ReportItem reportItem, string dataSourceName, ErrorSeverity errorSeverity )
+		internal InvalidDataSourceReferenceEngineError( ReportItem reportItem, string dataSourceName, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( reportItem, errorSeverity )
 		{
 			// The name is required because the message includes it together with the item type.

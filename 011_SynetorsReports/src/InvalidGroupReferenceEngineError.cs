@@ -14,7 +14,7 @@ namespace Synetors.Reports
 	public class InvalidGroupReferenceEngineError : LocalizableEngineError
 	{
 		#region Constructor
-		internal InvalidGroupReferenceEngineError( string groupName, ReportItem reportItem, ErrorSeverity errorSeverity )
+		internal InvalidGroupReferenceEngineError( string groupName, ReportItem reportItem, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( reportItem, errorSeverity )
 		{
 			// The group name is required because the message includes it.

@@ -13,7 +13,7 @@ namespace Synetors.Reports
 	[DataContract]
 	public class InvalidPageRangeEngineError : EngineError
 	{
-		public InvalidPageRangeEngineError( ErrorSeverity errorSeverity )
+		public InvalidPageRangeEngineError( ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( errorSeverity ) { }
 		public InvalidPageRangeEngineError( Exception exception, ErrorSeverity errorSeverity )
 			: base( exception, errorSeverity ) { }

@@ -11,7 +11,7 @@ namespace Synetors.Reports
     {
         #region Construct
 
-        internal ParseExpressionEngineError(string expression, string parseError, ReportItem reportItem, ErrorSeverity errorSeverity)
+        internal ParseExpressionEngineError(string expression, string parseError, ReportItem reportItem, ErrorSeverity errorSeverity = ErrorSeverity.Fatal)
             : base(reportItem, errorSeverity)
         {
             // Both the expression text and the parser's error are needed to build the message, so

@@ -15,7 +15,7 @@ namespace Synetors.Reports
 	{
 		public PlannerEngineError( ErrorSeverity errorSeverity )
 			: base( errorSeverity ) { }
-		public PlannerEngineError( Exception exception, ErrorSeverity errorSeverity )
+		public PlannerEngineError( Exception exception, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( exception, errorSeverity ) { }
 
 		public override string Message

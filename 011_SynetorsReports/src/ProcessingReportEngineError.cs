@@ -15,7 +15,7 @@ namespace Synetors.Reports
 	{
 		public ProcessingReportEngineError( ErrorSeverity errorSeverity )
 			: base( errorSeverity ) { }
-		public ProcessingReportEngineError( Exception exception, ErrorSeverity errorSeverity )
+		public ProcessingReportEngineError( Exception exception, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( exception, errorSeverity ) { }
 
 		public override string Message

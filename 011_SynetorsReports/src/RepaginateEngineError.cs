@@ -15,7 +15,7 @@ namespace Synetors.Reports
 	{
 		public RepaginateEngineError( ErrorSeverity errorSeverity )
 			: base( errorSeverity ) { }
-		public RepaginateEngineError( Exception exception, ErrorSeverity errorSeverity )
+		public RepaginateEngineError( Exception exception, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( exception, errorSeverity ) { }
 
 		public override string Message

@@ -15,7 +15,7 @@ namespace Synetors.Reports
 	{
 		#region Constructors
 
-		public ReportDefinitionDownloadTimeoutEngineError( Uri reportUri, ErrorSeverity errorSeverity )
+		public ReportDefinitionDownloadTimeoutEngineError( Uri reportUri, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( errorSeverity )
 		{
 			DataContract.NotNull( reportUri, "reportUri" );

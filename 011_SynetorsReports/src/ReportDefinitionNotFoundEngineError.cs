@@ -16,7 +16,7 @@ namespace Synetors.Reports
 	{
 		#region Constructors
 
-		public ReportDefinitionNotFoundEngineError( Uri reportUri, ErrorSeverity errorSeverity )
+		public ReportDefinitionNotFoundEngineError( Uri reportUri, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( errorSeverity )
 		{
 			DataContract.NotNull( reportUri, "reportUri" );

@@ -14,7 +14,7 @@ namespace Synetors.Reports
 	{
 
 		#region Constructor
-		internal ReportItemProcessorEngineError( ReportItem reportItem, ErrorSeverity errorSeverity )
+		internal ReportItemProcessorEngineError( ReportItem reportItem, ErrorSeverity errorSeverity = ErrorSeverity.Fatal )
 			: base( reportItem, errorSeverity ) { }
 
 		internal ReportItemProcessorEngineError( ReportItem reportItem, Exception exception, ErrorSeverity errorSeverity )

@@ -10,7 +10,7 @@ namespace Synetors.Reports
     public class ReportStructureEngineError : EngineError
     {
         #region Construct 
-        public ReportStructureEngineError(string structuralErrorMessage, ErrorSeverity errorSeverity)
+        public ReportStructureEngineError(string structuralErrorMessage, ErrorSeverity errorSeverity = ErrorSeverity.Fatal)
             : base(errorSeverity)
         {
             // The caller's text is returned unchanged as Message, so it must already be localized
