@@ -27,7 +27,7 @@ namespace Synetors.Reports.Expressions
         /// <summary>
         /// Gets or sets a collection of parameters.
         /// </summary>
-        internal IEnumerable<Parameter> Parameters
+        internal IEnumerable<Synetors.Reports.Engine.Parameter> Parameters
         {
             // This holds the parameter values visible during evaluation.
             get;

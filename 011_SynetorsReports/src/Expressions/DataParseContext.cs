@@ -28,7 +28,7 @@ namespace Synetors.Reports.Expressions
         /// <summary>
         /// Gets or sets a collection of parameters.
         /// </summary>
-        internal IEnumerable<Parameter> Parameters
+        internal IEnumerable<Synetors.Reports.Engine.Parameter> Parameters
         {
             // This holds the report parameters that expressions may reference while they are being
             // parsed.

@@ -30,8 +30,8 @@ namespace Synetors.Reports.Expressions
 
 		#region Fields
 
-		private readonly Stack<LambdaExpression> _lambdaStack;
-		private readonly Stack<ParameterExpression> _parameterStack;
+		protected readonly Stack<LambdaExpression> _lambdaStack;
+		protected readonly Stack<ParameterExpression> _parameterStack;
 		private readonly IEvaluationContext _context;
 		private readonly ErrorManager _errorManager;
 

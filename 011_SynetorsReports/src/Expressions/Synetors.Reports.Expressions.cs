@@ -618,15 +618,15 @@ namespace Synetors.Reports.Expressions
 		// >> operator
 		protected static object RightShift(object left, object right)
 		{
-			// Here, unlike LeftShift, the shift count must arrive boxed as an int.
+			// As in LeftShift, the shift count must arrive boxed as a long.
 			if (left is UInt32)
-				return ((UInt32)left >> (int)right);
+				return ((UInt32)left >> (int)(long)right);
 			if (left is int)
-				return ((int)left >> (int)right);
+				return ((int)left >> (int)(long)right);
 			if (left is UInt64)
-				return ((UInt64)left >> (int)right);
+				return ((UInt64)left >> (int)(long)right);
 
-			return ((Int64)left >> (int)right);
+			return ((Int64)left >> (int)(long)right);
 		}
 
 		/// <summary>
