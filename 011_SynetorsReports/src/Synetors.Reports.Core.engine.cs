@@ -676,14 +676,19 @@ namespace Synetors.Reports {
         
         private static System.Collections.Generic.IEnumerable<System.Reflection.Assembly> GetAssemblyList() {
             return System.Windows.Deployment.Current.Parts.Select(((assemblyPart) => {
-                        return new {
-                            assemblyPart = assemblyPart,
-                            resourceStream = System.Windows.Application.GetResourceStream(new System.Uri(assemblyPart.Source, System.UriKind.Relative))};
-                    })).Where(((partWithStream) => {
-                        return (partWithStream.resourceStream != null);
-                    })).Select(((partWithStream) => {
-                        return partWithStream.assemblyPart.Load(partWithStream.resourceStream.Stream);
+                        return assemblyPart.Assembly ?? Synetors.Reports.InternalCompositionInitializer.LoadPart(assemblyPart);
+                    })).Where(((assembly) => {
+                        return (assembly != null);
                     })).ToList<System.Reflection.Assembly>();
+        }
+        
+        /// <summary>
+        /// Loads a part from its resource stream; Application and StreamResourceInfo are PresentationFramework
+        /// types, which Mono lacks, so they stay in this method: the parts of this host are all loaded already.
+        /// </summary>
+        private static System.Reflection.Assembly LoadPart(System.Windows.AssemblyPart assemblyPart) {
+            System.Windows.Resources.StreamResourceInfo resourceStream = System.Windows.Application.GetResourceStream(new System.Uri(assemblyPart.Source, System.UriKind.Relative));
+            return ((resourceStream != null) ? assemblyPart.Load(resourceStream.Stream) : null);
         }
     }
     #endregion Synetors.Reports.InternalCompositionInitializer

@@ -203,14 +203,21 @@ namespace Synetors.Reports
 
         private static List<Assembly> GetLoadedAssemblies()
         {
-            // Each deployment part is read and loaded from its application resource stream.
-            var streams = from ap in Deployment.Current.Parts
-                          select Application.GetResourceStream(new Uri(ap.Source, UriKind.Relative));
-
-            // These deployment APIs are used on the UI thread, which is why
+            // Each deployment part that is not loaded yet is loaded from its application resource
+            // stream. These deployment APIs are used on the UI thread, which is why
             // GetTypeFromLoadedAssemblies calls this through UiThreadHelper.
-            var assemblies = from stream in streams select new AssemblyPart().Load(stream.Stream);
+            var assemblies = from ap in Deployment.Current.Parts select ap.Assembly ?? LoadPart(ap);
             return assemblies.ToList();
+        }
+
+        /// <summary>
+        /// Application and StreamResourceInfo are PresentationFramework types, which Mono lacks, so
+        /// they stay in this method: the parts of this host are all loaded already and never reach it.
+        /// </summary>
+        private static Assembly LoadPart(AssemblyPart part)
+        {
+            var stream = Application.GetResourceStream(new Uri(part.Source, UriKind.Relative));
+            return new AssemblyPart().Load(stream.Stream);
         }
 
         private static Type GetTypeByAssemblyQualifiedNameStartsWith(string typeName, string assemblyName, IEnumerable<Assembly> assemblies)
