@@ -27,7 +27,8 @@ namespace Synetors.Reports.Expressions
     /// </code>
     /// A name is a call when arguments follow it, a scope (Fields, Parameters, Global, Variables,
     /// Custom), a type name (as in "x Is String"), or else a member of the scope that the
-    /// context finds it in. Parsing stops at the first syntax error.
+    /// context finds it in. A keyword followed by "(" names a function, as in Like(a, b).
+    /// Parsing stops at the first syntax error.
     /// </summary>
     internal class Parser
     {
@@ -49,17 +50,26 @@ namespace Synetors.Reports.Expressions
 
         private static readonly string[] Keywords = { "XOR", "OR", "ORELSE", "AND", "ANDALSO", "NOT", "LIKE", "IS", "MOD" };
 
-        private readonly Scanner _scanner;
+        private readonly List<Token> _tokens = new List<Token>();
         private readonly IEvaluationContext _context;
         private readonly ErrorManager _errorManager = new ErrorManager();
         private readonly AstBuilder _builder = new AstBuilder();
 
         private Token t;
         private Token la;
+        private int _next;
 
         private Parser(string text, IEvaluationContext context)
         {
-            this._scanner = new Scanner(text);
+            var scanner = new Scanner(text);
+            Token token;
+            do
+            {
+                token = scanner.Scan();
+                this._tokens.Add(token);
+            }
+            while (token.kind != Scanner.EofKind && token.kind != Scanner.InvalidKind);
+
             this._context = context;
             this.AggregateExpressions = Enumerable.Empty<FunctionCallExpression>();
         }
@@ -189,7 +199,7 @@ namespace Synetors.Reports.Expressions
                         result = AstBuilder.BuildBooleanLiteral(this.t, this.IsKeyword(this.t, "TRUE"));
                         result.ResultType = ReflectionType.GetBoolType();
                     }
-                    else if (Keywords.Contains(this.la.val.ToUpperInvariant()))
+                    else if (Keywords.Contains(this.la.val.ToUpperInvariant()) && !(this.Peek().kind == Scanner.SymbolKind && this.Peek().val == "("))
                     {
                         this.SynErr("invalid expression");
                         return null;
@@ -415,9 +425,15 @@ namespace Synetors.Reports.Expressions
         private void Get()
         {
             this.t = this.la;
-            this.la = this._scanner.Scan();
+            this.la = this.Peek();
+            this._next++;
             if (this.la.kind == Scanner.InvalidKind)
                 this.SynErr("invalid symbol");
+        }
+
+        private Token Peek()
+        {
+            return this._tokens[Math.Min(this._next, this._tokens.Count - 1)];
         }
 
         private void ExpectSymbol(string symbol)
