@@ -19,7 +19,7 @@ namespace Synetors.Reports.Logging
         private static readonly object _tagLoggerLock = new object();
 
         private static readonly Dictionary<HashSet<string>, ILogger> _tagLoggers =
-            new Dictionary<HashSet<string>, ILogger>();
+            new Dictionary<HashSet<string>, ILogger>(HashSet<string>.CreateSetComparer());
 
         #endregion Static fields
 
