@@ -216,8 +216,12 @@ namespace Synetors.Tests.Reports
         [Fact]
         public void ErrorsHaveTheirPlaceAndParsesAreCached()
         {
-            var context = new EvaluationContextFactory().GetParseContext(new DataParseContext { Cache = new ParserCache() }, new ReflectionTypeFactory(), true);
+            var sales = new ObjectDataSource { Name = "Sales", ResultType = typeof(Record).AssemblyQualifiedName };
+            var context = new EvaluationContextFactory().GetParseContext(
+                new DataParseContext { DataSources = new DataSource[] { sales }, Cache = new ParserCache() }, new ReflectionTypeFactory(), true);
+            context.ActiveDataSource = sales;
             var parser = new ExpressionParser(context);
+            Assert.Equal(typeof(long), parser.ParseExpression("=Sum(Fields.Amount) + Amount").Expression.ResultType.ToType());
 
             var syntax = parser.ParseExpression("=1 +\n * 2");
             var error = Assert.Single(syntax.Errors);
@@ -231,8 +235,10 @@ namespace Synetors.Tests.Reports
             Assert.Equal(Synetors.Reports.SR.ExpressionsFunctionNotFound(((BinaryExpression)unknownFunction.Expression).RightOperand), error.Message);
             Assert.Equal(6, error.Column);
 
-            var unknownField = parser.ParseExpression("=Price");
-            Assert.Equal(Synetors.Reports.SR.UnableToFindScopeErrorMsg(new IdentifierLiteral { Value = "Price" }), Assert.Single(unknownField.Errors).Message);
+            var unknownField = parser.ParseExpression("=Fields.Amout");
+            Assert.Equal(Synetors.Reports.SR.UnableToFindScopeErrorMsg(unknownField.Expression), Assert.Single(unknownField.Errors).Message);
+            unknownField = parser.ParseExpression("=Amout");
+            Assert.Equal(Synetors.Reports.SR.UnableToFindScopeErrorMsg(new IdentifierLiteral { Value = "Amout" }), Assert.Single(unknownField.Errors).Message);
 
             var owner = new object();
             Assert.Same(parser.ParseExpression("=1 + 2", owner), parser.ParseExpression("=1 + 2", owner));

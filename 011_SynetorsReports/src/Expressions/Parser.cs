@@ -89,9 +89,6 @@ namespace Synetors.Reports.Expressions
         /// </summary>
         internal static Parser ParseExpression(string text, IEvaluationContext context)
         {
-            DataContract.NotNull(text, "text");
-            DataContract.NotNull(context, "context");
-
             var parser = new Parser(text, context);
             try
             {

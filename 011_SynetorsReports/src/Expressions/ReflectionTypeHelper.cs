@@ -27,7 +27,7 @@ namespace Synetors.Reports.Expressions
 
         private static readonly Type[] Floats = { typeof(float), typeof(double) };
 
-        private static readonly ReflectionTypeHelper instance = new ReflectionTypeHelper();
+        private static readonly ReflectionTypeHelper _instance = new ReflectionTypeHelper();
 
         /// <summary>
         /// The types that built-in functions have an overload for, by their name. The names are
@@ -39,7 +39,7 @@ namespace Synetors.Reports.Expressions
 
         internal static ReflectionTypeHelper Instance
         {
-            get { return instance; }
+            get { return _instance; }
         }
 
         internal static bool IsOfType<T>(Type type)
