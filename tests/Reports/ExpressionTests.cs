@@ -222,6 +222,9 @@ namespace Synetors.Tests.Reports
             context.ActiveDataSource = sales;
             var parser = new ExpressionParser(context);
             Assert.Equal(typeof(long), parser.ParseExpression("=Sum(Fields.Amount) + Amount").Expression.ResultType.ToType());
+            var overloads = parser.ParseExpression("=Max(1, 2.5) + Round(Amount / 3, 1)");
+            Assert.Empty(overloads.Errors);
+            Assert.Equal(typeof(double), overloads.Expression.ResultType.ToType());
 
             var syntax = parser.ParseExpression("=1 +\n * 2");
             var error = Assert.Single(syntax.Errors);

@@ -126,21 +126,22 @@ namespace Synetors.Reports.Expressions
 
         /// <summary>
         /// Whether overload <paramref name="first"/> fits the arguments at least as well as
-        /// <paramref name="second"/> for every argument.
+        /// <paramref name="second"/>: its conversions cost no more in total.
         /// </summary>
         internal bool IsBetterThan(ArgumentList arguments, FunctionCall first, FunctionCall second)
         {
             if (arguments == null)
                 return true;
 
+            int firstCost = 0, secondCost = 0;
             for (int i = 0; i < arguments.Arguments.Count; i++)
             {
                 var argumentType = arguments.Arguments[i].ResultType;
-                if (GetConversionCost(argumentType, first.Parameters[i].VariableType) > GetConversionCost(argumentType, second.Parameters[i].VariableType))
-                    return false;
+                firstCost += GetConversionCost(argumentType, first.Parameters[i].VariableType);
+                secondCost += GetConversionCost(argumentType, second.Parameters[i].VariableType);
             }
 
-            return true;
+            return firstCost <= secondCost;
         }
 
         /// <summary>
