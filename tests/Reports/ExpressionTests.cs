@@ -168,6 +168,11 @@ namespace Synetors.Tests.Reports
             Assert.Equal(10m, Evaluate("=Fields.Price * Fields.Quantity", context));
             Assert.Equal("North-North", Evaluate("=Parameters.Region + \"-\" + Region", context));
             Assert.Equal(10, EvaluateGenerated("=Twice(Fields.Quantity + 1)", context, accessor));
+
+            context.Globals.CurrentPage = 3;
+            Assert.Equal(Synetors.Reports.SR.ExpressionsPostProcessingRequired, Evaluate("=Global.CurrentPage + 1", context));
+            context.IsInPostProcessingStep = true;
+            Assert.Equal(4L, Evaluate("=CurrentPage + 1", context));
         }
 
         [Fact]
