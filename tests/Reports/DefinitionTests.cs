@@ -44,8 +44,8 @@ namespace Synetors.Tests.Reports
         public void TableExtensionsBuildMergeSplitAndDeleteCells()
         {
             var table = NewTable();
-            Assert.Equal(new[] { RowType.Header, RowType.GroupHeader, RowType.Detail, RowType.GroupFooter },
-                table.RowsDefinition.Items.Select(r => r.Type));
+            Assert.Equal(new List<RowType> { RowType.Header, RowType.GroupHeader, RowType.Detail, RowType.GroupFooter },
+                table.RowsDefinition.Items.Select(r => r.Type).ToList());
             Assert.Equal(12, table.Cells.Count);
             Assert.Equal(new Measure(6, Unit.Centimeters).InPixels, table.Width.InPixels, 3);
             Assert.Equal("G", table.RowsDefinition.Groups.Single().Name);
@@ -76,7 +76,7 @@ namespace Synetors.Tests.Reports
             Assert.Equal(Cm(4).InPixels, table.Width.InPixels, 3);
 
             table.DeleteGroup("G");
-            Assert.Equal(new[] { RowType.Header, RowType.Detail }, table.RowsDefinition.Items.Select(r => r.Type));
+            Assert.Equal(new List<RowType> { RowType.Header, RowType.Detail }, table.RowsDefinition.Items.Select(r => r.Type).ToList());
             Assert.True(table.RowsDefinition.Groups.Single().IsDetail);
             Assert.Equal(4, table.Cells.Count);
             Assert.Equal(new[] { 0, 1 }, table.Cells.Select(c => c.GetRow()).Distinct().OrderBy(r => r));

@@ -33,7 +33,7 @@ namespace Synetors.Reports
   }
   public static readonly DataProperty SourceProperty = DataProperty.Create(DataTypeInstance, "Source", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty TargetProperty = DataProperty.Create(DataTypeInstance, "Target", typeof(string), string.Empty, DataPropertyFlags.None);
-  public static readonly DataProperty ModeProperty = DataProperty.Create(DataTypeInstance, "Mode", typeof(BindingMode), default(BindingMode), DataPropertyFlags.None);
+  public static readonly DataProperty ModeProperty = DataProperty.Create(DataTypeInstance, "Mode", BindingModeDataType.Instance, default(BindingMode), DataPropertyFlags.None);
   public override DataType GetDataType()
   {
    return DataTypeInstance;

@@ -35,7 +35,7 @@ namespace Synetors.Reports
    collection.Add(LowMemberPathProperty);
    collection.Add(CloseMemberPathProperty);
   }
-  public static readonly DataProperty DisplayProperty = DataProperty.Create(DataTypeInstance, "Display", typeof(FinancialPriceSeriesDisplayType), default(FinancialPriceSeriesDisplayType), DataPropertyFlags.None);
+  public static readonly DataProperty DisplayProperty = DataProperty.Create(DataTypeInstance, "Display", FinancialPriceSeriesDisplayTypeDataType.Instance, default(FinancialPriceSeriesDisplayType), DataPropertyFlags.None);
   public static readonly DataProperty OutlineProperty = DataProperty.Create(DataTypeInstance, "Outline", ColorDataType.Instance, DefaultOutlineColor, DataPropertyFlags.None);
   public static readonly DataProperty OutlineThicknessProperty = DataProperty.Create(DataTypeInstance, "OutlineThickness", MeasureDataType.Instance, DefaultThickness, DataPropertyFlags.None);
   public static readonly DataProperty NegativeBrushProperty = DataProperty.Create(DataTypeInstance, "NegativeBrush", ColorDataType.Instance, DefaultNegativeColor, DataPropertyFlags.None);

@@ -39,7 +39,7 @@ namespace Synetors.Reports
   public static readonly DataProperty BorderColorProperty = DataProperty.Create(DataTypeInstance, "BorderColor", ColorDataType.Instance, new Color("Black"), DataPropertyFlags.None);
   public static readonly DataProperty BorderThicknessProperty = DataProperty.Create(DataTypeInstance, "BorderThickness", typeof(Thickness), new Thickness(0d), DataPropertyFlags.None);
   public static readonly DataProperty PaddingProperty = DataProperty.Create(DataTypeInstance, "Padding", typeof(Thickness), new Thickness(0d), DataPropertyFlags.None);
-  public static readonly DataProperty SizingProperty = DataProperty.Create(DataTypeInstance, "Sizing", typeof(ImageSizing), default(ImageSizing), DataPropertyFlags.None);
+  public static readonly DataProperty SizingProperty = DataProperty.Create(DataTypeInstance, "Sizing", ImageSizingDataType.Instance, default(ImageSizing), DataPropertyFlags.None);
   public static readonly DataProperty KeepTogetherProperty = DataProperty.Create(DataTypeInstance, "KeepTogether", typeof(bool), false, DataPropertyFlags.None);
   public override DataType GetDataType()
   {

@@ -47,16 +47,16 @@ namespace Synetors.Reports
   public static readonly DataProperty ForegroundProperty = DataProperty.Create(DataTypeInstance, "Foreground", ColorDataType.Instance, new Color("Black"), DataPropertyFlags.None);
   public static readonly DataProperty FontFamilyProperty = DataProperty.Create(DataTypeInstance, "FontFamily", typeof(string), "Arial", DataPropertyFlags.None);
   public static readonly DataProperty FontSizeProperty = DataProperty.Create(DataTypeInstance, "FontSize", MeasureDataType.Instance, new Measure(10d, Unit.Points), DataPropertyFlags.None);
-  public static readonly DataProperty FontStyleProperty = DataProperty.Create(DataTypeInstance, "FontStyle", typeof(FontStyle), default(FontStyle), DataPropertyFlags.None);
-  public static readonly DataProperty FontWeightProperty = DataProperty.Create(DataTypeInstance, "FontWeight", typeof(FontWeight), default(FontWeight), DataPropertyFlags.None);
+  public static readonly DataProperty FontStyleProperty = DataProperty.Create(DataTypeInstance, "FontStyle", FontStyleDataType.Instance, default(FontStyle), DataPropertyFlags.None);
+  public static readonly DataProperty FontWeightProperty = DataProperty.Create(DataTypeInstance, "FontWeight", FontWeightDataType.Instance, default(FontWeight), DataPropertyFlags.None);
   public static readonly DataProperty PaddingProperty = DataProperty.Create(DataTypeInstance, "Padding", typeof(Thickness), new Thickness(0d), DataPropertyFlags.None);
   public static readonly DataProperty BorderColorProperty = DataProperty.Create(DataTypeInstance, "BorderColor", ColorDataType.Instance, new Color("Black"), DataPropertyFlags.None);
   public static readonly DataProperty BorderThicknessProperty = DataProperty.Create(DataTypeInstance, "BorderThickness", typeof(Thickness), new Thickness(0d), DataPropertyFlags.None);
   public static readonly DataProperty CanGrowProperty = DataProperty.Create(DataTypeInstance, "CanGrow", typeof(bool), false, DataPropertyFlags.None);
   public static readonly DataProperty KeepTogetherProperty = DataProperty.Create(DataTypeInstance, "KeepTogether", typeof(bool), false, DataPropertyFlags.None);
-  public static readonly DataProperty HorizontalTextAlignmentProperty = DataProperty.Create(DataTypeInstance, "HorizontalTextAlignment", typeof(TextAlign), default(TextAlign), DataPropertyFlags.None);
-  public static readonly DataProperty VerticalTextAlignmentProperty = DataProperty.Create(DataTypeInstance, "VerticalTextAlignment", typeof(VerticalAlign), default(VerticalAlign), DataPropertyFlags.None);
-  public static readonly DataProperty TextDecorationProperty = DataProperty.Create(DataTypeInstance, "TextDecoration", typeof(TextDecoration), default(TextDecoration), DataPropertyFlags.None);
+  public static readonly DataProperty HorizontalTextAlignmentProperty = DataProperty.Create(DataTypeInstance, "HorizontalTextAlignment", TextAlignDataType.Instance, default(TextAlign), DataPropertyFlags.None);
+  public static readonly DataProperty VerticalTextAlignmentProperty = DataProperty.Create(DataTypeInstance, "VerticalTextAlignment", VerticalAlignDataType.Instance, default(VerticalAlign), DataPropertyFlags.None);
+  public static readonly DataProperty TextDecorationProperty = DataProperty.Create(DataTypeInstance, "TextDecoration", TextDecorationDataType.Instance, default(TextDecoration), DataPropertyFlags.None);
   public override DataType GetDataType()
   {
    return DataTypeInstance;

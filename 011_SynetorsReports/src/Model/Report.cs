@@ -55,7 +55,7 @@ namespace Synetors.Reports
   public static readonly DataProperty SortExpressionsProperty = DataProperty.Create(DataTypeInstance, "SortExpressions", typeof(DataCollection<SortExpression>), null, DataPropertyFlags.None);
   public static readonly DataProperty NoRowsMessageProperty = DataProperty.Create(DataTypeInstance, "NoRowsMessage", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty LanguageProperty = DataProperty.Create(DataTypeInstance, "Language", LanguageDataType.Instance, new Language(string.Empty), DataPropertyFlags.None);
-  public static readonly DataProperty CalendarProperty = DataProperty.Create(DataTypeInstance, "Calendar", typeof(CalendarType), default(CalendarType), DataPropertyFlags.None);
+  public static readonly DataProperty CalendarProperty = DataProperty.Create(DataTypeInstance, "Calendar", CalendarTypeDataType.Instance, default(CalendarType), DataPropertyFlags.None);
   public override DataType GetDataType()
   {
    return DataTypeInstance;

@@ -35,7 +35,7 @@ namespace Synetors.Reports
   public static readonly DataProperty ConnectionNameProperty = DataProperty.Create(DataTypeInstance, "ConnectionName", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty ConnectionStringProperty = DataProperty.Create(DataTypeInstance, "ConnectionString", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty DataProviderProperty = DataProperty.Create(DataTypeInstance, "DataProvider", typeof(string), string.Empty, DataPropertyFlags.None);
-  public static readonly DataProperty ConnectionLocationProperty = DataProperty.Create(DataTypeInstance, "ConnectionLocation", typeof(ConnectionLocation), default(ConnectionLocation), DataPropertyFlags.None);
+  public static readonly DataProperty ConnectionLocationProperty = DataProperty.Create(DataTypeInstance, "ConnectionLocation", ConnectionLocationDataType.Instance, default(ConnectionLocation), DataPropertyFlags.None);
   public static readonly DataProperty SelectCommandProperty = DataProperty.Create(DataTypeInstance, "SelectCommand", typeof(string), string.Empty, DataPropertyFlags.None);
   public override DataType GetDataType()
   {
