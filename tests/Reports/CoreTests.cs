@@ -251,6 +251,32 @@ namespace Synetors.Tests.Reports
             }
         }
 
+        public class ProvidersConsumer
+        {
+            [System.ComponentModel.Composition.ImportMany]
+            public IEnumerable<Lazy<IReportDataSourceProvider, IReportDataSourceProviderCapabilities>> Providers { get; set; }
+        }
+
+        [Fact]
+        public void CompositionInitializerDiscoversProvidersInTheLoadedAssemblies()
+        {
+            InternalCompositionHost.Container = null;
+            try
+            {
+                var consumer = new ProvidersConsumer();
+                InternalCompositionInitializer.SatisfyImports(consumer);
+                Assert.Equal("Orders*", consumer.Providers.Single(p => p.Value is OrdersProvider).Metadata.ReportSearchPattern);
+                Assert.NotNull(InternalCompositionHost.Container);
+                var exporting = Assert.Throws<ArgumentException>(() => InternalCompositionInitializer.SatisfyImports(new OrdersProvider()));
+                Assert.Equal("part", exporting.ParamName);
+                Assert.Contains("has exports", exporting.Message);
+            }
+            finally
+            {
+                InternalCompositionHost.Container = null;
+            }
+        }
+
         // g. fonts
         [Fact]
         public void TrueTypeCollectionSplitsIntoItsFonts()
