@@ -29,7 +29,7 @@ namespace Synetors.Tests.Reports
 
         /// <summary>
         /// Plays the engine's data source accessor over a list of records; the first record is the
-        /// current one.
+        /// current one. The scope "Other" names a second list.
         /// </summary>
         private class RecordsAccessor : IReportDataSourceAccessor
         {
@@ -41,6 +41,8 @@ namespace Synetors.Tests.Reports
             }
 
             internal List<Record> Records { get; private set; }
+
+            internal List<Record> Other { get; set; }
 
             public DataSource CurrentDataSource
             {
@@ -64,7 +66,7 @@ namespace Synetors.Tests.Reports
 
             public IEnumerable<object> GetValues(Func<object, object> selector, string scope)
             {
-                return Enumerable.Empty<object>();
+                return scope == "Other" ? this.Other.Select(selector) : Enumerable.Empty<object>();
             }
 
             public void AddCachedValue(object expression, object value)
@@ -178,9 +180,10 @@ namespace Synetors.Tests.Reports
         [Fact]
         public void AggregatesRunOverTheRecordsAndOverEachGroup()
         {
-            var accessor = new RecordsAccessor(Records);
+            var accessor = new RecordsAccessor(Records) { Other = new List<Record> { new Record { Amount = 5 } } };
             var context = NewContext(accessor);
             Assert.Equal(80, Evaluate("=Sum(Fields.Amount)", context));
+            Assert.Equal(5, Evaluate("=Sum(Fields.Amount, \"Other\")", context));
             Assert.Equal(4L, Evaluate("=Count(Fields.Amount)", context));
             Assert.Equal(20d, Evaluate("=Average(Fields.Amount)", context));
             Assert.Equal(10, Evaluate("=Min(Fields.Amount)", context));
