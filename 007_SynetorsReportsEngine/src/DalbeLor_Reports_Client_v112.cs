@@ -10,6 +10,8 @@ namespace Synetors.Reports.Engine
 	using Synetors.Models.Data.Serialization;
 	using Synetors.Reports.Engine.Controls;
 	using Synetors.Reports.Engine.Measuring;
+	using Section = Synetors.Reports.Instance.Section;
+	using DataObject = Synetors.Models.Data.DataObject;
 
 
 	#region ClassDeclarations
@@ -478,8 +480,6 @@ namespace Synetors.Reports.Engine.Controls
 	using System.Linq;
 	using Synetors.Reports.Expressions;
 	using Synetors.Reports.Instance;
-	using Synetors.Reports.Renderer;
-	using Synetors.Reports.Engine.Global;
 	using Synetors.Reports.Engine.Measuring;
 
 	#region ClassDeclarations

@@ -124,7 +124,7 @@ namespace Synetors.Reports.Engine {
 		/// <param name="embeddedFonts">An enumeration of all embedded fonts for the whole report</param>
 		/// <param name="exporterEventsNotifier">An object that will inform any listeners for significant
 		/// exporting processes.</param>
-		public virtual void Initialize(Controls.IBitmapRenderingService bitmapRenderingService,
+		public virtual void Initialize(Synetors.Reports.Controls.IBitmapRenderingService bitmapRenderingService,
 			string platform, IReportItemRendererFactory itemRendererFactory,
 			Report report, IEnumerable<EmbeddedFont> embeddedFonts,
 			IReportExporterEventsNotifier exporterEventsNotifier)

@@ -1,8 +1,8 @@
 using Synetors.Reports.Expressions;
-using Synetors.Reports.Instance;
 
 namespace Synetors.Reports.Engine
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// This is a vistor for post procecessing step that will be invoked after the main visitor is ended
     /// It will resolve the bindings for the report items in the nonpaged format

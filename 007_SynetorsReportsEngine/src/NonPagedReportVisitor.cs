@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading;
-using Synetors.Reports.Instance;
 using Synetors.Reports.Logging;
 
 
@@ -13,6 +12,7 @@ using Synetors.Reports.Logging;
 
 namespace Synetors.Reports.Engine
 {
+    using Synetors.Reports.Instance;
 	/// <summary>
 	/// This visitor is used to perform export for the non-paged reports. 
 	/// It performs section merger where necessary. This visitor uses the visted class which can visit report items (NonPagedVisited)
@@ -142,7 +142,7 @@ namespace Synetors.Reports.Engine
 		/// Matches a split item to its continuation by type and layout bounds only; two distinct
 		/// items with the same bounds are treated as the same item.
 		/// </summary>
-		private static bool AreEqual( ReportItem first, ReportItem second )
+		private static bool AreEqual( Synetors.Reports.ReportItem first, Synetors.Reports.ReportItem second )
 		{
 			if ( !first.GetType().Equals( second.GetType() ) )
 				return false;

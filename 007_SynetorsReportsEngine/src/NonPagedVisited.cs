@@ -1,7 +1,7 @@
-using Synetors.Reports.Instance;
 
 namespace Synetors.Reports.Engine
 {
+    using Synetors.Reports.Instance;
     internal class NonPagedVisited : VisitedBase
     {
         internal NonPagedVisited( IReportItemVisitor visitor )

@@ -1,8 +1,8 @@
-using Synetors.Reports.Instance;
 using System.ComponentModel.Composition;
 
 namespace Synetors.Reports.Engine
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// This visitor is used to perform export for the paged reports. It uses the default visited object 
     /// which can visit report items (VisitedBase)

@@ -2,7 +2,7 @@
 
 using System;
 using System.Collections.Generic;
-using Synetors.Reports.ReportDataProvider;
+using Synetors.Reports.Expressions;
 using System.Linq;
 
 #endregion // Using Directives
@@ -228,11 +228,11 @@ namespace Synetors.Reports.Engine
         /// </summary>
         /// <param name="reportParameters">The collection of report parameters to validate.</param>
         /// <returns>An <see cref="IEnumerable{EngineError}"/> of engine errors.</returns>
-        private IEnumerable<EngineError> ValidateReportParameters(IEnumerable<Parameter> reportParameters)
+        private IEnumerable<EngineError> ValidateReportParameters(IEnumerable<Synetors.Reports.Parameter> reportParameters)
         {
             List<EngineError> errors = new List<EngineError>();
 
-            foreach (Parameter param in reportParameters)
+            foreach (Synetors.Reports.Parameter param in reportParameters)
             {
                 // Only parameters whose valid values come from a data source are checked for
                 // recursion. A reference to a missing data source is not reported here.

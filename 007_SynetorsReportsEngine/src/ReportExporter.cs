@@ -8,11 +8,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading;
 using Synetors.Reports.Controls;
-using Synetors.Reports.Instance;
 using Synetors.Reports.Logging;
 
 namespace Synetors.Reports.Engine
 {
+    using Synetors.Reports.Instance;
     internal sealed class ReportExporter : IReportExporter, IReportExporterEventsNotifier, IReportItemVisitorCancelationProvider
     {
         #region Private members

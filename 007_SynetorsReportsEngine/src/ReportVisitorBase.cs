@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
-using Synetors.Reports.Instance;
 using System.Threading;
 using Synetors.Reports.Logging;
 
@@ -12,6 +11,7 @@ using Synetors.Reports.Logging;
 
 namespace Synetors.Reports.Engine
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Defines the base class for other report visitors that has to send visiting events to the 
     /// document (IDocument).

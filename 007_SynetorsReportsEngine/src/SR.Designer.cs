@@ -464,6 +464,11 @@ namespace Synetors.Reports.Engine
             return string.Format(_resourceCulture, ResourceManager.GetString("CouldNotLoadTypeErrorMsg", _resourceCulture), arg0);
         }
 
+        public static string RuntimeDataSourceContractMissmatchErrorMsg(object arg0)
+        {
+            return string.Format(_resourceCulture, ResourceManager.GetString("RuntimeDataSourceContractMissmatchErrorMsg", _resourceCulture), arg0);
+        }
+
         public static string MissingSqlParameterErrorMsg(object arg0, object arg1)
         {
             return string.Format(_resourceCulture, ResourceManager.GetString("MissingSqlParameterErrorMsg", _resourceCulture), arg0, arg1);

@@ -1,8 +1,8 @@
-using Synetors.Reports.Instance;
 using Synetors.Reports.Engine.Measuring;
 
 namespace Synetors.Reports.Engine.Controls
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Measures growable labels and tables inside a section, then shifts later items and resizes
     /// the section.

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Synetors.Reports.Instance;
-using Synetors.Reports.Interaction;
 using Synetors.Reports.Engine.Measuring;
-using Synetors.Reports.Interaction.RenderingItems;
 
 namespace Synetors.Reports.Engine.Controls
 {
@@ -256,7 +254,7 @@ namespace Synetors.Reports.Engine.Controls
 
 			IReportItemProcessor currentProcessor = restoring
 				? _suspendedProcessors[currentControlIndex]
-				: _processorHost.GetReportItemProcessorFor(currentControl, isSectionBoundProcessor: true);
+				: _processorHost.GetReportItemProcessorFor(currentControl, nestedItem: true);
 			Instance.ReportItem currentControlInstance = currentProcessor.ProcessItem(controlBoundaries);
 
 			// A null instance from the processor ends the step without advancing either index, so

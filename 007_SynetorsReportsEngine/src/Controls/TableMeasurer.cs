@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using Synetors.Reports.Instance;
 using Synetors.Reports.Engine.Measuring;
 
 namespace Synetors.Reports.Engine.Controls
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Measures a table's records, distributes growth of cells spanning rows, then restacks records
     /// and resizes the table.

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using Synetors.Reports.Instance;
 using Synetors.Reports.Engine.Measuring;
 
 namespace Synetors.Reports.Engine.Controls
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Grows a table record to fit its tallest single-row cell and aligns that row's cells.
     /// </summary>

@@ -6,7 +6,7 @@ namespace Synetors.Reports.Engine.Data
     /// <summary>
     /// A random-access wrapper around a list of records.
     /// </summary>
-    internal class RandomAccessDataSource : IRandomAccessDataSource
+    internal class RandomAccessDataSource : IRandomAccessDataSource, IEnumerable
     {
         private readonly IList _items;
         private readonly Guid _guid;

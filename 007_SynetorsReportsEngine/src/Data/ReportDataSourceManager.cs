@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Synetors.Reports.ReportDataProvider;
 using Synetors.Reports.Expressions;
 using Synetors.Reports.Logging;
 

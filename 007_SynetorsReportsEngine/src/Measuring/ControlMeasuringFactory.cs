@@ -1,8 +1,8 @@
 using Synetors.Reports.Engine.Controls;
-using Synetors.Reports.Instance;
 
 namespace Synetors.Reports.Engine.Measuring
 {
+    using Synetors.Reports.Instance;
     internal static class ControlMeasuringFactory
     {
         /// <summary>

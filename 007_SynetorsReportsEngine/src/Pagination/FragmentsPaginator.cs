@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Synetors.Reports.Engine.Measuring;
-using Synetors.Reports.Services.Client;
-using Synetors.Reports.Tools;
 using Synetors.Reports.Instance;
 using Section=Synetors.Reports.Section;
 
