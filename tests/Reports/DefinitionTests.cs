@@ -5,6 +5,7 @@ using System.Linq;
 using Synetors.Models.Data;
 using Synetors.Models.Data.Serialization;
 using Synetors.Reports;
+using InternalEngineException = Synetors.Reports.Engine.InternalEngineException;
 using Synetors.Reports.Expressions;
 using Xunit;
 
@@ -218,13 +219,14 @@ namespace Synetors.Tests.Reports
             Assert.Equal(42, value);
             Assert.False(Parameter.ValidateSelectedValue(typeof(bool), "maybe", out value));
 
-            var bad = Assert.ThrowsAny<Exception>(() => Parameter.ValidateParametersSelectedValues(
+            var bad = Assert.Throws<InternalEngineException>(() => Parameter.ValidateParametersSelectedValues(
                 new Dictionary<string, string> { { "Count", "many" } }, parameters));
             Assert.Equal(new ParameterValueEngineError("Count", ErrorSeverity.Error).Message, bad.Message);
-            Assert.ThrowsAny<Exception>(() => Parameter.ValidateParametersSelectedValues(
+            Assert.Throws<InternalEngineException>(() => Parameter.ValidateParametersSelectedValues(
                 new Dictionary<string, string> { { "Count", null } }, parameters));
-            Assert.ThrowsAny<Exception>(() => Parameter.ValidateParametersSelectedValues(
+            var unknown = Assert.Throws<InternalEngineException>(() => Parameter.ValidateParametersSelectedValues(
                 new Dictionary<string, string> { { "Other", "1" } }, parameters));
+            Assert.Equal(Synetors.Reports.SR.ParameterNamedDoesNotExistErrorMsg("Other"), unknown.Message);
         }
 
         [Fact]
