@@ -339,22 +339,37 @@ namespace Synetors.Tests.Reports
             Assert.True(TypesHelper.IsBasicType("System.Nullable`1<System.DateTime>"));
             Assert.Equal(typeof(int), TypesHelper.GetBasicType("System.Nullable`1<System.Int32>"));
 
+            // The helper keeps the first UI dispatcher it is given; this thread's serves the test.
             UiThreadHelper.UiThreadDispatcher = Dispatcher.CurrentDispatcher;
-            Assert.Equal(typeof(int), TypesHelper.LoadType("System.Int32"));
-            Assert.Equal(typeof(CoreTests), TypesHelper.LoadType(typeof(CoreTests).FullName + ", Synetors.Tests"));
-            Assert.Equal(typeof(Uri), TypesHelper.LoadType(typeof(Uri).AssemblyQualifiedName));
+            try
+            {
+                Assert.Equal(typeof(int), TypesHelper.LoadType("System.Int32"));
+                Assert.Equal(typeof(CoreTests), TypesHelper.LoadType(typeof(CoreTests).FullName + ", Synetors.Tests"));
+                Assert.Equal(typeof(Uri), TypesHelper.LoadType(typeof(Uri).AssemblyQualifiedName));
+            }
+            finally
+            {
+                UiThreadHelper.UiThreadDispatcher = null;
+            }
         }
 
         [Fact]
         public void UiThreadHelperRunsWorkAndHandsBackItsException()
         {
             UiThreadHelper.UiThreadDispatcher = Dispatcher.CurrentDispatcher;
-            Assert.Equal(5, UiThreadHelper.EvaluateInUiThread(() => 2 + 3, e => e));
-            var ran = false;
-            UiThreadHelper.DoInUiThread(() => ran = true, e => e);
-            Assert.True(ran);
-            var thrown = Assert.Throws<EngineException>(() => UiThreadHelper.DoInUiThread(() => { throw new InvalidOperationException("boom"); }, e => new EngineException("wrapped", e)));
-            Assert.Equal("boom", thrown.InnerException.Message);
+            try
+            {
+                Assert.Equal(5, UiThreadHelper.EvaluateInUiThread(() => 2 + 3, e => e));
+                var ran = false;
+                UiThreadHelper.DoInUiThread(() => ran = true, e => e);
+                Assert.True(ran);
+                var thrown = Assert.Throws<EngineException>(() => UiThreadHelper.DoInUiThread(() => { throw new InvalidOperationException("boom"); }, e => new EngineException("wrapped", e)));
+                Assert.Equal("boom", thrown.InnerException.Message);
+            }
+            finally
+            {
+                UiThreadHelper.UiThreadDispatcher = null;
+            }
         }
 
         private static ITypeDescriptorContext Region(bool isMetric)
