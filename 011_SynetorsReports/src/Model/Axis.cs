@@ -5,7 +5,7 @@ using Synetors.Models.Data.Serialization;
 namespace Synetors.Reports
 {
     /// <summary>
-    /// Base of the chart axes.
+    /// Base of the chart axes. An empty colour leaves the chart's own colour in place.
     /// </summary>
     [GeneratedCode("Synetors.Models.Data.Language", "1.0.0.0")]
  internal abstract class Axis : DataObject
@@ -25,11 +25,12 @@ namespace Synetors.Reports
   }
   private static void LoadTypeMembers(DataType type, DataCollection<DataMember> collection)
   {
-   collection.Capacity = 9;
+   collection.Capacity = 10;
    collection.Add(LabelProperty);
    collection.Add(IntervalProperty);
    collection.Add(CrossingValueProperty);
    collection.Add(IsInvertedProperty);
+   collection.Add(LabelSettingsProperty);
    collection.Add(MajorStrokeProperty);
    collection.Add(MajorStrokeThicknessProperty);
    collection.Add(MinorStrokeProperty);
@@ -40,11 +41,12 @@ namespace Synetors.Reports
   public static readonly DataProperty IntervalProperty = DataProperty.Create(DataTypeInstance, "Interval", typeof(double), 0d, DataPropertyFlags.None);
   public static readonly DataProperty CrossingValueProperty = DataProperty.Create(DataTypeInstance, "CrossingValue", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty IsInvertedProperty = DataProperty.Create(DataTypeInstance, "IsInverted", typeof(bool), false, DataPropertyFlags.None);
-  public static readonly DataProperty MajorStrokeProperty = DataProperty.Create(DataTypeInstance, "MajorStroke", ColorDataType.Instance, new Color("Black"), DataPropertyFlags.None);
+  public static readonly DataProperty LabelSettingsProperty = DataProperty.Create(DataTypeInstance, "LabelSettings", typeof(AxisLabelSettings), null, DataPropertyFlags.None);
+  public static readonly DataProperty MajorStrokeProperty = DataProperty.Create(DataTypeInstance, "MajorStroke", ColorDataType.Instance, default(Color), DataPropertyFlags.None);
   public static readonly DataProperty MajorStrokeThicknessProperty = DataProperty.Create(DataTypeInstance, "MajorStrokeThickness", MeasureDataType.Instance, new Measure(1d, Unit.Points), DataPropertyFlags.None);
-  public static readonly DataProperty MinorStrokeProperty = DataProperty.Create(DataTypeInstance, "MinorStroke", ColorDataType.Instance, new Color("Black"), DataPropertyFlags.None);
+  public static readonly DataProperty MinorStrokeProperty = DataProperty.Create(DataTypeInstance, "MinorStroke", ColorDataType.Instance, default(Color), DataPropertyFlags.None);
   public static readonly DataProperty MinorStrokeThicknessProperty = DataProperty.Create(DataTypeInstance, "MinorStrokeThickness", MeasureDataType.Instance, new Measure(1d, Unit.Points), DataPropertyFlags.None);
-  public static readonly DataProperty StripProperty = DataProperty.Create(DataTypeInstance, "Strip", ColorDataType.Instance, new Color("Transparent"), DataPropertyFlags.None);
+  public static readonly DataProperty StripProperty = DataProperty.Create(DataTypeInstance, "Strip", ColorDataType.Instance, default(Color), DataPropertyFlags.None);
   public override DataType GetDataType()
   {
    return DataTypeInstance;
@@ -57,6 +59,10 @@ namespace Synetors.Reports
    writer.WriteDouble(IntervalProperty, _interval);
    writer.WriteString(CrossingValueProperty, _crossingValue);
    writer.WriteBool(IsInvertedProperty, _isInverted);
+   if (_labelSettings != null)
+   {
+    writer.WriteDataObject(LabelSettingsProperty, _labelSettings);
+   }
    writer.WriteObject(MajorStrokeProperty, _majorStroke);
    writer.WriteObject(MajorStrokeThicknessProperty, _majorStrokeThickness);
    writer.WriteObject(MinorStrokeProperty, _minorStroke);
@@ -84,6 +90,7 @@ namespace Synetors.Reports
     break;
    case 13:
     if (ReferenceEquals(prop, CrossingValueProperty)) return CrossingValue;
+    if (ReferenceEquals(prop, LabelSettingsProperty)) return LabelSettings;
     break;
    case 20:
     if (ReferenceEquals(prop, MajorStrokeThicknessProperty)) return MajorStrokeThickness;
@@ -112,6 +119,7 @@ namespace Synetors.Reports
     break;
    case 13:
     if (ReferenceEquals(prop, CrossingValueProperty)) { CrossingValue = ((string)value); return; }
+    if (ReferenceEquals(prop, LabelSettingsProperty)) { LabelSettings = ((AxisLabelSettings)value); return; }
     break;
    case 20:
     if (ReferenceEquals(prop, MajorStrokeThicknessProperty)) { MajorStrokeThickness = ((Measure)value); return; }
@@ -165,6 +173,18 @@ namespace Synetors.Reports
     if (_isInverted != value)
     {
      DataObjectImpl.SetValue(this, IsInvertedProperty, value, null, ref _isInverted);
+    }
+   }
+  }
+
+  public AxisLabelSettings LabelSettings
+  {
+   get { return _labelSettings; }
+   set
+   {
+    if (_labelSettings != value)
+    {
+     DataObjectImpl.SetValue(this, LabelSettingsProperty, value, null, ref _labelSettings);
     }
    }
   }
@@ -233,11 +253,12 @@ namespace Synetors.Reports
   private double _interval;
   private string _crossingValue = string.Empty;
   private bool _isInverted;
-  private Color _majorStroke = new Color("Black");
+  private AxisLabelSettings _labelSettings;
+  private Color _majorStroke = default(Color);
   private Measure _majorStrokeThickness = new Measure(1d, Unit.Points);
-  private Color _minorStroke = new Color("Black");
+  private Color _minorStroke = default(Color);
   private Measure _minorStrokeThickness = new Measure(1d, Unit.Points);
-  private Color _strip = new Color("Transparent");
+  private Color _strip = default(Color);
  } // class Axis
 
 } // namespace Synetors.Reports

@@ -25,15 +25,17 @@ namespace Synetors.Reports
   }
   private static void LoadTypeMembers(DataType type, DataCollection<DataMember> collection)
   {
-   collection.Capacity = 5;
+   collection.Capacity = 6;
    collection.Add(AxesProperty);
    collection.Add(ChartSeriesProperty);
+   collection.Add(LegendProperty);
    collection.Add(DataSourceNameProperty);
    collection.Add(BackgroundProperty);
    collection.Add(KeepTogetherProperty);
   }
   public static readonly DataProperty AxesProperty = DataProperty.Create(DataTypeInstance, "Axes", typeof(DataCollection<Axis>), null, DataPropertyFlags.None);
   public static readonly DataProperty ChartSeriesProperty = DataProperty.Create(DataTypeInstance, "ChartSeries", typeof(DataCollection<Series>), null, DataPropertyFlags.None);
+  public static readonly DataProperty LegendProperty = DataProperty.Create(DataTypeInstance, "Legend", typeof(Legend), null, DataPropertyFlags.None);
   public static readonly DataProperty DataSourceNameProperty = DataProperty.Create(DataTypeInstance, "DataSourceName", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty BackgroundProperty = DataProperty.Create(DataTypeInstance, "Background", ColorDataType.Instance, new Color("Transparent"), DataPropertyFlags.None);
   public static readonly DataProperty KeepTogetherProperty = DataProperty.Create(DataTypeInstance, "KeepTogether", typeof(bool), false, DataPropertyFlags.None);
@@ -53,6 +55,10 @@ namespace Synetors.Reports
    {
     writer.WriteDataObject(ChartSeriesProperty, _chartSeries);
    }
+   if (_legend != null)
+   {
+    writer.WriteDataObject(LegendProperty, _legend);
+   }
    writer.WriteString(DataSourceNameProperty, _dataSourceName);
    writer.WriteObject(BackgroundProperty, _background);
    writer.WriteBool(KeepTogetherProperty, _keepTogether);
@@ -64,6 +70,9 @@ namespace Synetors.Reports
    {
    case 4:
     if (ReferenceEquals(prop, AxesProperty)) return Axes;
+    break;
+   case 6:
+    if (ReferenceEquals(prop, LegendProperty)) return Legend;
     break;
    case 10:
     if (ReferenceEquals(prop, BackgroundProperty)) return Background;
@@ -86,6 +95,9 @@ namespace Synetors.Reports
    {
    case 4:
     if (ReferenceEquals(prop, AxesProperty)) DataObjectImpl.ThrowCannotSetCollectionProperty("Axes");
+    break;
+   case 6:
+    if (ReferenceEquals(prop, LegendProperty)) { Legend = ((Legend)value); return; }
     break;
    case 10:
     if (ReferenceEquals(prop, BackgroundProperty)) { Background = ((Color)value); return; }
@@ -129,6 +141,18 @@ namespace Synetors.Reports
    }
   }
 
+  public Legend Legend
+  {
+   get { return _legend; }
+   set
+   {
+    if (_legend != value)
+    {
+     DataObjectImpl.SetValue(this, LegendProperty, value, null, ref _legend);
+    }
+   }
+  }
+
   public string DataSourceName
   {
    get { return _dataSourceName; }
@@ -167,6 +191,7 @@ namespace Synetors.Reports
 
   private DataCollection<Axis> _axes;
   private DataCollection<Series> _chartSeries;
+  private Legend _legend;
   private string _dataSourceName = string.Empty;
   private Color _background = new Color("Transparent");
   private bool _keepTogether;
