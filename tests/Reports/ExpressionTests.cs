@@ -144,7 +144,8 @@ namespace Synetors.Tests.Reports
             Assert.Equal(true, Evaluate("=IsNull(Fields.Missing)"));
             Assert.Equal(true, Evaluate("=\"Report\" Like \"rep%\""));
             Assert.Equal(2.57, Convert.ToDouble(Evaluate("=Round(2.567, 2)")));
-            Assert.Equal(5d, Convert.ToDouble(Evaluate("=Abs(-5)")));
+            Assert.Equal(100000d, Convert.ToDouble(Evaluate("=Abs(-100000)")));
+            Assert.Equal(2000.5, Convert.ToDouble(Evaluate("=Max(1000, 2000.5)")));
             Assert.Equal(true, Evaluate("=IsLeapYear(2024) And Today.AddDays(1) > Today"));
             Assert.Equal("a-b", Evaluate("=Format(\"{0}-{1}\", \"a\", \"b\")"));
             Assert.Equal("ABC", Evaluate("=\"abc\".ToUpper()"));
@@ -240,6 +241,7 @@ namespace Synetors.Tests.Reports
             Assert.Equal(2, error.Line);
             Assert.Equal(2, error.Column);
             Assert.Null(syntax.Expression);
+            Assert.Equal(6, Assert.Single(parser.ParseExpression("=1 + 'ab'").Errors).Column);
 
             var unknownFunction = parser.ParseExpression("=1 + Foo(1)");
             error = Assert.Single(unknownFunction.Errors);

@@ -186,7 +186,15 @@ namespace Synetors.Reports.Expressions
                     break;
                 case Scanner.CharKind:
                     this.Get();
-                    result = AstBuilder.BuildCharacterLiteral(this.t);
+                    try
+                    {
+                        result = AstBuilder.BuildCharacterLiteral(this.t);
+                    }
+                    catch (FormatException e)
+                    {
+                        this.SynErr(this.t, e.Message);
+                        return null;
+                    }
                     result.ResultType = new ReflectionType(typeof(char));
                     break;
                 case Scanner.IdentKind:
@@ -464,11 +472,16 @@ namespace Synetors.Reports.Expressions
         }
 
         /// <summary>
-        /// Records a syntax error at the lookahead token and stops parsing.
+        /// Records a syntax error at the lookahead token, or the given one, and stops parsing.
         /// </summary>
         private void SynErr(string message)
         {
-            this._errorManager.SynErr(this.la.line, this.la.col, message);
+            this.SynErr(this.la, message);
+        }
+
+        private void SynErr(Token token, string message)
+        {
+            this._errorManager.SynErr(token.line, token.col, message);
             throw new SyntaxAbortException();
         }
 

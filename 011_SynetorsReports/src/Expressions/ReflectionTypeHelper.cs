@@ -48,8 +48,9 @@ namespace Synetors.Reports.Expressions
         }
 
         /// <summary>
-        /// A value converts to a type it is assignable to, and any number converts to any other
-        /// number. A nullable target accepts what its underlying type accepts.
+        /// A value converts to a type it is assignable to, and a number to a wider number or, as
+        /// a long (the type of integer literals), to an int (the type that counts and indexes
+        /// take). A nullable target accepts what its underlying type accepts.
         /// </summary>
         internal static bool CanConvertTo(Type from, Type to)
         {
@@ -60,7 +61,8 @@ namespace Synetors.Reports.Expressions
             if (underlying != null)
                 return CanConvertTo(from, underlying);
 
-            return to.IsAssignableFrom(from) || (IsNumber(from) && IsNumber(to));
+            return to.IsAssignableFrom(from) || (IsNumber(from) && IsNumber(to)
+                && (Array.IndexOf(Scalars, to) >= Array.IndexOf(Scalars, from) || (from == typeof(long) && to == typeof(int))));
         }
 
         internal bool IsInteger(IType type)
