@@ -29,6 +29,14 @@ namespace System.Windows
         }
 
         /// <summary>
+        /// The dispatcher of the deployment's thread, as Silverlight's whose BeginInvoke takes an Action.
+        /// </summary>
+        public new DeploymentDispatcher Dispatcher
+        {
+            get { return new DeploymentDispatcher(base.Dispatcher); }
+        }
+
+        /// <summary>
         /// One part for each assembly loaded now, named by its file name as in a package manifest.
         /// </summary>
         public IEnumerable<AssemblyPart> Parts
