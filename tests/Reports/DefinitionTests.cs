@@ -147,7 +147,7 @@ namespace Synetors.Tests.Reports
             orders.Fields.Add(new Field { Name = "Amount", FieldTypeString = "System.Double" });
             orders.Parameters.Add(new DataSourceParameter { Name = "country", Type = "System.String", Value = "=Parameters.Country" });
             report.DataSources.Add(orders);
-            report.DataSources.Add(new SqlDataSource { Name = "Countries", ConnectionName = "Main", SelectCommand = "select Name from Country" });
+            report.DataSources.Add(new SqlDataSource { Name = "Countries", ConnectionName = "Main", ConnectionLocation = ConnectionLocation.Server });
             report.Parameters.Add(new Parameter { Name = "Country", DisplayName = "Country", DataType = typeof(string) });
             report.Filters.Add(new Filter { FilterExpression = "=Fields.Amount > 0" });
             report.SortExpressions.Add(new SortExpression { Expression = "=Fields.Amount", IsDescending = true });

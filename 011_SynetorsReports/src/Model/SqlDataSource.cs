@@ -25,18 +25,16 @@ namespace Synetors.Reports
   }
   private static void LoadTypeMembers(DataType type, DataCollection<DataMember> collection)
   {
-   collection.Capacity = 5;
+   collection.Capacity = 4;
    collection.Add(ConnectionNameProperty);
    collection.Add(ConnectionStringProperty);
    collection.Add(DataProviderProperty);
    collection.Add(ConnectionLocationProperty);
-   collection.Add(SelectCommandProperty);
   }
   public static readonly DataProperty ConnectionNameProperty = DataProperty.Create(DataTypeInstance, "ConnectionName", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty ConnectionStringProperty = DataProperty.Create(DataTypeInstance, "ConnectionString", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty DataProviderProperty = DataProperty.Create(DataTypeInstance, "DataProvider", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty ConnectionLocationProperty = DataProperty.Create(DataTypeInstance, "ConnectionLocation", ConnectionLocationDataType.Instance, default(ConnectionLocation), DataPropertyFlags.None);
-  public static readonly DataProperty SelectCommandProperty = DataProperty.Create(DataTypeInstance, "SelectCommand", typeof(string), string.Empty, DataPropertyFlags.None);
   public override DataType GetDataType()
   {
    return DataTypeInstance;
@@ -49,7 +47,6 @@ namespace Synetors.Reports
    writer.WriteString(ConnectionStringProperty, _connectionString);
    writer.WriteString(DataProviderProperty, _dataProvider);
    writer.WriteEnum(ConnectionLocationProperty, (int)_connectionLocation, false);
-   writer.WriteString(SelectCommandProperty, _selectCommand);
    base.WriteValues(writer);
   }
   protected override object GetValue(DataProperty prop, bool createDefaultInstance)
@@ -58,9 +55,6 @@ namespace Synetors.Reports
    {
    case 12:
     if (ReferenceEquals(prop, DataProviderProperty)) return DataProvider;
-    break;
-   case 13:
-    if (ReferenceEquals(prop, SelectCommandProperty)) return SelectCommand;
     break;
    case 14:
     if (ReferenceEquals(prop, ConnectionNameProperty)) return ConnectionName;
@@ -80,9 +74,6 @@ namespace Synetors.Reports
    {
    case 12:
     if (ReferenceEquals(prop, DataProviderProperty)) { DataProvider = ((string)value); return; }
-    break;
-   case 13:
-    if (ReferenceEquals(prop, SelectCommandProperty)) { SelectCommand = ((string)value); return; }
     break;
    case 14:
     if (ReferenceEquals(prop, ConnectionNameProperty)) { ConnectionName = ((string)value); return; }
@@ -145,23 +136,10 @@ namespace Synetors.Reports
    }
   }
 
-  public string SelectCommand
-  {
-   get { return _selectCommand; }
-   set
-   {
-    if (_selectCommand != value)
-    {
-     DataObjectImpl.SetValue(this, SelectCommandProperty, value, null, ref _selectCommand);
-    }
-   }
-  }
-
   private string _connectionName = string.Empty;
   private string _connectionString = string.Empty;
   private string _dataProvider = string.Empty;
   private ConnectionLocation _connectionLocation;
-  private string _selectCommand = string.Empty;
  } // class SqlDataSource
 
 } // namespace Synetors.Reports
