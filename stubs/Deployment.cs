@@ -118,7 +118,12 @@ namespace System.Windows
                 for (var t = type; t != null; t = t.BaseType)
                 {
                     foreach (var member in t.GetMembers(declared))
+                    {
                         member.IsDefined(typeof(NotAppliedAttribute), false);
+                        var field = member as FieldInfo;
+                        if (field != null)
+                            field.FieldType.GetHashCode();
+                    }
                 }
                 return true;
             }
