@@ -313,7 +313,10 @@ namespace Synetors.Reports
   /// Set while the report runs; not saved with the definition.
   /// </summary>
   public bool InvoiceMode { get; set; }
-  public ReportItem ReportItem { get; set; }
+  /// <summary>
+  /// The data region is the item itself.
+  /// </summary>
+  public ReportItem ReportItem { get { return this; } set { } }
  } // class Table
 
 } // namespace Synetors.Reports
