@@ -293,9 +293,9 @@ namespace Synetors.Reports.Engine
 
             try
             {
-                // we return false cause we didn't implement the asynchronous cancel 
-                // functionality in the server side.
-                callback.Result(false);
+                // The cancel has ended once the session holds it: the builder stops at its next
+                // check and no page is read or announced after it.
+                callback.Result(_reportInstanceSession.CancelationStatus.IsCanceled);
             }
             catch (Exception e)
             {

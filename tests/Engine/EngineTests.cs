@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Synetors.Reports;
+using Synetors.Reports.Client;
+using Synetors.Reports.Engine;
+using Synetors.Reports.Engine.Data;
+using Xunit;
+using Fragment = Synetors.Reports.Instance.Fragment;
+using Page = Synetors.Reports.Instance.Page;
+
+namespace Synetors.Tests.Engine
+{
+    public class EngineTests
+    {
+        public class Item
+        {
+            public string Name { get; set; }
+            public string Category { get; set; }
+            public int Amount { get; set; }
+        }
+
+        private static Measure Cm(double value)
+        {
+            return new Measure(value, Unit.Centimeters);
+        }
+
+        private static Label Bound(string expression, double width = 5)
+        {
+            var label = new Label { Width = Cm(width), Height = Cm(0.6) };
+            label.Bindings.Add(new Binding { Target = "Text", Source = expression });
+            return label;
+        }
+
+        private static List<Item> Items(int count)
+        {
+            return Enumerable.Range(1, count).Select(i => new Item { Name = "Item " + i, Category = i % 2 == 0 ? "Even" : "Odd", Amount = i }).ToList();
+        }
+
+        /// <summary>
+        /// A4 report over the data source Items: a report header, a page header with the page
+        /// numbers, a detail label per record and a page footer.
+        /// </summary>
+        private static Report NewReport()
+        {
+            var report = new Report { Name = "Items", DataSourceName = "Items" };
+            report.PageSettings.PaperSize = new PaperSize { Name = "A4", Width = new Measure(210, Unit.Millimeters), Height = new Measure(297, Unit.Millimeters) };
+            report.PageSettings.Margin = new Margin { Left = Cm(1), Top = Cm(1), Right = Cm(1), Bottom = Cm(1) };
+            report.DesignTimeSettings.DesignSurfaceWidth = Cm(21);
+            report.DataSources.Add(new ObjectDataSource { Name = "Items" });
+            report.AddSection(typeof(ReportHeaderSection), Cm(1), Cm(15), 0, null);
+            report.AddSection(typeof(PageHeaderSection), Cm(1), Cm(15), 1, null);
+            report.AddSection(typeof(DetailSection), Cm(0.6), Cm(15), 2, null);
+            report.AddSection(typeof(PageFooterSection), Cm(1), Cm(15), 3, null);
+            report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(new Label { Text = "All items", Width = Cm(5), Height = Cm(0.6) });
+            report.Sections.OfType<PageHeaderSection>().Single().Children.Add(Bound("=\"Page \" + Global.CurrentPage + \" of \" + Global.TotalPages"));
+            report.Sections.OfType<DetailSection>().Single().Children.Add(Bound("=Fields.Name"));
+            return report;
+        }
+
+        /// <summary>
+        /// Adds a report footer holding a table over the data source Sales, grouped on Category,
+        /// with the group's name in its header row, each amount in the detail row and the sum of
+        /// the group's amounts in its footer row.
+        /// </summary>
+        private static void AddGroupedTable(Report report)
+        {
+            report.DataSources.Add(new ObjectDataSource { Name = "Sales" });
+            report.AddSection(typeof(ReportFooterSection), Cm(2), Cm(15), report.Sections.Count, null);
+            var table = new Table { Width = Cm(4), Height = Cm(2), DataSourceName = "Sales" };
+            table.AddColumn(0, Cm(4));
+            table.AddRow(RowType.Detail, 0, Cm(0.6));
+            table.AddGroupWithHeaderRow("Category", Cm(0.6), new[] { new GroupExpression { Expression = "=Fields.Category" } }, null, null);
+            table.AddGroupFooterRow("Category", Cm(0.6));
+            foreach (var row in table.RowsDefinition.Items)
+            {
+                var cell = table.GetCell(row.RowNumber, 0);
+                string source = row.Type == RowType.GroupHeader ? "=Fields.Category" : row.Type == RowType.GroupFooter ? "=Sum(Fields.Amount)" : "=Fields.Amount";
+                cell.Bindings.Add(new Binding { Target = "Text", Source = source });
+            }
+            report.Sections.OfType<ReportFooterSection>().Single().Children.Add(table);
+        }
+
+        private static IExternalDataSource[] Data(int count)
+        {
+            return new IExternalDataSource[] { new EnumerableExternalDataSource("Items", Items(count)), new EnumerableExternalDataSource("Sales", Items(6)) };
+        }
+
+        private static ReportProcessor NewProcessor(Report report, IEnumerable<IExternalDataSource> data)
+        {
+            return new ReportProcessor(ReportInstanceSessionManager.CreateNewLocalSession(report, typeof(EngineTests).Assembly, data));
+        }
+
+        private static PageSettingsData PageData(Report report, bool landscape = false)
+        {
+            var settings = report.PageSettings;
+            return new PageSettingsData
+            {
+                Width = settings.PaperSize.Width.InPixels, Height = settings.PaperSize.Height.InPixels,
+                LeftMargin = settings.Margin.Left.InPixels, TopMargin = settings.Margin.Top.InPixels,
+                RightMargin = settings.Margin.Right.InPixels, BottomMargin = settings.Margin.Bottom.InPixels,
+                IsLandscape = landscape
+            };
+        }
+
+        private static T Read<T>(Action<IAsyncReportProcessorAction<T>> call)
+        {
+            T result = default(T);
+            Exception error = null;
+            call(new AsyncReportProcessorAction<T> { Result = r => result = r, AsyncError = e => error = e });
+            if (error != null)
+            {
+                throw error;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The texts of the labels under an item, in the order the item holds them.
+        /// </summary>
+        private static IEnumerable<string> Texts(Synetors.Reports.Instance.ReportItem item)
+        {
+            var label = item as Synetors.Reports.Instance.Label;
+            if (label != null)
+            {
+                return new[] { label.Text };
+            }
+            IEnumerable<Synetors.Reports.Instance.ReportItem> children =
+                item is Page ? ((Page)item).Sections :
+                item is Fragment ? ((Fragment)item).Items :
+                item is Synetors.Reports.Instance.Section ? ((Synetors.Reports.Instance.Section)item).Items :
+                item is Synetors.Reports.Instance.Table ? ((Synetors.Reports.Instance.Table)item).Records :
+                item is Synetors.Reports.Instance.TableRecord ? ((Synetors.Reports.Instance.TableRecord)item).Fields.Select(f => f.Item) :
+                Enumerable.Empty<Synetors.Reports.Instance.ReportItem>();
+            return children.SelectMany(Texts);
+        }
+
+        private static List<string> Records(IEnumerable<Synetors.Reports.Instance.ReportItem> items)
+        {
+            return items.SelectMany(Texts).Where(t => t.StartsWith("Item ")).ToList();
+        }
+
+        private static IEnumerable<string> ItemNames(int count)
+        {
+            return Items(count).Select(i => i.Name);
+        }
+
+        [Fact]
+        public void ProcessReportRaisesItsEventsAndPagesHoldTheRecordsInOrderWithPageNumbers()
+        {
+            var report = NewReport();
+            AddGroupedTable(report);
+            var processor = NewProcessor(report, Data(100));
+            var events = new List<string>();
+            var done = new ManualResetEvent(false);
+            processor.ProcessReportStarted += (s, e) => events.Add("started");
+            processor.PageAvailable += (s, e) => events.Add("page " + e.PageNumber);
+            processor.ProcessReportCompleted += (s, e) => { events.Add("completed"); done.Set(); };
+
+            processor.ProcessReport(new Dictionary<string, string>(), PageData(report), new AsyncReportProcessorAction<int> { Result = n => { } });
+            Assert.True(done.WaitOne(60000));
+
+            int count = Read<int>(processor.PageCount);
+            Assert.True(count >= 3);
+            Assert.Equal(new[] { "started" }.Concat(Enumerable.Range(1, count).Select(n => "page " + n)).Concat(new[] { "completed" }), events);
+            var pages = Enumerable.Range(1, count).Select(n => Read<Page>(cb => processor.GetPage(n, cb))).ToList();
+            Assert.Equal(ItemNames(100), Records(pages));
+            Assert.Equal("All items", Texts(pages[0]).First());
+            Assert.Equal("Page 2 of " + count, Texts(pages[1]).First());
+            var table = Texts(pages.Last()).SkipWhile(t => t != "Odd").ToList();
+            Assert.Equal(new[] { "Odd", "1", "3", "5", "9", "Even", "2", "4", "6", "12" }, table);
+
+            var range = Read<IEnumerable<Page>>(cb => processor.GetPageRange("2-3", cb)).ToList();
+            Assert.Equal(new[] { 2, 3 }, range.Select(p => p.PageNumber));
+            Assert.Equal(Texts(pages[1]).Concat(Texts(pages[2])), range.SelectMany(Texts));
+        }
+    }
+}
