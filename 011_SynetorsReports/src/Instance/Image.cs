@@ -63,7 +63,7 @@ namespace Synetors.Reports.Instance
   public static readonly DataProperty ImageNameProperty = DataProperty.Create(DataTypeInstance, "ImageName", typeof(string), null, default(DataPropertyFlags));
   public static readonly DataProperty ImageUrlProperty = DataProperty.Create(DataTypeInstance, "ImageUrl", typeof(string), null, default(DataPropertyFlags));
   public static readonly DataProperty ImageBytesProperty = DataProperty.Create(DataTypeInstance, "ImageBytes", typeof(byte[]), null, default(DataPropertyFlags));
-  public static readonly DataProperty SizingProperty = DataProperty.Create(DataTypeInstance, "Sizing", typeof(ImageSizing), Synetors.Reports.ImageSizing.FitProportional, default(DataPropertyFlags));
+  public static readonly DataProperty SizingProperty = DataProperty.Create(DataTypeInstance, "Sizing", ImageSizingDataType.Instance, Synetors.Reports.ImageSizing.FitProportional, default(DataPropertyFlags));
   public static readonly DataProperty BackgroundProperty = DataProperty.Create(DataTypeInstance, "Background", ColorDataType.Instance, new Color(), default(DataPropertyFlags));
   public static readonly DataProperty BorderColorProperty = DataProperty.Create(DataTypeInstance, "BorderColor", ColorDataType.Instance, new Color(), default(DataPropertyFlags));
   public static readonly DataProperty BorderThicknessProperty = DataProperty.Create(DataTypeInstance, "BorderThickness", typeof(Thickness), default(Thickness), default(DataPropertyFlags));
@@ -88,7 +88,7 @@ namespace Synetors.Reports.Instance
    {
     writer.WriteByteArray(ImageBytesProperty, _imageBytes);
    }
-   writer.WriteEnum(SizingProperty, (int)_sizing, false);
+   writer.WriteEnum(SizingProperty, (int)_sizing, ImageSizingDataType.Instance.Flags);
    writer.WriteObject(BackgroundProperty, _background);
    writer.WriteObject(BorderColorProperty, _borderColor);
    writer.WriteObject(BorderThicknessProperty, _borderThickness);
