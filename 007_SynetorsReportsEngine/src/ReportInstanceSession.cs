@@ -295,9 +295,10 @@ namespace Synetors.Reports.Engine
 			bool cleanedUp = ( ProcessingFinished && ReportStorage != null );
 			if( cleanedUp )
 			{
-				// CANCELED is set before disposing, while the storage can still accept it.
-				ReportStorage.TurnOn( "CANCELED" );
+				// CANCELED is set after disposing, which clears the storage's flags too, so that the
+				// session stays canceled.
 				ReportStorage.Dispose( );
+				ReportStorage.TurnOn( "CANCELED" );
 			}
 			return cleanedUp;
 		}

@@ -175,5 +175,66 @@ namespace Synetors.Tests.Engine
             Assert.Equal(new[] { 2, 3 }, range.Select(p => p.PageNumber));
             Assert.Equal(Texts(pages[1]).Concat(Texts(pages[2])), range.SelectMany(Texts));
         }
+
+        [Fact]
+        public void GetFragmentsGivesTheUnpagedRecords()
+        {
+            var report = NewReport();
+            var processor = NewProcessor(report, Data(100));
+            processor.ProcessReport(null, PageData(report));
+
+            var fragments = Read<IEnumerable<Fragment>>(processor.GetFragments).ToList();
+            Assert.NotEmpty(fragments);
+            Assert.Equal("All items", Texts(fragments[0]).First());
+            Assert.Equal(ItemNames(100), Records(fragments));
+        }
+
+        [Fact]
+        public void RepaginateOnLandscapePaperGivesTheNewPageSet()
+        {
+            var report = NewReport();
+            var processor = NewProcessor(report, Data(100));
+            processor.ProcessReport(null, PageData(report));
+            int portrait = Read<int>(processor.PageCount);
+
+            processor.Repaginate(PageData(report, true), null);
+            Assert.True(processor.HasEndedRepaginating());
+            int landscape = Read<int>(processor.PageCount);
+            Assert.True(landscape > portrait);
+            var pages = Enumerable.Range(1, landscape).Select(n => Read<Page>(cb => processor.GetPage(n, cb))).ToList();
+            Assert.Equal(ItemNames(100), Records(pages));
+            Assert.Equal("Page 2 of " + landscape, Texts(pages[1]).First());
+            Assert.True(pages[0].WidthInPx > pages[0].HeightInPx);
+        }
+
+        [Fact]
+        public void CancelWhileALongReportRunsStopsThePages()
+        {
+            var report = NewReport();
+            var processor = NewProcessor(report, Data(5000));
+            var pages = new List<int>();
+            var canceled = new ManualResetEvent(false);
+            bool cancelRequested = false;
+            processor.PageAvailable += (s, e) =>
+            {
+                pages.Add(e.PageNumber);
+                if (e.PageNumber == 2)
+                {
+                    cancelRequested = true;
+                    processor.CancelProcessing(false, null);
+                }
+            };
+
+            // The callback has the page count at once and again when the processing stops.
+            processor.ProcessReport(null, PageData(report), new AsyncReportProcessorAction<int> { Result = n => { if (cancelRequested) canceled.Set(); } });
+            Assert.True(canceled.WaitOne(60000), "no stop");
+
+            Assert.Equal(new[] { 1, 2 }, pages);
+            Assert.True(Read<bool>(processor.HasEndedCancelProcessing), "not ended");
+            Assert.False(processor.HasEndedProcessing());
+            bool answered = false;
+            processor.GetPage(3, new AsyncReportProcessorAction<Page> { Result = p => answered = true });
+            Assert.False(answered);
+        }
     }
 }

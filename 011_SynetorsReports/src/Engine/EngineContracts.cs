@@ -49,7 +49,7 @@ namespace Synetors.Reports.Engine
     /// </summary>
     internal class CancelationStatus
     {
-        private const string CanceledFlag = "CancelationStatus.IsCanceled";
+        private const string CanceledFlag = "CANCELED";
 
         private readonly IReportStorage _storage;
 
