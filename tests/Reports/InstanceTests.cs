@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Synetors.Models.Data;
 using Synetors.Models.Data.Serialization;
 using Synetors.Reports;
+using Synetors.Reports.Client;
+using Synetors.Reports.Controls;
+using Synetors.Reports.Engine;
 using Xunit;
 using Def = Synetors.Reports;
 using Inst = Synetors.Reports.Instance;
@@ -112,6 +116,67 @@ namespace Synetors.Tests.Reports
 
             Assert.Equal(new[] { "Page", "Section", "Image", "Table", "Record", "Field", "Label:cell", "/Table", "Label:Title", "Line", "/Section", "/Page" },
                 visitor.Calls);
+        }
+
+        /// <summary>
+        /// A processor that has ended and hands out the given pages; a document that records the
+        /// pages it renders and cancels after the first one, as the exporter's cancel would.
+        /// </summary>
+        private class PagesProcessor : IReportProcessor
+        {
+            public Inst.Page[] Pages;
+            public event EventHandler<ReportProcessorEventArgs> ProcessReportStarted, ProcessReportCompleted, CancelProcessingCompleted, RepaginationCompleted;
+            public event EventHandler<PageAvailableEventArgs> PageAvailable;
+            public Def.Report ReportDefinition { get { return null; } }
+            public bool HasEndedProcessing() { return true; }
+            public void GetPageRange(string range, IAsyncReportProcessorAction<IEnumerable<Inst.Page>> callback) { callback.Result(Pages); }
+            public void ProcessReport(IDictionary<string, string> parameters, PageSettingsData pageSettingsData, IAsyncReportProcessorAction<int> callback) { throw new NotSupportedException(); }
+            public void ProcessReport(IDictionary<string, string> parameters, PageSettingsData pageSettingsData) { throw new NotSupportedException(); }
+            public void CancelProcessing(bool cleanReportResources, IAsyncReportProcessorAction<bool> callback) { throw new NotSupportedException(); }
+            public void HasEndedProcessing(IAsyncReportProcessorAction<bool> callback) { throw new NotSupportedException(); }
+            public bool HasEndedRepaginating() { throw new NotSupportedException(); }
+            public void HasEndedCancelProcessing(IAsyncReportProcessorAction<bool> callback) { throw new NotSupportedException(); }
+            public void GetPage(int pageNumber, IAsyncReportProcessorAction<Inst.Page> callback) { throw new NotSupportedException(); }
+            public void GetFragments(IAsyncReportProcessorAction<IEnumerable<Inst.Fragment>> callback) { throw new NotSupportedException(); }
+            public void PageCount(IAsyncReportProcessorAction<int> callback) { throw new NotSupportedException(); }
+            public void Repaginate(PageSettingsData pageSettingsData, IAsyncReportProcessorAction<int> callback) { throw new NotSupportedException(); }
+            public void GetParametersValues(IDictionary<string, string> selectedParametersValues, IAsyncReportProcessorAction<IEnumerable<Synetors.Reports.Engine.Parameter>> callback) { throw new NotSupportedException(); }
+            public void CloseProcessor() { throw new NotSupportedException(); }
+        }
+
+        private class CancelingDocument : IDocument, IReportExporterEventsNotifier, Inst.IReportItemVisitorCancelationProvider
+        {
+            public readonly List<int> Pages = new List<int>();
+            public bool Canceled { get; private set; }
+            public Inst.RenderResult BeginRender(Inst.IRenderableElement element)
+            {
+                var page = element as Inst.Page;
+                if (page != null) Pages.Add(page.PageNumber);
+                return Inst.RenderResult.DoNotRender;
+            }
+            public Inst.RenderResult EndRender(Inst.IRenderableElement element)
+            {
+                Canceled |= element is Inst.Page;
+                return Inst.RenderResult.DoNotRender;
+            }
+            public void NotifyExportProgress(int elementsProcessed, int totalElements, bool isSaving) { }
+            public void NotifyExportWarning(Exception warning) { }
+            public void Initialize(IBitmapRenderingService bitmapRenderingService, string platform, IReportItemRendererFactory itemRendererFactory, Def.Report report, IEnumerable<EmbeddedFont> embeddedFonts, IReportExporterEventsNotifier exporterEventsNotifier) { }
+            public void Export(Stream targetStream) { }
+        }
+
+        [Fact]
+        public void APagedExportWalkStopsWhenTheCancelationProviderReportsCanceled()
+        {
+            var report = NewReport();
+            var processor = new PagesProcessor { Pages = new[] { NewPage(report), NewPage(report) } };
+            processor.Pages[1].PageNumber = 4;
+            var document = new CancelingDocument();
+            var visitor = new PagedReportVisitor(processor, document, document) { TotalPages = 2, CancelationProvider = document };
+
+            visitor.VisitEnter();
+
+            Assert.Equal(new[] { 3 }, document.Pages);
         }
 
         private class RecordingPostProcessor : Inst.IPostProcessor
