@@ -42,7 +42,8 @@ namespace Synetors.Reports.Instance
   }
   /// <summary>
   /// Marked Runtime, so binding values belong to the live object; no Serializable flag is set here,
-  /// unlike HorizontalLine.RelatedHorizontalLine.
+  /// unlike HorizontalLine.RelatedHorizontalLine. It is an extension property, so it can be read
+  /// and set on report items of any type.
   /// </summary>
   public static readonly DataProperty BindingValuesExtensionProperty = DataProperty.Create(DataTypeInstance, "BindingValues", typeof(DataCollection<BindingValue>), null, DataPropertyFlags.Runtime | DataPropertyFlags.Extension);
  } // class ReportItemProperties
