@@ -236,5 +236,86 @@ namespace Synetors.Tests.Engine
             processor.GetPage(3, new AsyncReportProcessorAction<Page> { Result = p => answered = true });
             Assert.False(answered);
         }
+
+        public class Choice
+        {
+            public string Code { get; set; }
+            public string Title { get; set; }
+        }
+
+        private static Synetors.Reports.Parameter NewParameter(string name, Type type, params ValidParameterValue[] literals)
+        {
+            var parameter = new Synetors.Reports.Parameter { Name = name, DisplayName = name, DataType = type, ValidValues = new ValidParameterValues() };
+            foreach (var literal in literals)
+            {
+                parameter.ValidValues.ParameterValues.Add(literal);
+            }
+            return parameter;
+        }
+
+        private static Synetors.Reports.Parameter FromDataSource(string name, string dataSourceName)
+        {
+            var parameter = NewParameter(name, typeof(string));
+            parameter.ValidValues.DataSourceReference = new ParameterDataSourceReference { DataSourceName = dataSourceName, ValueMember = "Code", LabelMember = "Title" };
+            return parameter;
+        }
+
+        /// <summary>
+        /// Parameters whose values come from literals (Color), an expression (Size), a data source
+        /// (Shop) and a data source that takes the parameter Shop (Shelf).
+        /// </summary>
+        private static Report NewReportWithParameters()
+        {
+            var report = NewReport();
+            report.Parameters.Add(NewParameter("Color", typeof(string), new ValidParameterValue { Value = new UntypedValue("r"), Label = "Red" }, new ValidParameterValue { Value = new UntypedValue("g"), Label = "Green" }));
+            report.Parameters.Add(NewParameter("Size", typeof(int), new ValidParameterValue { Value = new UntypedValue("=1+1"), Label = "=\"Two\"" }));
+            report.Parameters.Add(FromDataSource("Shop", "Shops"));
+            report.Parameters.Add(FromDataSource("Shelf", "Shelves"));
+            report.DataSources.Add(new ObjectDataSource { Name = "Shops" });
+            var shelves = new ObjectDataSource { Name = "Shelves" };
+            shelves.Parameters.Add(new DataSourceParameter { Name = "shop", Type = "System.String", Value = "=Parameters.Shop" });
+            report.DataSources.Add(shelves);
+            return report;
+        }
+
+        private static IExternalDataSource[] ParameterData()
+        {
+            return Data(3).Concat(new IExternalDataSource[]
+            {
+                new EnumerableExternalDataSource("Shops", new[] { new Choice { Code = "1", Title = "North" }, new Choice { Code = "2", Title = "South" } }),
+                new EnumerableExternalDataSource("Shelves", new[] { new Choice { Code = "A", Title = "Top" } })
+            }).ToArray();
+        }
+
+        private static string Values(Synetors.Reports.Engine.Parameter parameter)
+        {
+            return parameter.AvailableValues == null ? null : string.Join(",", parameter.AvailableValues.Select(v => v.Value + "=" + v.Label));
+        }
+
+        [Fact]
+        public void ParameterValuesComeFromLiteralsExpressionsAndDataSourcesAndAChildWaitsForItsParent()
+        {
+            var report = NewReportWithParameters();
+            var parameters = Read<IEnumerable<Synetors.Reports.Engine.Parameter>>(cb => NewProcessor(report, ParameterData()).GetParametersValues(null, cb)).ToDictionary(p => p.Name);
+            Assert.Equal("r=Red,g=Green", Values(parameters["Color"]));
+            Assert.Equal("2=Two", Values(parameters["Size"]));
+            Assert.Equal("1=North,2=South", Values(parameters["Shop"]));
+            Assert.True(parameters["Shelf"].Disabled);
+            Assert.Null(parameters["Shelf"].AvailableValues);
+
+            var selected = new Dictionary<string, string> { { "Shop", "2" } };
+            parameters = Read<IEnumerable<Synetors.Reports.Engine.Parameter>>(cb => NewProcessor(report, ParameterData()).GetParametersValues(selected, cb)).ToDictionary(p => p.Name);
+            Assert.False(parameters["Shelf"].Disabled);
+            Assert.Equal("A=Top", Values(parameters["Shelf"]));
+        }
+
+        [Fact]
+        public void ASelectedValueThatDoesNotConvertToItsParameterTypeIsRefused()
+        {
+            var report = NewReportWithParameters();
+            var processor = NewProcessor(report, ParameterData());
+            var error = Assert.Throws<InternalEngineException>(() => processor.ProcessReport(new Dictionary<string, string> { { "Size", "big" } }, PageData(report)));
+            Assert.Equal(Synetors.Reports.SR.ParameterValueErrorMsg("Size"), error.Message);
+        }
     }
 }
