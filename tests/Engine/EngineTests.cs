@@ -317,5 +317,26 @@ namespace Synetors.Tests.Engine
             var error = Assert.Throws<InternalEngineException>(() => processor.ProcessReport(new Dictionary<string, string> { { "Size", "big" } }, PageData(report)));
             Assert.Equal(Synetors.Reports.SR.ParameterValueErrorMsg("Size"), error.Message);
         }
+
+        [Fact]
+        public void ADefinitionWithABadExpressionOrAMissingDataSourceIsRefusedWithItsEngineErrors()
+        {
+            var report = NewReport();
+            report.Sections.OfType<DetailSection>().Single().Children.Add(Bound("=Fields.Name +"));
+            var table = new Table { Width = Cm(4), Height = Cm(1), DataSourceName = "Nowhere" };
+            table.AddColumn(0, Cm(4));
+            table.AddRow(RowType.Detail, 0, Cm(0.6));
+            report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(table);
+            var processor = NewProcessor(report, Data(3));
+            bool started = false;
+            processor.ProcessReportStarted += (s, e) => started = true;
+
+            var error = Assert.Throws<ValidationException>(() => processor.ProcessReport(null, PageData(report)));
+            Assert.True(started);
+            var errors = error.Errors.Single().ChildErrors;
+            Assert.Contains(errors, e => e is ParseExpressionEngineError && ((ParseExpressionEngineError)e).Expression == "=Fields.Name +");
+            Assert.Contains(errors, e => e is InvalidDataSourceReferenceEngineError && ((InvalidDataSourceReferenceEngineError)e).DataSourceName == "Nowhere");
+            Assert.Equal(0, Read<int>(processor.PageCount));
+        }
     }
 }
