@@ -10,6 +10,10 @@ using Xunit;
 using Fragment = Synetors.Reports.Instance.Fragment;
 using Page = Synetors.Reports.Instance.Page;
 
+// The engine composes the data source providers through the global composition host, which
+// other tests replace for a while: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Synetors.Tests.Engine
 {
     public class EngineTests
@@ -337,6 +341,41 @@ namespace Synetors.Tests.Engine
             Assert.Contains(errors, e => e is ParseExpressionEngineError && ((ParseExpressionEngineError)e).Expression == "=Fields.Name +");
             Assert.Contains(errors, e => e is InvalidDataSourceReferenceEngineError && ((InvalidDataSourceReferenceEngineError)e).DataSourceName == "Nowhere");
             Assert.Equal(0, Read<int>(processor.PageCount));
+        }
+
+        public class Warehouse
+        {
+            public List<Item> Load(int count)
+            {
+                return Items(count);
+            }
+        }
+
+        [ReportDataSourceExport(ReportSearchPattern = "^MefStock$")]
+        public class StockProvider : IReportDataSourceProvider
+        {
+            public object GetDataSource(string name, IDictionary<string, ParameterValue> reportParameters)
+            {
+                return name == "Items" ? Items(4) : null;
+            }
+        }
+
+        [Fact]
+        public void AnObjectDataSourceInTheReportAssemblyAndAComposedProviderFeedTheReport()
+        {
+            var report = NewReport();
+            var items = (ObjectDataSource)report.DataSources.Single();
+            items.InvocationType = typeof(Warehouse).FullName + ", Synetors.Tests";
+            items.InvocationMethod = typeof(Warehouse).FullName + "::Load(System.Int32)";
+            items.Parameters.Add(new DataSourceParameter { Name = "count", Type = "System.Int32", Value = "=\"3\"" });
+            var processor = NewProcessor(report, null);
+            processor.ProcessReport(null, PageData(report));
+            Assert.Equal(ItemNames(3), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
+
+            report.Name = "MefStock";
+            processor = NewProcessor(report, null);
+            processor.ProcessReport(null, PageData(report));
+            Assert.Equal(ItemNames(4), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
         }
     }
 }
