@@ -377,5 +377,24 @@ namespace Synetors.Tests.Engine
             processor.ProcessReport(null, PageData(report));
             Assert.Equal(ItemNames(4), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
         }
+
+        [Fact]
+        public void AChartsDataSourceIsSerializedWithTheReportAndMergedBackIntoItsPage()
+        {
+            var report = NewReport();
+            report.DataSources.Add(new ObjectDataSource { Name = "Sales", ResultType = typeof(Item).AssemblyQualifiedName });
+            var chart = new Chart { Width = Cm(8), Height = Cm(5), DataSourceName = "Sales" };
+            chart.ChartSeries.Add(new ColumnSeries { DataSourceName = "Sales", ValueMemberPath = "Amount" });
+            report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(chart);
+            var processor = NewProcessor(report, Data(3));
+            processor.ProcessReport(null, PageData(report));
+
+            var page = Read<Page>(cb => processor.GetPage(1, cb));
+            var series = page.Sections.SelectMany(s => s.Items).OfType<Synetors.Reports.Instance.Chart>().Single().ChartSeries.Single();
+            var records = series.DataSource.Cast<object>().ToList();
+            // Read back from its serialized form, as records of a type made for the fields used.
+            Assert.NotEqual(typeof(Item), records[0].GetType());
+            Assert.Equal(new object[] { 1, 2, 3, 4, 5, 6 }, records.Select(r => r.GetType().GetProperty("Amount").GetValue(r, null)));
+        }
     }
 }
