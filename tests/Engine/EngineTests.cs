@@ -184,6 +184,8 @@ namespace Synetors.Tests.Engine
         public void GetFragmentsGivesTheUnpagedRecords()
         {
             var report = NewReport();
+            var note = new Label { Text = string.Join(" ", Enumerable.Repeat("A note that wraps.", 20)), CanGrow = true, Left = Cm(6), Width = Cm(5), Height = Cm(0.6) };
+            report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(note);
             var processor = NewProcessor(report, Data(100));
             processor.ProcessReport(null, PageData(report));
 
@@ -191,6 +193,11 @@ namespace Synetors.Tests.Engine
             Assert.NotEmpty(fragments);
             Assert.Equal("All items", Texts(fragments[0]).First());
             Assert.Equal(ItemNames(100), Records(fragments));
+            // The growing label is measured to hold its wrapped text.
+            var header = fragments[0].Items.OfType<Synetors.Reports.Instance.Section>().First();
+            var grown = header.Items.OfType<Synetors.Reports.Instance.Label>().Single(l => l.Text == note.Text);
+            Assert.True(grown.HeightInPx > 4 * note.Height.InPixels);
+            Assert.True(header.HeightInPx >= grown.PositionYInPx + grown.HeightInPx);
         }
 
         [Fact]
