@@ -403,5 +403,22 @@ namespace Synetors.Tests.Engine
             Assert.NotEqual(typeof(Item), records[0].GetType());
             Assert.Equal(new object[] { 1, 2, 3, 4, 5, 6 }, records.Select(r => r.GetType().GetProperty("Amount").GetValue(r, null)));
         }
+
+        [Fact]
+        public void TheReportsFilterSortAndGroupShapeItsRecords()
+        {
+            var report = NewReport();
+            report.AddSection(typeof(GroupHeaderSection), Cm(0.6), Cm(15), 2, "Category",
+                new[] { new GroupExpression { Expression = "=Fields.Category" } }, null, null);
+            report.AddSection(typeof(GroupFooterSection), Cm(0.6), Cm(15), 4, "Category");
+            report.Sections.OfType<GroupHeaderSection>().Single().Children.Add(Bound("=Fields.Category"));
+            report.Sections.OfType<GroupFooterSection>().Single().Children.Add(Bound("=Sum(Fields.Amount)"));
+            report.Filters.Add(new Filter { FilterExpression = "=Fields.Amount > 1" });
+            report.SortExpressions.Add(new SortExpression { Expression = "=Fields.Amount", IsDescending = true });
+            var processor = NewProcessor(report, Data(6));
+            processor.ProcessReport(null, PageData(report));
+            var page = Read<Page>(cb => processor.GetPage(1, cb));
+            Assert.Equal(new[] { "All items", "Even", "Item 6", "Item 4", "Item 2", "12", "Odd", "Item 5", "Item 3", "8" }, Texts(page));
+        }
     }
 }

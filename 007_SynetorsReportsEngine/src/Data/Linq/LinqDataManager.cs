@@ -45,10 +45,10 @@ namespace Synetors.Reports.Engine.Data.Linq
         {
             foreach (Synetors.Reports.Expressions.Expression expression in filters)
             {
-                Expression linqExpression = GenerateLinqExpression(expression, false);
-                // Each filter must produce a Func<T,bool> lambda, or the cast throws. Successive
-                // filters are combined as AND.
-                _itemsSource = _itemsSource.Where((Expression<Func<T, bool>>)linqExpression);
+                LambdaExpression linqExpression = (LambdaExpression)GenerateLinqExpression(expression, false);
+                // The generated lambda gives its value as an object; as for the group filters, it
+                // is read as a bool. Successive filters are combined as AND.
+                _itemsSource = _itemsSource.Where(Expression.Lambda<Func<T, bool>>(Expression.Convert(linqExpression.Body, typeof(bool)), linqExpression.Parameters));
             }
 
             return _itemsSource;
