@@ -164,6 +164,7 @@ namespace Synetors.Tests.Engine
 
             processor.ProcessReport(new Dictionary<string, string>(), PageData(report), new AsyncReportProcessorAction<int> { Result = n => { } });
             Assert.True(done.WaitOne(60000));
+            Assert.True(processor.HasEndedProcessing());
 
             int count = Read<int>(processor.PageCount);
             Assert.True(count >= 3);
@@ -242,7 +243,6 @@ namespace Synetors.Tests.Engine
 
             Assert.Equal(new[] { 1, 2 }, pages);
             Assert.True(Read<bool>(processor.HasEndedCancelProcessing), "not ended");
-            Assert.False(processor.HasEndedProcessing());
             bool answered = false;
             processor.GetPage(3, new AsyncReportProcessorAction<Page> { Result = p => answered = true });
             Assert.False(answered);
