@@ -162,8 +162,10 @@ namespace Synetors.Tests.Engine
             processor.PageAvailable += (s, e) => events.Add("page " + e.PageNumber);
             processor.ProcessReportCompleted += (s, e) => { events.Add("completed"); done.Set(); };
 
-            processor.ProcessReport(new Dictionary<string, string>(), PageData(report), new AsyncReportProcessorAction<int> { Result = n => { } });
+            Exception error = null;
+            processor.ProcessReport(new Dictionary<string, string>(), PageData(report), new AsyncReportProcessorAction<int> { Result = n => { }, AsyncError = e => { error = e; done.Set(); } });
             Assert.True(done.WaitOne(60000));
+            Assert.Null(error);
             Assert.True(processor.HasEndedProcessing());
 
             int count = Read<int>(processor.PageCount);
@@ -238,7 +240,7 @@ namespace Synetors.Tests.Engine
             };
 
             // The callback has the page count at once and again when the processing stops.
-            processor.ProcessReport(null, PageData(report), new AsyncReportProcessorAction<int> { Result = n => { if (cancelRequested) canceled.Set(); } });
+            processor.ProcessReport(null, PageData(report), new AsyncReportProcessorAction<int> { Result = n => { if (cancelRequested) canceled.Set(); }, AsyncError = e => canceled.Set() });
             Assert.True(canceled.WaitOne(60000), "no stop");
 
             Assert.Equal(new[] { 1, 2 }, pages);
