@@ -228,19 +228,22 @@ namespace Synetors.Tests.Engine
             var processor = NewProcessor(report, Data(5000));
             var pages = new List<int>();
             var canceled = new ManualResetEvent(false);
-            bool cancelRequested = false;
             processor.PageAvailable += (s, e) =>
             {
                 pages.Add(e.PageNumber);
                 if (e.PageNumber == 2)
                 {
-                    cancelRequested = true;
                     processor.CancelProcessing(false, null);
                 }
             };
 
-            // The callback has the page count at once and again when the processing stops.
-            processor.ProcessReport(null, PageData(report), new AsyncReportProcessorAction<int> { Result = n => { if (cancelRequested) canceled.Set(); }, AsyncError = e => canceled.Set() });
+            // The callback has the page count at once, and again from the processing thread when
+            // it stops.
+            processor.ProcessReport(null, PageData(report), new AsyncReportProcessorAction<int>
+            {
+                Result = n => { if (Thread.CurrentThread.Name == "ReportProcessorBackgroundThread") canceled.Set(); },
+                AsyncError = e => canceled.Set()
+            });
             Assert.True(canceled.WaitOne(60000), "no stop");
 
             Assert.Equal(new[] { 1, 2 }, pages);
