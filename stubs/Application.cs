@@ -2,6 +2,7 @@
 // ApplicationUnhandledExceptionEventArgs), which WPF's Application lacks. RootVisual is shown as
 // the content of the application's main window. UnhandledException is a handler property whose
 // handlers WPF's DispatcherUnhandledException calls; what they mark as handled stays handled.
+// Also Silverlight's XamlReader.Load(string): WPF reads XAML text with XamlReader.Parse.
 using System.Runtime.CompilerServices;
 
 namespace System.Windows
@@ -61,6 +62,20 @@ namespace System.Windows
                 };
                 return h;
             });
+        }
+    }
+}
+
+namespace System.Windows.Markup
+{
+    public static class XamlReaderLoadExtensions
+    {
+        extension(XamlReader)
+        {
+            public static object Load(string xaml)
+            {
+                return XamlReader.Parse(xaml);
+            }
         }
     }
 }
