@@ -9,6 +9,8 @@ using Synetors.Reports.Controls;
 using Synetors.Reports.Instance;
 using Synetors.Reports.Model;
 
+using Chart = Synetors.Reports.Instance.Chart;
+using ReportItem = Synetors.Reports.Instance.ReportItem;
 namespace Synetors.Controls.Reports
 {
     /// <summary>

@@ -3,9 +3,11 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Synetors.Models.Presentation;
+using Synetors.Reports;
 using Synetors.Reports.Instance;
 using Synetors.Reports.Model;
 using WriteableBitmap = System.Windows.Media.Imaging.WriteableBitmap;
+using ReportItem = Synetors.Reports.Instance.ReportItem;
 
 namespace Synetors.Controls.Reports
 {

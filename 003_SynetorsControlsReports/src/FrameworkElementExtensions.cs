@@ -73,5 +73,27 @@ namespace Synetors.Controls.Reports
                 element = (VisualTreeHelper.GetParent(element) as FrameworkElement) ?? (element.Parent as FrameworkElement);
             }
         }
+    
+
+        /// <summary>
+        /// Gets the visual descendants of the element that are of type T, depth first.
+        /// </summary>
+        public static IEnumerable<T> FindVisualChildren<T>(this DependencyObject element) where T : DependencyObject
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                var child = VisualTreeHelper.GetChild(element, i);
+                var found = child as T;
+                if (found != null)
+                {
+                    yield return found;
+                }
+
+                foreach (var descendant in child.FindVisualChildren<T>())
+                {
+                    yield return descendant;
+                }
+            }
+        }
     }
 }

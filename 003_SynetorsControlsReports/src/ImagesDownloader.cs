@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using Synetors.Reports;
 using Synetors.Reports.Instance;
 
+using Image = Synetors.Reports.Instance.Image;
 namespace Synetors.Controls.Reports
 {
     /// <summary>

@@ -15,6 +15,7 @@ using Synetors.Reports.Client;
 using Synetors.Reports.Engine;
 using Synetors.Reports.Instance;
 
+using Page = Synetors.Reports.Instance.Page;
 namespace Synetors.Controls.Reports
 {
     using Synetors.Models.Presentation;

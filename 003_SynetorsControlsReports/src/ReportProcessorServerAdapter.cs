@@ -9,7 +9,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Text;
 using System.Windows;
-using Synetors.Compression;
+using System.IO.Compression;
 using Synetors.Controls.Reports.ReportProcessorService;
 using Synetors.Models.Data;
 using Synetors.Models.Data.Serialization;
@@ -84,7 +84,7 @@ namespace Synetors.Controls.Reports
 
         private IAsyncReportProcessorAction<IEnumerable<Page>> _getPageRangeCallback;
         private IAsyncReportProcessorAction<IEnumerable<Fragment>> _getFragmentsCallback;
-        private IAsyncReportProcessorAction<IEnumerable<Parameter>> _getParametersValuesCallback;
+        private IAsyncReportProcessorAction<IEnumerable<Synetors.Reports.Engine.Parameter>> _getParametersValuesCallback;
         private IAsyncReportProcessorAction<int> _processReportCallback;
         private IAsyncReportProcessorAction<int> _repaginateCallback;
         private IAsyncReportProcessorAction<int> _pageCountCallback;
@@ -959,7 +959,7 @@ namespace Synetors.Controls.Reports
             _service.PageCountAsync(_reportData.Token);
         }
 
-        public void GetParametersValues(IDictionary<string, string> selectedParametersValues, IAsyncReportProcessorAction<IEnumerable<Parameter>> callback)
+        public void GetParametersValues(IDictionary<string, string> selectedParametersValues, IAsyncReportProcessorAction<IEnumerable<Synetors.Reports.Engine.Parameter>> callback)
         {
             _getParametersValuesCallback = callback;
 

@@ -410,7 +410,7 @@ namespace Synetors.Controls.Reports
         /// <summary>
         /// Gets information about page dimensions.
         /// </summary>
-        public PageSettings GetPageSettings()
+        public Synetors.Reports.PageSettings GetPageSettings()
         {
             // Null is returned both when there is no processor and when it has no definition yet.
             if (_reportProcessor != null && _reportProcessor.ReportDefinition != null)
@@ -427,7 +427,7 @@ namespace Synetors.Controls.Reports
         /// <param name="selectedParameterValues">Visible values of the selected parameters</param>
         /// <param name="action">An instance of <see cref="IAsyncReportProcessorAction"/> which will be used to return the parameters</param>
         public void GetParametersValues(IDictionary<string, string> selectedParameterValues,
-                                        IAsyncReportProcessorAction<IEnumerable<Parameter>> action)
+                                        IAsyncReportProcessorAction<IEnumerable<Synetors.Reports.Engine.Parameter>> action)
         {
             if (_reportProcessor != null)
             {

@@ -14,6 +14,7 @@ using Synetors.Reports.Pdf;
 using Synetors.Reports.Primitives;
 using Synetors.Reports.Text;
 
+using Visibility = System.Windows.Visibility;
 namespace Synetors.Controls.Reports
 {
     /// <markdown>

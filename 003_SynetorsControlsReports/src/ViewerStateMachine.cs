@@ -14,6 +14,7 @@ using Synetors.Reports.Instance;
 using ErrorEventArgs = Synetors.Reports.ErrorEventArgs;
 using IAsyncReportProcessorAction = Synetors.Reports.Engine.IAsyncReportProcessorAction<Synetors.Reports.Instance.Page>;
 
+using Page = Synetors.Reports.Instance.Page;
 namespace Synetors.Controls.Reports
 {
     internal class ViewerStateMachine : IViewerStateMachine, IExportCompletedNotifier, IDisposable, IErrorNotifier, IReportExporterEventsNotifier

@@ -23,6 +23,10 @@ using Synetors.Reports.Engine;
 using Synetors.Reports.Expressions;
 using Synetors.Reports.Instance;
 
+using Page = Synetors.Reports.Instance.Page;
+using ErrorEventArgs = Synetors.Reports.ErrorEventArgs;
+using Thickness = System.Windows.Thickness;
+using Visibility = System.Windows.Visibility;
 namespace Synetors.Controls.Reports
 {
     /// <summary>

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Synetors.Models.Data;
 
+using DataObject = Synetors.Models.Data.DataObject;
 namespace Synetors.Controls.Reports.Primitives
 {
     /// <summary>

@@ -6,8 +6,10 @@ using Synetors.Reports;
 using System.Windows.Controls;
 using SL = System.Windows.Controls;
 
+using Visibility = System.Windows.Visibility;
 namespace Synetors.Controls.Reports.Primitives
 {
+    using Parameter = Synetors.Reports.Engine.Parameter;
     /// <summary>
     /// Implements INotifyPropertyChanged so the parameter editors update through data binding.
     /// </summary>

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Synetors.Models.Data;
 
+using DataObject = Synetors.Models.Data.DataObject;
 namespace Synetors.Controls.Reports.Primitives {
 	/// <summary>
 	/// Templated image element whose look comes from the style keyed by DefaultStyleKey. The

@@ -4,8 +4,10 @@ using System.Windows;
 using Synetors.Reports;
 using Synetors.Reports.Engine;
 
+using Visibility = System.Windows.Visibility;
 namespace Synetors.Controls.Reports.Primitives
 {
+    using Parameter = Synetors.Reports.Engine.Parameter;
     /// <summary>
     /// Drop-down model for a parameter that has a list of available values. Holds the chosen pair
     /// and reports errors to the parent, which stores them by parameter name.

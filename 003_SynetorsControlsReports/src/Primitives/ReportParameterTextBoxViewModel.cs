@@ -5,8 +5,10 @@ using System.Windows;
 using Synetors.Reports.Engine;
 using Synetors.Reports;
 
+using Visibility = System.Windows.Visibility;
 namespace Synetors.Controls.Reports.Primitives
 {
+    using Parameter = Synetors.Reports.Engine.Parameter;
 	/// <summary>
 	/// Free-text model. It validates input against the parameter type, and also serves disabled
 	/// parameters of any kind.

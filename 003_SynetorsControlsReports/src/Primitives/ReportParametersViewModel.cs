@@ -10,6 +10,7 @@ using Synetors.Reports.Engine;
 
 namespace Synetors.Controls.Reports.Primitives
 {
+    using Parameter = Synetors.Reports.Engine.Parameter;
     /// <summary>
     /// Parent of the per-parameter control models. It collects chosen values, keeps one validation
     /// error per parameter name, and enables submit only when no errors remain.

@@ -14,6 +14,8 @@ namespace Synetors.Controls.Reports.Primitives
     using Synetors.Reports.Excel;
     using Synetors.Reports.Logging;
     using Synetors.Reports.Pdf;
+    using SaveFileDialog = Microsoft.Win32.SaveFileDialog;
+    using Visibility = System.Windows.Visibility;
 
     /// <summary>
     /// This provides a toolbar for the report viewer control.
@@ -982,7 +984,6 @@ namespace Synetors.Controls.Reports.Primitives
                             return;
                         }
 
-                        var document = new PdfDocument();
                         extension = "PDF";
                         break;
                     case 1:
@@ -994,7 +995,6 @@ namespace Synetors.Controls.Reports.Primitives
                             return;
                         }
 
-                        var excel2003 = new ExcelDocument();
                         extension = "XLS";
                         break;
                     case 2:
@@ -1006,7 +1006,6 @@ namespace Synetors.Controls.Reports.Primitives
                             return;
                         }
 
-                        var excel2007 = new ExcelDocument();
                         extension = "XLSX";
                         break;
                     default:

@@ -51,7 +51,7 @@ namespace Synetors.Reports.Engine
     /// The exception that the engine hands to its callers, with the engine errors and a detail
     /// text.
     /// </summary>
-    public class EngineException : Exception
+    public class EngineException : Synetors.Reports.Client.Services.Report.BaseException
     {
         private readonly List<EngineError> _errors = new List<EngineError>();
 
@@ -69,12 +69,12 @@ namespace Synetors.Reports.Engine
         {
         }
 
-        public IEnumerable<EngineError> Errors
+        public override IEnumerable<EngineError> Errors
         {
             get { return _errors; }
         }
 
-        public string Detail { get; set; }
+        public override string Detail { get; set; }
 
         public void AddError(EngineError engineError)
         {

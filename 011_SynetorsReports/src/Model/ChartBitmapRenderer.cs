@@ -9,6 +9,7 @@ using System.Threading;
 
 namespace Synetors.Reports.Model
 {
+    using ReportItem = Synetors.Reports.Instance.ReportItem;
     internal class ChartBitmapRenderer : IModelBitmapRenderer, IDisposable
     {
         private readonly Viewbox _viewbox;
