@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using WpfBitmapImage = System.Windows.Media.Imaging.BitmapImage;
 
 namespace Synetors.Controls.Reports
@@ -117,7 +118,8 @@ namespace Synetors.Controls.Reports
             }
             else
             {
-                ImageOpened?.Invoke(this, new RoutedEventArgs());
+                // As in Silverlight, the image tells it is open after the caller has set it up.
+                Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => ImageOpened?.Invoke(this, new RoutedEventArgs())));
             }
         }
 

@@ -125,7 +125,7 @@ namespace Synetors.Controls.Reports
         /// Identifies the <see cref="DataSources"/> dependency property.
         /// </summary>
         public static readonly DependencyProperty DataSourcesProperty =
-            DependencyProperty.Register("DataSources", typeof(DataSourceCollection), typeof(ClientRenderSettings), new PropertyMetadata(new DataSourceCollection(), OnDataSourcesPropertyChanged));
+            DependencyProperty.Register("DataSources", typeof(DataSourceCollection), typeof(ClientRenderSettings), new PropertyMetadata(null, OnDataSourcesPropertyChanged));
 
         #endregion
 
@@ -150,8 +150,8 @@ namespace Synetors.Controls.Reports
         public ClientRenderSettings()
         {
             // Assigning a fresh collection here runs OnDataSourcesPropertyChanged, which hooks the
-            // monitors; the shared default instance in the metadata is never monitored and would
-            // otherwise be shared by every instance.
+            // monitors. The metadata's default is null: a dependency object as a default value
+            // would be shared by every instance, and WPF refuses it.
             this.DataSources = new DataSourceCollection();
         }
 

@@ -139,6 +139,14 @@ namespace Synetors.Controls.Reports
                     this.DownloadedImagesCount++;
                     this.BuildAndRaiseImageDownloadResult(bitmapSource, false, null);
                 }
+                else
+                {
+                    // A missing embedded image is counted as done, with its error, so that
+                    // DownloadImages does not wait for it.
+                    this.DownloadedImagesCount++;
+                    this.BuildAndRaiseImageDownloadResult(bitmapSource, true, new InvalidOperationException(SR.ImageNotFoundErrorMsg));
+                    return;
+                }
             }
             else if (imageToDownload.ImageBytes != null)
             {

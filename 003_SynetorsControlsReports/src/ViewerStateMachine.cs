@@ -341,11 +341,10 @@ namespace Synetors.Controls.Reports
 					// When we need to download the report definition from the server.
 					_downloading = true;
 
-					// The render parameters are kept for the download callback. The loader is
-					// disposed right after LoadReport returns, so completion arrives through the
-					// event while the loader is no longer live.
+					// The render parameters are kept for the download callback. The loader lives
+					// until its download completes; the completion handler disposes it.
 					_renderParameters = renderParameters;
-					using(var reportLoader = new ReportLoader(DefinitionUri))
+					var reportLoader = new ReportLoader(DefinitionUri);
 					{
 						reportLoader.DownloadCompleted += (this.ReportLoaderDownloadCompleted);
 						reportLoader.LoadReport();
@@ -428,10 +427,13 @@ namespace Synetors.Controls.Reports
 				{
 					// The downloaded definition and the assembly loaded from the same URI are
 					// passed to the processor, in place of the local definition.
-					RenderHelper(_renderParameters, e.Report, reportLoader.LoadAssemblyFromUri());
+					var reportAssembly = reportLoader.LoadAssemblyFromUri();
+					reportLoader.Dispose();
+					RenderHelper(_renderParameters, e.Report, reportAssembly);
 				}
 				else
 				{
+					reportLoader.Dispose();
 					CheckIfErrorOccurred(e.Error);
 				}
 			}

@@ -1025,7 +1025,7 @@ namespace Synetors.Controls.Reports.Primitives
                     // Each export gets its own handler object that carries the chosen file name.
                     // The object detaches itself once the export completes or is canceled, so
                     // handlers do not accumulate across exports.
-                    var exportEvents = new ReportViewerToolBarExportEvents(dialog.SafeFileName);
+                    var exportEvents = new ReportViewerToolBarExportEvents(dialog.FileName);
                     this.Viewer.ExportCompleted += exportEvents.ViewerExportCompleted;
                     this.Viewer.ExportCanceled += exportEvents.ViewerExportCanceled;
 
