@@ -201,8 +201,6 @@ namespace Synetors.Controls.Charts
         public NumericYAxis YAxis { get; set; }
 
         public string ValueMemberPath { get; set; }
-
-        public double OutlineThickness { get; set; }
     }
 
     public class FinancialPriceSeries : Series
@@ -222,8 +220,6 @@ namespace Synetors.Controls.Charts
         public PriceDisplayType DisplayType { get; set; }
 
         public Brush NegativeBrush { get; set; }
-
-        public double OutlineThickness { get; set; }
     }
 
     public enum PriceDisplayType
