@@ -110,12 +110,13 @@ namespace Synetors.Reports.Excel
             {
                 var value = ColumnWidths[i];
 
-                // Splits a width over the maximum into maximum-width columns inserted before it,
-                // leaving the remainder at the current position.
-                for (; value > _maxColumnWidthInTwips; value -= _maxColumnWidthInTwips)
+                // Splits a width over the maximum into a maximum-width column inserted before it,
+                // leaving the remainder at the next position, which the loop visits next.
+                if (value > _maxColumnWidthInTwips)
                 {
                     ColumnWidths.Insert(i, _maxColumnWidthInTwips);                    
                     ColumnWidths[columnNumber + 1] -= _maxColumnWidthInTwips;
+                    value = _maxColumnWidthInTwips;
                 }
 
                 var charWidth = (Int32)_workbook.PixelsToCharacterWidth256ths(Measure.ConvertTo(value, Unit.Twip, Unit.Pixel));

@@ -135,9 +135,10 @@ namespace Synetors.Reports.Excel
         #endregion
 
         #region Internal Methods
-        internal static System.Windows.Media.Color GetWinColor(Synetors.Reports.Color color)
+        internal static System.Drawing.Color GetWinColor(Synetors.Reports.Color color)
         {
-            return Utilities.ParseColor(color.Value);
+            var parsed = Utilities.ParseColor(color.Value);
+            return System.Drawing.Color.FromArgb(parsed.A, parsed.R, parsed.G, parsed.B);
         }
 
         internal static ShapeOutline GetShapeOutline(Synetors.Reports.Thickness borderThickness, Synetors.Reports.Color modelColor)
@@ -151,7 +152,7 @@ namespace Synetors.Reports.Excel
                 return null;
             }
 
-            System.Windows.Media.Color color = GetWinColor(modelColor);
+            System.Drawing.Color color = GetWinColor(modelColor);
             // A fully transparent colour gives no outline or fill instead of an invisible one.
             if (color.A == 0)
             {
@@ -163,7 +164,7 @@ namespace Synetors.Reports.Excel
 
         internal static ShapeFill GetShapeFill(Synetors.Reports.Color modelColor)
         {
-            System.Windows.Media.Color color = GetWinColor(modelColor);
+            System.Drawing.Color color = GetWinColor(modelColor);
             if (color.A == 0)
             {
                 return null;

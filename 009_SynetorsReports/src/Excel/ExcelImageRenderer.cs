@@ -125,7 +125,7 @@ namespace Synetors.Reports.Excel
 
                         var bitmapSource = GetBitmapSource(imageBuffer, backgroundColor);
 
-                        var writableBitmap = new WinMediaImaging.WriteableBitmap((int)modelImage.WidthInPx, (int)modelImage.HeightInPx);
+                        var writableBitmap = new WinMediaImaging.WriteableBitmap((int)modelImage.WidthInPx, (int)modelImage.HeightInPx, 96, 96, WinMedia.PixelFormats.Pbgra32, null);
 
                         // fill the background
                         DrawImageBackground(writableBitmap, backgroundColor);
@@ -203,7 +203,7 @@ namespace Synetors.Reports.Excel
             {
                 // The fallback is a single pixel of background colour; stretched or clipped, it
                 // blends into the already painted background.
-                bitmapSource = new WinMediaImaging.WriteableBitmap(1, 1);
+                bitmapSource = new WinMediaImaging.WriteableBitmap(1, 1, 96, 96, WinMedia.PixelFormats.Pbgra32, null);
                 bitmapSource.Pixels[0] = backgroundColor;
             }
 
@@ -241,13 +241,13 @@ namespace Synetors.Reports.Excel
             // create border with the background as specified in the modelImage
             var winBorder = new System.Windows.Controls.Border
             {
-                BorderBrush = new WinMedia.SolidColorBrush(ExcelDocument.GetWinColor(modelImage.BorderColor)),
+                BorderBrush = new WinMedia.SolidColorBrush(GetMediaColor(modelImage.BorderColor)),
                 BorderThickness = new System.Windows.Thickness(
                     modelImage.BorderThickness.Left.InPixels > 0d ? modelImage.BorderThickness.Left.InPixels : 0d,
                     modelImage.BorderThickness.Top.InPixels > 0d ? modelImage.BorderThickness.Top.InPixels : 0d,
                     modelImage.BorderThickness.Right.InPixels > 0d ? modelImage.BorderThickness.Right.InPixels : 0d,
                     modelImage.BorderThickness.Bottom.InPixels > 0d ? modelImage.BorderThickness.Bottom.InPixels : 0d),
-                Background = new WinMedia.SolidColorBrush(ExcelDocument.GetWinColor(modelImage.Background)),
+                Background = new WinMedia.SolidColorBrush(GetMediaColor(modelImage.Background)),
                 Child = winImage,
             };
 
@@ -261,6 +261,12 @@ namespace Synetors.Reports.Excel
             image.Invalidate();
 
             return image;
+        }
+
+        private static WinMedia.Color GetMediaColor(Synetors.Reports.Color color)
+        {
+            var winColor = ExcelDocument.GetWinColor(color);
+            return WinMedia.Color.FromArgb(winColor.A, winColor.R, winColor.G, winColor.B);
         }
 
         private static int GetBackgroundColor(Instance.Image modelImage)

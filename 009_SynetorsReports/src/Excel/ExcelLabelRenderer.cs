@@ -11,6 +11,10 @@ namespace Synetors.Reports.Excel
     using Synetors.Reports.Expressions;
     using Synetors.Reports.Instance;
     using Excel = Synetors.Documents.Excel;
+    using Color = System.Drawing.Color;
+    using FontStyle = Synetors.Reports.FontStyle;
+    using FontWeight = Synetors.Reports.FontWeight;
+    using TextDecoration = Synetors.Reports.TextDecoration;
 
     [Engine.ItemRenderer(Platform = new[] { "XLS", "XLSX" }, ReportItemType = typeof(Label))]
     internal class ExcelLabelRenderer : Engine.IReportItemRenderer
@@ -29,6 +33,12 @@ namespace Synetors.Reports.Excel
             if (excelDocument == null || label == null)
             {
                 return RenderResult.RenderFailed;
+            }
+
+            // A label without text gives no cell.
+            if (label.Text == null)
+            {
+                return RenderResult.DoNotRender;
             }
 
             // Must run before CurrentCell is read below, because it may move the current position.

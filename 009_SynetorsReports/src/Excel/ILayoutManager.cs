@@ -1,8 +1,9 @@
-using Synetors.Reports.Instance;
 using System.Collections.Generic;
 
 namespace Synetors.Reports.Excel
 {
+	using Synetors.Reports.Instance;
+
 	/// <summary>
 	/// Maps report items onto worksheet cells, giving row and column positions, spans and offsets.
 	/// </summary>

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Synetors.Reports.Instance;
 
 namespace Synetors.Reports.Excel
 {
+	using Synetors.Reports.Instance;
+
 	/// <summary>
 	/// Builds the list of worksheet row heights for one section by slicing rows so that every
 	/// item's top and bottom fall on a row boundary. Heights are kept in twips.
