@@ -6,8 +6,9 @@ using Synetors.Reports.Instance;
 namespace Synetors.Reports.Engine
 {
     /// <summary>
-    /// Hands out the item renderers of one rendering format, as the composition host finds them:
-    /// the renderer made for the item's own type, else for its nearest base type, else none.
+    /// Hands out the item renderers of one rendering format, as the composition host finds them once
+    /// the exporter has satisfied its imports: the renderer made for the item's own type, else for
+    /// its nearest base type, else none.
     /// </summary>
     internal sealed class MefReportItemRendererFactory : IReportItemRendererFactory, IDisposable
     {
@@ -16,7 +17,6 @@ namespace Synetors.Reports.Engine
         public MefReportItemRendererFactory(string platform)
         {
             _platform = platform;
-            InternalCompositionInitializer.SatisfyImports(this);
         }
 
         [ImportMany]

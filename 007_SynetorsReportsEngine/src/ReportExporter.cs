@@ -342,13 +342,14 @@ namespace Synetors.Reports.Engine
         }
 
         /// <summary>
-        /// The factory is only checked for null; imports are satisfied on this exporter, filling
-        /// PlatformsDocuments.
+        /// Imports are satisfied on the factory, filling its item renderers, and on this exporter,
+        /// filling PlatformsDocuments.
         /// </summary>
         private void SatisfyImports(IReportItemRendererFactory factory)
         {
             DataContract.NotNull(factory, "factory");
 
+            InternalCompositionInitializer.SatisfyImports(factory);
             InternalCompositionInitializer.SatisfyImports(this);
         }
 

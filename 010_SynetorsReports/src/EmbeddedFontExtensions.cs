@@ -6,7 +6,7 @@ using Synetors.Reports.Pdf;
 using Synetors.Reports.Instance;
 using Synetors.Documents.Reports.TTF;
 
-namespace Synetors.Reports
+namespace Synetors.Reports.Pdf
 {
     /// <summary>
     /// Extensions for <see cref="EmbeddedFont"/>.
@@ -49,7 +49,7 @@ namespace Synetors.Reports
                 // data fills.
                 Font font = new Font(streamFontFile);
                 FontWeight fontWeight = font.Style.HasFlag(Documents.Reports.Graphics.FontStyle.Bold) ? FontWeight.Bold : FontWeight.Normal;
-                Instance.FontStyle fontStyle = font.Style.HasFlag(Documents.Reports.Graphics.FontStyle.Italic) ? Instance.FontStyle.Italic : Instance.FontStyle.Normal;
+                Reports.FontStyle fontStyle = font.Style.HasFlag(Documents.Reports.Graphics.FontStyle.Italic) ? Reports.FontStyle.Italic : Reports.FontStyle.Normal;
                 embeddedFont.AddFontData(fontStyle, fontWeight, fontData);
             }
         }

@@ -23,9 +23,9 @@ namespace Synetors.Reports
         /// <summary>
         /// The colour that a colour text names ("Black", "#FF000000", "#000000").
         /// </summary>
-        internal static System.Windows.Media.Color ParseColor(string color)
+        internal static ArgbColor ParseColor(string color)
         {
-            return (System.Windows.Media.Color)ColorConverter.ConvertFromString(color);
+            return ArgbColor.Parse(color);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Synetors.Reports.Pdf
             // Startup and Exit handlers are empty; only the unhandled-exception handler does work.
             base.Startup += Application_Startup;
             base.Exit += Application_Exit;
-            base.UnhandledException += Application_UnhandledException;
+            this.UnhandledException += Application_UnhandledException;
 
             InitializeComponent();
         }

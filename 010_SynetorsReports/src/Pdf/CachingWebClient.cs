@@ -73,12 +73,11 @@ namespace Synetors.Reports.Pdf
 
                 using (var streamResponse = response.GetResponseStream())
                 {
-                    // The buffer is sized from the stream length and filled with a single Read
-                    // call.
-                    byte[] buffer = new byte[streamResponse.Length];
+                    // Read to its end: a network stream does not know its length.
+                    MemoryStream buffer = new MemoryStream();
 
-                    streamResponse.Read(buffer, 0, buffer.Length);
-                    _downloadedData = buffer;
+                    streamResponse.CopyTo(buffer);
+                    _downloadedData = buffer.ToArray();
                 }
             }
             catch (Exception)

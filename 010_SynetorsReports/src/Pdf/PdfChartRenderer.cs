@@ -4,11 +4,11 @@ using Synetors.Documents.Reports.Graphics;
 using Synetors.Documents.Reports.Report;
 using Synetors.Reports.Controls;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
-using Image = Synetors.Documents.Reports.Graphics.Image;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
+    using Image = Synetors.Documents.Reports.Graphics.Image;
     /// <summary>
     /// Found through MEF and used for Chart items when exporting to PDF or XPS.
     /// </summary>

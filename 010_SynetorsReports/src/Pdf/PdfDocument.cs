@@ -6,25 +6,21 @@ using System.IO;
 using System.Linq;
 using Synetors.Documents.Reports.Graphics;
 using Synetors.Documents.Reports.Report;
-using Synetors.Documents.Reports.Report.Index;
 using Synetors.Documents.Reports.Report.Section;
 using Synetors.Documents.Reports.Report.Text;
 using Synetors.Documents.Reports.Report.Grid;
-using Synetors.Documents.Reports.Report.List;
-using Synetors.Documents.Reports.Report.Style;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
 using Synetors.Collections;
 using Synetors.Reports.Controls;
-using Font = Synetors.Documents.Reports.Graphics.Font;
-using FontStyle = Synetors.Documents.Reports.Graphics.FontStyle;
-using Synetors.Utilities;
-using Color = Synetors.Documents.Reports.Graphics.Color;
-using Image = Synetors.Documents.Reports.Graphics.Image;
 using Synetors.Reports.Logging;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
+    using Font = Synetors.Documents.Reports.Graphics.Font;
+    using FontStyle = Synetors.Documents.Reports.Graphics.FontStyle;
+    using Color = Synetors.Documents.Reports.Graphics.Color;
+    using Image = Synetors.Documents.Reports.Graphics.Image;
     /// <summary>
     /// Document for XPS and PDF.
     /// </summary>
@@ -338,7 +334,7 @@ namespace Synetors.Reports.Pdf
             return rule;
         }
 
-        internal static Border GetBorder(Measure width, Instance.Color color)
+        internal static Border GetBorder(Measure width, Reports.Color color)
         {
             // A width of zero or less yields no border, and callers then keep the border already
             // in place.
@@ -353,7 +349,7 @@ namespace Synetors.Reports.Pdf
             }
         }
 
-        internal static Border GetDoubledBorder(Measure width, Instance.Color color)
+        internal static Border GetDoubledBorder(Measure width, Reports.Color color)
         {
             return GetBorder(GetDoubledMeasure(width), color);
         }
@@ -377,7 +373,7 @@ namespace Synetors.Reports.Pdf
             String fontFamily,
             Measure fontSize,
             FontWeight fontWeight,
-            Instance.FontStyle fontStyle,
+            Reports.FontStyle fontStyle,
             TextDecoration textDecoration)
         {
             Font font;
@@ -408,7 +404,7 @@ namespace Synetors.Reports.Pdf
             bool supportsItalicStyle = IsItalicFontStyleSupported(fontFamily);
             // Italic and bold are applied on top of whatever font was picked, including the
             // fallback fonts.
-            if (fontStyle == Instance.FontStyle.Italic || (!supportsNormalStyle && supportsItalicStyle))
+            if (fontStyle == Reports.FontStyle.Italic || (!supportsNormalStyle && supportsItalicStyle))
             {
                 font.Style = FontStyle.Italic;
             }
@@ -442,7 +438,7 @@ namespace Synetors.Reports.Pdf
 
         // Tries the exact variant first, then normal style, then normal weight, then normal and
         // normal; the ref arguments are updated to the variant found.
-        private bool TryResolveFont(String fontFamily, ref FontWeight fontWeight, ref Instance.FontStyle fontStyle, out byte[] data)
+        private bool TryResolveFont(String fontFamily, ref FontWeight fontWeight, ref Reports.FontStyle fontStyle, out byte[] data)
         {
             data = null;
             // The family name is matched with an exact, case-sensitive comparison, and only the
@@ -460,10 +456,10 @@ namespace Synetors.Reports.Pdf
             }
 
             // try normal style with the same weight
-            data = font.GetFontData(Instance.FontStyle.Normal, fontWeight);
+            data = font.GetFontData(Reports.FontStyle.Normal, fontWeight);
             if (data != null)
             {
-                fontStyle = Instance.FontStyle.Normal;
+                fontStyle = Reports.FontStyle.Normal;
                 return true;
             }
 
@@ -476,10 +472,10 @@ namespace Synetors.Reports.Pdf
             }
 
             // if specified variants are not supported try Normal+Normal combination 
-            data = font.GetFontData(Instance.FontStyle.Normal, FontWeight.Normal);
+            data = font.GetFontData(Reports.FontStyle.Normal, FontWeight.Normal);
             if (data != null)
             {
-                fontStyle = Instance.FontStyle.Normal;
+                fontStyle = Reports.FontStyle.Normal;
                 fontWeight = FontWeight.Normal;
                 return true;
             }
@@ -490,17 +486,17 @@ namespace Synetors.Reports.Pdf
         /// <summary>
         /// We need to special case this for Normal fonts and their combinations
         /// </summary>
-        private static FontStyle ToInternalStyle(FontWeight fontWeight, Instance.FontStyle fontStyle)
+        private static FontStyle ToInternalStyle(FontWeight fontWeight, Reports.FontStyle fontStyle)
         {
-            if (fontWeight == FontWeight.Normal && fontStyle == Instance.FontStyle.Normal)
+            if (fontWeight == FontWeight.Normal && fontStyle == Reports.FontStyle.Normal)
             {
                 return FontStyle.Normal;
             }
-            else if (fontWeight == FontWeight.Bold && fontStyle == Instance.FontStyle.Normal)
+            else if (fontWeight == FontWeight.Bold && fontStyle == Reports.FontStyle.Normal)
             {
                 return FontStyle.Bold;
             }
-            else if (fontWeight == FontWeight.Normal && fontStyle == Instance.FontStyle.Italic)
+            else if (fontWeight == FontWeight.Normal && fontStyle == Reports.FontStyle.Italic)
             {
                 return FontStyle.Italic;
             }

@@ -1,10 +1,10 @@
 using Synetors.Documents.Reports.Report;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
 using Synetors.Documents.Reports.Report.Grid;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Found through MEF and used for HorizontalLine items when exporting to PDF or XPS.
     /// </summary>

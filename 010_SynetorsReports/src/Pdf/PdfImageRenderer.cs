@@ -6,12 +6,12 @@ using Synetors.Documents.Reports.Graphics;
 using Synetors.Documents.Reports.Report;
 using Synetors.Reports.Controls;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
 using Synetors.Reports.Pdf;
-using Image = Synetors.Documents.Reports.Graphics.Image;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
+    using Image = Synetors.Documents.Reports.Graphics.Image;
     /// <summary>
     /// Found through MEF and used for Image items when exporting to PDF or XPS.
     /// </summary>

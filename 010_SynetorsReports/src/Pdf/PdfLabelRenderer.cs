@@ -1,12 +1,12 @@
 using System.Diagnostics.CodeAnalysis;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
 using Synetors.Documents.Reports.Report;
 using Synetors.Documents.Reports.Report.Text;
 using Synetors.Documents.Reports.Report.Grid;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Found through MEF and used for Label items when exporting to PDF or XPS.
     /// </summary>

@@ -1,13 +1,12 @@
 using System.Diagnostics.CodeAnalysis;
 using Synetors.Documents.Reports.Report;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
 using Synetors.Documents.Reports.Graphics;
 using Synetors.Documents.Reports.Report.Section;
-using Synetors.Utilities;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Section renderer.
     /// </summary>

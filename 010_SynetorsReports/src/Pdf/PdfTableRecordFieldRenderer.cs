@@ -1,12 +1,11 @@
 using Synetors.Documents.Reports.Report;
 using Synetors.Documents.Reports.Report.Grid;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
 using System.Diagnostics.CodeAnalysis;
-using Synetors.Utilities;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Element renderer for TableRecordField objects.
     /// </summary>

@@ -2,11 +2,10 @@ using System.Diagnostics.CodeAnalysis;
 using Synetors.Documents.Reports.Report;
 using Synetors.Documents.Reports.Report.Grid;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
-using Synetors.Utilities;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// TableRecordRenderer.
     /// </summary>

@@ -2,12 +2,11 @@ using System.Diagnostics.CodeAnalysis;
 using Synetors.Documents.Reports.Report;
 using Synetors.Documents.Reports.Report.Grid;
 using Synetors.Reports.Engine;
-using Synetors.Reports.Instance;
 using Synetors.Documents.Reports.Graphics;
-using Synetors.Utilities;
 
 namespace Synetors.Reports.Pdf
 {
+    using Synetors.Reports.Instance;
     /// <summary>
     /// Element renderer for TableRenderer objects.
     /// </summary>
