@@ -63,8 +63,9 @@ namespace Synetors.Reports.Pdf
                 for (int i = 0; i < table.ColumnsCount; i++)
                 {
                     pdfDocument.Columns[i] = grid.AddColumn();
-                    // Column widths are stored in centimetres and converted to points here.
-                    pdfDocument.Columns[i].Width = new FixedWidth((float)Measure.ConvertTo(table.ColumnWidths[i], Unit.Centimeter, Unit.Point));
+                    // Column widths are stored in pixels (as the engine's table processor sets
+                    // them) and converted to points here.
+                    pdfDocument.Columns[i].Width = new FixedWidth((float)Measure.ConvertTo(table.ColumnWidths[i], Unit.Pixel, Unit.Point));
                 }
             }
 
