@@ -69,6 +69,7 @@ namespace Synetors.Tests.Export
             });
             report.EmbeddedImages.Add(new EmbeddedImage { Name = "logo.png", ImageData = Png(200, 100) });
             header.Add(new Image { ImageName = "logo.png", Left = Cm(10), Width = Cm(4), Height = Cm(4), Sizing = ImageSizing.FitProportional });
+            header.Add(new Image { ImageName = "logo.png", Left = Cm(15), Width = Cm(3), Height = Cm(3), Sizing = ImageSizing.Fit });
             header.Add(new HorizontalLine { Top = Cm(3), Width = Cm(8), Height = Cm(0.5), LineStyle = LineStyle.Dash });
 
             var pageHeader = new Label { Width = Cm(5), Height = Cm(0.6) };
@@ -87,6 +88,7 @@ namespace Synetors.Tests.Export
             table.AddRow(RowType.Detail, 1, Cm(0.6));
             table.MergeCells(new[] { table.GetCell(0, 0), table.GetCell(0, 1) });
             ((Label)table.GetCell(0, 0)).Text = "Totals";
+            ((Label)table.GetCell(0, 0)).HorizontalTextAlignment = TextAlign.Right;
             table.GetCell(1, 0).Bindings.Add(new Binding { Target = "Text", Source = "=Fields.Name" });
             table.GetCell(1, 1).Bindings.Add(new Binding { Target = "Text", Source = "=Fields.Amount" });
             report.Sections.OfType<ReportFooterSection>().Single().Children.Add(table);
@@ -139,12 +141,128 @@ namespace Synetors.Tests.Export
                 Assert.All(pdf.GetPages(), p => Assert.Equal(841.9, p.Height, 0));
                 var first = pdf.GetPage(1).GetWords().Select(w => w.Text).ToList();
                 Assert.Equal(new[] { "Stock", "list", "Item1", "Item2" }, first.Take(4));
-                Assert.Single(pdf.GetPage(1).GetImages());
+                Assert.Equal(2, pdf.GetPage(1).GetImages().Count());
                 Assert.Equal(new[] { "Page", "2", "Item31" }, pdf.GetPage(2).GetWords().Select(w => w.Text).Take(3));
                 var last = pdf.GetPage(count).GetWords().Select(w => w.Text).ToList();
                 Assert.Contains("Item120", last);
                 Assert.Contains("Totals", last);
             }
+        }
+
+        [Fact]
+        public void AnEmbeddedFontIsTheLabelsFontInThePdf()
+        {
+            var report = NewReport();
+            var title = report.Sections.OfType<ReportHeaderSection>().Single().Children.OfType<Label>().Single();
+            title.FontFamily = "Report Face";
+            var face = new EmbeddedFont { Name = "Report Face" };
+            face.AddTtfFontData(File.ReadAllBytes(DejaVu + "DejaVuSerif.ttf"));
+            face.AddTtfFontData(File.ReadAllBytes(DejaVu + "DejaVuSerif-Bold.ttf"));
+            using (var pdf = Export(Process(report, 3), face))
+            {
+                Page page = pdf.GetPage(1);
+                Assert.EndsWith("DejaVu Serif,Bold", Word(page, "Stock").Letters[0].FontName);
+                // A family that no embedded font names is written by its name, which resolves to
+                // the installed fonts.
+                Assert.Contains("DejaVu Sans", Word(page, "Item1").Letters[0].FontName);
+            }
+        }
+
+        [Fact]
+        public void TheRenderersMapLabelsTablesPicturesAndLinesAsTheItemsSay()
+        {
+            using (var pdf = Export(Process(NewReport(), 3)))
+            {
+                Page first = pdf.GetPage(1);
+                double top = first.Height - 28.35;
+
+                // The title: bold, red, centred in its 8 cm box at the left margin and in the
+                // middle of its 1.2 cm height; its 1 pt border drawn 2 pt wide.
+                Word stock = Word(first, "Stock"), list = Word(first, "list");
+                Assert.Contains("Bold", stock.Letters[0].FontName);
+                var (red, green, blue) = stock.Letters[0].Color.ToRGBValues();
+                Assert.Equal(200 / 255.0, red, 2);
+                Assert.Equal(0, green + blue, 2);
+                Assert.Equal(28.35 + 113.4, (stock.BoundingBox.Left + list.BoundingBox.Right) / 2, 0);
+                Assert.InRange((stock.BoundingBox.Top + stock.BoundingBox.Bottom) / 2, top - 17 - 3, top - 17 + 3);
+                Assert.Contains(first.Operations.OfType<UglyToad.PdfPig.Graphics.Operations.General.SetLineWidth>(), o => o.Width == 2);
+
+                // FitProportional: the 2:1 picture fills the 4 cm width, half as high, centred
+                // vertically; Fit stretches it over its 3 cm square.
+                var pictures = first.GetImages().OrderBy(i => i.Bounds.Left).ToList();
+                Assert.Equal(2, pictures.Count);
+                Assert.Equal(28.35 + 283.5, pictures[0].Bounds.Left, 0);
+                Assert.Equal(114, pictures[0].Bounds.Width, 0);
+                Assert.Equal(57, pictures[0].Bounds.Height, 0);
+                Assert.Equal(top - 28.35, pictures[0].Bounds.Top, 0);
+                Assert.Equal(85, pictures[1].Bounds.Width, 0);
+                Assert.Equal(85, pictures[1].Bounds.Height, 0);
+
+                // The dashed line.
+                Assert.Contains(first.Operations.OfType<UglyToad.PdfPig.Graphics.Operations.General.SetLineDashPattern>(), o => o.Pattern.Array.Count > 0);
+
+                // The table: its second column starts 3 cm in; the header cell spans both columns,
+                // so its right-aligned text ends at the table's 8 cm right edge.
+                Page second = pdf.GetPage(2);
+                Assert.InRange(Word(second, "1").BoundingBox.Left, 28.35 + 85, 28.35 + 85 + 6);
+                Assert.InRange(Word(second, "Totals").BoundingBox.Right, 28.35 + 226.8 - 8, 28.35 + 226.8);
+                Assert.Contains(second.Operations.OfType<UglyToad.PdfPig.Graphics.Operations.General.SetLineWidth>(), o => o.Width == 1);
+            }
+        }
+
+        private static byte[] Collection(params byte[][] fonts)
+        {
+            Func<byte[], int, int> read = (data, at) => (data[at] << 24) | (data[at + 1] << 16) | (data[at + 2] << 8) | data[at + 3];
+            Action<List<byte>, int, int> put = (list, at, value) => { for (int i = 0; i < 4; i++) list[at + i] = (byte)(value >> (24 - 8 * i)); };
+            var output = new List<byte>(new byte[12 + 4 * fonts.Length]);
+            put(output, 0, 0x74746366);
+            put(output, 4, 0x00010000);
+            put(output, 8, fonts.Length);
+            for (int f = 0; f < fonts.Length; f++)
+            {
+                int tables = (fonts[f][4] << 8) | fonts[f][5], directory = output.Count;
+                put(output, 12 + 4 * f, directory);
+                output.AddRange(fonts[f].Take(12 + 16 * tables));
+                for (int entry = 12; entry < 12 + 16 * tables; entry += 16)
+                {
+                    put(output, directory + entry + 8, output.Count);
+                    output.AddRange(fonts[f].Skip(read(fonts[f], entry + 8)).Take(read(fonts[f], entry + 12)));
+                    output.AddRange(new byte[(4 - output.Count % 4) % 4]);
+                }
+            }
+            return output.ToArray();
+        }
+
+        [Fact]
+        public void EachFontOfACollectionOrAFileIsRegisteredByItsStyleAndWeight()
+        {
+            string[] files = { "DejaVuSans.ttf", "DejaVuSans-Bold.ttf", "DejaVuSans-Oblique.ttf", "DejaVuSans-BoldOblique.ttf" };
+            var font = new EmbeddedFont { Name = "Sans" };
+            font.AddTtcFontData(Collection(files.Select(f => File.ReadAllBytes(DejaVu + f)).ToArray()));
+            var slots = new[]
+            {
+                font.GetFontData(FontStyle.Normal, FontWeight.Normal), font.GetFontData(FontStyle.Normal, FontWeight.Bold),
+                font.GetFontData(FontStyle.Italic, FontWeight.Normal), font.GetFontData(FontStyle.Italic, FontWeight.Bold)
+            };
+            // Each slot holds the font of the collection with that style, as its own TrueType file.
+            var expected = new[] { 0, 1, 2, 3 }.Select(i => (Documents.Reports.Graphics.FontStyle)i);
+            Assert.Equal(expected, slots.Select(data => new Documents.Reports.TTF.Font(new MemoryStream(data)).Style));
+            Assert.Equal(files.Select(f => new FileInfo(DejaVu + f).Length), slots.Select(data => (long)data.Length));
+
+            var single = new EmbeddedFont { Name = "Serif" };
+            single.AddTtfFontData(File.ReadAllBytes(DejaVu + "DejaVuSerif-Italic.ttf"));
+            Assert.NotNull(single.GetFontData(FontStyle.Italic, FontWeight.Normal));
+            Assert.Null(single.GetFontData(FontStyle.Normal, FontWeight.Normal));
+        }
+
+        [Fact]
+        public void AFormatThatNoDocumentExportsIsRefusedWithAnEngineException()
+        {
+            var processor = Process(NewReport(), 3);
+            var stream = new MemoryStream();
+            var error = Assert.Throws<EngineException>(() => new ReportExporter(processor).Export(null, stream, "DOCX", null, PageCount(processor)));
+            Assert.IsType<ExporterEngineError>(error.Errors.Single());
+            Assert.Equal(0, stream.Length);
         }
     }
 }
