@@ -245,8 +245,8 @@ namespace Synetors.Tests.Export
                 font.GetFontData(FontStyle.Italic, FontWeight.Normal), font.GetFontData(FontStyle.Italic, FontWeight.Bold)
             };
             // Each slot holds the font of the collection with that style, as its own TrueType file.
-            var expected = new[] { 0, 1, 2, 3 }.Select(i => (Documents.Reports.Graphics.FontStyle)i);
-            Assert.Equal(expected, slots.Select(data => new Documents.Reports.TTF.Font(new MemoryStream(data)).Style));
+            var expected = new[] { 0, 1, 2, 3 }.Select(i => (Synetors.Documents.Reports.Graphics.FontStyle)i);
+            Assert.Equal(expected, slots.Select(data => new Synetors.Documents.Reports.TTF.Font(new MemoryStream(data)).Style));
             Assert.Equal(files.Select(f => new FileInfo(DejaVu + f).Length), slots.Select(data => (long)data.Length));
 
             var single = new EmbeddedFont { Name = "Serif" };
