@@ -155,6 +155,8 @@ namespace Synetors.Tests.Export
             var report = NewReport();
             var title = report.Sections.OfType<ReportHeaderSection>().Single().Children.OfType<Label>().Single();
             title.FontFamily = "Report Face";
+            // Bold italic is asked for; the font has no italic, so its bold face is taken as it is.
+            title.FontStyle = FontStyle.Italic;
             var face = new EmbeddedFont { Name = "Report Face" };
             face.AddTtfFontData(File.ReadAllBytes(DejaVu + "DejaVuSerif.ttf"));
             face.AddTtfFontData(File.ReadAllBytes(DejaVu + "DejaVuSerif-Bold.ttf"));
