@@ -44,8 +44,9 @@ namespace Synetors.Tests.Export
         }
 
         /// <summary>
-        /// A4 report over Items: a report header with a styled title, an embedded picture and a
-        /// line, a page header, a detail label per record and a report footer with a table.
+        /// A4 report over Items: a report header with a styled title, an embedded picture shown
+        /// twice and a dashed line, a page header, a detail label per record and a report footer
+        /// with a table over Sales.
         /// </summary>
         private static Report NewReport()
         {
@@ -79,7 +80,8 @@ namespace Synetors.Tests.Export
             detail.Bindings.Add(new Binding { Target = "Text", Source = "=Fields.Name" });
             report.Sections.OfType<DetailSection>().Single().Children.Add(detail);
 
-            // A table of a header row whose first cell spans both columns and a detail row.
+            // A table of a header row whose right-aligned first cell spans both columns, and a
+            // detail row.
             report.DataSources.Add(new ObjectDataSource { Name = "Sales" });
             var table = new Table { Width = Cm(8), Height = Cm(1.2), DataSourceName = "Sales", GridLinesThickness = new Measure(1, Unit.Points) };
             table.AddColumn(0, Cm(3));
