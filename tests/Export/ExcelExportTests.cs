@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NPOI.SS.UserModel;
-using Synetors.Documents.Excel;
 using Synetors.Reports;
 using Synetors.Reports.Client;
 using Synetors.Reports.Engine;
@@ -116,14 +115,15 @@ namespace Synetors.Tests.Export
 
         /// <summary>
         /// The processor's fragments with the binding values that the engine records for a bound
-        /// property with a format (BindingManager.GetFormat): the amounts as decimals. No property of
+        /// property with a format (BindingManager.GetFormat): the amounts, as decimals by default. No property of
         /// the model carries a format and the fragments pass through the XML storage, which keeps no
         /// binding values, so the engine hands on none itself.
         /// </summary>
         private sealed class TypedAmounts : IReportProcessor
         {
             private readonly ReportProcessor _processor;
-            public TypedAmounts(ReportProcessor processor) { _processor = processor; }
+            private readonly Type _type;
+            public TypedAmounts(ReportProcessor processor, Type type = null) { _processor = processor; _type = type ?? typeof(decimal); }
             public event EventHandler<ReportProcessorEventArgs> ProcessReportStarted, ProcessReportCompleted, CancelProcessingCompleted, RepaginationCompleted;
             public event EventHandler<PageAvailableEventArgs> PageAvailable;
             public Report ReportDefinition { get { return _processor.ReportDefinition; } }
@@ -137,7 +137,7 @@ namespace Synetors.Tests.Export
                     {
                         var list = fragments.ToList();
                         foreach (var label in list.SelectMany(Items).OfType<Inst.Label>().Where(l => l.RelatedReportItem.Bindings.Any(b => b.Source.Contains("Amount"))))
-                            Inst.ReportItemProperties.GetBindingValues(label, true).Add(new Inst.BindingValue { Name = "Text", Type = typeof(decimal).FullName, Value = decimal.Parse(label.Text) });
+                            Inst.ReportItemProperties.GetBindingValues(label, true).Add(new Inst.BindingValue { Name = "Text", Type = _type.FullName, Value = Convert.ChangeType(decimal.Parse(label.Text), _type) });
                         callback.Result(list);
                     },
                 });
@@ -213,6 +213,87 @@ namespace Synetors.Tests.Export
             Assert.Equal(new[] { "A1:E1", "A2:B2", "C2:D2" }, merges.Take(3));
             Assert.Contains("B5:C5", merges);
             Assert.Contains("B11:C11", merges);
+        }
+        /// <summary>
+        /// A report of one header section of the given width holding the labels.
+        /// </summary>
+        private static Report Header(double width, params Label[] labels)
+        {
+            var report = new Report { Name = "Header", DataSourceName = "Items" };
+            report.PageSettings.PaperSize = new PaperSize { Name = "Wide", Width = Cm(width + 2), Height = new Measure(297, Unit.Millimeters) };
+            report.PageSettings.Margin = new Margin { Left = Cm(1), Top = Cm(1), Right = Cm(1), Bottom = Cm(1) };
+            report.DesignTimeSettings.DesignSurfaceWidth = Cm(width + 2);
+            report.DataSources.Add(new ObjectDataSource { Name = "Items" });
+            report.AddSection(typeof(ReportHeaderSection), Cm(2), Cm(width), 0, null);
+            report.AddSection(typeof(DetailSection), Cm(0.6), Cm(width), 1, null);
+            foreach (var label in labels)
+                report.Sections[0].Children.Add(label);
+            return report;
+        }
+
+        [Fact]
+        public void AColumnWiderThanExcelAllowsIsSplitAndAnOverlappingLabelMovesDown()
+        {
+            var wide = new Label { Text = "Wide", Width = Cm(60), Height = Cm(0.6) };
+            var under = new Label { Text = "Under", Top = Cm(0.3), Width = Cm(4), Height = Cm(0.6) };
+            var sheet = Export(Process(Header(66, wide, under)), "XLSX");
+
+            // 60 cm: the 4 cm of the label below, then 56 cm split at 255 characters.
+            Assert.Equal(65280, (int)sheet.GetColumnWidth(1));
+            Assert.Equal(new[] { 4.0, 47.2, 8.8, 4 }, Enumerable.Range(0, 4).Select(c => Math.Round(sheet.GetColumnWidth(c) * 7 / 256 * 2.54 / 96, 1)));
+            Assert.Equal(new[] { "A1:C1" }, Merges(sheet));
+            Assert.Equal("Wide", Cell(sheet, "A1").StringCellValue);
+            Assert.Equal("Under", Cell(sheet, "A2").StringCellValue);
+            Assert.Equal(new[] { 340, 340 }, new[] { sheet.GetRow(0).Height, sheet.GetRow(1).Height }.Select(h => (int)h));
+        }
+
+        [Fact]
+        public void ALabelOverlappingAnImageTurnsBothIntoShapesAndTheLayoutGivesEachItemItsCellAndSpan()
+        {
+            var label = new Label { Text = "Over", Width = Cm(4), Height = Cm(0.6) };
+            var report = Header(19, label, new Label { Text = "Aside", Left = Cm(8), Width = Cm(6), Height = Cm(1.2) });
+            report.Sections[0].Children.Add(new Synetors.Reports.Image { Left = Cm(2), Top = Cm(0.3), Width = Cm(3), Height = Cm(1) });
+            var processor = Process(report);
+            Inst.Fragment fragment = null;
+            processor.GetFragments(new AsyncReportProcessorAction<IEnumerable<Inst.Fragment>> { Result = f => fragment = f.First() });
+            var section = fragment.Items.OfType<Inst.Section>().First();
+
+            var document = new ExcelDocument();
+            document.Initialize(null, "XLSX", null, report, null, null);
+            document.LayoutManager.Section = section;
+
+            var items = section.Items.ToDictionary(i => i is Inst.Label ? ((Inst.Label)i).Text : "Image");
+            Assert.True(ConvertToShape.GetConvert(items["Over"]));
+            Assert.True(ConvertToShape.GetConvert(items["Image"]));
+            Assert.False(ConvertToShape.GetConvert(items["Aside"]));
+            // Columns at 2, 4, 5 and 8 cm; rows at 0.3, 0.6 and 1.2 cm to the section's 2 cm, the
+            // image's bottom at 1.3 cm taking the row edge within 60 twips of it.
+            Assert.Equal(new[] { 1133L, 1134, 566, 1702, 3401 }, document.LayoutManager.WorksheetColumnWidths.Take(5));
+            Assert.Equal(new[] { 170L, 170, 340, 453 }, document.LayoutManager.RowHeights);
+            var cells = items.ToDictionary(p => p.Key, p =>
+            {
+                document.LayoutManager.AdjustCellPosition(p.Value);
+                return new[] { document.LayoutManager.Row, document.LayoutManager.Column, document.LayoutManager.RowSpan, document.LayoutManager.ColumnSpan };
+            });
+            Assert.Equal(new[] { 0, 0, 2, 2 }, cells["Over"]);
+            Assert.Equal(new[] { 1, 1, 2, 2 }, cells["Image"]);
+            Assert.Equal(new[] { 0, 4, 3, 1 }, cells["Aside"]);
+        }
+
+        [Fact]
+        public void ALabelKeepsTheTypeOfItsValueIsCutToWhatACellHoldsAndWithoutTextIsSkipped()
+        {
+            var report = NewReport();
+            report.Sections[0].Children.Add(new Label { Text = new string('x', 40000), Left = Cm(8), Width = Cm(4), Height = Cm(1) });
+            var sheet = Export(new TypedAmounts(Process(report, Sales.Concat(new[] { new Item { Category = "Food", Amount = 1 } }).ToArray()), typeof(double)), "XLSX");
+
+            Assert.Equal(32767, Cell(sheet, "F1").StringCellValue.Length);
+            Assert.Equal(CellType.Numeric, Cell(sheet, "C2").CellType);
+            Assert.Equal(2.5, Cell(sheet, "C2").NumericCellValue);
+            // The item without a name has its amount and no name.
+            Assert.Equal(1, Cell(sheet, "C5").NumericCellValue);
+            Assert.Equal(CellType.Blank, Cell(sheet, "A5").CellType);
+            Assert.DoesNotContain("A5:B5", Merges(sheet));
         }
     }
 }
