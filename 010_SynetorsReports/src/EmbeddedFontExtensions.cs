@@ -49,7 +49,7 @@ namespace Synetors.Reports.Pdf
                 // data fills.
                 Font font = new Font(streamFontFile);
                 FontWeight fontWeight = font.Style.HasFlag(Documents.Reports.Graphics.FontStyle.Bold) ? FontWeight.Bold : FontWeight.Normal;
-                FontStyle fontStyle = font.Style.HasFlag(Documents.Reports.Graphics.FontStyle.Italic) ? FontStyle.Italic : FontStyle.Normal;
+                Reports.FontStyle fontStyle = font.Style.HasFlag(Documents.Reports.Graphics.FontStyle.Italic) ? Reports.FontStyle.Italic : Reports.FontStyle.Normal;
                 embeddedFont.AddFontData(fontStyle, fontWeight, fontData);
             }
         }
