@@ -12,6 +12,3 @@ namespace Synetors.Reports.Drawing { }
 namespace Synetors.Reports.FormatHandlers { }
 namespace Synetors.Reports.Util { }
 namespace Synetors.Reports.Communication { }
-namespace Synetors.Reports.Pdf { }
-namespace Synetors.Reports.Excel { }
-namespace Synetors.Reports.DataMappings { }

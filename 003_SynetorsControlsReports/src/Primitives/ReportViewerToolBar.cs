@@ -984,6 +984,7 @@ namespace Synetors.Controls.Reports.Primitives
                             return;
                         }
 
+                        var document = new PdfDocument();
                         extension = "PDF";
                         break;
                     case 1:
@@ -995,6 +996,7 @@ namespace Synetors.Controls.Reports.Primitives
                             return;
                         }
 
+                        var excel2003 = new ExcelDocument();
                         extension = "XLS";
                         break;
                     case 2:
@@ -1006,6 +1008,7 @@ namespace Synetors.Controls.Reports.Primitives
                             return;
                         }
 
+                        var excel2007 = new ExcelDocument();
                         extension = "XLSX";
                         break;
                     default:
