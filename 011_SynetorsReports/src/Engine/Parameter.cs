@@ -38,6 +38,16 @@ namespace Synetors.Reports.Engine
 
         public Type ParameterType { get; set; }
 
+        /// <summary>
+        /// The type by its name, so that it crosses the report server's wire with the parameter.
+        /// </summary>
+        [DataMember(Name = "ParameterType")]
+        private string ParameterTypeName
+        {
+            get { return this.ParameterType == null ? null : this.ParameterType.AssemblyQualifiedName; }
+            set { this.ParameterType = value == null ? null : Type.GetType(value); }
+        }
+
         public List<object> SelectedValues { get; set; }
 
         public object SelectedValue

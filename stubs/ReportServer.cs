@@ -1,0 +1,311 @@
+// Stand-in for the report server that 003's ReportProcessorServerAdapter calls through its generated
+// WCF client (ReportProcessorService.IReportProcessorService); the server is not in the repo. It
+// serves the same contract with the binding the adapter builds (binary-encoded SOAP over HTTP), on
+// this machine only, at the address its caller gives, and does the work with the 007 engine: one
+// session for each report, processed on the server; pages and fragments written as the report
+// writes them and deflated, with the serialized data sources of their charts; parameter values,
+// cancel and repagination. A failure goes back as a fault carrying ReportProcessorServiceErrorData
+// with the engine errors. Reports named by a URI or path are read from the folder it is given.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Text;
+using Synetors.Models.Data;
+using Synetors.Models.Data.Serialization;
+using Synetors.Reports.Client;
+using Synetors.Reports.Engine;
+using Synetors.Reports.Instance;
+
+namespace Synetors.Reports.Server
+{
+    /// <summary>
+    /// The generated client's contract in the synchronous form a service implements: the same
+    /// contract, operation and parameter names give the same actions and messages.
+    /// </summary>
+    [ServiceContract(Name = "IReportProcessorService")]
+    internal interface IReportProcessorServer
+    {
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        ObservableCollection<Engine.Parameter> GetParametersValues(ReportSource reportSource, Dictionary<string, string> selectedParametersValues);
+
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        ReportData CreateSessionForReport(ReportSource reportSource, Dictionary<string, string> settings);
+
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        int ProcessReport(string token, Dictionary<string, string> selectedParameterValues, PageSettingsData pageSettingsData);
+
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        int PageCount(string token);
+
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        ReportPageRange GetPageRange(string token, string range);
+
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        bool HasEndedProcessing(string token);
+
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        void Cancel(string token, bool cleanReportResources);
+
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        int Repaginate(string token, PageSettingsData pageSettingsData);
+
+        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
+        ReportFragments GetFragments(string token);
+    }
+
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
+    public sealed class ReportServer : IReportProcessorServer, IDisposable
+    {
+        private sealed class Session
+        {
+            public IReportInstanceSession Instance;
+            public ReportProcessor Processor;
+            public DataXmlWriterSettings WriterSettings;
+        }
+
+        private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
+        private readonly string _reportsFolder;
+        private readonly Assembly _reportAssembly;
+        private readonly ServiceHost _host;
+
+        /// <summary>
+        /// Starts serving at a loopback address; reports named by a relative URI or a path are read
+        /// from the reports folder, and their object data sources come from the report assembly.
+        /// </summary>
+        public ReportServer(Uri address, string reportsFolder, Assembly reportAssembly)
+        {
+            if (!address.IsLoopback)
+            {
+                throw new ArgumentException("The report server listens on this machine only.", "address");
+            }
+
+            _reportsFolder = reportsFolder;
+            _reportAssembly = reportAssembly;
+            _host = new ServiceHost(this, address);
+            var transport = new HttpTransportBindingElement { MaxBufferSize = int.MaxValue, MaxReceivedMessageSize = int.MaxValue };
+            _host.AddServiceEndpoint(typeof(IReportProcessorServer), new CustomBinding(new BinaryMessageEncodingBindingElement(), transport), string.Empty);
+            _host.Open();
+        }
+
+        public void Dispose()
+        {
+            _host.Abort();
+        }
+
+        public ObservableCollection<Engine.Parameter> GetParametersValues(ReportSource reportSource, Dictionary<string, string> selectedParametersValues)
+        {
+            return Serve(() =>
+            {
+                var processor = new ReportProcessor(ReportInstanceSessionManager.CreateNewLocalSession(this.Load(reportSource), _reportAssembly, null));
+                return new ObservableCollection<Engine.Parameter>(Call<IEnumerable<Engine.Parameter>>(cb => processor.GetParametersValues(selectedParametersValues, cb)));
+            }, e => new GetParametersEngineError(e));
+        }
+
+        public ReportData CreateSessionForReport(ReportSource reportSource, Dictionary<string, string> settings)
+        {
+            return Serve(() =>
+            {
+                var report = this.Load(reportSource);
+                var instance = ReportInstanceSessionManager.CreateNewLocalSession(report, _reportAssembly, null);
+                string dpi;
+                if (settings != null && settings.TryGetValue("systemDpi", out dpi))
+                {
+                    ((ReportInstanceSession)instance).SystemDpi = double.Parse(dpi, CultureInfo.InvariantCulture);
+                }
+
+                // Pages point at the report's objects by their ids instead of copying them, as the
+                // engine's own page storage writes them; the definition goes with every object's id,
+                // so that the client reads the pages against its copy.
+                var writerSettings = new DataXmlWriterSettings { ExternalDocuments = new[] { new DataDocument(report) } };
+                _sessions[instance.SessionId] = new Session { Instance = instance, Processor = new ReportProcessor(instance), WriterSettings = writerSettings };
+                return new ReportData { Token = instance.SessionId, ReportDefinition = DataXmlWriter.SaveToString(report, new DataXmlWriterSettings { GenerateId = true }) };
+            }, e => new CreateNewSessionEngineError(e, ErrorSeverity.Fatal));
+        }
+
+        /// <summary>
+        /// Processes the report to its end and answers its page count; meanwhile the client polls
+        /// the count of the pages made so far.
+        /// </summary>
+        public int ProcessReport(string token, Dictionary<string, string> selectedParameterValues, PageSettingsData pageSettingsData)
+        {
+            return Serve(() =>
+            {
+                var session = this.Find(token);
+                session.Processor.ProcessReport(selectedParameterValues, pageSettingsData);
+                return session.Instance.PagesManager.TotalPages;
+            }, e => new ProcessingReportEngineError(e));
+        }
+
+        public int PageCount(string token)
+        {
+            return Serve(() => Call<int>(this.Find(token).Processor.PageCount), e => new GetPageCountEngineError(e, ErrorSeverity.Fatal));
+        }
+
+        public ReportPageRange GetPageRange(string token, string range)
+        {
+            return Serve(() =>
+            {
+                var session = this.Find(token);
+                var result = new ReportPageRange { Pages = new List<byte[]>(), SerializedReportDataSources = new List<SerializedReportDataSource>() };
+                lock (session)
+                {
+                    // A canceled session answers no pages.
+                    foreach (var page in Call<IEnumerable<Page>>(cb => session.Processor.GetPageRange(range, cb)) ?? Enumerable.Empty<Page>())
+                    {
+                        result.Pages.Add(Deflate(Encoding.UTF8.GetBytes(DataXmlWriter.SaveToString(page, session.WriterSettings))));
+                        AddDataSources(session, page, result.SerializedReportDataSources);
+                    }
+                }
+
+                return result;
+            }, e => new GetPageRangeEngineError(e));
+        }
+
+        public bool HasEndedProcessing(string token)
+        {
+            return Serve(() => this.Find(token).Processor.HasEndedProcessing(), e => new ProcessingReportEngineError(e));
+        }
+
+        public void Cancel(string token, bool cleanReportResources)
+        {
+            Serve(() =>
+            {
+                Call<bool>(cb => this.Find(token).Processor.CancelProcessing(cleanReportResources, cb));
+                Session removed;
+                return !cleanReportResources || _sessions.TryRemove(token, out removed);
+            }, e => new CancelExecutionEngineError(e, ErrorSeverity.Fatal));
+        }
+
+        public int Repaginate(string token, PageSettingsData pageSettingsData)
+        {
+            return Serve(() =>
+            {
+                var session = this.Find(token);
+                session.Processor.Repaginate(pageSettingsData, null);
+                return session.Instance.PagesManager.TotalPages;
+            }, e => new RepaginateEngineError(e));
+        }
+
+        public ReportFragments GetFragments(string token)
+        {
+            return Serve(() =>
+            {
+                var session = this.Find(token);
+                var result = new ReportFragments { Fragments = new List<byte[]>(), SerializedReportDataSources = new List<SerializedReportDataSource>() };
+                lock (session)
+                {
+                    foreach (var fragment in Call<IEnumerable<Fragment>>(cb => session.Processor.GetFragments(cb)) ?? Enumerable.Empty<Fragment>())
+                    {
+                        result.Fragments.Add(Deflate(Encoding.UTF8.GetBytes(DataXmlWriter.SaveToString(fragment, session.WriterSettings))));
+                        AddDataSources(session, fragment, result.SerializedReportDataSources);
+                    }
+                }
+
+                return result;
+            }, e => new GetFragmentsEngineError(e, ErrorSeverity.Fatal));
+        }
+
+        private Session Find(string token)
+        {
+            Session session;
+            if (token == null || !_sessions.TryGetValue(token, out session))
+            {
+                throw new InternalEngineException(new InvalidSessionEngineError(ErrorSeverity.Fatal));
+            }
+
+            return session;
+        }
+
+        /// <summary>
+        /// A report in the request itself, or the file that its URI or path names.
+        /// </summary>
+        private Report Load(ReportSource reportSource)
+        {
+            var model = reportSource as ModelReportSource;
+            if (model != null)
+            {
+                return DataXmlReader.LoadFromString<Report>(model.SerializedReport);
+            }
+
+            var resource = reportSource as ResourceReportSource;
+            var uri = resource != null ? new Uri(resource.ReportPath, UriKind.RelativeOrAbsolute) : ((UriReportSource)reportSource).ReportUri;
+            var path = uri.IsAbsoluteUri ? uri.LocalPath : Path.Combine(_reportsFolder, Uri.UnescapeDataString(uri.OriginalString));
+            if (!File.Exists(path))
+            {
+                throw new InternalEngineException(new ReportDefinitionNotFoundEngineError(uri));
+            }
+
+            using (var reader = new StreamReader(path))
+            {
+                return DataXmlReader.Load<Report>(reader, new DataXmlReaderSettings(DataXmlFormat.XmlStream));
+            }
+        }
+
+        /// <summary>
+        /// The serialized data sources of the item's charts that the reply does not hold yet.
+        /// </summary>
+        private static void AddDataSources(Session session, Instance.ReportItem item, IList<SerializedReportDataSource> dataSources)
+        {
+            var collector = new PostProcessorVisitor(session.Instance);
+            item.Process(collector);
+            foreach (var dataSource in collector.SerializedDataSourcesInCurrentPage.Where(d => dataSources.All(s => s.ReportDataSourceId != d.Key)))
+            {
+                dataSources.Add(new SerializedReportDataSource { ReportDataSourceId = dataSource.Key, ReportDataSource = Deflate(dataSource.Value) });
+            }
+        }
+
+        private static byte[] Deflate(byte[] data)
+        {
+            using (var result = new MemoryStream())
+            {
+                using (var deflate = new DeflateStream(result, CompressionMode.Compress))
+                {
+                    deflate.Write(data, 0, data.Length);
+                }
+
+                return result.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// The engine answers these calls on the caller's thread: the result, or its failure thrown.
+        /// </summary>
+        private static T Call<T>(Action<IAsyncReportProcessorAction<T>> call)
+        {
+            T result = default(T);
+            Exception error = null;
+            call(new AsyncReportProcessorAction<T> { Result = r => result = r, AsyncError = e => error = e });
+            if (error != null)
+            {
+                throw error;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Runs an operation; a failure becomes a fault with the engine's errors, or with the
+        /// operation's own error when the engine gave none.
+        /// </summary>
+        private static T Serve<T>(Func<T> operation, Func<Exception, EngineError> operationError)
+        {
+            try
+            {
+                return operation();
+            }
+            catch (Exception ex)
+            {
+                var engineException = ex as InternalEngineException ?? new InternalEngineException(operationError(ex));
+                throw new FaultException<ReportProcessorServiceErrorData>(new ReportProcessorServiceErrorData(engineException, true), engineException.Message);
+            }
+        }
+    }
+}
