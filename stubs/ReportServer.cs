@@ -1,11 +1,19 @@
 // Stand-in for the report server that 003's ReportProcessorServerAdapter calls through its generated
 // WCF client (ReportProcessorService.IReportProcessorService); the server is not in the repo. It
-// serves the same contract with the binding the adapter builds (binary-encoded SOAP over HTTP), on
-// this machine only, at the address its caller gives, and does the work with the 007 engine: one
+// serves the same contract with the binding the adapter builds (SOAP in WCF's binary encoding over
+// HTTP), on this machine only, at the address its caller gives, and does the work with the 007
+// engine: one
 // session for each report, processed on the server; pages and fragments written as the report
 // writes them and deflated, with the serialized data sources of their charts; parameter values,
 // cancel and repagination. A failure goes back as a fault carrying ReportProcessorServiceErrorData
 // with the engine errors. Reports named by a URI or path are read from the folder it is given.
+// Mono's ServiceHost serves this binding, but one request at a time, so that the page count polled
+// while a report is processed, or a cancel, would wait for the processing to end: the messages are
+// read and written here with WCF's own binary encoder and data contract serializer, and an
+// HttpListener answers each request on a thread of its own. The engine asks "the UI thread" for the
+// application's assemblies when it loads a type (UiThreadHelper), a thread that a server has not:
+// the server's engine thread stands for it, and the engine's work runs there, one operation after
+// another; the page count, whether processing has ended, and cancel answer at once.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,10 +22,15 @@ using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Text;
+using System.Threading;
+using System.Windows.Threading;
+using System.Xml;
 using Synetors.Models.Data;
 using Synetors.Models.Data.Serialization;
 using Synetors.Reports.Client;
@@ -27,41 +40,30 @@ using Synetors.Reports.Instance;
 namespace Synetors.Reports.Server
 {
     /// <summary>
-    /// The generated client's contract in the synchronous form a service implements: the same
-    /// contract, operation and parameter names give the same actions and messages.
+    /// The generated client's contract in the synchronous form a service implements: a request's
+    /// action names the operation and its body holds the parameters by name.
     /// </summary>
-    [ServiceContract(Name = "IReportProcessorService")]
     internal interface IReportProcessorServer
     {
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         ObservableCollection<Engine.Parameter> GetParametersValues(ReportSource reportSource, Dictionary<string, string> selectedParametersValues);
 
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         ReportData CreateSessionForReport(ReportSource reportSource, Dictionary<string, string> settings);
 
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         int ProcessReport(string token, Dictionary<string, string> selectedParameterValues, PageSettingsData pageSettingsData);
 
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         int PageCount(string token);
 
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         ReportPageRange GetPageRange(string token, string range);
 
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         bool HasEndedProcessing(string token);
 
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         void Cancel(string token, bool cleanReportResources);
 
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         int Repaginate(string token, PageSettingsData pageSettingsData);
 
-        [OperationContract, FaultContract(typeof(ReportProcessorServiceErrorData))]
         ReportFragments GetFragments(string token);
     }
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public sealed class ReportServer : IReportProcessorServer, IDisposable
     {
         private sealed class Session
@@ -74,7 +76,12 @@ namespace Synetors.Reports.Server
         private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
         private readonly string _reportsFolder;
         private readonly Assembly _reportAssembly;
-        private readonly ServiceHost _host;
+        private const string Contract = "http://tempuri.org/IReportProcessorService/";
+        private const string Tempuri = "http://tempuri.org/";
+        private readonly MessageEncoder _encoder = new BinaryMessageEncodingBindingElement().CreateMessageEncoderFactory().Encoder;
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly BlockingCollection<Action> _engineWork = new BlockingCollection<Action>();
+        private readonly Dispatcher _engineDispatcher;
 
         /// <summary>
         /// Starts serving at a loopback address; reports named by a relative URI or a path are read
@@ -89,20 +96,122 @@ namespace Synetors.Reports.Server
 
             _reportsFolder = reportsFolder;
             _reportAssembly = reportAssembly;
-            _host = new ServiceHost(this, address);
-            var transport = new HttpTransportBindingElement { MaxBufferSize = int.MaxValue, MaxReceivedMessageSize = int.MaxValue };
-            _host.AddServiceEndpoint(typeof(IReportProcessorServer), new CustomBinding(new BinaryMessageEncodingBindingElement(), transport), string.Empty);
-            _host.Open();
+            var engine = new Thread(() =>
+            {
+                foreach (var work in _engineWork.GetConsumingEnumerable())
+                {
+                    work();
+                }
+            }) { IsBackground = true, Name = "ReportServerEngine" };
+            engine.Start();
+            _engineDispatcher = this.OnEngineThread(() => Dispatcher.CurrentDispatcher);
+            UiThreadHelper.UiThreadDispatcher = _engineDispatcher;
+            _listener.Prefixes.Add(address.GetLeftPart(UriPartial.Authority) + "/");
+            _listener.Start();
+            this.Accept();
         }
 
         public void Dispose()
         {
-            _host.Abort();
+            _listener.Close();
+            _engineWork.CompleteAdding();
+            if (UiThreadHelper.UiThreadDispatcher == _engineDispatcher)
+            {
+                UiThreadHelper.UiThreadDispatcher = null;
+            }
+        }
+
+        private void Accept()
+        {
+            _listener.BeginGetContext(result =>
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = _listener.EndGetContext(result);
+                }
+                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException)
+                {
+                    return;
+                }
+
+                this.Accept();
+                this.Answer(context);
+            }, null);
+        }
+
+        /// <summary>
+        /// Calls the operation that the request's action names with the parameters of its body,
+        /// and answers its result, or its fault with the error data, as the client reads them.
+        /// </summary>
+        private void Answer(HttpListenerContext context)
+        {
+            var request = _encoder.ReadMessage(context.Request.InputStream, int.MaxValue, context.Request.ContentType);
+            var operation = request.Headers.Action.Substring(Contract.Length);
+            var method = typeof(IReportProcessorServer).GetMethod(operation);
+            Message reply;
+            try
+            {
+                object[] arguments;
+                using (var body = request.GetReaderAtBodyContents())
+                {
+                    body.ReadStartElement(operation, Tempuri);
+                    arguments = method.GetParameters().Select(p => new DataContractSerializer(p.ParameterType, p.Name, Tempuri).ReadObject(body)).ToArray();
+                }
+
+                var result = method.Invoke(this, arguments);
+                reply = Message.CreateMessage(_encoder.MessageVersion, Contract + operation + "Response", new ResultWriter(operation, method.ReturnType, result));
+            }
+            catch (TargetInvocationException e)
+            {
+                var fault = (FaultException<ReportProcessorServiceErrorData>)e.InnerException;
+                reply = Message.CreateMessage(_encoder.MessageVersion, fault.CreateMessageFault(), Contract + operation + "ReportProcessorServiceErrorDataFault");
+            }
+
+            reply.Headers.RelatesTo = request.Headers.MessageId;
+            using (var content = new MemoryStream())
+            {
+                _encoder.WriteMessage(reply, content);
+                context.Response.ContentType = _encoder.ContentType;
+                context.Response.ContentLength64 = content.Length;
+                content.WriteTo(context.Response.OutputStream);
+            }
+
+            context.Response.Close();
+        }
+
+        /// <summary>
+        /// The body of an operation's reply: its result by the operation's name.
+        /// </summary>
+        private sealed class ResultWriter : BodyWriter
+        {
+            private readonly string _operation;
+            private readonly Type _type;
+            private readonly object _result;
+
+            public ResultWriter(string operation, Type type, object result)
+                : base(true)
+            {
+                _operation = operation;
+                _type = type;
+                _result = result;
+            }
+
+            protected override void OnWriteBodyContents(XmlDictionaryWriter writer)
+            {
+                writer.WriteStartElement(_operation + "Response", Tempuri);
+                if (_type != typeof(void))
+                {
+                    new DataContractSerializer(_type, _operation + "Result", Tempuri).WriteObject(writer, _result);
+                }
+
+                writer.WriteEndElement();
+            }
         }
 
         public ObservableCollection<Engine.Parameter> GetParametersValues(ReportSource reportSource, Dictionary<string, string> selectedParametersValues)
         {
-            return Serve(() =>
+            return this.ServeOnEngineThread(() =>
             {
                 var processor = new ReportProcessor(ReportInstanceSessionManager.CreateNewLocalSession(this.Load(reportSource), _reportAssembly, null));
                 return new ObservableCollection<Engine.Parameter>(Call<IEnumerable<Engine.Parameter>>(cb => processor.GetParametersValues(selectedParametersValues, cb)));
@@ -111,7 +220,7 @@ namespace Synetors.Reports.Server
 
         public ReportData CreateSessionForReport(ReportSource reportSource, Dictionary<string, string> settings)
         {
-            return Serve(() =>
+            return this.ServeOnEngineThread(() =>
             {
                 var report = this.Load(reportSource);
                 var instance = ReportInstanceSessionManager.CreateNewLocalSession(report, _reportAssembly, null);
@@ -136,7 +245,7 @@ namespace Synetors.Reports.Server
         /// </summary>
         public int ProcessReport(string token, Dictionary<string, string> selectedParameterValues, PageSettingsData pageSettingsData)
         {
-            return Serve(() =>
+            return this.ServeOnEngineThread(() =>
             {
                 var session = this.Find(token);
                 session.Processor.ProcessReport(selectedParameterValues, pageSettingsData);
@@ -151,10 +260,19 @@ namespace Synetors.Reports.Server
 
         public ReportPageRange GetPageRange(string token, string range)
         {
-            return Serve(() =>
+            return this.ServeOnEngineThread(() =>
             {
                 var session = this.Find(token);
                 var result = new ReportPageRange { Pages = new List<byte[]>(), SerializedReportDataSources = new List<SerializedReportDataSource>() };
+
+                // The client's prefetch window may reach past the last page made so far: the
+                // range's pages that exist are answered.
+                int from, to;
+                if (Utilities.RetrieveFromAndToBoundariesFromPageRange(range, int.MaxValue, out from, out to))
+                {
+                    range = string.Format(CultureInfo.InvariantCulture, "{0}-{1}", from, Math.Min(to, session.Instance.PagesManager.TotalPages));
+                }
+
                 lock (session)
                 {
                     // A canceled session answers no pages.
@@ -186,7 +304,7 @@ namespace Synetors.Reports.Server
 
         public int Repaginate(string token, PageSettingsData pageSettingsData)
         {
-            return Serve(() =>
+            return this.ServeOnEngineThread(() =>
             {
                 var session = this.Find(token);
                 session.Processor.Repaginate(pageSettingsData, null);
@@ -196,7 +314,7 @@ namespace Synetors.Reports.Server
 
         public ReportFragments GetFragments(string token)
         {
-            return Serve(() =>
+            return this.ServeOnEngineThread(() =>
             {
                 var session = this.Find(token);
                 var result = new ReportFragments { Fragments = new List<byte[]>(), SerializedReportDataSources = new List<SerializedReportDataSource>() };
@@ -289,6 +407,41 @@ namespace Synetors.Reports.Server
             }
 
             return result;
+        }
+
+        private T OnEngineThread<T>(Func<T> work)
+        {
+            T result = default(T);
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                _engineWork.Add(() =>
+                {
+                    try
+                    {
+                        result = work();
+                    }
+                    catch (Exception e)
+                    {
+                        error = e;
+                    }
+
+                    done.Set();
+                });
+                done.Wait();
+            }
+
+            if (error != null)
+            {
+                throw error;
+            }
+
+            return result;
+        }
+
+        private T ServeOnEngineThread<T>(Func<T> operation, Func<Exception, EngineError> operationError)
+        {
+            return Serve(() => this.OnEngineThread(operation), operationError);
         }
 
         /// <summary>

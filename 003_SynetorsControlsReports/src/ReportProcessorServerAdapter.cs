@@ -1057,7 +1057,7 @@ namespace Synetors.Controls.Reports
             if (!reportServerUri.IsAbsoluteUri)
             {
                 // Relative URI provided.
-                var hostUri = Application.Current.Host.Source;
+                var hostUri = HostSource();
                 if (hostUri != null)
                 {
                     // Removing the local path from the host XAP URI leaves the scheme, host and
@@ -1071,6 +1071,16 @@ namespace Synetors.Controls.Reports
 
             // Requests to this prefix use the client HTTP stack instead of the browser stack.
             System.Net.WebRequest.RegisterPrefix(clientScheme.AbsoluteUri, System.Net.Browser.WebRequestCreator.ClientHttp);
+        }
+
+        /// <summary>
+        /// The URI the application came from. In a method of its own, so that an absolute server URI
+        /// never loads the browser host (where the presentation framework is missing, a method that
+        /// names Application cannot even be compiled).
+        /// </summary>
+        private static Uri HostSource()
+        {
+            return Application.Current.Host.Source;
         }
 
         private void AttachServerEvents(bool attachCancel)

@@ -33,29 +33,14 @@ namespace Synetors.Tests.Viewer
     {
         public class Item
         {
-            private readonly int _number;
-
-            public Item(int number)
-            {
-                _number = number;
-            }
-
-            /// <summary>Slow to read, so that processing takes long enough to be polled.</summary>
-            public string Name
-            {
-                get
-                {
-                    Thread.Sleep(2);
-                    return "Item " + _number;
-                }
-            }
+            public string Name { get; set; }
         }
 
         public class Stock
         {
-            public IEnumerable<Item> Load()
+            public List<Item> Load(int count)
             {
-                return Enumerable.Range(1, 1000).Select(i => new Item(i)).ToList();
+                return Enumerable.Range(1, count).Select(i => new Item { Name = "Item " + i }).ToList();
             }
         }
 
@@ -64,13 +49,19 @@ namespace Synetors.Tests.Viewer
             return new Measure(value, Unit.Centimeters);
         }
 
-        private static Report NewReport(string detailExpression)
+        /// <summary>
+        /// A report of the given number of items, 46 to a page. The pages are laid out after all
+        /// items are read and their labels made: about 15000 items take over a second to lay out,
+        /// so that the page count is polled while the pages come.
+        /// </summary>
+        internal static Report NewReport(string detailExpression, int items)
         {
             var report = new Report { Name = "Stock", DataSourceName = "Items" };
             report.PageSettings.PaperSize = new PaperSize { Name = "A4", Width = new Measure(210, Unit.Millimeters), Height = new Measure(297, Unit.Millimeters) };
             report.PageSettings.Margin = new Margin { Left = Cm(1), Top = Cm(1), Right = Cm(1), Bottom = Cm(1) };
             report.DesignTimeSettings.DesignSurfaceWidth = Cm(21);
-            report.DataSources.Add(new ObjectDataSource { Name = "Items", InvocationType = typeof(Stock).FullName + ", Synetors.Tests", InvocationMethod = typeof(Stock).FullName + "::Load()" });
+            report.DataSources.Add(new ObjectDataSource { Name = "Items", InvocationType = typeof(Stock).FullName + ", Synetors.Tests", InvocationMethod = typeof(Stock).FullName + "::Load(System.Int32)" });
+            ((ObjectDataSource)report.DataSources.Single()).Parameters.Add(new DataSourceParameter { Name = "count", Type = "System.Int32", Value = "=\"" + items + "\"" });
             report.AddSection(typeof(DetailSection), Cm(0.6), Cm(15), 0, null);
             var label = new Label { Width = Cm(5), Height = Cm(0.6) };
             label.Bindings.Add(new Binding { Target = "Text", Source = detailExpression });
@@ -116,7 +107,7 @@ namespace Synetors.Tests.Viewer
             {
                 var binding = new CustomBinding(new BinaryMessageEncodingBindingElement(), new HttpTransportBindingElement { MaxReceivedMessageSize = int.MaxValue });
                 IReportProcessorService service = new ReportProcessorServiceClient(binding, new EndpointAddress(address));
-                var source = new ModelReportSource(DataXmlWriter.SaveToString(NewReport("=Fields.Name")));
+                var source = new ModelReportSource(DataXmlWriter.SaveToString(NewReport("=Fields.Name", 100)));
 
                 var parameter = service.EndGetParametersValues(service.BeginGetParametersValues(source, null, null, null)).Single();
                 Assert.Equal("Size", parameter.Name);
@@ -128,7 +119,7 @@ namespace Synetors.Tests.Viewer
                 Assert.Equal("Stock", definition.Name);
 
                 int pages = service.EndProcessReport(service.BeginProcessReport(session.Token, new Dictionary<string, string> { { "Size", "2" } }, PageData(), null, null));
-                Assert.True(pages >= 20);
+                Assert.Equal(3, pages);
                 Assert.True(service.EndHasEndedProcessing(service.BeginHasEndedProcessing(session.Token, null, null)));
                 Assert.Equal(pages, service.EndPageCount(service.BeginPageCount(session.Token, null, null)));
 
@@ -140,7 +131,220 @@ namespace Synetors.Tests.Viewer
 
                 var fragments = service.EndGetFragments(service.BeginGetFragments(session.Token, null, null));
                 Assert.NotEmpty(fragments.Fragments);
-                Assert.Contains("Item 1000", string.Concat(fragments.Fragments.Select(f => Encoding.UTF8.GetString(Inflate(f)))));
+                Assert.Contains("\"Item 100\"", string.Concat(fragments.Fragments.Select(f => Encoding.UTF8.GetString(Inflate(f)))));
+            }
+        }
+
+        /// <summary>
+        /// A UI thread as the viewer has in Silverlight: a dispatcher loop, whose synchronization
+        /// context brings the service client's replies back to it (Mono has no
+        /// DispatcherSynchronizationContext, and its Dispatcher.Invoke from another thread does
+        /// not return).
+        /// </summary>
+        private sealed class UiThread : SynchronizationContext, IDisposable
+        {
+            private readonly Dispatcher _dispatcher;
+
+            public UiThread()
+            {
+                var ready = new ManualResetEvent(false);
+                var thread = new Thread(() =>
+                {
+                    SetSynchronizationContext(this);
+                    _ = Dispatcher.CurrentDispatcher;
+                    ready.Set();
+                    Dispatcher.Run();
+                }) { IsBackground = true };
+                thread.Start();
+                ready.WaitOne();
+                _dispatcher = Dispatcher.FromThread(thread);
+            }
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                _dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() => callback(state)));
+            }
+
+            public override SynchronizationContext CreateCopy()
+            {
+                return this;
+            }
+
+            public void Invoke(Action action)
+            {
+                Exception error = null;
+                var done = new ManualResetEvent(false);
+                this.Post(_ =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = e; }
+                    done.Set();
+                }, null);
+                Assert.True(done.WaitOne(30000));
+                if (error != null)
+                {
+                    throw new InvalidOperationException("On the UI thread", error);
+                }
+            }
+
+            public void Dispose()
+            {
+                _dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)_dispatcher.InvokeShutdown);
+            }
+        }
+
+        private static AsyncReportProcessorAction<T> Callback<T>(Action<T> result, Action<Exception> error = null)
+        {
+            return new AsyncReportProcessorAction<T> { Result = result, AsyncError = error ?? (e => { }) };
+        }
+
+        /// <summary>
+        /// A page asked for on the UI thread; whether it came at once, from the adapter's cache.
+        /// </summary>
+        private static Page GetPage(UiThread ui, IReportProcessor adapter, int number, out bool atOnce)
+        {
+            Page page = null;
+            Exception error = null;
+            bool answered = false;
+            var done = new ManualResetEvent(false);
+            ui.Invoke(() =>
+            {
+                adapter.GetPage(number, Callback<Page>(p => { page = p; done.Set(); }, e => { error = e; done.Set(); }));
+                answered = page != null;
+            });
+            Assert.True(done.WaitOne(30000));
+            Assert.Null(error);
+            atOnce = answered;
+            return page;
+        }
+
+        private static string ReportFolder(Report report)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Stock.igr"), DataXmlWriter.SaveToString(report));
+            return folder;
+        }
+
+        private static IReportProcessor Remote(Uri address)
+        {
+            return new RenderingEngineFactory().CreateRemoteEngine(new UriReportSource(new Uri("Stock.igr", UriKind.Relative)), address);
+        }
+
+        private static Dictionary<string, string> Values()
+        {
+            return new Dictionary<string, string> { { "Size", "2" } };
+        }
+
+        /// <remarks>
+        /// While the server processes, the adapter polls the page count on a DispatcherTimer that it
+        /// starts where the session's reply comes in: the UI thread, where Silverlight's and .NET's
+        /// generated clients raise their completed events. Mono's ClientBase raises them on the
+        /// thread of the reply, whose dispatcher no loop serves, so the timer never ticks here: the
+        /// final count comes with the processing's reply.
+        /// </remarks>
+        [Fact]
+        public void TheAdapterProcessesOnTheServerAndReadsPagesThroughItsCacheAndPrefetchWindow()
+        {
+            var address = FreeLoopbackAddress();
+            using (new ReportServer(address, ReportFolder(NewReport("=Fields.Name", 500)), typeof(Stock).Assembly))
+            using (var ui = new UiThread())
+            {
+                IReportProcessor adapter = null;
+                var available = new List<int>();
+                int pageCount = 0;
+                var processed = new ManualResetEvent(false);
+                ui.Invoke(() =>
+                {
+                    adapter = Remote(address);
+                    adapter.PageAvailable += (s, e) => available.Add(e.PageNumber);
+                    adapter.ProcessReport(Values(), PageData(), Callback<int>(n => { pageCount = n; processed.Set(); }));
+                });
+                Assert.True(processed.WaitOne(60000));
+                Assert.Equal(11, pageCount);
+                Assert.Equal(new[] { 11 }, available);
+                Assert.True(adapter.HasEndedProcessing());
+                Assert.Equal("Stock", adapter.ReportDefinition.Name);
+
+                // Page 5 comes in the window 1-9: page 9 is then read from the cache at once,
+                // page 10 from the server again.
+                bool atOnce;
+                Assert.Equal(5, GetPage(ui, adapter, 5, out atOnce).PageNumber);
+                Assert.False(atOnce);
+                var nine = GetPage(ui, adapter, 9, out atOnce);
+                Assert.True(atOnce);
+                Assert.Contains("Item 369", DataXmlWriter.SaveToString(nine));
+                Assert.Equal(10, GetPage(ui, adapter, 10, out atOnce).PageNumber);
+                Assert.False(atOnce);
+            }
+        }
+
+        [Fact]
+        public void TheAdapterCancelsBeforeItsSessionExistsAndWhileTheServerProcesses()
+        {
+            var address = FreeLoopbackAddress();
+            using (new ReportServer(address, ReportFolder(NewReport("=Fields.Name", 500)), typeof(Stock).Assembly))
+            using (var ui = new UiThread())
+            {
+                // Before the session exists, the cancel waits for it and then ends it on the server,
+                // which never processes.
+                bool started = false, processed = false, result = false;
+                var canceled = new ManualResetEvent(false);
+                ui.Invoke(() =>
+                {
+                    var adapter = Remote(address);
+                    adapter.ProcessReportStarted += (s, e) => started = true;
+                    adapter.ProcessReport(Values(), PageData(), Callback<int>(n => processed = true));
+                    adapter.CancelProcessing(true, Callback<bool>(r => { result = r; canceled.Set(); }));
+                });
+                Assert.True(canceled.WaitOne(30000));
+                Assert.True(result);
+                Assert.False(started);
+                Assert.False(processed);
+
+                // Once it exists, the cancel goes to the server while it processes.
+                IReportProcessor second = null;
+                var running = new ManualResetEvent(false);
+                canceled.Reset();
+                result = false;
+                ui.Invoke(() =>
+                {
+                    second = Remote(address);
+                    second.ProcessReportStarted += (s, e) => running.Set();
+                    second.ProcessReport(Values(), PageData(), Callback<int>(n => processed = true));
+                });
+                Assert.True(running.WaitOne(30000));
+                ui.Invoke(() => second.CancelProcessing(true, Callback<bool>(r => { result = r; canceled.Set(); })));
+                Assert.True(canceled.WaitOne(30000));
+                Assert.True(result);
+                Assert.False(processed);
+            }
+        }
+
+        private static Exception ProcessingError(UiThread ui, Uri address)
+        {
+            Exception error = null;
+            var failed = new ManualResetEvent(false);
+            ui.Invoke(() => Remote(address).ProcessReport(Values(), PageData(), Callback<int>(n => { }, e => { error = e; failed.Set(); })));
+            Assert.True(failed.WaitOne(30000));
+            return error;
+        }
+
+        [Fact]
+        public void AServerFaultAndAnUnreachableServerComeBackAsTheirExceptions()
+        {
+            var address = FreeLoopbackAddress();
+            using (var ui = new UiThread())
+            {
+                var unreachable = Assert.IsType<ReportServerException>(ProcessingError(ui, address));
+                Assert.Equal(Synetors.Controls.Reports.SR.InvalidEndpointErrorMsg, unreachable.Message);
+
+                using (new ReportServer(address, ReportFolder(NewReport("=Fields.Name +", 10)), typeof(Stock).Assembly))
+                {
+                    var fault = Assert.IsType<EngineException>(ProcessingError(ui, address));
+                    Assert.Contains(fault.Errors.SelectMany(e => e.ChildErrors ?? Enumerable.Empty<EngineError>()), e => e is ParseExpressionEngineError);
+                    Assert.Contains("ValidationException", fault.Detail);
+                }
             }
         }
     }
