@@ -50,11 +50,9 @@ namespace Synetors.Tests.Viewer
         }
 
         /// <summary>
-        /// A report of the given number of items, 46 to a page. The pages are laid out after all
-        /// items are read and their labels made: about 15000 items take over a second to lay out,
-        /// so that the page count is polled while the pages come.
+        /// A report of the given number of items from the test assembly's Stock, 46 to a page.
         /// </summary>
-        internal static Report NewReport(string detailExpression, int items)
+        private static Report NewReport(string detailExpression, int items)
         {
             var report = new Report { Name = "Stock", DataSourceName = "Items" };
             report.PageSettings.PaperSize = new PaperSize { Name = "A4", Width = new Measure(210, Unit.Millimeters), Height = new Measure(297, Unit.Millimeters) };
