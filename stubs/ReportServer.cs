@@ -2,11 +2,11 @@
 // WCF client (ReportProcessorService.IReportProcessorService); the server is not in the repo. It
 // serves the same contract with the binding the adapter builds (SOAP in WCF's binary encoding over
 // HTTP), on this machine only, at the address its caller gives, and does the work with the 007
-// engine: one
-// session for each report, processed on the server; pages and fragments written as the report
-// writes them and deflated, with the serialized data sources of their charts; parameter values,
-// cancel and repagination. A failure goes back as a fault carrying ReportProcessorServiceErrorData
-// with the engine errors. Reports named by a URI or path are read from the folder it is given.
+// engine: one session for each report, processed on the server; pages and fragments written as the
+// report writes them and deflated, with the serialized data sources of their charts; parameter
+// values, cancel and repagination. A failure goes back as a fault carrying
+// ReportProcessorServiceErrorData with the engine errors. Reports named by a URI or path are read
+// from the folder it is given.
 // Mono's ServiceHost serves this binding, but one request at a time, so that the page count polled
 // while a report is processed, or a cancel, would wait for the processing to end: the messages are
 // read and written here with WCF's own binary encoder and data contract serializer, and an
@@ -73,11 +73,11 @@ namespace Synetors.Reports.Server
             public DataXmlWriterSettings WriterSettings;
         }
 
+        private const string Contract = "http://tempuri.org/IReportProcessorService/";
+        private const string Tempuri = "http://tempuri.org/";
         private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
         private readonly string _reportsFolder;
         private readonly Assembly _reportAssembly;
-        private const string Contract = "http://tempuri.org/IReportProcessorService/";
-        private const string Tempuri = "http://tempuri.org/";
         private readonly MessageEncoder _encoder = new BinaryMessageEncodingBindingElement().CreateMessageEncoderFactory().Encoder;
         private readonly HttpListener _listener = new HttpListener();
         private readonly BlockingCollection<Action> _engineWork = new BlockingCollection<Action>();
@@ -273,14 +273,11 @@ namespace Synetors.Reports.Server
                     range = string.Format(CultureInfo.InvariantCulture, "{0}-{1}", from, Math.Min(to, session.Instance.PagesManager.TotalPages));
                 }
 
-                lock (session)
+                // A canceled session answers no pages.
+                foreach (var page in Call<IEnumerable<Page>>(cb => session.Processor.GetPageRange(range, cb)) ?? Enumerable.Empty<Page>())
                 {
-                    // A canceled session answers no pages.
-                    foreach (var page in Call<IEnumerable<Page>>(cb => session.Processor.GetPageRange(range, cb)) ?? Enumerable.Empty<Page>())
-                    {
-                        result.Pages.Add(Deflate(Encoding.UTF8.GetBytes(DataXmlWriter.SaveToString(page, session.WriterSettings))));
-                        AddDataSources(session, page, result.SerializedReportDataSources);
-                    }
+                    result.Pages.Add(Deflate(Encoding.UTF8.GetBytes(DataXmlWriter.SaveToString(page, session.WriterSettings))));
+                    AddDataSources(session, page, result.SerializedReportDataSources);
                 }
 
                 return result;
@@ -318,13 +315,10 @@ namespace Synetors.Reports.Server
             {
                 var session = this.Find(token);
                 var result = new ReportFragments { Fragments = new List<byte[]>(), SerializedReportDataSources = new List<SerializedReportDataSource>() };
-                lock (session)
+                foreach (var fragment in Call<IEnumerable<Fragment>>(cb => session.Processor.GetFragments(cb)) ?? Enumerable.Empty<Fragment>())
                 {
-                    foreach (var fragment in Call<IEnumerable<Fragment>>(cb => session.Processor.GetFragments(cb)) ?? Enumerable.Empty<Fragment>())
-                    {
-                        result.Fragments.Add(Deflate(Encoding.UTF8.GetBytes(DataXmlWriter.SaveToString(fragment, session.WriterSettings))));
-                        AddDataSources(session, fragment, result.SerializedReportDataSources);
-                    }
+                    result.Fragments.Add(Deflate(Encoding.UTF8.GetBytes(DataXmlWriter.SaveToString(fragment, session.WriterSettings))));
+                    AddDataSources(session, fragment, result.SerializedReportDataSources);
                 }
 
                 return result;
