@@ -153,6 +153,41 @@ namespace Synetors.Tests.Viewer
             Assert.Equal(Synetors.Controls.Reports.SR.CustomPaperSize, custom.Name);
         }
 
+        private class Metric : IRegionInfo
+        {
+            public bool IsMetric { get { return true; } }
+        }
+
+        [Fact]
+        public void ThePageSettingsDialogShowsMillimetersInAMetricRegionAndOkRepaginatesInPixelsThenCloses()
+        {
+            var data = new PageSettings(new PaperSize(new Measure(210, Unit.Millimeters), new Measure(297, Unit.Millimeters)), PageOrientation.Portrait,
+                new MarginSettings { LeftMargin = Cm(1), TopMargin = Cm(2), RightMargin = Cm(1), BottomMargin = Cm(1) }).ToPageSettingsData();
+            PageSettingsData repaginated = null;
+            var closed = 0;
+            var model = new Synetors.Controls.Reports.Primitives.PageSettingsViewModel(data, d => repaginated = d, () => closed++, new Metric());
+            Assert.Equal("A4", model.PaperName);
+            Assert.Equal(210, model.PaperWidth, 6);
+            Assert.Equal(20, model.TopMargin, 6);
+
+            model.PaperName = "Letter";
+            Assert.Equal(215.9, model.PaperWidth, 6);
+            model.PaperHeight = 200;
+            Assert.Equal(Synetors.Controls.Reports.SR.CustomPaperSize, model.PaperName);
+            model.IsPortrait = false;
+            model.LeftMargin = 25.4;
+
+            model.CancelCommand.Execute(null);
+            Assert.Null(repaginated);
+            model.OkCommand.Execute(null);
+            Assert.Equal(2, closed);
+            Assert.Equal(816, repaginated.Width, 1);
+            Assert.Equal(new Measure(200, Unit.Millimeters).InPixels, repaginated.Height, 6);
+            Assert.True(repaginated.IsLandscape);
+            Assert.Equal(96, repaginated.LeftMargin, 6);
+            Assert.Equal(Unit.Millimeters, repaginated.LeftMarginUnit);
+        }
+
         [Fact]
         public void AnErrorStateTakesTheEngineErrorsAndDetailOnlyFromAnEngineException()
         {
