@@ -1058,6 +1058,7 @@ namespace Synetors.Controls.Reports
             // default in the property metadata would be one collection for every viewer.
             SetValue(ParametersProperty, new ParameterCollection());
             DefaultStyleKey = typeof(XamReportViewer);
+            Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
             // In design mode the constructor stops here, so ViewerStateMachine, the renderer and
             // the parameters view model stay null. That is why every public entry point checks
             // IsInDesignMode first.

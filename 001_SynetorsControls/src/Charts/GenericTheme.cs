@@ -6,7 +6,8 @@ using System.Windows.Controls;
 namespace Synetors.Controls.Charts
 {
     /// <summary>
-    /// Gives the chart controls the default templates of themes/generic.xaml. WPF finds that
+    /// Gives the chart controls (and the report viewer's controls, whose styles the dictionary
+    /// merges) the default templates of themes/generic.xaml. WPF finds that
     /// dictionary only through an assembly-level ThemeInfo attribute, and an attribute of a
     /// PresentationFramework type makes every read of the assembly's attributes fail on Mono, so
     /// the controls take their template from the dictionary themselves. It is set as a current

@@ -22,6 +22,7 @@ namespace Synetors.Controls.Reports.Primitives
         public ChartView()
         {
             this.DefaultStyleKey = typeof (ChartView);
+            Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
         }
 
         public DataObject Model

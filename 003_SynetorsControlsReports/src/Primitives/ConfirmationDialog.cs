@@ -52,6 +52,7 @@ namespace Synetors.Controls.Reports.Primitives
 		public ConfirmationDialog()
 		{
 			DefaultStyleKey = typeof(ConfirmationDialog);
+			Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
 		}
 
 		/// <summary>

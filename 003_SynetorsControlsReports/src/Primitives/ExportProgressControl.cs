@@ -68,6 +68,7 @@ namespace Synetors.Controls.Reports.Primitives
             // Selects the theme style keyed on this type. Without it, no template is applied and
             // no parts are found.
             this.DefaultStyleKey = typeof(ExportProgressControl);
+            Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
         }
 
         /// <summary>

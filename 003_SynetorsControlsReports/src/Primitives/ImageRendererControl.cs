@@ -91,6 +91,7 @@ namespace Synetors.Controls.Reports.Primitives
         public ImageRendererControl()
         {
             this.DefaultStyleKey = typeof(ImageRendererControl);
+            Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
         }
 
         #endregion

@@ -39,6 +39,7 @@ namespace Synetors.Controls.Reports.Primitives {
 		{
 			// Set the Default Style kind
 			this.DefaultStyleKey = typeof( ImageView );
+			Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
 		}
 		#endregion Constructors
 

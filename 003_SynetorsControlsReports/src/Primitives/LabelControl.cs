@@ -45,6 +45,7 @@ namespace Synetors.Controls.Reports.Primitives {
 		{
 			// Set the Default Style kind
 			this.DefaultStyleKey = typeof(LabelControl);
+			Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
 		}
 		#endregion Constructors
 

@@ -152,6 +152,7 @@ namespace Synetors.Controls.Reports.Primitives
         public OverflowDialog()
         {
             this.DefaultStyleKey = typeof(OverflowDialog);
+            Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
 
             this.LayoutUpdated += this.OnLayoutUpdated;
             this.Loaded += this.OnLoaded;

@@ -31,6 +31,7 @@ namespace Synetors.Controls.Reports.Primitives
 		public PageSettingsDialog()
 		{
 			DefaultStyleKey = typeof(PageSettingsDialog);
+			Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
 		}
 
 		/// <summary>

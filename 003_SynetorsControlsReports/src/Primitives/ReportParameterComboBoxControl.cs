@@ -22,6 +22,7 @@ namespace Synetors.Controls.Reports.Primitives
 		public ReportParameterComboBoxControl()
 		{
 			DefaultStyleKey = typeof(ReportParameterComboBoxControl);
+			Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
 		}
 	}
 }

@@ -54,6 +54,7 @@ namespace Synetors.Controls.Reports.Primitives
 		public ReportParametersPaneControl()
 		{
 			DefaultStyleKey = typeof(ReportParametersPaneControl);
+			Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
 		}
 
 

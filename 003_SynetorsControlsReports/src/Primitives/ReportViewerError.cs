@@ -89,6 +89,7 @@ namespace Synetors.Controls.Reports.Primitives
             // Picks up the default style keyed to this type, which supplies the template with the
             // named parts.
             this.DefaultStyleKey = typeof(ReportViewerError);
+            Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
         }
         #endregion Constructor
 

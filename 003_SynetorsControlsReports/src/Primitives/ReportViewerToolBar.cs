@@ -283,6 +283,7 @@ namespace Synetors.Controls.Reports.Primitives
         public ReportViewerToolBar()
         {
             this.DefaultStyleKey = typeof(ReportViewerToolBar);
+            Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
         }
 
         /// <summary>
