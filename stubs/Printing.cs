@@ -1,7 +1,8 @@
 // Stand-in for Silverlight's System.Windows.Printing: a PrintDocument that asks for one page visual
-// at a time (PrintPage, until HasMorePages is false) between BeginPrint and EndPrint. On the
-// desktop the print dialog chooses the printer; its printable area is handed to each PrintPage and
-// the collected page visuals are printed as one document.
+// at a time (PrintPage, until HasMorePages is false) between BeginPrint and EndPrint (EndPrint alone
+// when the print dialog is cancelled). On the desktop the print dialog chooses the printer; its
+// printable area is handed to each PrintPage and the collected page visuals are printed as one
+// document.
 using System.Collections.Generic;
 using System.Windows.Documents;
 using System.Windows.Media;
@@ -44,6 +45,8 @@ namespace System.Windows.Printing
             var dialog = new System.Windows.Controls.PrintDialog();
             if (dialog.ShowDialog() != true)
             {
+                // A job cancelled in the print dialog ends without having begun.
+                EndPrint?.Invoke(this, new EndPrintEventArgs());
                 return;
             }
 

@@ -34,6 +34,7 @@ namespace Synetors.Controls.Reports
         private readonly Func<Page, RenderedObject> _renderingFunction;
         private ReportToPrint _reportToPrint;
         private PrintDocument _printDocument;
+        private bool _printDialogOpen;
         private bool _printCancelled;
         private bool _scalingConfirmed;
         private int _currentPrintPage;
@@ -172,6 +173,13 @@ namespace Synetors.Controls.Reports
                 _printDocument.PrintPage += PrintDocumentPrintPage;
                 _printDocument.EndPrint += PrintDocumentEndPrint;
                 _printDocument.BeginPrint += PrintDocumentBeginPrint;
+                // Print shows the print dialog: the job begins once it is accepted, and ends at
+                // once when it is cancelled.
+                _printDialogOpen = true;
+                if (PrintDialogOpened != null)
+                {
+                    PrintDialogOpened(this, EventArgs.Empty);
+                }
                 _printDocument.Print(_reportProcessor.ReportDefinition.Name);
             };
 
@@ -187,6 +195,7 @@ namespace Synetors.Controls.Reports
 
         private void PrintDocumentBeginPrint(object sender, BeginPrintEventArgs e)
         {
+            ClosePrintDialog(false);
             RaisePrintStartedEvent();
         }
 
@@ -212,6 +221,8 @@ namespace Synetors.Controls.Reports
 
         private void PrintDocumentEndPrint(object sender, EndPrintEventArgs e)
         {
+            // A job that ends without having begun was cancelled in the print dialog.
+            ClosePrintDialog(true);
             // Counters are reset whether the job succeeded, failed or was cancelled.
             _currentPrintPage = 0;
             _printedPageCount = 0;
@@ -304,6 +315,19 @@ namespace Synetors.Controls.Reports
             // PrintPage stop reporting and rendering.
             _reportToPrint.Cancel();
             _printCancelled = true;
+        }
+
+        private void ClosePrintDialog(bool canceled)
+        {
+            if (!_printDialogOpen)
+            {
+                return;
+            }
+            _printDialogOpen = false;
+            if (PrintDialogClosed != null)
+            {
+                PrintDialogClosed(this, new PrintServicePrintDialogClosedEventArgs(canceled));
+            }
         }
 
         private void RaisePrintStartedEvent()

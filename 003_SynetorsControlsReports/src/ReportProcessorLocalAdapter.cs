@@ -468,11 +468,15 @@ namespace Synetors.Controls.Reports
 
         private void ReportProcessorRepaginationCompleted(object sender, ReportProcessorEventArgs e)
         {
-            // The inner RepaginationCompleted event is forwarded as ProcessReportCompleted, so
-            // this adapter's own RepaginationCompleted event is never raised.
+            // The inner RepaginationCompleted event is forwarded as ProcessReportCompleted, which
+            // the viewer ends a repagination on, and as this adapter's RepaginationCompleted.
             if (this.ProcessReportCompleted != null)
             {
                 this.ProcessReportCompleted(null, e);
+            }
+            if (this.RepaginationCompleted != null)
+            {
+                this.RepaginationCompleted(null, e);
             }
         }
 

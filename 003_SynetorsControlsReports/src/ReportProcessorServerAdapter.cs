@@ -732,6 +732,10 @@ namespace Synetors.Controls.Reports
             {
                 this.ProcessReportCompleted(this, new ReportProcessorEventArgs(null));
             }
+            if (this.RepaginationCompleted != null)
+            {
+                this.RepaginationCompleted(this, new ReportProcessorEventArgs(null));
+            }
 
             _repaginateCallback.Result(e.Result);
         }

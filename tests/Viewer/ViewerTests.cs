@@ -106,6 +106,15 @@ namespace Synetors.Tests.Viewer
             Assert.True(count >= 3);
             Assert.Equal(2, Read<Page>(cb => engine.GetPage(2, cb)).PageNumber);
             Assert.Equal(new[] { 2, 3 }, Read<IEnumerable<Page>>(cb => engine.GetPageRange("2-3", cb)).Select(p => p.PageNumber));
+
+            // Repaginated in landscape, fewer rows fit a page; the end is told by RepaginationCompleted.
+            var repaginated = new ManualResetEvent(false);
+            engine.RepaginationCompleted += (s, e) => repaginated.Set();
+            var landscape = PageData(report);
+            landscape.IsLandscape = true;
+            engine.Repaginate(landscape, new AsyncReportProcessorAction<int> { Result = n => { } });
+            Assert.True(repaginated.WaitOne(60000));
+            Assert.True(Read<int>(engine.PageCount) > count);
         }
 
         [Fact]
