@@ -1059,6 +1059,8 @@ namespace Synetors.Controls.Reports
             SetValue(ParametersProperty, new ParameterCollection());
             DefaultStyleKey = typeof(XamReportViewer);
             Synetors.Controls.Charts.GenericTheme.ApplyDefaultTemplate(this);
+            // The reporting controls meet the user here: the viewer shows the trial watermark.
+            TrialHelper.SetWatermark(this);
             // In design mode the constructor stops here, so ViewerStateMachine, the renderer and
             // the parameters view model stay null. That is why every public entry point checks
             // IsInDesignMode first.
