@@ -351,7 +351,7 @@ namespace Synetors.Controls.Reports
                 return;
             }
 
-            _log.Info("Print Preparing Started.");
+            _log.Info(string.Format(CultureInfo.CurrentCulture, "Print Finished: Cancelled {0}", cancelled));
             if (PrintFinished != null)
             {
                 PrintFinished(this, new PrintServiceFinishedEventArgs(cancelled));
