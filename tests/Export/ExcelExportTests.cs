@@ -102,60 +102,6 @@ namespace Synetors.Tests.Export
             return processor;
         }
 
-        private static IEnumerable<Inst.ReportItem> Items(Inst.ReportItem item)
-        {
-            IEnumerable<Inst.ReportItem> children =
-                item is Inst.Fragment ? ((Inst.Fragment)item).Items :
-                item is Inst.Section ? ((Inst.Section)item).Items :
-                item is Inst.Table ? ((Inst.Table)item).Records :
-                item is Inst.TableRecord ? ((Inst.TableRecord)item).Fields.Select(f => f.Item) :
-                Enumerable.Empty<Inst.ReportItem>();
-            return new[] { item }.Concat(children.SelectMany(Items));
-        }
-
-        /// <summary>
-        /// The processor's fragments with the binding values that the engine records for a bound
-        /// property with a format (BindingManager.GetFormat): the amounts, as decimals by default. No property of
-        /// the model carries a format and the fragments pass through the XML storage, which keeps no
-        /// binding values, so the engine hands on none itself.
-        /// </summary>
-        private sealed class TypedAmounts : IReportProcessor
-        {
-            private readonly ReportProcessor _processor;
-            private readonly Type _type;
-            public TypedAmounts(ReportProcessor processor, Type type = null) { _processor = processor; _type = type ?? typeof(decimal); }
-            public event EventHandler<ReportProcessorEventArgs> ProcessReportStarted, ProcessReportCompleted, CancelProcessingCompleted, RepaginationCompleted;
-            public event EventHandler<PageAvailableEventArgs> PageAvailable;
-            public Report ReportDefinition { get { return _processor.ReportDefinition; } }
-            public bool HasEndedProcessing() { return _processor.HasEndedProcessing(); }
-            public void GetFragments(IAsyncReportProcessorAction<IEnumerable<Inst.Fragment>> callback)
-            {
-                _processor.GetFragments(new AsyncReportProcessorAction<IEnumerable<Inst.Fragment>>
-                {
-                    AsyncError = callback.AsyncError,
-                    Result = fragments =>
-                    {
-                        var list = fragments.ToList();
-                        foreach (var label in list.SelectMany(Items).OfType<Inst.Label>().Where(l => l.RelatedReportItem.Bindings.Any(b => b.Source.Contains("Amount"))))
-                            Inst.ReportItemProperties.GetBindingValues(label, true).Add(new Inst.BindingValue { Name = "Text", Type = _type.FullName, Value = Convert.ChangeType(decimal.Parse(label.Text), _type) });
-                        callback.Result(list);
-                    },
-                });
-            }
-            public void GetPageRange(string range, IAsyncReportProcessorAction<IEnumerable<Inst.Page>> callback) { throw new NotSupportedException(); }
-            public void ProcessReport(IDictionary<string, string> parameters, PageSettingsData pageSettingsData, IAsyncReportProcessorAction<int> callback) { throw new NotSupportedException(); }
-            public void ProcessReport(IDictionary<string, string> parameters, PageSettingsData pageSettingsData) { throw new NotSupportedException(); }
-            public void CancelProcessing(bool cleanReportResources, IAsyncReportProcessorAction<bool> callback) { throw new NotSupportedException(); }
-            public void HasEndedProcessing(IAsyncReportProcessorAction<bool> callback) { throw new NotSupportedException(); }
-            public bool HasEndedRepaginating() { throw new NotSupportedException(); }
-            public void HasEndedCancelProcessing(IAsyncReportProcessorAction<bool> callback) { throw new NotSupportedException(); }
-            public void GetPage(int pageNumber, IAsyncReportProcessorAction<Inst.Page> callback) { throw new NotSupportedException(); }
-            public void PageCount(IAsyncReportProcessorAction<int> callback) { throw new NotSupportedException(); }
-            public void Repaginate(PageSettingsData pageSettingsData, IAsyncReportProcessorAction<int> callback) { throw new NotSupportedException(); }
-            public void GetParametersValues(IDictionary<string, string> selectedParametersValues, IAsyncReportProcessorAction<IEnumerable<Synetors.Reports.Engine.Parameter>> callback) { throw new NotSupportedException(); }
-            public void CloseProcessor() { throw new NotSupportedException(); }
-        }
-
         private static ISheet Export(IReportProcessor processor, string format)
         {
             var stream = new MemoryStream();
@@ -180,7 +126,7 @@ namespace Synetors.Tests.Export
         [InlineData("XLS")]
         public void AProcessedReportExportsToASheetOfTextsNumbersMergesSizesFontsAndBorders(string format)
         {
-            var sheet = Export(new TypedAmounts(Process(NewReport(), Sales)), format);
+            var sheet = Export(Process(NewReport(), Sales), format);
 
             Assert.Equal(format == "XLSX" ? "XSSFSheet" : "HSSFSheet", sheet.GetType().Name);
             // Columns at every item edge: the table's 1 cm, the names' 4, the amounts' 7 and the
@@ -285,7 +231,9 @@ namespace Synetors.Tests.Export
         {
             var report = NewReport();
             report.Sections[0].Children.Add(new Label { Text = new string('x', 40000), Left = Cm(8), Width = Cm(4), Height = Cm(1) });
-            var sheet = Export(new TypedAmounts(Process(report, Sales.Concat(new[] { new Item { Category = "Food", Amount = 1 } }).ToArray()), typeof(double)), "XLSX");
+            // The amount's text is formatted ("2.50 EUR"); its cell keeps the number.
+            ((Label)report.Sections[1].Children[1]).Format = "0.00 EUR";
+            var sheet = Export(Process(report, Sales.Concat(new[] { new Item { Category = "Food", Amount = 1 } }).ToArray()), "XLSX");
 
             Assert.Equal(32767, Cell(sheet, "F1").StringCellValue.Length);
             Assert.Equal(CellType.Numeric, Cell(sheet, "C2").CellType);

@@ -41,11 +41,10 @@ namespace Synetors.Reports.Instance
    collection.Add(BindingValuesExtensionProperty);
   }
   /// <summary>
-  /// Marked Runtime, so binding values belong to the live object; no Serializable flag is set here,
-  /// unlike HorizontalLine.RelatedHorizontalLine. It is an extension property, so it can be read
-  /// and set on report items of any type.
+  /// An extension property, so it can be read and set on report items of any type, and saved
+  /// with them: the exporters read the binding values from the stored fragments.
   /// </summary>
-  public static readonly DataProperty BindingValuesExtensionProperty = DataProperty.Create(DataTypeInstance, "BindingValues", typeof(DataCollection<BindingValue>), null, DataPropertyFlags.Runtime | DataPropertyFlags.Extension);
+  public static readonly DataProperty BindingValuesExtensionProperty = DataProperty.Create(DataTypeInstance, "BindingValues", typeof(DataCollection<BindingValue>), null, DataPropertyFlags.Extension);
  } // class ReportItemProperties
 
 } // namespace Synetors.Reports.Instance

@@ -25,8 +25,9 @@ namespace Synetors.Reports
   }
   private static void LoadTypeMembers(DataType type, DataCollection<DataMember> collection)
   {
-   collection.Capacity = 15;
+   collection.Capacity = 16;
    collection.Add(TextProperty);
+   collection.Add(FormatProperty);
    collection.Add(BackgroundProperty);
    collection.Add(ForegroundProperty);
    collection.Add(FontFamilyProperty);
@@ -43,6 +44,7 @@ namespace Synetors.Reports
    collection.Add(TextDecorationProperty);
   }
   public static readonly DataProperty TextProperty = DataProperty.Create(DataTypeInstance, "Text", typeof(string), string.Empty, DataPropertyFlags.None);
+  public static readonly DataProperty FormatProperty = DataProperty.Create(DataTypeInstance, "Format", typeof(string), string.Empty, DataPropertyFlags.None);
   public static readonly DataProperty BackgroundProperty = DataProperty.Create(DataTypeInstance, "Background", ColorDataType.Instance, new Color("Transparent"), DataPropertyFlags.None);
   public static readonly DataProperty ForegroundProperty = DataProperty.Create(DataTypeInstance, "Foreground", ColorDataType.Instance, new Color("Black"), DataPropertyFlags.None);
   public static readonly DataProperty FontFamilyProperty = DataProperty.Create(DataTypeInstance, "FontFamily", typeof(string), "Arial", DataPropertyFlags.None);
@@ -66,6 +68,7 @@ namespace Synetors.Reports
   protected override void WriteValues(IDataPropertyWriter writer)
   {
    writer.WriteString(TextProperty, _text);
+   writer.WriteString(FormatProperty, _format);
    writer.WriteObject(BackgroundProperty, _background);
    writer.WriteObject(ForegroundProperty, _foreground);
    writer.WriteString(FontFamilyProperty, _fontFamily);
@@ -88,6 +91,9 @@ namespace Synetors.Reports
    {
    case 4:
     if (ReferenceEquals(prop, TextProperty)) return Text;
+    break;
+   case 6:
+    if (ReferenceEquals(prop, FormatProperty)) return Format;
     break;
    case 7:
     if (ReferenceEquals(prop, PaddingProperty)) return Padding;
@@ -133,6 +139,9 @@ namespace Synetors.Reports
    case 4:
     if (ReferenceEquals(prop, TextProperty)) { Text = ((string)value); return; }
     break;
+   case 6:
+    if (ReferenceEquals(prop, FormatProperty)) { Format = ((string)value); return; }
+    break;
    case 7:
     if (ReferenceEquals(prop, PaddingProperty)) { Padding = ((Thickness)value); return; }
     if (ReferenceEquals(prop, CanGrowProperty)) { CanGrow = ((bool)value); return; }
@@ -171,6 +180,7 @@ namespace Synetors.Reports
    base.SetValue(prop, value);
   }
 
+  [FormatProperty("Format")]
   public string Text
   {
    get { return _text; }
@@ -179,6 +189,21 @@ namespace Synetors.Reports
     if (_text != value)
     {
      DataObjectImpl.SetValue(this, TextProperty, value, null, ref _text);
+    }
+   }
+  }
+
+  /// <summary>
+  /// The format string ("N2", "d") that a value bound to Text is written with.
+  /// </summary>
+  public string Format
+  {
+   get { return _format; }
+   set
+   {
+    if (_format != value)
+    {
+     DataObjectImpl.SetValue(this, FormatProperty, value, null, ref _format);
     }
    }
   }
@@ -352,6 +377,7 @@ namespace Synetors.Reports
   }
 
   private string _text = string.Empty;
+  private string _format = string.Empty;
   private Color _background = new Color("Transparent");
   private Color _foreground = new Color("Black");
   private string _fontFamily = "Arial";
