@@ -425,5 +425,19 @@ namespace Synetors.Tests.Engine
             var page = Read<Page>(cb => processor.GetPage(1, cb));
             Assert.Equal(new[] { "All items", "Even", "Item 6", "Item 4", "Item 2", "12", "Odd", "Item 5", "Item 3", "8" }, Texts(page));
         }
+
+        [Fact]
+        public void ATableCellBoundToANullValueIsMeasuredWithoutText()
+        {
+            var report = NewReport();
+            AddGroupedTable(report);
+            var sales = Items(2);
+            sales[0].Category = null;
+            var processor = NewProcessor(report, new IExternalDataSource[] { new EnumerableExternalDataSource("Items", Items(1)), new EnumerableExternalDataSource("Sales", sales) });
+            processor.ProcessReport(null, PageData(report));
+            // The group of the null category first, without a name.
+            var texts = Read<IEnumerable<Fragment>>(processor.GetFragments).SelectMany(Texts).SkipWhile(t => t != "Item 1");
+            Assert.Equal(new[] { "Item 1", null, "1", "1", "Even", "2", "2" }, texts);
+        }
     }
 }

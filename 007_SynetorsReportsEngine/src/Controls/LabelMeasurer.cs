@@ -60,7 +60,8 @@ namespace Synetors.Reports.Engine.Controls
                 // A content width of 1 or less cannot wrap text, so the label keeps its height.
                 if (reportItemWidth > 1)
                 {
-                    string text = _label.Text;
+                    // A label bound to a null value has no text; it is measured as one empty line.
+                    string text = _label.Text ?? string.Empty;
                     // Ensure that a final carriage return is measured properly
                     if (text.LastOrDefault() == '\n')
                     {
