@@ -439,5 +439,19 @@ namespace Synetors.Tests.Engine
             var texts = Read<IEnumerable<Fragment>>(processor.GetFragments).SelectMany(Texts).SkipWhile(t => t != "Item 1");
             Assert.Equal(new[] { "Item 1", null, "1", "1", "Even", "2", "2" }, texts);
         }
+
+        [Fact]
+        public void ATableTallerThanAPageGoesOnOnTheNextPages()
+        {
+            var report = NewReport();
+            AddGroupedTable(report);
+            var processor = NewProcessor(report, new IExternalDataSource[] { new EnumerableExternalDataSource("Items", Items(1)), new EnumerableExternalDataSource("Sales", Items(120)) });
+            processor.ProcessReport(null, PageData(report));
+            int count = Read<int>(processor.PageCount);
+            var texts = Enumerable.Range(1, count).SelectMany(n => Texts(Read<Page>(cb => processor.GetPage(n, cb)))).Where(t => !t.StartsWith("Page ")).SkipWhile(t => t != "Odd");
+            Assert.Equal(4, count);
+            var odd = Enumerable.Range(0, 60).Select(i => 2 * i + 1);
+            Assert.Equal(new[] { "Odd" }.Concat(odd.Select(i => i.ToString())).Concat(new[] { "3600", "Even" }).Concat(odd.Select(i => (i + 1).ToString())).Concat(new[] { "3660" }), texts);
+        }
     }
 }

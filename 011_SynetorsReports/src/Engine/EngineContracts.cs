@@ -131,9 +131,9 @@ namespace Synetors.Reports
 namespace Synetors.Reports.Engine
 {
     /// <summary>
-    /// How far a processor got with its item. The engine's parts name the three states in several
-    /// ways: not started; suspended (the item goes on on the next page, the builder sees the page
-    /// BLOCKED); complete.
+    /// How far a processor got with its item. The engine's parts name the states in several
+    /// ways: not started; suspended (the item goes on in the next fragment, so the builder asks
+    /// for it again); complete; blocked, which no processor of the engine sets.
     /// </summary>
     internal enum ProcessingStatus
     {
@@ -142,12 +142,12 @@ namespace Synetors.Reports.Engine
         NotReady = None,
         Suspended = 1,
         BeingProcessed = Suspended,
-        BLOCKED = Suspended,
         Complete = 2,
         Processed = Complete,
         Finished = Complete,
         Done = Complete,
         Ready = Complete,
         FINISHED = Complete,
+        BLOCKED = 3,
     }
 }
