@@ -39,7 +39,7 @@ namespace Synetors.Tests.Documents
             return text;
         }
 
-        // A tree as the PDF/XPS exporter builds it (stands for the export through ReportExporter):
+        // A tree as the PDF/XPS exporter builds it:
         // two pages of labels, one with a picture, published as XPS.
         [Fact]
         public void TreePublishesAZipOfFixedPagesWithTheirTextsFontsAndImages()

@@ -268,5 +268,29 @@ namespace Synetors.Tests.Export
             Assert.IsType<ExporterEngineError>(error.Errors.Single());
             Assert.Equal(0, stream.Length);
         }
+
+        [Fact]
+        public void AProcessedReportExportsToXpsWithAFixedPageForEachPageHoldingItsTextsFontsAndImages()
+        {
+            var processor = Process(NewReport(), 120);
+            int count = PageCount(processor);
+            var stream = new MemoryStream();
+            new ReportExporter(processor).Export(null, stream, "XPS", null, count);
+            using (var zip = new System.IO.Compression.ZipArchive(new MemoryStream(stream.ToArray())))
+            {
+                System.Xml.Linq.XNamespace xps = "http://schemas.microsoft.com/xps/2005/06";
+                var pages = zip.Entries.Where(e => e.FullName.EndsWith(".fpage")).OrderBy(e => e.FullName.Length).ThenBy(e => e.FullName).ToList();
+                Assert.Equal(count, pages.Count);
+                System.Xml.Linq.XDocument first;
+                using (var page = pages[0].Open())
+                {
+                    first = System.Xml.Linq.XDocument.Load(page);
+                }
+                var texts = first.Descendants(xps + "Glyphs").Select(g => g.Attribute("UnicodeString").Value).ToList();
+                Assert.Equal(new[] { "Stock list", "Item1" }, texts.Take(2));
+                Assert.Equal(2, first.Descendants(xps + "ImageBrush").Count());
+                Assert.Contains(zip.Entries, e => e.FullName.EndsWith(".odttf"));
+            }
+        }
     }
 }
