@@ -184,6 +184,21 @@ namespace Synetors.Tests.Engine
         }
 
         [Fact]
+        public void ATableLongerThanAPageGoesOnOnTheNextPages()
+        {
+            var report = NewReport();
+            AddGroupedTable(report);
+            var processor = NewProcessor(report, new IExternalDataSource[] { new EnumerableExternalDataSource("Items", Items(3)), new EnumerableExternalDataSource("Sales", Items(100)) });
+            processor.ProcessReport(null, PageData(report));
+
+            int count = Read<int>(processor.PageCount);
+            Assert.True(count >= 3);
+            var table = Enumerable.Range(1, count).SelectMany(n => Texts(Read<Page>(cb => processor.GetPage(n, cb)))).SkipWhile(t => t != "Odd").Where(t => !t.StartsWith("Page ")).ToList();
+            Func<int, IEnumerable<string>> group = r => Enumerable.Range(1, 100).Where(i => i % 2 == r).Select(i => i.ToString());
+            Assert.Equal(new[] { "Odd" }.Concat(group(1)).Concat(new[] { "2500", "Even" }).Concat(group(0)).Concat(new[] { "2550" }), table);
+        }
+
+        [Fact]
         public void GetFragmentsGivesTheUnpagedRecords()
         {
             var report = NewReport();

@@ -132,8 +132,9 @@ namespace Synetors.Reports.Engine
 {
     /// <summary>
     /// How far a processor got with its item. The engine's parts name the three states in several
-    /// ways: not started; suspended (the item goes on on the next page, the builder sees the page
-    /// BLOCKED); complete.
+    /// ways: not started; suspended (the item goes on in the next step); complete. BLOCKED, which
+    /// ends the report builder's steps over a section as FINISHED does, is none of them: no
+    /// processor sets it.
     /// </summary>
     internal enum ProcessingStatus
     {
@@ -142,12 +143,12 @@ namespace Synetors.Reports.Engine
         NotReady = None,
         Suspended = 1,
         BeingProcessed = Suspended,
-        BLOCKED = Suspended,
         Complete = 2,
         Processed = Complete,
         Finished = Complete,
         Done = Complete,
         Ready = Complete,
         FINISHED = Complete,
+        BLOCKED = 3,
     }
 }
