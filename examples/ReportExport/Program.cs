@@ -130,7 +130,7 @@ namespace ReportExport
                 throw error;
             }
             Console.WriteLine("Pages: " + pageCount);
-            Console.WriteLine("Page 1: " + string.Join(" | ", Texts(first)));
+            Console.WriteLine("Page 1: " + string.Join(" | ", Texts(first).Where(t => !string.IsNullOrEmpty(t))));
 
             foreach (string format in new[] { "PDF", "XLSX" })
             {
