@@ -184,6 +184,21 @@ namespace Synetors.Tests.Engine
         }
 
         [Fact]
+        public void ATableLongerThanAPageGoesOnOnTheNextPages()
+        {
+            var report = NewReport();
+            AddGroupedTable(report);
+            var processor = NewProcessor(report, new IExternalDataSource[] { new EnumerableExternalDataSource("Items", Items(3)), new EnumerableExternalDataSource("Sales", Items(100)) });
+            processor.ProcessReport(null, PageData(report));
+
+            int count = Read<int>(processor.PageCount);
+            Assert.True(count >= 3);
+            var table = Enumerable.Range(1, count).SelectMany(n => Texts(Read<Page>(cb => processor.GetPage(n, cb)))).SkipWhile(t => t != "Odd").Where(t => !t.StartsWith("Page ")).ToList();
+            Func<int, IEnumerable<string>> group = r => Enumerable.Range(1, 100).Where(i => i % 2 == r).Select(i => i.ToString());
+            Assert.Equal(new[] { "Odd" }.Concat(group(1)).Concat(new[] { "2500", "Even" }).Concat(group(0)).Concat(new[] { "2550" }), table);
+        }
+
+        [Fact]
         public void GetFragmentsGivesTheUnpagedRecords()
         {
             var report = NewReport();
@@ -424,6 +439,20 @@ namespace Synetors.Tests.Engine
             processor.ProcessReport(null, PageData(report));
             var page = Read<Page>(cb => processor.GetPage(1, cb));
             Assert.Equal(new[] { "All items", "Even", "Item 6", "Item 4", "Item 2", "12", "Odd", "Item 5", "Item 3", "8" }, Texts(page));
+        }
+
+        [Fact]
+        public void ATableCellBoundToANullValueIsMeasuredWithoutText()
+        {
+            var report = NewReport();
+            AddGroupedTable(report);
+            var sales = Items(2);
+            sales[0].Category = null;
+            var processor = NewProcessor(report, new IExternalDataSource[] { new EnumerableExternalDataSource("Items", Items(1)), new EnumerableExternalDataSource("Sales", sales) });
+            processor.ProcessReport(null, PageData(report));
+            // The group of the null category first, without a name.
+            var texts = Read<IEnumerable<Fragment>>(processor.GetFragments).SelectMany(Texts).SkipWhile(t => t != "Item 1");
+            Assert.Equal(new[] { "Item 1", null, "1", "1", "Even", "2", "2" }, texts);
         }
     }
 }
