@@ -143,6 +143,7 @@ namespace Synetors.Tests.Reports
             Assert.Equal("low", Evaluate("=If(3 < 10, \"low\", \"ok\")"));
             Assert.Equal(true, Evaluate("=IsNull(Fields.Missing)"));
             Assert.Equal(true, Evaluate("=\"Report\" Like \"rep%\""));
+            Assert.Equal(true, Evaluate("=Like(\"Report\", \"Rep%\")"));
             Assert.Equal(2.57, Convert.ToDouble(Evaluate("=Round(2.567, 2)")));
             Assert.Equal(100000d, Convert.ToDouble(Evaluate("=Abs(-100000)")));
             Assert.Equal(2000.5, Convert.ToDouble(Evaluate("=Max(1000, 2000.5)")));

@@ -229,8 +229,8 @@ namespace Synetors.Reports.Expressions
 			}
 
 		/// <summary>
-		/// Runs a built-in function. ISNULL and IF are handled before the reflection lookup, so
-		/// they cannot be shadowed by a static method with the same name.
+		/// Runs a built-in function. ISNULL, IF and LIKE are handled before the reflection lookup,
+		/// so they cannot be shadowed by a static method with the same name.
 		/// </summary>
 		protected static object Eval(string methodName, params object[] parms)
 		{
@@ -245,6 +245,9 @@ namespace Synetors.Reports.Expressions
 					return parms[2];
 				return parms[1];
 			}
+
+			if (methodName.ToUpperInvariant() == "LIKE")
+				return new LikeFunctionCall().Evaluate(parms);
 
 			// Remainder is routed to Math.IEEERemainder, which rounds the quotient to the nearest
 			// value. For example, Remainder(5, 3) gives -1, not 2.
