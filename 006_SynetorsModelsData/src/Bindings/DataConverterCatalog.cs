@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
 using System.Linq;
 using Synetors.Models.Data.Bindings.Evaluation;
+using Synetors.Shared;
 
 namespace Synetors.Models.Data.Bindings
 {

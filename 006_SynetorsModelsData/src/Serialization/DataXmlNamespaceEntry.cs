@@ -1,4 +1,5 @@
 using System.CodeDom.Compiler;
+using Synetors.Shared;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Synetors.Models.Data.Serialization

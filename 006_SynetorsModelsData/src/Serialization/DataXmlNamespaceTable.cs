@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
+using Synetors.Shared;
 
 namespace Synetors.Models.Data.Serialization
 {

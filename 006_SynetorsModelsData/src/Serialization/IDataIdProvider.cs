@@ -1,3 +1,4 @@
+using Synetors.Shared;
 
 namespace Synetors.Models.Data.Serialization
 {

@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
+using Synetors.Shared;
 
 namespace Synetors.Models.Data.Serialization
 {

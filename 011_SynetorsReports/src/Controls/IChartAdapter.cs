@@ -2,7 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
+using Synetors.Controls.Charts;
 using System.ComponentModel;
+using Synetors.Models.Presentation;
 using Synetors.Models.Data;
 
 namespace Synetors.Reports.Controls

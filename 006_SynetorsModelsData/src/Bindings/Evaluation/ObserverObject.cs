@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Synetors.Shared;
 
 namespace Synetors.Models.Data.Bindings.Evaluation
 {
