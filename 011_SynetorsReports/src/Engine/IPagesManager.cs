@@ -30,7 +30,6 @@ namespace Synetors.Reports.Engine
         int TotalPages
         {
             get;
-            set;
         }
 
         #endregion // properties
