@@ -73,7 +73,6 @@ namespace Synetors.Controls.Reports
                 element = (VisualTreeHelper.GetParent(element) as FrameworkElement) ?? (element.Parent as FrameworkElement);
             }
         }
-    
 
         /// <summary>
         /// Gets the visual descendants of the element that are of type T, depth first.
