@@ -227,8 +227,7 @@ namespace Synetors.Controls.Maps
         /// </summary>
         protected override ScatterSeries CreateSeries()
         {
-            this.ScatterSeries = new ScatterSeries();
-            return this.ScatterSeries;
+            return new ScatterSeries();
         }
         #endregion
     }
