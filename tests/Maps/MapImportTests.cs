@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
@@ -125,6 +126,45 @@ namespace Synetors.Tests
             Assert.Equal(new[] { "Source", "TriangulationSource" }, changed);
             Assert.Equal(points, converter.TriangulationSource.Points.Select(p => p.Point));
             Assert.Single(converter.TriangulationSource.Triangles);
+        }
+
+        [Fact]
+        public void ItfImportOfAMissingFileLeavesTheTriangulationUnset()
+        {
+            // The download completes through the context it started under: here the test's
+            // queue, so that the completion runs on the test's thread and not on one whose
+            // exception ends the process.
+            var posted = new BlockingCollection<Action>();
+            var saved = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new QueueContext(posted));
+            var converter = new ItfConverter();
+            try
+            {
+                SetAsWpfDoes(converter, ItfConverter.SourceProperty, new Uri(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".itf")));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(saved);
+            }
+
+            Assert.True(posted.TryTake(out var completion, Wait));
+            completion();
+            Assert.Null(converter.TriangulationSource);
+        }
+
+        private sealed class QueueContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> posted;
+
+            public QueueContext(BlockingCollection<Action> posted)
+            {
+                this.posted = posted;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                posted.Add(() => d(state));
+            }
         }
 
         /// <summary>

@@ -92,6 +92,9 @@ namespace Synetors.Controls.Maps
             UriProcessor uriProcessor = new UriProcessor(Source);
             uriProcessor.GetBinaryReaderCompleted += (sender, e) =>
                     {
+                        // A failed download is left unread, as the shapefile import does.
+                        if (e.Error != null)
+                            return;
                         TriangulationSource = Synetors.Controls.Charts.TriangulationSource.LoadItf(e.Result);
                     };
             uriProcessor.GetBinaryReaderAsync();
