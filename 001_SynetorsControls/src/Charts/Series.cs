@@ -3,6 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media;
 
 namespace Synetors.Controls.Charts
@@ -254,8 +255,11 @@ namespace Synetors.Controls.Charts
         private void UpdateActualBrushes()
         {
             var viewer = SeriesViewer;
-            ActualBrush = Brush ?? (viewer == null ? null : viewer.GetBrushByIndexInternal(Index));
-            ActualOutline = Outline ?? (viewer == null ? null : viewer.GetOutlineByIndexInternal(Index));
+            // A bound brush (a map series binds its hosted series' to its own) is left to its binding.
+            if (!BindingOperations.IsDataBound(this, ActualBrushProperty))
+                ActualBrush = Brush ?? (viewer == null ? null : viewer.GetBrushByIndexInternal(Index));
+            if (!BindingOperations.IsDataBound(this, ActualOutlineProperty))
+                ActualOutline = Outline ?? (viewer == null ? null : viewer.GetOutlineByIndexInternal(Index));
         }
 
         private void OnFastItemsSourceEvent(object sender, FastItemsSourceEventArgs e)
