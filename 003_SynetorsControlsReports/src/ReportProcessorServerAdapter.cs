@@ -82,7 +82,6 @@ namespace Synetors.Controls.Reports
 
         #region Callbacks
 
-        private IAsyncReportProcessorAction<IEnumerable<Page>> _getPageRangeCallback;
         private IAsyncReportProcessorAction<IEnumerable<Fragment>> _getFragmentsCallback;
         private IAsyncReportProcessorAction<IEnumerable<Synetors.Reports.Engine.Parameter>> _getParametersValuesCallback;
         private IAsyncReportProcessorAction<int> _processReportCallback;
@@ -353,10 +352,8 @@ namespace Synetors.Controls.Reports
 
             #region Callback
 
-            // This replaces whatever callback was pending for GetPageRange. If an earlier request
-            // is still in flight, its reply is routed to this callback and is cached against this
-            // request's range.
-            _getPageRangeCallback = new AsyncReportProcessorAction<IEnumerable<Page>>
+            // The callback goes with the request as its user state, so that the reply reaches it.
+            var getPageRangeCallback = new AsyncReportProcessorAction<IEnumerable<Page>>
             {
                 Result = delegate(IEnumerable<Page> pages)
                 {
@@ -405,7 +402,7 @@ namespace Synetors.Controls.Reports
 
             #endregion Callback
 
-            _service.GetPageRangeAsync(_reportData.Token, range.ToString());
+            _service.GetPageRangeAsync(_reportData.Token, range.ToString(), getPageRangeCallback);
         }
 
         /// <summary>
@@ -472,9 +469,7 @@ namespace Synetors.Controls.Reports
                 return;
             }
 
-            _getPageRangeCallback = callback;
-
-            _service.GetPageRangeAsync(_reportData.Token, range);
+            _service.GetPageRangeAsync(_reportData.Token, range, callback);
         }
 
         #endregion Page
@@ -551,20 +546,21 @@ namespace Synetors.Controls.Reports
 
         private void ServiceGetPageRangeCompleted(object sender, GetPageRangeCompletedEventArgs e)
         {
+            var getPageRangeCallback = (IAsyncReportProcessorAction<IEnumerable<Page>>)e.UserState;
             if (e.Error != null)
             {
                 EngineException engineError = CreateReportServerCustomException(e.Error);
-                _getPageRangeCallback.AsyncError(engineError);
+                getPageRangeCallback.AsyncError(engineError);
                 return;
             }
 
-            this.ServiceGetPageRangeCompletedHelper(e.Result);
+            this.ServiceGetPageRangeCompletedHelper(e.Result, getPageRangeCallback);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "Need to catch generic exception here.")]
-        private void ServiceGetPageRangeCompletedHelper(ReportPageRange result)
+        private void ServiceGetPageRangeCompletedHelper(ReportPageRange result, IAsyncReportProcessorAction<IEnumerable<Page>> getPageRangeCallback)
         {
-            if (_getPageRangeCallback == null)
+            if (getPageRangeCallback == null)
             {
                 return;
             }
@@ -613,12 +609,12 @@ namespace Synetors.Controls.Reports
                     pages.Add(page);
                 }
 
-                _getPageRangeCallback.Result(pages);
+                getPageRangeCallback.Result(pages);
             }
             catch (Exception ex)
             {
                 var error = new EngineException(SR.GetPageRangeErrorMsg, ex);
-                _getPageRangeCallback.AsyncError(error);
+                getPageRangeCallback.AsyncError(error);
             }
         }
 

@@ -38,8 +38,15 @@ namespace Synetors.Tests.Viewer
 
         public class Stock
         {
+            // While Open is reset, Load holds the report server's engine thread, which serves one
+            // request after another.
+            public static readonly ManualResetEvent Loading = new ManualResetEvent(false);
+            public static readonly ManualResetEvent Open = new ManualResetEvent(true);
+
             public List<Item> Load(int count)
             {
+                Loading.Set();
+                Open.WaitOne(30000);
                 return Enumerable.Range(1, count).Select(i => new Item { Name = "Item " + i }).ToList();
             }
         }
@@ -245,7 +252,7 @@ namespace Synetors.Tests.Viewer
         public void TheAdapterProcessesOnTheServerAndReadsPagesThroughItsCacheAndPrefetchWindow()
         {
             var address = FreeLoopbackAddress();
-            using (new ReportServer(address, ReportFolder(NewReport("=Fields.Name", 500)), typeof(Stock).Assembly))
+            using (new ReportServer(address, ReportFolder(NewReport("=Fields.Name", 1000)), typeof(Stock).Assembly))
             using (var ui = new UiThread())
             {
                 IReportProcessor adapter = null;
@@ -259,10 +266,30 @@ namespace Synetors.Tests.Viewer
                     adapter.ProcessReport(Values(), PageData(), Callback<int>(n => { pageCount = n; processed.Set(); }));
                 });
                 Assert.True(processed.WaitOne(60000));
-                Assert.Equal(11, pageCount);
-                Assert.Equal(new[] { 11 }, available);
+                Assert.Equal(22, pageCount);
+                Assert.Equal(new[] { 22 }, available);
                 Assert.True(adapter.HasEndedProcessing());
                 Assert.Equal("Stock", adapter.ReportDefinition.Name);
+
+                // Page 15 (in the window 11-19) and, before its reply, pages 1-2, while another
+                // session holds the server in its data source: each reply goes to its own caller.
+                Stock.Open.Reset();
+                Stock.Loading.Reset();
+                ui.Invoke(() => Remote(address).ProcessReport(Values(), PageData(), Callback<int>(n => { })));
+                Assert.True(Stock.Loading.WaitOne(30000));
+                Page fifteen = null;
+                List<Page> range = null;
+                int replies = 0;
+                var answered = new ManualResetEvent(false);
+                ui.Invoke(() =>
+                {
+                    adapter.GetPage(15, Callback<Page>(p => { fifteen = p; if (Interlocked.Increment(ref replies) == 2) answered.Set(); }));
+                    adapter.GetPageRange("1-2", Callback<IEnumerable<Page>>(p => { range = p.ToList(); if (Interlocked.Increment(ref replies) == 2) answered.Set(); }));
+                });
+                Stock.Open.Set();
+                Assert.True(answered.WaitOne(30000));
+                Assert.Equal(15, fifteen?.PageNumber);
+                Assert.Equal(new[] { 1, 2 }, range.Select(p => p.PageNumber));
 
                 // Page 5 comes in the window 1-9: page 9 is then read from the cache at once,
                 // page 10 from the server again.
