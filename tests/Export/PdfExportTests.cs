@@ -118,6 +118,28 @@ namespace Synetors.Tests.Export
             return count;
         }
 
+        /// <summary>
+        /// The report with a 90 x 30 px PNG (67.5 x 22.5 pt), blue with its right half
+        /// transparent, centred (CenterImage) in a 2 x 1 cm box under the title.
+        /// </summary>
+        private static ReportProcessor CentredPicture()
+        {
+            var report = NewReport();
+            using (var bitmap = new System.Drawing.Bitmap(90, 30))
+            using (var stream = new MemoryStream())
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    g.FillRectangle(System.Drawing.Brushes.SteelBlue, 0, 0, 45, 30);
+                }
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                report.EmbeddedImages.Add(new EmbeddedImage { Name = "half.png", ImageData = stream.ToArray() });
+            }
+            report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(
+                new Image { ImageName = "half.png", Top = Cm(1.5), Width = Cm(2), Height = Cm(1), Sizing = ImageSizing.CenterImage });
+            return Process(report, 3);
+        }
+
         private static PdfDocument Export(ReportProcessor processor, params EmbeddedFont[] fonts)
         {
             var stream = new MemoryStream();
@@ -211,6 +233,21 @@ namespace Synetors.Tests.Export
                 Assert.InRange(Word(second, "1").BoundingBox.Left, 28.35 + 85, 28.35 + 85 + 6);
                 Assert.InRange(Word(second, "Totals").BoundingBox.Right, 28.35 + 226.8 - 8, 28.35 + 226.8);
                 Assert.Contains(second.Operations.OfType<UglyToad.PdfPig.Graphics.Operations.General.SetLineWidth>(), o => o.Width == 1);
+            }
+        }
+
+        [Fact]
+        public void APicturesTransparentPartsStayTransparentInTheXps()
+        {
+            var processor = CentredPicture();
+            var stream = new MemoryStream();
+            new ReportExporter(processor).Export(null, stream, "XPS", null, PageCount(processor));
+            using (var zip = new System.IO.Compression.ZipArchive(new MemoryStream(stream.ToArray())))
+            {
+                var bitmaps = zip.Entries.Where(e => e.FullName.EndsWith(".png")).Select(e => new System.Drawing.Bitmap(e.Open()));
+                var picture = bitmaps.Single(b => b.Width == 90);
+                Assert.Equal(System.Drawing.Color.SteelBlue.ToArgb(), picture.GetPixel(20, 15).ToArgb());
+                Assert.Equal(0, picture.GetPixel(70, 15).A);
             }
         }
 
