@@ -8,6 +8,9 @@ using Synetors.Reports.Engine;
 using Synetors.Reports.Engine.Data;
 using Synetors.Reports.Pdf;
 using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.Graphics.Operations.PathConstruction;
+using UglyToad.PdfPig.Graphics.Operations.ClippingPaths;
+using UglyToad.PdfPig.Graphics.Operations.SpecialGraphicsState;
 using Xunit;
 using PdfDocument = UglyToad.PdfPig.PdfDocument;
 using Page = UglyToad.PdfPig.Content.Page;
@@ -233,6 +236,28 @@ namespace Synetors.Tests.Export
                 Assert.InRange(Word(second, "1").BoundingBox.Left, 28.35 + 85, 28.35 + 85 + 6);
                 Assert.InRange(Word(second, "Totals").BoundingBox.Right, 28.35 + 226.8 - 8, 28.35 + 226.8);
                 Assert.Contains(second.Operations.OfType<UglyToad.PdfPig.Graphics.Operations.General.SetLineWidth>(), o => o.Width == 1);
+            }
+        }
+
+        [Fact]
+        public void ACentredPictureLargerThanItsBoxIsClippedToTheBox()
+        {
+            using (var pdf = Export(CentredPicture()))
+            {
+                // The clip where the 67.5 pt picture is drawn: q and Q save and restore it, W* cuts
+                // it at the right edge of the path just built.
+                var saved = new Stack<double>();
+                double clip = double.MaxValue, path = 0, atPicture = 0;
+                foreach (var op in pdf.GetPage(1).Operations)
+                {
+                    if (op is Push) saved.Push(clip);
+                    else if (op is Pop) clip = saved.Pop();
+                    else if (op is BeginNewSubpath m) path = m.X;
+                    else if (op is AppendStraightLineSegment l) path = Math.Max(path, l.X);
+                    else if (op is ModifyClippingByEvenOddIntersect) clip = Math.Min(clip, path);
+                    else if (op is ModifyCurrentTransformationMatrix cm && cm.Value[0] == 67.5) atPicture = clip;
+                }
+                Assert.Equal(28.35 + 56.69, atPicture, 1);
             }
         }
 

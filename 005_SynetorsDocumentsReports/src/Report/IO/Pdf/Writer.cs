@@ -102,7 +102,9 @@ namespace Synetors.Documents.Reports.Report.IO.Pdf
                 roomHeight -= site.Paddings.Top + site.Paddings.Bottom;
             }
             XSize size = this.Measure(element, roomWidth, roomHeight);
+            if (element is Picture) this.PushClip(new XRect(x, y, Math.Max(0, roomWidth), Math.Max(0, roomHeight)));
             this.Draw(element, new XRect(x, y, Math.Max(0, size.Width), Math.Max(0, size.Height)));
+            if (element is Picture) this.PopClip();
         }
 
         // Elements one under another inside a box, the block placed by the alignment.
