@@ -85,7 +85,7 @@ namespace Synetors.Documents.Reports.XPS
         public virtual MemoryStream GetData()
         {
             MemoryStream stream = new MemoryStream();
-            System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)(_image.AlphaChannel != null ? new Graphics.ArgbImageConverter() : _image.Preferences.Converter).ToNative(_image);
+            System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)_image.Preferences.Converter.ToNative(_image);
 
             if (_transparentColor != null)
             {
@@ -110,6 +110,11 @@ namespace Synetors.Documents.Reports.XPS
                 }
                 else
                 {
+                    // Images that have an alpha channel are converted again through the ARGB
+                    // converter, so alpha reaches the PNG.
+                    if (this._image.AlphaChannel != null)
+                        bitmap = ((Graphics.ArgbImageConverter)new Graphics.ArgbImageConverter()).ToNative(_image);
+
                     bitmap.Save(stream, ImageFormat.Png);
                 }
             }
