@@ -110,9 +110,9 @@ namespace Synetors.Documents.Reports.XPS
                 }
                 else
                 {
-                    // With the GDI converter, images that have an alpha channel are converted
-                    // again through the ARGB converter, so alpha reaches the PNG.
-                    if (this._image.AlphaChannel != null && _image.Preferences.Converter.Type == ConverterType.Gdi)
+                    // Images that have an alpha channel are converted again through the ARGB
+                    // converter, so alpha reaches the PNG.
+                    if (this._image.AlphaChannel != null)
                         bitmap = ((Graphics.ArgbImageConverter)new Graphics.ArgbImageConverter()).ToNative(_image);
 
                     bitmap.Save(stream, ImageFormat.Png);
