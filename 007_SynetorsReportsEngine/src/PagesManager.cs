@@ -84,6 +84,9 @@ namespace Synetors.Reports.Engine
 
         public void ClearAll()
         {
+            for (var i = TotalPages; i > 0; i--)
+                _storage.Save<Page>(ModuleName, PagesEntry, i, null, _pageSerializer);
+            TotalPages = 0;
         }
     }
 

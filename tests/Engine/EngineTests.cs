@@ -234,6 +234,11 @@ namespace Synetors.Tests.Engine
             Assert.Equal(ItemNames(100), Records(pages));
             Assert.Equal("Page 2 of " + landscape, Texts(pages[1]).First());
             Assert.True(pages[0].WidthInPx > pages[0].HeightInPx);
+
+            // Back to portrait: fewer pages, and none of the landscape pages beyond them is left.
+            processor.Repaginate(PageData(report), null);
+            Assert.Equal(portrait, Read<int>(processor.PageCount));
+            Assert.Null(Read<Page>(cb => processor.GetPage(landscape, cb)));
         }
 
         [Fact]
