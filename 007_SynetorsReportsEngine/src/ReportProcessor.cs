@@ -910,6 +910,8 @@ namespace Synetors.Reports.Engine
 
                 var expressionParser = new ExpressionParser(evaluationContext);
 
+                Synetors.Reports.Parameter.ValidateParametersSelectedValues(selectedParametersValues, ReportDefinition.Parameters);
+
                 // Only parameters with a selected value get one here. Defaults are not applied,
                 // unlike when a report is processed.
                 IEnumerable<Parameter> processingParameters = CreateParametersForProcessing(selectedParametersValues, false);

@@ -352,6 +352,10 @@ namespace Synetors.Tests.Engine
             var processor = NewProcessor(report, ParameterData());
             var error = Assert.Throws<InternalEngineException>(() => processor.ProcessReport(new Dictionary<string, string> { { "Size", "big" } }, PageData(report)));
             Assert.Equal(Synetors.Reports.SR.ParameterValueErrorMsg("Size"), error.Message);
+
+            // Asking for the parameters' values with it is refused the same way.
+            error = Assert.Throws<InternalEngineException>(() => Read<IEnumerable<Synetors.Reports.Engine.Parameter>>(cb => NewProcessor(report, ParameterData()).GetParametersValues(new Dictionary<string, string> { { "Size", "big" } }, cb)));
+            Assert.Equal(Synetors.Reports.SR.ParameterValueErrorMsg("Size"), error.Message);
         }
 
         [Fact]
