@@ -96,6 +96,8 @@ namespace Synetors.Reports.Engine
                 // section, until the reset at the end of the method.
                 parseContext.ActiveDataSource = reportDataSource;
             }
+            errors.AddRange(this.ParseFilters(_reportDefinition.Filters));
+            errors.AddRange(this.ParseSortExpressions(_reportDefinition.SortExpressions));
             foreach (Section section in _reportDefinition.Sections)
             {
                 bool membersToAggregates = false;

@@ -88,8 +88,8 @@ namespace Synetors.Reports.Engine
 				DataSource prevDataSource = _parser.ParseContext.ActiveDataSource;
 				_parser.ParseContext.ActiveDataSource = itemDataSource;
 
-				this.ParseFilters(table.Filters);
-				this.ParseSortExpressions(table.SortExpressions);
+				ret.AddRange(this.ParseFilters(table.Filters));
+				ret.AddRange(this.ParseSortExpressions(table.SortExpressions));
 
 				if ( table.RowsDefinition.Groups.Count > 0 )
 				foreach (Group group in table.RowsDefinition.Groups)

@@ -367,6 +367,12 @@ namespace Synetors.Tests.Engine
             table.AddColumn(0, Cm(4));
             table.AddRow(RowType.Detail, 0, Cm(0.6));
             report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(table);
+            report.Filters.Add(new Filter { FilterExpression = "=Fields.Amount >=" });
+            report.SortExpressions.Add(new SortExpression { Expression = "=Fields.Amount -" });
+            AddGroupedTable(report);
+            var sales = report.Sections.OfType<ReportFooterSection>().Single().Children.OfType<Table>().Single();
+            sales.Filters.Add(new Filter { FilterExpression = "=Fields.Amount <" });
+            sales.SortExpressions.Add(new SortExpression { Expression = "=Fields.Amount *" });
             var processor = NewProcessor(report, Data(3));
             bool started = false;
             processor.ProcessReportStarted += (s, e) => started = true;
@@ -374,7 +380,11 @@ namespace Synetors.Tests.Engine
             var error = Assert.Throws<ValidationException>(() => processor.ProcessReport(null, PageData(report)));
             Assert.True(started);
             var errors = error.Errors.Single().ChildErrors;
-            Assert.Contains(errors, e => e is ParseExpressionEngineError && ((ParseExpressionEngineError)e).Expression == "=Fields.Name +");
+            // A binding, the report's filter and sort, and the table's filter and sort.
+            foreach (var expression in new[] { "=Fields.Name +", "=Fields.Amount >=", "=Fields.Amount -", "=Fields.Amount <", "=Fields.Amount *" })
+            {
+                Assert.Contains(errors, e => e is ParseExpressionEngineError && ((ParseExpressionEngineError)e).Expression == expression);
+            }
             Assert.Contains(errors, e => e is InvalidDataSourceReferenceEngineError && ((InvalidDataSourceReferenceEngineError)e).DataSourceName == "Nowhere");
             Assert.Equal(0, Read<int>(processor.PageCount));
         }
