@@ -234,6 +234,11 @@ namespace Synetors.Tests.Engine
             Assert.Equal(ItemNames(100), Records(pages));
             Assert.Equal("Page 2 of " + landscape, Texts(pages[1]).First());
             Assert.True(pages[0].WidthInPx > pages[0].HeightInPx);
+
+            // Back to portrait: fewer pages, and none of the landscape pages beyond them is left.
+            processor.Repaginate(PageData(report), null);
+            Assert.Equal(portrait, Read<int>(processor.PageCount));
+            Assert.Null(Read<Page>(cb => processor.GetPage(landscape, cb)));
         }
 
         [Fact]
@@ -347,6 +352,10 @@ namespace Synetors.Tests.Engine
             var processor = NewProcessor(report, ParameterData());
             var error = Assert.Throws<InternalEngineException>(() => processor.ProcessReport(new Dictionary<string, string> { { "Size", "big" } }, PageData(report)));
             Assert.Equal(Synetors.Reports.SR.ParameterValueErrorMsg("Size"), error.Message);
+
+            // Asking for the parameters' values with it is refused the same way.
+            error = Assert.Throws<InternalEngineException>(() => Read<IEnumerable<Synetors.Reports.Engine.Parameter>>(cb => NewProcessor(report, ParameterData()).GetParametersValues(new Dictionary<string, string> { { "Size", "big" } }, cb)));
+            Assert.Equal(Synetors.Reports.SR.ParameterValueErrorMsg("Size"), error.Message);
         }
 
         [Fact]
@@ -358,6 +367,12 @@ namespace Synetors.Tests.Engine
             table.AddColumn(0, Cm(4));
             table.AddRow(RowType.Detail, 0, Cm(0.6));
             report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(table);
+            report.Filters.Add(new Filter { FilterExpression = "=Fields.Amount >=" });
+            report.SortExpressions.Add(new SortExpression { Expression = "=Fields.Amount -" });
+            AddGroupedTable(report);
+            var sales = report.Sections.OfType<ReportFooterSection>().Single().Children.OfType<Table>().Single();
+            sales.Filters.Add(new Filter { FilterExpression = "=Fields.Amount <" });
+            sales.SortExpressions.Add(new SortExpression { Expression = "=Fields.Amount *" });
             var processor = NewProcessor(report, Data(3));
             bool started = false;
             processor.ProcessReportStarted += (s, e) => started = true;
@@ -365,7 +380,11 @@ namespace Synetors.Tests.Engine
             var error = Assert.Throws<ValidationException>(() => processor.ProcessReport(null, PageData(report)));
             Assert.True(started);
             var errors = error.Errors.Single().ChildErrors;
-            Assert.Contains(errors, e => e is ParseExpressionEngineError && ((ParseExpressionEngineError)e).Expression == "=Fields.Name +");
+            // A binding, the report's filter and sort, and the table's filter and sort.
+            foreach (var expression in new[] { "=Fields.Name +", "=Fields.Amount >=", "=Fields.Amount -", "=Fields.Amount <", "=Fields.Amount *" })
+            {
+                Assert.Contains(errors, e => e is ParseExpressionEngineError && ((ParseExpressionEngineError)e).Expression == expression);
+            }
             Assert.Contains(errors, e => e is InvalidDataSourceReferenceEngineError && ((InvalidDataSourceReferenceEngineError)e).DataSourceName == "Nowhere");
             Assert.Equal(0, Read<int>(processor.PageCount));
         }
