@@ -265,6 +265,11 @@ namespace Synetors.Tests.Reports
             Assert.Equal(true, Evaluate("=True OrElse Not \"x\""));
 
             var context = NewContext();
+            var filtered = new Synetors.Reports.Engine.Data.Linq.LinqDataManager<Record>(context);
+            filtered.SetItemsSource(Records);
+            var filters = new[] { Parse("=Fields.Amount < 15 OrElse Fields.Region = \"South\"", context), Parse("=Fields.Amount > 10 AndAlso Fields.Name <> \"d\"", context) };
+            Assert.Equal(new[] { "a" }, filtered.ProcessFilters(filters).Cast<Record>().Select(record => record.Name));
+
             var result = new ExpressionEvaluator(context).Evaluate(Parse("=False And Not \"x\"", context));
             Assert.Equal(Synetors.Reports.SR.ExpressionsErrorResult, result.Value);
             Assert.Single(result.Errors);

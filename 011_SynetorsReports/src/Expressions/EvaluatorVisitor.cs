@@ -802,13 +802,14 @@ namespace Synetors.Reports.Expressions
 			LambdaExpression shorter = _lambdaStack.Pop();
 			// In lazy mode both operands are compiled into delegates and passed as constants with
 			// the current parameter, so the helper can decide whether to invoke the right-hand
-			// delegate at all. In eager mode both bodies are inlined and always evaluated before
-			// the call.
+			// delegate at all; the helper is made over that parameter's type (the accessor, or the
+			// item or grouping of a lambda from BuilLambda or an aggregate). In eager mode both
+			// bodies are inlined and always evaluated before the call.
 			if (lazy)
 			{
 				ConstantExpression shorterexpression = LinqExpression.Constant(shorter.Compile());
 				ConstantExpression longerexpression = LinqExpression.Constant(longer.Compile());
-				LambdaExpression lazyLambda = LinqExpression.Lambda(LinqExpression.Convert(LinqExpression.Call(methodInfo, shorterexpression, longerexpression, _parameterStack.Peek()), typeof(object)), _parameterStack.Peek());
+				LambdaExpression lazyLambda = LinqExpression.Lambda(LinqExpression.Convert(LinqExpression.Call(methodInfo.MakeGenericMethod(_parameterStack.Peek().Type), shorterexpression, longerexpression, _parameterStack.Peek()), typeof(object)), _parameterStack.Peek());
 				_lambdaStack.Push(lazyLambda);
 			}
 			else

@@ -554,7 +554,7 @@ namespace Synetors.Reports.Expressions
 		/// The right delegate runs only if the left side is true. This means it can depend on the
 		/// left side's check.
 		/// </summary>
-		protected static object LazyAnd(Func<IReportDataSourceAccessor, object> left, Func<IReportDataSourceAccessor, object> right, IReportDataSourceAccessor p)
+		protected static object LazyAnd<T>(Func<T, object> left, Func<T, object> right, T p)
 		{
 			var result = Convert.ToBoolean(left(p), CultureInfo.InvariantCulture);
 			if (result)
@@ -575,7 +575,7 @@ namespace Synetors.Reports.Expressions
 		/// <summary>
 		/// The right delegate runs only if the left side is false.
 		/// </summary>
-		protected static object LazyOr(Func<IReportDataSourceAccessor, object> left, Func<IReportDataSourceAccessor, object> right, IReportDataSourceAccessor p)
+		protected static object LazyOr<T>(Func<T, object> left, Func<T, object> right, T p)
 		{
 			var result = Convert.ToBoolean(left(p), CultureInfo.InvariantCulture);
 			if (!result)
