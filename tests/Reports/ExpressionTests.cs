@@ -172,6 +172,7 @@ namespace Synetors.Tests.Reports
             Assert.Equal(10m, Evaluate("=Fields.Price * Fields.Quantity", context));
             Assert.Equal("North-North", Evaluate("=Parameters.Region + \"-\" + Region", context));
             Assert.Equal(10, EvaluateGenerated("=Twice(Fields.Quantity + 1)", context, accessor));
+            Assert.Equal(8, Evaluate("=Twice(Fields.Quantity)", context));
 
             context.Globals.CurrentPage = 3;
             Assert.Equal(Synetors.Reports.SR.ExpressionsPostProcessingRequired, Evaluate("=Global.CurrentPage + 1", context));

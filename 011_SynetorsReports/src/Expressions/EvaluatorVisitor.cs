@@ -854,7 +854,14 @@ namespace Synetors.Reports.Expressions
 				}
 				else
 				{
-					MethodCallExpression call = LinqExpression.Call(EvaluatorHelper.EvaluatorMethod, LinqExpression.Constant(expression.FunctionName.Value), LinqExpression.NewArrayInit(typeof(object), arguments));
+					// A function that the context resolves to a method found by TypeInspector (a custom
+					// function, or a Math, DateTime or String one) is called as DelegateBuilderVisitor
+					// calls it; the others (If, IsNull, Like) go by name to Eval.
+					FunctionCall function;
+					FunctionHelper.TryGetFunction(expression, _context, out function);
+					MethodCallExpression call = function is CustomFunctionCall
+						? LinqExpression.Call(LinqExpression.Constant(function), "Evaluate", null, LinqExpression.Constant(null), LinqExpression.NewArrayInit(typeof(object), arguments))
+						: LinqExpression.Call(EvaluatorHelper.EvaluatorMethod, LinqExpression.Constant(expression.FunctionName.Value), LinqExpression.NewArrayInit(typeof(object), arguments));
 					_lambdaStack.Push(LinqExpression.Lambda(call, _parameterStack.Peek()));
 				}
 			}

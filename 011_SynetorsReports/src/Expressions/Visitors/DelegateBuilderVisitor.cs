@@ -7,9 +7,10 @@ namespace Synetors.Reports.Expressions.Visitors
 {
     /// <summary>
     /// Compiles an expression into a delegate over the data source accessor. Unlike
-    /// <see cref="EvaluatorVisitor.Evaluate"/>, a global function call runs the function that
-    /// the context resolves for it (custom functions, If, IsNull, Like and the Math, DateTime and
-    /// String functions), through its Evaluate method.
+    /// <see cref="EvaluatorVisitor.Evaluate"/>, which does so only for the methods found by
+    /// TypeInspector, a global function call runs the function that the context resolves for it
+    /// (custom functions, If, IsNull, Like and the Math, DateTime and String functions), through
+    /// its Evaluate method.
     /// </summary>
     internal class DelegateBuilderVisitor : EvaluatorVisitor
     {
