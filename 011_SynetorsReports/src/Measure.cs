@@ -35,11 +35,11 @@ namespace Synetors.Reports
 		private const double ComparisonTolerance = 4.76837158203125e-07;
 
 		/// <summary>
-		/// Accepts an optional sign, digits with at most one dot, or NaN, then exactly two
-		/// lowercase unit letters, with surrounding whitespace allowed. Exponent notation and
+		/// Accepts an optional sign, digits with at most one dot, or NaN, then two lowercase unit
+		/// letters or "twip", with surrounding whitespace allowed. Exponent notation and
 		/// upper-case units are rejected.
 		/// </summary>
-		internal static readonly Regex MeasureFormat = new Regex(@"^\s*(?<value>([+-]?\d*\.?\d+|NaN))\s*(?<unit>[a-z]{2})\s*$", RegexOptions.ExplicitCapture);
+		internal static readonly Regex MeasureFormat = new Regex(@"^\s*(?<value>([+-]?\d*\.?\d+|NaN))\s*(?<unit>twip|[a-z]{2})\s*$", RegexOptions.ExplicitCapture);
 
 		private readonly double _value;
 
@@ -161,8 +161,8 @@ namespace Synetors.Reports
 
             var unit = parts[2];
 
-            // Only points, centimetres, inches, millimetres and pixels are accepted here. Any
-            // other two-letter unit, twips included, throws even though the regex matched it.
+            // Only points, centimetres, inches, millimetres, pixels and twips are accepted here.
+            // Any other two-letter unit throws even though the regex matched it.
             if (unit.Equals(Unit.Points.GetStringValue()))
                 _unit = Unit.Points;
             else if (unit.Equals(Unit.Centimeters.GetStringValue()))
@@ -173,6 +173,8 @@ namespace Synetors.Reports
                 _unit = Unit.Millimeters;
             else if (unit.Equals(Unit.Pixels.GetStringValue()))
                 _unit = Unit.Pixels;
+            else if (unit.Equals(Unit.Twips.GetStringValue()))
+                _unit = Unit.Twips;
             else
                 throw new ArgumentException(SR.InvalidMeasureUnitErrorMsg(unit));
         }

@@ -186,6 +186,7 @@ namespace Synetors.Tests.Reports
         public void ReportSavedWithDataXmlWriterLoadsBackTheSameModel()
         {
             var report = NewReport();
+            ((Label)report.Sections[0].Children[0]).FontSize = new Measure(720, Unit.Twips);
             string xml = DataXmlWriter.SaveToString(report);
             Report back = DataXmlReader.Load<Report>(new StringReader(xml));
 
@@ -196,6 +197,7 @@ namespace Synetors.Tests.Reports
             Assert.Equal(11, table.Cells.Count);
             Assert.Equal(RowType.GroupFooter, table.RowsDefinition.Items[3].Type);
             Assert.Equal(new Color("Red"), ((Label)back.Sections[0].Children[0]).Foreground);
+            Assert.Equal(new Measure(720, Unit.Twips), ((Label)back.Sections[0].Children[0]).FontSize);
             Assert.True(back.PageSettings.Landscape);
             Assert.Equal(new byte[] { 1, 2, 3 }, back.EmbeddedImages[0].ImageData);
             Assert.IsType<SqlDataSource>(back.DataSources[1]);
