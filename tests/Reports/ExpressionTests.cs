@@ -172,6 +172,7 @@ namespace Synetors.Tests.Reports
             Assert.Equal(10m, Evaluate("=Fields.Price * Fields.Quantity", context));
             Assert.Equal("North-North", Evaluate("=Parameters.Region + \"-\" + Region", context));
             Assert.Equal(10, EvaluateGenerated("=Twice(Fields.Quantity + 1)", context, accessor));
+            Assert.Equal(8, Evaluate("=Twice(Fields.Quantity)", context));
 
             context.Globals.CurrentPage = 3;
             Assert.Equal(Synetors.Reports.SR.ExpressionsPostProcessingRequired, Evaluate("=Global.CurrentPage + 1", context));
@@ -265,6 +266,11 @@ namespace Synetors.Tests.Reports
             Assert.Equal(true, Evaluate("=True OrElse Not \"x\""));
 
             var context = NewContext();
+            var filtered = new Synetors.Reports.Engine.Data.Linq.LinqDataManager<Record>(context);
+            filtered.SetItemsSource(Records);
+            var filters = new[] { Parse("=Fields.Amount < 15 OrElse Fields.Region = \"South\"", context), Parse("=Fields.Amount > 10 AndAlso Fields.Name <> \"d\"", context) };
+            Assert.Equal(new[] { "a" }, filtered.ProcessFilters(filters).Cast<Record>().Select(record => record.Name));
+
             var result = new ExpressionEvaluator(context).Evaluate(Parse("=False And Not \"x\"", context));
             Assert.Equal(Synetors.Reports.SR.ExpressionsErrorResult, result.Value);
             Assert.Single(result.Errors);
