@@ -143,6 +143,7 @@ namespace Synetors.Controls.Schedules
 		public IList<TimeRange> GetWorkingHours(Resource resource, DateTime date, out bool isOpenFromStartOfPeriod)
 		{
 			IList<TimeRange> hours = null;
+			bool? isWorkday = null;
 			List<DaySettings> settings = new List<DaySettings>();
 
 			if (resource != null)
@@ -163,7 +164,10 @@ namespace Synetors.Controls.Schedules
 				if (day == null)
 					continue;
 
-				if (day.IsWorkday == false)
+				// the first settings that say whether it is a workday decide it; the hours may come from later ones
+				isWorkday = isWorkday ?? day.IsWorkday;
+
+				if (isWorkday == false)
 				{
 					hours = new TimeRange[0];
 					break;

@@ -152,6 +152,10 @@ namespace Synetors.Tests
             Assert.False(open);
             Assert.Empty(dm.GetWorkingHours(resource, monday.AddDays(6), out open));
             Assert.Empty(dm.GetWorkingHours(resource, monday.AddDays(7), out open));
+
+            // a date made a workday stays one on the settings' day off, with the hours of the next settings that have some
+            resource.DaySettingsOverride.Add(new DaySettingsOverride { Date = monday.AddDays(13), DaySettings = new DaySettings { IsWorkday = true } });
+            Assert.Equal(new[] { new TimeRange(TimeSpan.FromHours(8), TimeSpan.FromHours(16)) }, dm.GetWorkingHours(resource, monday.AddDays(13), out open));
         }
     }
 }
