@@ -7,16 +7,19 @@ namespace Synetors.Controls.Schedules
 	/// <summary>
 	/// The calendar groups of a control. It hands its groups the resources of the data manager: when a
 	/// group is added or the resources change, the groups take their calendars from them (applying their
-	/// InitialCalendarIds), and when a calendar's IsVisibleResolved changes, the groups bring their
-	/// VisibleCalendars and SelectedCalendar up to date.
+	/// InitialCalendarIds), and when a calendar's IsVisibleResolved or a resource's calendars change, the
+	/// groups bring their Calendars, VisibleCalendars and SelectedCalendar up to date.
 	/// </summary>
 	public class CalendarGroupCollection : ObservableCollectionExtended<CalendarGroupBase>
 	{
 		private ResourceCollection _resources;
+		private readonly PropertyChangeListener<CalendarGroupCollection> _resourcesListener;
+		private bool _updatingGroups;
 
 		public CalendarGroupCollection()
 			: base(false, true)
 		{
+			_resourcesListener = new PropertyChangeListener<CalendarGroupCollection>(this, OnResourcePropertyChanged, false);
 		}
 
 		protected override bool NotifyItemsChanged
@@ -36,12 +39,18 @@ namespace Synetors.Controls.Schedules
 					return;
 
 				if (_resources != null)
+				{
 					_resources.CollectionChanged -= this.OnResourcesCollectionChanged;
+					_resources.PropChangeListeners.Remove(_resourcesListener);
+				}
 
 				_resources = value;
 
 				if (_resources != null)
+				{
 					_resources.CollectionChanged += this.OnResourcesCollectionChanged;
+					_resources.PropChangeListeners.Add(_resourcesListener, false);
+				}
 
 				this.OnResourcesChanged(null, false);
 			}
@@ -72,11 +81,21 @@ namespace Synetors.Controls.Schedules
 			this.OnResourcesChanged(null, false);
 		}
 
+		// a calendar taken from its resource, or its replaced primary calendar, leaves the groups; a primary
+		// calendar made on its first read while the groups are being updated changes nothing for them
+		private static void OnResourcePropertyChanged(CalendarGroupCollection groups, object sender, string property, object extraInfo)
+		{
+			if (sender is Resource && (property == "Calendars" || property == "PrimaryCalendar") && !groups._updatingGroups)
+				groups.OnResourcesChanged(null, true);
+		}
+
 		// tells the group, or all groups, about the resources; without resources the groups keep their calendars
 		private void OnResourcesChanged(CalendarGroupBase group, bool verifyOnly)
 		{
 			if (_resources == null)
 				return;
+
+			_updatingGroups = true;
 
 			foreach (CalendarGroupBase item in group != null ? new CalendarGroupBase[] { group } : this.ToArray())
 			{
@@ -86,6 +105,7 @@ namespace Synetors.Controls.Schedules
 					calendarGroup.OnResourcesChanged(_resources, verifyOnly);
 			}
 
+			_updatingGroups = false;
 			this.OnItemPropertyChanged(this, "VisibleResources", null);
 		}
 

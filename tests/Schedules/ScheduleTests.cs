@@ -79,6 +79,33 @@ namespace Synetors.Tests
         }
 
         [Fact]
+        public void CalendarGroupDropsACalendarTakenFromItsResourceAndRepairsItsSelection()
+        {
+            var source = new ObservableCollection<Resource>();
+            var dm = CreateDataManager(source);
+            var r = source[1];
+            var group = new CalendarGroup { InitialCalendarIds = @"r[c\[1\]], r", InitialSelectedCalendarId = @"r[c\[1\]]" };
+            var groups = CreateGroups(dm);
+            groups.Add(group);
+
+            r.Calendars.RemoveAt(0);
+            Assert.Equal(new[] { r.PrimaryCalendar }, group.VisibleCalendars);
+            Assert.Same(r.PrimaryCalendar, group.SelectedCalendar);
+
+            r.PrimaryCalendar = new ResourceCalendar { Id = "p" };
+            Assert.Empty(group.Calendars);
+            Assert.Null(group.SelectedCalendar);
+
+            // a group made by hand drops such a calendar when added, while the resource's primary calendar is made on its first read
+            var home = new ResourceCalendar { Id = "home" };
+            source[0].Calendars.Add(home);
+            source[0].Calendars.Remove(home);
+            var byHand = new CalendarGroup { Calendars = { home } };
+            groups.Add(byHand);
+            Assert.Empty(byHand.Calendars);
+        }
+
+        [Fact]
         public void ScheduleResourceStringGivesTheTextOfItsResourceOrEmpty()
         {
             var text = new ScheduleResourceString { ResourceName = "MSG_TITLE_EditActivity" };
