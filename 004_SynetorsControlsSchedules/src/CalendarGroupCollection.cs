@@ -78,7 +78,17 @@ namespace Synetors.Controls.Schedules
 
 		private void OnResourcesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
+			// the groups rebuild from their ids; a selected calendar that is still in its group and visible stays selected
+			CalendarGroupBase[] groups = this.ToArray();
+			ResourceCalendar[] selected = Array.ConvertAll(groups, g => g.SelectedCalendar);
+
 			this.OnResourcesChanged(null, false);
+
+			for (int i = 0; i < groups.Length; i++)
+			{
+				if (groups[i].Contains(selected[i]) && selected[i].IsVisibleResolved)
+					groups[i].SelectedCalendar = selected[i];
+			}
 		}
 
 		// a calendar taken from its resource, or its replaced primary calendar, leaves the groups; a primary

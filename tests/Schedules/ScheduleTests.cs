@@ -106,6 +106,20 @@ namespace Synetors.Tests
         }
 
         [Fact]
+        public void CalendarGroupKeepsTheSelectedCalendarWhenTheResourcesChange()
+        {
+            var source = new ObservableCollection<Resource>();
+            var dm = CreateDataManager(source);
+            var group = new CalendarGroup { InitialCalendarIds = @"a\,b, r", InitialSelectedCalendarId = @"a\,b" };
+            CreateGroups(dm).Add(group);
+            group.SelectedCalendar = source[1].PrimaryCalendar;
+
+            source.Add(new Resource { Id = "x" });
+
+            Assert.Same(source[1].PrimaryCalendar, group.SelectedCalendar);
+        }
+
+        [Fact]
         public void ScheduleResourceStringGivesTheTextOfItsResourceOrEmpty()
         {
             var text = new ScheduleResourceString { ResourceName = "MSG_TITLE_EditActivity" };
