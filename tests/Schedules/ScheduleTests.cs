@@ -79,6 +79,47 @@ namespace Synetors.Tests
         }
 
         [Fact]
+        public void CalendarGroupDropsACalendarTakenFromItsResourceAndRepairsItsSelection()
+        {
+            var source = new ObservableCollection<Resource>();
+            var dm = CreateDataManager(source);
+            var r = source[1];
+            var group = new CalendarGroup { InitialCalendarIds = @"r[c\[1\]], r", InitialSelectedCalendarId = @"r[c\[1\]]" };
+            var groups = CreateGroups(dm);
+            groups.Add(group);
+
+            r.Calendars.RemoveAt(0);
+            Assert.Equal(new[] { r.PrimaryCalendar }, group.VisibleCalendars);
+            Assert.Same(r.PrimaryCalendar, group.SelectedCalendar);
+
+            r.PrimaryCalendar = new ResourceCalendar { Id = "p" };
+            Assert.Empty(group.Calendars);
+            Assert.Null(group.SelectedCalendar);
+
+            // a group made by hand drops such a calendar when added, while the resource's primary calendar is made on its first read
+            var home = new ResourceCalendar { Id = "home" };
+            source[0].Calendars.Add(home);
+            source[0].Calendars.Remove(home);
+            var byHand = new CalendarGroup { Calendars = { home } };
+            groups.Add(byHand);
+            Assert.Empty(byHand.Calendars);
+        }
+
+        [Fact]
+        public void CalendarGroupKeepsTheSelectedCalendarWhenTheResourcesChange()
+        {
+            var source = new ObservableCollection<Resource>();
+            var dm = CreateDataManager(source);
+            var group = new CalendarGroup { InitialCalendarIds = @"a\,b, r", InitialSelectedCalendarId = @"a\,b" };
+            CreateGroups(dm).Add(group);
+            group.SelectedCalendar = source[1].PrimaryCalendar;
+
+            source.Add(new Resource { Id = "x" });
+
+            Assert.Same(source[1].PrimaryCalendar, group.SelectedCalendar);
+        }
+
+        [Fact]
         public void ScheduleResourceStringGivesTheTextOfItsResourceOrEmpty()
         {
             var text = new ScheduleResourceString { ResourceName = "MSG_TITLE_EditActivity" };
@@ -152,6 +193,10 @@ namespace Synetors.Tests
             Assert.False(open);
             Assert.Empty(dm.GetWorkingHours(resource, monday.AddDays(6), out open));
             Assert.Empty(dm.GetWorkingHours(resource, monday.AddDays(7), out open));
+
+            // a date made a workday stays one on the settings' day off, with the hours of the next settings that have some
+            resource.DaySettingsOverride.Add(new DaySettingsOverride { Date = monday.AddDays(13), DaySettings = new DaySettings { IsWorkday = true } });
+            Assert.Equal(new[] { new TimeRange(TimeSpan.FromHours(8), TimeSpan.FromHours(16)) }, dm.GetWorkingHours(resource, monday.AddDays(13), out open));
         }
     }
 }
