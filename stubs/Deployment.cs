@@ -92,7 +92,8 @@ namespace System.Windows
                     }
                     if (assembly.GetReferencedAssemblies().Any(n => n.Name == "PresentationCore" || n.Name == "PresentationFramework"))
                     {
-                        var readable = types.Where(CanBeRead).ToArray();
+                        // Judged after all types are read, since reading them fails some classes.
+                        var readable = types.Where(CanBeRead).ToArray().Where(FieldsSetUp).ToArray();
                         complete &= readable.Length == types.Length;
                         types = readable;
                     }
@@ -135,6 +136,27 @@ namespace System.Windows
                             return false;
                     }
                 }
+                return true;
+            }
+            catch (Exception e) when (e is IOException || e is TypeLoadException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Whether Mono sets up the classes of the fields of a type and of its bases. Reading the types
+        /// fails some classes (Row, whose base RowBase has a CellsPanel), and a class with a field of a
+        /// failed class fails when Mono lays it out (RowExpansionChangedEventArgs with its Row).
+        /// </summary>
+        private static bool FieldsSetUp(Type type)
+        {
+            const BindingFlags declared = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            try
+            {
+                for (var t = type; t != null; t = t.BaseType)
+                    foreach (var field in t.GetFields(declared))
+                        field.FieldType.GetFields(declared);
                 return true;
             }
             catch (Exception e) when (e is IOException || e is TypeLoadException)

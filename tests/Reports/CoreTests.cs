@@ -270,6 +270,13 @@ namespace Synetors.Tests.Reports
                 var exporting = Assert.Throws<ArgumentException>(() => InternalCompositionInitializer.SatisfyImports(new OrdersProvider()));
                 Assert.Equal("part", exporting.ParamName);
                 Assert.Contains("has exports", exporting.Message);
+
+                // Once the process has laid out a type whose field's class Mono cannot lay out (as reading all types does), a new composition leaves it out.
+                var rowExpansion = typeof(Report).Assembly.GetType("Synetors.Controls.Grids.RowExpansionChangedEventArgs");
+                Assert.Throws<TypeLoadException>(() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(rowExpansion.TypeHandle));
+                InternalCompositionHost.Container = null;
+                InternalCompositionInitializer.SatisfyImports(consumer);
+                Assert.Contains(consumer.Providers, p => p.Value is OrdersProvider);
             }
             finally
             {
