@@ -10,10 +10,11 @@ namespace Synetors.Reports
     public class RecursiveParameterDefinitionEngineError : EngineError
     {
         /// <summary>
-        /// These are plain readonly fields without data members, so they are not serialized; after
-        /// deserialization the message is built from whatever they then hold.
+        /// Data members, so that the message is built from the same names after deserialization.
         /// </summary>
+        [DataMember(Name = "ParameterName")]
         readonly string _parameterName;
+        [DataMember(Name = "DataSourceName")]
         readonly string _dataSourceName;
 
         #region Construct 

@@ -16,8 +16,9 @@ namespace Synetors.Reports
 		#region Private fields
 
 		/// <summary>
-		/// Not a data member, so the message text is not part of the serialized form.
+		/// A data member, so the message text is part of the serialized form.
 		/// </summary>
+		[DataMember( Name = "Message" )]
 		readonly string _message;
 
 		#endregion // Private fields

@@ -171,7 +171,8 @@ namespace Synetors.Tests.Reports
             var data = new ReportProcessorServiceErrorData(new InternalEngineException("failed"), false);
             var first = new DataEngineError("Orders", ErrorSeverity.Warning);
             first.AddChildError(new ReportDefinitionNotFoundEngineError(new Uri("http://localhost/report.xml")));
-            data.EngineErrorsList = new EngineError[] { first, new DataSourceNotFoundEngineError("Customers"), new ParseExpressionEngineError("=1+", "Syntax", new Label { Name = "Title" }) };
+            data.EngineErrorsList = new EngineError[] { first, new DataSourceNotFoundEngineError("Customers"), new ParseExpressionEngineError("=1+", "Syntax", new Label { Name = "Title" }),
+                new RecursiveParameterDefinitionEngineError("MinQty", "Orders"), new ReportStorageEngineError("disk full", ErrorSeverity.Error) };
 
             var serializer = new DataContractSerializer(typeof(ReportProcessorServiceErrorData));
             var stream = new MemoryStream();
