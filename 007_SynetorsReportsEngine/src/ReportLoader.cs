@@ -158,13 +158,13 @@ namespace Synetors.Reports.Engine
 
         private void GetReportFromContentOrResource()
         {
-            StreamResourceInfo sri = Application.GetResourceStream(this._reportUri);
+            StreamResourceInfo sri = GetResourceStream(this._reportUri);
 
             if (sri == null)
             {
                 // A leading slash can make the lookup fail, so the path is retried as a relative
-                // uri without it.
-                sri = Application.GetResourceStream(new Uri(this._reportUri.ToString().TrimStart('/'), UriKind.Relative));
+                // uri without it (an absolute uri stays absolute).
+                sri = GetResourceStream(new Uri(this._reportUri.ToString().TrimStart('/'), UriKind.RelativeOrAbsolute));
             }
 
             if (sri != null)
@@ -180,15 +180,38 @@ namespace Synetors.Reports.Engine
             }
         }
 
+        /// <summary>
+        /// The application's resource at the uri, or null where there is none: Silverlight answered
+        /// null, WPF throws an IOException for a missing resource and an ArgumentException for an
+        /// absolute uri that is not pack://application.
+        /// </summary>
+        private static StreamResourceInfo GetResourceStream(Uri uri)
+        {
+            try
+            {
+                return Application.GetResourceStream(uri);
+            }
+            catch (IOException)
+            {
+                return null;
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+        }
+
         private void GetReportFromServer()
         {
-            WebClient client = new WebClient();
+            // A relative uri is resolved against the application's address, as Silverlight's
+            // WebClient did by itself.
+            WebClient client = new WebClient { BaseAddress = Application.Current.Host.Source.AbsoluteUri };
 
             // attach async event.
             client.DownloadStringCompleted += new DownloadStringCompletedEventHandler(this.ClientDownloadStringCompleted);
 
             // start download.
-            client.DownloadStringAsync(new Uri(this._reportUri.ToString().TrimStart('/'), UriKind.Relative));
+            client.DownloadStringAsync(new Uri(this._reportUri.ToString().TrimStart('/'), UriKind.RelativeOrAbsolute));
 
             // start "timeout" timer.
             _timeoutOccurred = false;
