@@ -171,7 +171,8 @@ namespace Synetors.Tests.Reports
             var data = new ReportProcessorServiceErrorData(new InternalEngineException("failed"), false);
             var first = new DataEngineError("Orders", ErrorSeverity.Warning);
             first.AddChildError(new ReportDefinitionNotFoundEngineError(new Uri("http://localhost/report.xml")));
-            data.EngineErrorsList = new EngineError[] { first, new DataSourceNotFoundEngineError("Customers"), new ParseExpressionEngineError("=1+", "Syntax", new Label { Name = "Title" }) };
+            data.EngineErrorsList = new EngineError[] { first, new DataSourceNotFoundEngineError("Customers"), new ParseExpressionEngineError("=1+", "Syntax", new Label { Name = "Title" }),
+                new RecursiveParameterDefinitionEngineError("MinQty", "Orders"), new ReportStorageEngineError("disk full", ErrorSeverity.Error) };
 
             var serializer = new DataContractSerializer(typeof(ReportProcessorServiceErrorData));
             var stream = new MemoryStream();
@@ -270,6 +271,13 @@ namespace Synetors.Tests.Reports
                 var exporting = Assert.Throws<ArgumentException>(() => InternalCompositionInitializer.SatisfyImports(new OrdersProvider()));
                 Assert.Equal("part", exporting.ParamName);
                 Assert.Contains("has exports", exporting.Message);
+
+                // Once the process has laid out a type whose field's class Mono cannot lay out (as reading all types does), a new composition leaves it out.
+                var rowExpansion = typeof(Report).Assembly.GetType("Synetors.Controls.Grids.RowExpansionChangedEventArgs");
+                Assert.Throws<TypeLoadException>(() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(rowExpansion.TypeHandle));
+                InternalCompositionHost.Container = null;
+                InternalCompositionInitializer.SatisfyImports(consumer);
+                Assert.Contains(consumer.Providers, p => p.Value is OrdersProvider);
             }
             finally
             {
