@@ -271,6 +271,12 @@ namespace Synetors.Tests.Viewer
                 Assert.True(adapter.HasEndedProcessing());
                 Assert.Equal("Stock", adapter.ReportDefinition.Name);
 
+                // Mono's client fills its serializers' cache on an operation's first call with no
+                // lock, so the first range is asked for alone.
+                var first = new ManualResetEvent(false);
+                ui.Invoke(() => adapter.GetPageRange("21-22", Callback<IEnumerable<Page>>(p => first.Set())));
+                Assert.True(first.WaitOne(30000));
+
                 // Page 15 (in the window 11-19) and, before its reply, pages 1-2, while another
                 // session holds the server in its data source: each reply goes to its own caller.
                 Stock.Open.Reset();
