@@ -30,6 +30,9 @@ namespace Synetors.Reports.Expressions
 
 		#region Fields
 
+		/// <summary>CustomFunctionCall.Evaluate(owner, args), as a custom function is called.</summary>
+		protected static readonly System.Reflection.MethodInfo CustomEvaluateMethod = typeof(CustomFunctionCall).GetMethod("Evaluate", new[] { typeof(object), typeof(object[]) });
+
 		protected readonly Stack<LambdaExpression> _lambdaStack;
 		protected readonly Stack<ParameterExpression> _parameterStack;
 		private readonly IEvaluationContext _context;
@@ -860,7 +863,7 @@ namespace Synetors.Reports.Expressions
 					FunctionCall function;
 					FunctionHelper.TryGetFunction(expression, _context, out function);
 					MethodCallExpression call = function is CustomFunctionCall
-						? LinqExpression.Call(LinqExpression.Constant(function), "Evaluate", null, LinqExpression.Constant(null), LinqExpression.NewArrayInit(typeof(object), arguments))
+						? LinqExpression.Call(LinqExpression.Constant(function), CustomEvaluateMethod, LinqExpression.Constant(null), LinqExpression.NewArrayInit(typeof(object), arguments))
 						: LinqExpression.Call(EvaluatorHelper.EvaluatorMethod, LinqExpression.Constant(expression.FunctionName.Value), LinqExpression.NewArrayInit(typeof(object), arguments));
 					_lambdaStack.Push(LinqExpression.Lambda(call, _parameterStack.Peek()));
 				}

@@ -15,7 +15,6 @@ namespace Synetors.Reports.Expressions.Visitors
     internal class DelegateBuilderVisitor : EvaluatorVisitor
     {
         private static readonly MethodInfo EvaluateMethod = typeof(FunctionCall).GetMethod("Evaluate", new[] { typeof(object[]) });
-        private static readonly MethodInfo CustomEvaluateMethod = typeof(CustomFunctionCall).GetMethod("Evaluate", new[] { typeof(object), typeof(object[]) });
 
         private readonly IEvaluationContext _context;
 
