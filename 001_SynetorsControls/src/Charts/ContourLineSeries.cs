@@ -151,6 +151,7 @@ namespace Synetors.Controls.Charts
 						FastItemsSource.DeregisterColumn(ValueColumn);
 						ValueColumn = FastItemsSource.RegisterColumn(ValueMemberPath);
 					}
+					RenderSeries(false);
 					break;
 				case ValueResolverPropertyName:
 					RenderSeries(false);
