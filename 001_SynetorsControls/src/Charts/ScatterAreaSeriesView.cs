@@ -38,8 +38,7 @@ namespace Synetors.Controls.Charts
         protected override void OnTemplateProvided()
         {
             base.OnTemplateProvided();
-            // AttachImage only stores the image. The bitmap is assigned to it at the next
-            // RegenerateBitmap.
+            // AttachImage stores the image and hands it the current bitmap, if one exists.
             this.AttachImage(this.ScatterAreaModel.RootImage);
         }
 
@@ -56,6 +55,10 @@ namespace Synetors.Controls.Charts
         internal void AttachImage(Image rootImage)
         {
             this.RootImage = rootImage;
+            if (rootImage != null && this.Bitmap != null)
+            {
+                rootImage.Source = this.Bitmap;
+            }
         }
 
         #endregion

@@ -58,12 +58,12 @@ namespace Synetors.Controls.Charts
         /// </summary>
         public override void OnApplyTemplate()
         {
-            base.OnApplyTemplate();
-
             // The "as" cast leaves RootImage null when the template part is missing or is not an
-            // Image. RegenerateBitmap checks for this.
+            // Image. RegenerateBitmap checks for this. It is looked up before the base call, whose
+            // render hands the bitmap to it.
             this.RootImage = GetTemplateChild(RootImageElementName) as Image;
-            
+
+            base.OnApplyTemplate();
         }
         #endregion Public Methods
 
