@@ -87,6 +87,40 @@ namespace Synetors.Tests
         }
 
         [Fact]
+        public void AnImportStillRunningWhenAnAddressChangesReadsTheFilesItStartedWith()
+        {
+            var dbf = Temp(Database(new[] { "Alpha" }, new[] { "4.5" }, new[] { "19990131" }));
+            var converter = new ShapefileConverter();
+            var results = new List<AsyncCompletedEventArgs>();
+            converter.ImportCompleted += (sender, e) => results.Add(e);
+            // The downloads complete through the test's queue, after the address has changed.
+            var posted = new BlockingCollection<Action>();
+            var saved = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new QueueContext(posted));
+            try
+            {
+                SetAsWpfDoes(converter, ShapefileConverter.DatabaseSourceProperty, new Uri(dbf));
+                SetAsWpfDoes(converter, ShapefileConverter.ShapefileSourceProperty, new Uri(Temp(Shapefile(Record(1, Point(2, 3))))));
+                SetAsWpfDoes(converter, ShapefileConverter.ShapefileSourceProperty, new Uri(Temp(Shapefile(Record(1, Point(4, 5))))));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(saved);
+            }
+
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.True(posted.TryTake(out var completion, Wait));
+                completion();
+            }
+
+            Assert.Equal(2, results.Count);
+            Assert.All(results, e => Assert.Null(e.Error));
+            var points = ((IList<ShapefileRecord>)converter).Select(r => Lists(r)[0][0]).OrderBy(p => p.X);
+            Assert.Equal(new[] { new Point(2, 3), new Point(4, 5) }, points);
+        }
+
+        [Fact]
         public void AUriNamedTwiceIsLoadedOnce()
         {
             var uri = new Uri(Temp(new byte[] { 7 }));

@@ -148,7 +148,9 @@ namespace Synetors.Controls.Maps
         {
 			// Both addresses are fetched together, and the completion handler runs once with the
 			// readers for both.
-			MultiUriProcessor processor = new MultiUriProcessor(new Uri[]{this.ShapefileSource, this.DatabaseSource});
+			Uri shapefileSource = this.ShapefileSource;
+			Uri databaseSource = this.DatabaseSource;
+			MultiUriProcessor processor = new MultiUriProcessor(new Uri[]{shapefileSource, databaseSource});
 			processor.GetBinaryReadersCompleted += delegate(object sender, MultiUriProcessor.GetBinaryReadersCompletedEventArgs e)
             {
                 // A failed download is reported, with nothing read.
@@ -161,16 +163,16 @@ namespace Synetors.Controls.Maps
                 BinaryReader shapefileReader = null;
                 BinaryReader databaseReader = null;
                 
-                // Readers are matched against the property values as they stand when the download
-                // completes.
+                // Readers are matched against the property values as they stood when the download
+                // was started.
                 foreach (Uri uri in e.Result.Keys)
                 {
-                    if (uri == this.ShapefileSource)
+                    if (uri == shapefileSource)
 					{
 						shapefileReader = e.Result[uri];
 					}
 
-                    if (uri == this.DatabaseSource)
+                    if (uri == databaseSource)
 					{
 						databaseReader = e.Result[uri];
 					}
