@@ -199,6 +199,7 @@ namespace Synetors.Controls.Reports
                     return;
                 }
 
+                this._totalPages = 0;
                 try
                 {
                     this.ProcessingSession = new ProcessingSessionStateMachine(this._clientExporterEventNotifier, pg => null, null)
@@ -480,6 +481,7 @@ namespace Synetors.Controls.Reports
                 stream = this._currentTargetStream;
 				
                 this.CancelExport();
+                this._needsReportProcessing = true;
 			    var session = this.ProcessingSession;
 			    if (session != null)
 			    {
