@@ -50,13 +50,13 @@ namespace Synetors.Controls.Reports
             // arrives before Convert has run for that parameter.
             try
             {
-                // NumberStyles.Any with invariant culture accepts group separators, so "1,5"
-                // parses as 15 while "1.5" parses as 1.5.
+                // The number is read as Convert writes it, with the invariant culture, and without
+                // group separators, so "1,5" is refused rather than read as 15.
                 double number;
                 Measure measure;
 
                 // If the input string is only a number
-                if (double.TryParse(type, NumberStyles.Any, CultureInfo.InvariantCulture, out number))
+                if (double.TryParse(type, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number))
                 {
                     // The number should be in the last used unit
                     measure = new Measure(number, this._previousUnits[(string)parameter]);
