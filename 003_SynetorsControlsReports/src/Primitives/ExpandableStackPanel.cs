@@ -177,9 +177,22 @@ namespace Synetors.Controls.Reports.Primitives
 
             if (this.Expanded)
             {
-                // Only elements currently in Children are shown. Elements held in the invisible
-                // queue stay detached until the next non-expanded update.
+                // Elements held in the invisible queue are attached again, then every child is shown.
                 this.MaxHeight = double.PositiveInfinity;
+
+                while (this._invisibleElements.Count > 0)
+                {
+                    FrameworkElement invisibleElement = this._invisibleElements.Dequeue();
+
+                    var panel = invisibleElement.Parent as Panel;
+
+                    if (panel != null)
+                    {
+                        panel.Children.Remove(invisibleElement);
+                    }
+
+                    this.Children.Add(invisibleElement);
+                }
 
                 for (index = 0; index < this.Children.Count; index++)
                 {
