@@ -186,8 +186,11 @@ namespace Synetors.Controls.Reports.Primitives
 
         private void ResultingImageObjectImageFailed(object sender, ExceptionRoutedEventArgs e)
         {
-            // Relies on _downloader, which only Render assigns.
-            _downloader.CleanDownloadedImages();
+            // _downloader is assigned only by Render, so it may be null here.
+            if (_downloader != null)
+            {
+                _downloader.CleanDownloadedImages();
+            }
             VisualStateManager.GoToState(this, ErrorState, false);
         }
 
