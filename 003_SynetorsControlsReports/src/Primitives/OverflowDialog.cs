@@ -213,8 +213,8 @@ namespace Synetors.Controls.Reports.Primitives
             }
 
             // A smaller index means the dialog was opened earlier, so the dialog with the larger
-            // index is on top. If first sits at index 2 and second at index 0, second is returned.
-            return indexFirst > indexSecond ? second : first;
+            // index is on top. If first sits at index 2 and second at index 0, first is returned.
+            return indexFirst > indexSecond ? first : second;
         }
 
         public static OverflowDialog GetModalDialogFor(FrameworkElement element)
@@ -1067,9 +1067,9 @@ namespace Synetors.Controls.Reports.Primitives
             this.InitializeInnerParts();
             this._popup.Width = HostActualWidth;
             this._popup.Height = HostActualHeight;
-            // Nothing in this method records the earlier focus. Only a closing dialog's hand-off
-            // in UpdateOpenDialogsOnClosing fills this field again.
-            this._previouslyFocusedControl = null;
+            // The control focused before opening is recorded here so Close can restore it. A
+            // closing dialog's hand-off in UpdateOpenDialogsOnClosing may replace it later.
+            this._previouslyFocusedControl = FocusManager.GetFocusedElement() as Control;
 
             this.UpdateOpenDialogsOnOpening();
 
