@@ -121,9 +121,15 @@ namespace Synetors.Controls.Reports.Primitives
                     else
                     {
                         // Unticking goes through the setter to restore the saved text and validate
-                        // it. Restoring null when the field is already null takes the no-change
-                        // path and skips validation.
-                        this.ParameterSelectedValue = _previousSelectedValue;
+                        // it. When the saved text equals the current field, it is validated directly.
+                        if (_selectedValue == _previousSelectedValue)
+                        {
+                            ValidateData(_previousSelectedValue);
+                        }
+                        else
+                        {
+                            this.ParameterSelectedValue = _previousSelectedValue;
+                        }
                     }
 
                     IsEnabled = !_nullChecked;
