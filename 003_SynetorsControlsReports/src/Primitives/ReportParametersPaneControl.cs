@@ -106,9 +106,8 @@ namespace Synetors.Controls.Reports.Primitives
 			var panelWindow = (ReportParametersPaneControl)d;
 			if (panelWindow._parametersToggle != null)
 			{
-				// The toggle is checked when the pane is collapsed, the inverse of visibility; the
-				// template is expected to treat checked as show-on-click.
-				panelWindow._parametersToggle.IsChecked = panelWindow.PanelVisibility == Visibility.Collapsed;
+				// The toggle is checked when the pane is visible.
+				panelWindow._parametersToggle.IsChecked = panelWindow.PanelVisibility == Visibility.Visible;
 			}
 			// Runs even before the template is applied, so the visual state follows the property
 			// whenever it is set in code.
@@ -122,10 +121,9 @@ namespace Synetors.Controls.Reports.Primitives
 				// A null (indeterminate) toggle state is treated as a request to show the pane.
 				bool show = _parametersToggle.IsChecked ?? true;
 				PanelVisibility = show ? Visibility.Visible : Visibility.Collapsed;
-				// The collapsed state is chosen when showing, opposite to
-				// OnPanelVisibilityChanged; the final state depends on which of the two calls runs
-				// last.
-				SetVisualState(show ? VisualCollapsedState : VisualExpandedState);
+				// The expanded state is chosen when showing, matching
+				// OnPanelVisibilityChanged.
+				SetVisualState(show ? VisualExpandedState : VisualCollapsedState);
 			}
 		}
 
