@@ -75,6 +75,7 @@ namespace Synetors.Controls.Reports.Primitives
                 throw new ReportViewerException(SR.MissingDetailsScrollViewerErrorMsg);
             // Details start hidden until the show toggle is clicked.
             this._svrErrorDetail.Visibility = Visibility.Collapsed;
+            OnErrorReportChanged(this, default(DependencyPropertyChangedEventArgs));
         }
 
         #endregion // Methods
@@ -115,6 +116,8 @@ namespace Synetors.Controls.Reports.Primitives
             // if the template lacks a required part, OnApplyTemplate throws here instead of at the
             // dereferences below.
             viewer.ApplyTemplate();
+            if (null == viewer._svrErrorDetail)
+                return;
             // Any new error value, including null, starts with the details panel hidden, so the
             // panel never shows detail left over from the previous error.
             viewer._svrErrorDetail.Visibility = Visibility.Collapsed;
