@@ -444,6 +444,11 @@ namespace Synetors.Controls.Reports.Primitives
             // The wheel factor is added to the current slider value, so 100 with a factor of 10
             // gives 110. The slider keeps the value within its own Minimum and Maximum, and the
             // change reaches the viewer through SlrZoomScaleValueChanged.
+            if (this._slrZoomScale == null)
+            {
+                return;
+            }
+
             double sliderValue = Convert.ToDouble(this._slrZoomScale.Value);
 
             this._slrZoomScale.Value = sliderValue + mouseWheelFactor;
@@ -1164,7 +1169,10 @@ namespace Synetors.Controls.Reports.Primitives
             this.Viewer.ZoomScale = zoom > XamReportViewer.MaxZoom ? XamReportViewer.MaxZoom : zoom;
             // Setting the slider raises ValueChanged, which writes the same whole number back to
             // the viewer, so the slider and the viewer stay in step.
-            this._slrZoomScale.Value = this.Viewer.ZoomScale;
+            if (this._slrZoomScale != null)
+            {
+                this._slrZoomScale.Value = this.Viewer.ZoomScale;
+            }
         }
 
         /// <summary>
@@ -1193,7 +1201,10 @@ namespace Synetors.Controls.Reports.Primitives
 
             this.Viewer.PageFit = PageFit.ZoomScale;
             this.Viewer.ZoomScale = zoom < XamReportViewer.MinZoom ? XamReportViewer.MinZoom : zoom;
-            this._slrZoomScale.Value = this.Viewer.ZoomScale;
+            if (this._slrZoomScale != null)
+            {
+                this._slrZoomScale.Value = this.Viewer.ZoomScale;
+            }
         }
 
         /// <summary>
