@@ -66,9 +66,9 @@ namespace Synetors.Controls.Reports.Primitives
 				}
 
 				maxItemHeight = current.Y + maxItemThickness;
-				// With a single row, the width is that row's total. Otherwise it is the widest row
-				// closed so far.
-				maxItemWidth = (current.Y > 0) ? maxItemWidth : current.X;
+				// With a single row, the width is that row's total. Otherwise it is the widest row,
+				// the last row included.
+				maxItemWidth = (current.Y > 0) ? System.Math.Max(maxItemWidth, current.X) : current.X;
 			}
 			else
 			{
