@@ -37,6 +37,7 @@ namespace Synetors.Controls.Reports
         private bool _printDialogOpen;
         private bool _printCancelled;
         private bool _scalingConfirmed;
+        private bool _printFinishedRaised;
         private int _currentPrintPage;
         private int _printedPageCount;
         private int _nextPageNumber;
@@ -88,6 +89,7 @@ namespace Synetors.Controls.Reports
             _currentPrintPage = 1;
             _printedPageCount = 0;
             _scalingConfirmed = false;
+            _printFinishedRaised = false;
             worker.DoWork += GetPagesDoWork;
             worker.RunWorkerCompleted += GetPagesRunWorkerCompleted;
             worker.RunWorkerAsync();
@@ -107,6 +109,7 @@ namespace Synetors.Controls.Reports
 
             _getPageRangeCallback.AsyncError = error =>
                                                    {
+                                                       e.Result = error;
                                                        mre.Set();
                                                        // Raised through DoInUiThread because this callback
                                                        // is not tied to the UI thread and subscribers may
@@ -127,6 +130,18 @@ namespace Synetors.Controls.Reports
         private void GetPagesRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if (_printCancelled)
+            {
+                return;
+            }
+
+            if (e.Error != null)
+            {
+                RaisePrintPreparingFinished(e.Error);
+                return;
+            }
+
+            // An error from the page range request was already reported by its callback.
+            if (e.Result != null)
             {
                 return;
             }
@@ -226,6 +241,11 @@ namespace Synetors.Controls.Reports
             // Counters are reset whether the job succeeded, failed or was cancelled.
             _currentPrintPage = 0;
             _printedPageCount = 0;
+            if (_printFinishedRaised)
+            {
+                return;
+            }
+
             if (e.Error != null)
             {
                 RaisePrintFinishedEvent(e.Error);
@@ -273,14 +293,15 @@ namespace Synetors.Controls.Reports
                         {
                             e.HasMorePages = false;
                             RaisePrintFinishedEvent(true);
+                            _printFinishedRaised = true;
                             return;
                         }
                         
                         _scalingConfirmed = true;
                     }
 
-                    double heightRatio = e.PrintableArea.Width / renderedPage.ActualWidth;
-                    double widthRatio = e.PrintableArea.Height / renderedPage.ActualHeight;
+                    double heightRatio = e.PrintableArea.Width / renderedPage.Width;
+                    double widthRatio = e.PrintableArea.Height / renderedPage.Height;
                     var scale = new ScaleTransform();
                     // The smaller ratio is used for both axes so the aspect ratio is kept and the
                     // page fits both dimensions. For a 700 x 1000 printable area and an 800 x 1000
@@ -306,6 +327,7 @@ namespace Synetors.Controls.Reports
                 // Unsubscribe from event in case there is exception.
                 _printDocument.PrintPage -= PrintDocumentPrintPage;
                 RaisePrintFinishedEvent(exc);
+                _printFinishedRaised = true;
             }
         }
 
