@@ -129,7 +129,7 @@ namespace Synetors.Controls.Reports
             {
                 // Before CreateProcessor, or after Close, there are no images, so an empty
                 // sequence is returned instead of null.
-                if (_reportProcessor != null)
+                if (_reportProcessor != null && _reportProcessor.ReportDefinition != null)
                 {
                     return _reportProcessor.ReportDefinition.EmbeddedImages;
                 }
