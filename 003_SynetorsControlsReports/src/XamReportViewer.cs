@@ -153,8 +153,8 @@ namespace Synetors.Controls.Reports
                 if (oldZoomScale != newZoomScale)
                 {
                     // A value outside the range is never reported. The nested set triggers a
-                    // second callback, and that callback is the one that raises ZoomScaleChanged,
-                    // unless the flag is still set.
+                    // second callback, which does not raise ZoomScaleChanged while the flag is
+                    // set; the event is raised here afterwards for the clamped value.
                     if (newZoomScale < MinZoom || newZoomScale > MaxZoom)
                     {
                         viewer._changingZoomDemarcationFlag = true;
@@ -167,6 +167,10 @@ namespace Synetors.Controls.Reports
                             viewer.ZoomScale = MaxZoom;
                         }
                         viewer._changingZoomDemarcationFlag = false;
+                        if (viewer.ZoomScaleChanged != null)
+                        {
+                            viewer.ZoomScaleChanged(viewer, null);
+                        }
                     }
                     else if (!viewer._changingZoomDemarcationFlag)
                     {
