@@ -104,7 +104,7 @@ using Synetors.Controls.Schedules.Primitives;
                 {
                     // Clamps the interval: zero, negative and one-second values all become one
                     // second, and anything above the tick cap becomes the cap.
-                    if (value != _timeslotInterval)
+                    if (value != _timeslotInterval || _timeslotInterval == TimeSpan.Zero)
                     {
                         // set at least something to avoid an infinite loop
                         if (value <= TimeSpan.FromSeconds(1.0))
