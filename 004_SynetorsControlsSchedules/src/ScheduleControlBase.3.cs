@@ -306,8 +306,17 @@ namespace Synetors.Controls.Schedules
 				if ( dc == null )
 					return true;
 
+				ActivityBase activity = _activity;
 				_dragController = null;
 				_activity = null;
+
+				if ( activity != null )
+				{
+					if ( _editHosts != null )
+						_editHosts.Remove( activity );
+
+					ScheduleUtilities.RemoveListener( activity, this );
+				}
 
 				dc.EndDrag( cancel );
 
