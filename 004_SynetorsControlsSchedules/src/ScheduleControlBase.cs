@@ -486,14 +486,15 @@ namespace Synetors.Controls.Schedules
 			if (first == false)
 				firstDateOfWeek = firstDateOfWeek.AddDays(6 - index);
 
-			// The return value is discarded, so firstDateOfWeek keeps its logical date from here
-			// on.
-			this.ConvertFromLogicalDate(firstDateOfWeek);
+			// The range uses the converted date; the visible dates are checked with the logical
+			// date.
+			DateTime logicalDateOfWeek = firstDateOfWeek;
+			firstDateOfWeek = this.ConvertFromLogicalDate(firstDateOfWeek);
 
 			DateRange newRange = new DateRange(firstDateOfWeek, calHelper.AddDays(firstDateOfWeek, 1));
 
 			// if we should bring a new date into view then update the dates first...
-			if (visibleDates.Contains(firstDateOfWeek) == false)
+			if (visibleDates.Contains(logicalDateOfWeek) == false)
 				this.UpdateVisibleDatesForSelectedRangeOverride(currentRange, newRange);
 
 			// now we want the first/last timeslot in the week
