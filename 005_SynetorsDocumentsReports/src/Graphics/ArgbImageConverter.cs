@@ -65,13 +65,12 @@ namespace Synetors.Documents.Reports.Graphics
                     byte b = data[index_original++];
                     // Divides by alpha to undo premultiplication. Alpha 0 is skipped to avoid
                     // dividing by zero, and 255 would leave the value unchanged. Results above 255
-                    // wrap in the byte cast. For example, r = 200 with alpha 100 gives 510, which
-                    // becomes 254.
+                    // are clamped to 255.
                     if (alphaChannel != null && alpha != 0 && alpha != 255)
                     {
-                        r = (byte)((r * 255) / alpha);
-                        g = (byte)((g * 255) / alpha);
-                        b = (byte)((b * 255) / alpha);
+                        r = (byte)Math.Min(255, (r * 255) / alpha);
+                        g = (byte)Math.Min(255, (g * 255) / alpha);
+                        b = (byte)Math.Min(255, (b * 255) / alpha);
                     }
                     bitmap.SetPixel(j, i, System.Drawing.Color.FromArgb(alpha, r, g, b));
 				}
