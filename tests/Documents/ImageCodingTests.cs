@@ -65,5 +65,16 @@ namespace Synetors.Tests.Documents
                 Assert.Equal(2, read.Height);
             }
         }
+
+        [Fact]
+        public void JpegQualityReachesTheEncoder()
+        {
+            byte[] noise = new byte[32 * 32 * 3];
+            new System.Random(1).NextBytes(noise);
+            Image image = new Image(32, 32, noise);
+            long low = new JPEGCompressor(10).Compress(image, ImageConverters.RGB).Length;
+            long high = new JPEGCompressor(95).Compress(image, ImageConverters.RGB).Length;
+            Assert.True(low < high, low + " < " + high);
+        }
     }
 }

@@ -77,9 +77,10 @@ namespace Synetors.Documents.Reports.Graphics
 
             System.Drawing.Bitmap bitmap = converter.ToNative(image);
 
-            // Null encoder parameters let the codec use its own defaults. The stored quality is
-            // not passed to the encoder here.
-            bitmap.Save(stream, info, null);
+            // The stored quality is passed to the encoder as its quality parameter.
+            System.Drawing.Imaging.EncoderParameters parameters = new System.Drawing.Imaging.EncoderParameters(1);
+            parameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)this._quality);
+            bitmap.Save(stream, info, parameters);
 
             return stream;
         }
