@@ -180,8 +180,8 @@ namespace Synetors.Documents.Reports.Graphics
 		/// </returns>
 		public override Brush Clone()
 		{
-			// Clone shares the same blend object rather than copying it.
-			return new LinearGradientBrush(this.Blend, this.Angle);
+			// Clone copies the blend, so the two brushes can be changed apart.
+			return new LinearGradientBrush(this.Blend.Clone(), this.Angle);
 		}
 
 		#endregion // Clone 

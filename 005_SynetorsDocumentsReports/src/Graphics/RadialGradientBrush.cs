@@ -358,9 +358,18 @@ namespace Synetors.Documents.Reports.Graphics
 		/// </returns>
 		public override Brush Clone()
 		{
-			// Clone passes the same blend object and resets center, focus, radii and Circular to
-			// their defaults.
-			return new RadialGradientBrush(this.Blend, this.Angle);
+			// Clone copies the blend entries, center, focus, radii and Circular into new objects.
+			RadialGradientBrush clone = new RadialGradientBrush(this.Angle);
+			for (Int32 i = 0; i < this._blend.Count; i++)
+			{
+				clone._blend.Add(this._blend[i].Color, this._blend[i].Position);
+			}
+			clone._center	= new Point(this._center.X, this._center.Y);
+			clone._focus	= new Point(this._focus.X, this._focus.Y);
+			clone._radiusX	= this._radiusX;
+			clone._radiusY	= this._radiusY;
+			clone._circular	= this._circular;
+			return clone;
 		}
 
 		#endregion // Clone
