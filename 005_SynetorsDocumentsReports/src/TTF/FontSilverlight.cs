@@ -112,7 +112,7 @@ namespace Synetors.Documents.Reports.TTF
         public static Synetors.Documents.Reports.TTF.Font FromNameAndStyle(string name, Graphics.FontStyle style)
         {
             // figure out which font in the font family we need, related with the style
-            System.Fonts.FontFamily ff = System.Fonts.FontData.FontFamilies.FirstOrDefault(family => family.Name.Equals(name));
+            System.Fonts.FontFamily ff = System.Fonts.FontData.FontFamilies == null ? null : System.Fonts.FontData.FontFamilies.FirstOrDefault(family => family.Name.Equals(name));
             string fontResource = name;
             Graphics.FontStyle filteredStyle = style & (Graphics.FontStyle.Bold | Graphics.FontStyle.Italic);
             if (ff != null)
