@@ -26,6 +26,7 @@ namespace Synetors.Documents.Reports.Utils
         public byte[] DownloadData(string address)
         {
             _mre = new ManualResetEvent(false);
+            _errorOccur = false;
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(address, UriKind.RelativeOrAbsolute));
 

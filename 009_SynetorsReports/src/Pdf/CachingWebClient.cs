@@ -27,6 +27,7 @@ namespace Synetors.Reports.Pdf
         public byte[] DownloadData(string address)
         {
             _mre = new ManualResetEvent(false);
+            _errorOccur = false;
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(address, UriKind.RelativeOrAbsolute));
 
