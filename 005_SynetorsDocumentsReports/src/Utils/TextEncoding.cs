@@ -40,7 +40,7 @@ namespace Synetors.Documents.Reports.Utils
 			_encodings.Add(0,   new TextEncoding(0));    // ANSI
 			// The ids and code pages here are a fixed table. Any id not listed falls back to code
 			// page 0.
-			_encodings.Add(162, new TextEncoding(1253)); // Turkish
+			_encodings.Add(162, new TextEncoding(1254)); // Turkish
 			_encodings.Add(163, new TextEncoding(1254)); // Turkish
 			_encodings.Add(178, new TextEncoding(862));  // Hebrew
 			_encodings.Add(179, new TextEncoding(710));  // Arabic
