@@ -87,7 +87,10 @@ namespace Synetors.Models.Data.Adapters
 				return adaptedObject;
 			}
 
-			return this.FindAdapter(adaptedObject, target);
+			lock (this._sync)
+			{
+				return this.FindAdapter(adaptedObject, target);
+			}
 		}
 
 		/// <summary>Gets an adapter which provides the specified target or <c>null</c> if none is available.</summary>
@@ -122,7 +125,10 @@ namespace Synetors.Models.Data.Adapters
 			}
 
 			// Only the factory is looked up here; no adapter is created.
-			return FindAdapterFactory(component.GetType(), type) != null;
+			lock (this._sync)
+			{
+				return FindAdapterFactory(component.GetType(), type) != null;
+			}
 		}
 
 		public object Require(Type target, object adaptedObject)
@@ -153,14 +159,17 @@ namespace Synetors.Models.Data.Adapters
 				}
 
 				TypeAdapters adapters;
-				if (!this._adapters.TryGetValue(target, out adapters))
+				lock (this._sync)
 				{
-					adapters = TypeAdapters.ForType(target);
-					this._adapters.Add(target, adapters);
+					if (!this._adapters.TryGetValue(target, out adapters))
+					{
+						adapters = TypeAdapters.ForType(target);
+						this._adapters.Add(target, adapters);
+					}
+					// Registers the new factory, so the next request for the same source type finds it
+					// without building it again.
+					adapters.Add(sourceType, from, true);
 				}
-				// Registers the new factory, so the next request for the same source type finds it
-				// without building it again.
-				adapters.Add(sourceType, from, true);
 
 				adapter = from.CreateAdapter(adaptedObject);
 			}
@@ -226,8 +235,7 @@ namespace Synetors.Models.Data.Adapters
 		#region InternalMemebers
 
 		/// <summary>
-		/// The double-checked lock guards only creation of the per-target entry; the add that
-		/// follows runs outside the lock.
+		/// The lock guards both creation of the per-target entry and the add that follows.
 		/// </summary>
 		internal void InnerRegisterAdapter<TSource, TTargetType>(Type adaptedType, IAdapterFactory adapter)
 		where TSource : class
@@ -235,20 +243,17 @@ namespace Synetors.Models.Data.Adapters
 		{
 			CheckUnfrozen();
 			TypeAdapters adapters;
-			if (!this._adapters.TryGetValue(typeof(TTargetType), out adapters))
+			lock (this._sync)
 			{
-				lock (this._sync)
+				if (!this._adapters.TryGetValue(typeof(TTargetType), out adapters))
 				{
-					if (!this._adapters.TryGetValue(typeof(TTargetType), out adapters))
-					{
-						adapters = TypeAdapters.ForType(typeof(TTargetType));
-						this._adapters[typeof(TTargetType)] = adapters;
-					}
+					adapters = TypeAdapters.ForType(typeof(TTargetType));
+					this._adapters[typeof(TTargetType)] = adapters;
 				}
+				// The false argument marks an explicit registration, unlike the inferred entries added
+				// with true during lookup.
+				adapters.Add(adaptedType, adapter, false);
 			}
-			// The false argument marks an explicit registration, unlike the inferred entries added
-			// with true during lookup.
-			adapters.Add(adaptedType, adapter, false);
 		}
 
 		#endregion //InternalMemebers
@@ -297,7 +302,7 @@ namespace Synetors.Models.Data.Adapters
 					{
 						if (adapters != null)
 						{
-							adapters.Add(adaptedObject.GetType(), adapters.Get(adaptedObject.GetType()), true);
+							adapters.Add(adaptedObject.GetType(), item.Value.Get(adaptedObject.GetType()), true);
 						}
 						else
 						{
