@@ -148,6 +148,9 @@ namespace Synetors.Tests
             Assert.Equal("x", labelled.Label);
             Assert.Same(first.Log, labelled.Log);
 
+            factory.Bind(typeof(Pooled));
+            Assert.Same(factory.Create<Pooled>(), factory.Create<Pooled>());
+
             factory.Bind<INamed>().To(() => new DocName(new Doc())).InitWith(n => first.Log.Lines.Add(n.Name));
             Assert.Equal("doc", factory.Create<INamed>().Name);
             Assert.Equal(new[] { "doc" }, first.Log.Lines);

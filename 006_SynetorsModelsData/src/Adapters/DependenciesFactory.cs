@@ -126,7 +126,7 @@ namespace Synetors.Models.Data.Adapters
         public void Bind(Type type)
         {
             // Add throws if the type is already bound, unlike the indexer assignments the Binding
-            // classes use. Despite the name, each Create builds a new instance through CreateWith.
+            // classes use. The first Create builds the instance through CreateWith; later requests share it.
             this._factories.Add(type, new SingletonFactory(this, type));
         }
 
@@ -670,6 +670,7 @@ namespace Synetors.Models.Data.Adapters
         {
             readonly DependenciesFactory _factory;
             readonly Type _type;
+            object _instance;
 
             public SingletonFactory(DependenciesFactory factory, Type type)
             {
@@ -681,7 +682,12 @@ namespace Synetors.Models.Data.Adapters
             {
                 // No parameters are passed, so all constructor arguments are resolved from the
                 // container.
-                return this._factory.CreateWith(this._type);
+                if (this._instance == null)
+                {
+                    this._instance = this._factory.CreateWith(this._type);
+                }
+
+                return this._instance;
             }
         }
 
