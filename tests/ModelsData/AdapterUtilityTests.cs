@@ -59,6 +59,14 @@ namespace Synetors.Tests
 
         public class Pooled { }
 
+        public interface IGreeter : INamed { string Greet(string who); }
+
+        public class Greeter
+        {
+            public string Name { get { return "greeter"; } }
+            public string Greet(string who) { return "hello " + who; }
+        }
+
         [Fact]
         public void RegistryAdaptsRegisteredSourcesAndCachesTheAdapters()
         {
@@ -127,6 +135,14 @@ namespace Synetors.Tests
             registry.Freeze();
             var none = Assert.Throws<NoAvailableAdapterException>(() => registry.Require<INamed>(new Doc()));
             Assert.Equal("Adapter registry no available adapter: " + typeof(INamed).FullName + ".", none.Message);
+        }
+
+        [Fact]
+        public void DynamicAdapterForwardsInheritedMembersAndArguments()
+        {
+            IGreeter greeter = DynamicAdapterCreator.Adapt<IGreeter>(new Greeter());
+            Assert.Equal("hello you", greeter.Greet("you"));
+            Assert.Equal("greeter", greeter.Name);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 
@@ -47,7 +48,7 @@ namespace Synetors.Models.Data.Adapters
 
 			// try get existing use one, otherwise create
 			string sourceTypeName = newTypeName
-				?? sourceType.Name + "AdapterTo" + typeof(T).Name;
+				?? sourceType.Namespace + "_" + sourceType.Name + "AdapterTo" + typeof(T).Name;
 
 			// Types are reused by name. Two different source and interface pairs given the same
 			// name get the first type built, and its casts then fail.
@@ -69,9 +70,8 @@ namespace Synetors.Models.Data.Adapters
 					}
 				}
 
-				// Only methods declared on T are forwarded. Inherited interface members and
-				// property accessors of base interfaces are not included.
-				foreach (var method in typeof(T).GetMethods())
+				// Methods declared on T and on its base interfaces are forwarded.
+				foreach (var method in typeof(T).GetMethods().Concat(typeof(T).GetInterfaces().SelectMany(x => x.GetMethods())))
 				{
 					var methodPars = method.GetParameters();
 					var methodParTypes = new Type[methodPars.Length];
@@ -99,7 +99,7 @@ namespace Synetors.Models.Data.Adapters
 					// push remaining method arguments if any
 					for (int i = 1; i < methodPars.Length + 1; ++i)
 					{
-						ilGenerator.Emit(OpCodes.Ldarg, i);
+						ilGenerator.Emit(OpCodes.Ldarg, (short)i);
 					}
 
 					// method in the source type - of the same
