@@ -234,7 +234,7 @@ namespace Synetors.Models.Data.Adapters
                 _writeEvent.Set();
                 return;
             }
-            if ((_readWaiters != 0) && (_readers >= 0))
+            if ((_readWaiters != 0) && (_writers == 0) && (_writeWaiters == 0))
             {
                 Unlock();
                 _readEvent.Set();
