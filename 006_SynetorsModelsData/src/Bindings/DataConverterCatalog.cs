@@ -42,11 +42,14 @@ namespace Synetors.Models.Data.Bindings
         /// </summary>
         public static void Clear()
         {
-            // Only registrations are cleared; cached instances, wrappers and list results stay, so
-            // a list result cached earlier can still return a converter that is no longer
-            // registered.
-            lock (_Converters)
-                _Converters.Clear();
+            // Registrations and cached list results are cleared; cached instances and wrappers
+            // stay.
+            lock (_ItemConverters)
+                lock (_Converters)
+                {
+                    _Converters.Clear();
+                    _ItemConverters.Clear();
+                }
         }
 
         /// <summary> 
