@@ -51,8 +51,8 @@ namespace Synetors.Models.Data.Bindings.Evaluation
 
 		public override bool RegisterDependency(object obj, Type extensionPropertyOwner, string memberName, IEvaluationSource source)
 		{
-			// The type info is cached on first use, so later calls use the first owner type even
-			// when a different extension owner is passed.
+			// The type info is looked up for the owner type passed on each call, so a different
+			// extension owner is honoured.
 			DependencyProperty dependencyProperty = GetDependencyProperty(extensionPropertyOwner ?? obj.GetType(), memberName);
 			if (dependencyProperty != null)
 			{
@@ -97,7 +97,7 @@ namespace Synetors.Models.Data.Bindings.Evaluation
 
 		private DependencyProperty GetDependencyProperty(Type propertyOwner, string propertyName)
 		{
-			if (_typeInfo == null)
+			if (_typeInfo == null || !ReferenceEquals(_typeInfo, GetTypeInfo(propertyOwner)))
 			{
 				_typeInfo = GetTypeInfo(propertyOwner);
 			}
