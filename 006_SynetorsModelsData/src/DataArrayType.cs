@@ -106,10 +106,10 @@ namespace Synetors.Models.Data
 
                 int start = 0;
 
-                // Splits on commas not preceded by a backslash. A trailing comma adds no empty
+                // Splits on commas not preceded by a backslash. A trailing comma adds an empty last
                 // item, and an empty string gives an empty array. For example, a\,b,c yields "a,b"
                 // and "c".
-                for (int i = 0; start < value.Length; ++i)
+                for (int i = 0; value.Length > 0 && i <= value.Length; ++i)
                 {
                     if (i == value.Length || value[i] == ',')
                     {

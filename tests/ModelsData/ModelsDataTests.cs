@@ -52,6 +52,14 @@ namespace Synetors.Tests
             Assert.Equal("a", back.Items.Single().Name);
             Assert.Same(back.Items[0], back.Child.Link);
         }
+
+        [Fact]
+        public void ArrayTextKeepsATrailingEmptyItem()
+        {
+            var type = DataTypeCatalog.GetDataType(typeof(string[]));
+            string text = type.Serializer.ObjectToString(type, new[] { "a,b", "" });
+            Assert.Equal(new[] { "a,b", "" }, type.Serializer.ObjectFromString(type, text));
+        }
     
         [Fact]
         public void ExtensionPropertiesAndUuidsLiveBesideTheTypedValues()
