@@ -145,9 +145,9 @@ namespace Synetors.Models.Data
                     {
                         DataEnumValue dataValue = typeCast.Values[i];
                         // Values are taken in declaration order. A multi-bit value is chosen when
-                        // it shares any bit with the remainder. For DataPropertyFlags, 3 gives
+                        // all of its bits are in the remainder. For DataPropertyFlags, 3 gives
                         // "Extension|NotCloneable".
-                        if ((dataValue.Value & enumValue) != 0)
+                        if (dataValue.Value != 0 && (dataValue.Value & enumValue) == dataValue.Value)
                         {
                             if (string.IsNullOrEmpty(result))
                             {

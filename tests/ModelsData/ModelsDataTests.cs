@@ -60,6 +60,18 @@ namespace Synetors.Tests
             string text = type.Serializer.ObjectToString(type, new[] { "a,b", "" });
             Assert.Equal(new[] { "a,b", "" }, type.Serializer.ObjectFromString(type, text));
         }
+
+        [Flags]
+        public enum Sides { Vertical = 5, Top = 1, Left = 2, Bottom = 4 }
+
+        [Fact]
+        public void FlagsTextNamesOnlyTheSetFlags()
+        {
+            var type = new DataPrimitiveEnumType<Sides>(typeof(Sides));
+            string text = DataEnumFlagsSerializer.ValueToString(type, (int)(Sides.Top | Sides.Left));
+            Assert.Equal("Top|Left", text);
+            Assert.Equal((int)(Sides.Top | Sides.Left), DataEnumFlagsSerializer.ValueFromString(type, text));
+        }
     
         [Fact]
         public void ExtensionPropertiesAndUuidsLiveBesideTheTypedValues()
