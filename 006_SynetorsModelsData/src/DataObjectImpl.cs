@@ -196,7 +196,7 @@ namespace Synetors.Models.Data
             {
                 if (!property.IsHidden)
                 {
-                    obj.DataContext.NotifySetPropertyValue(obj, property, value, oldValue);
+                    obj.DataContext.NotifySetPropertyValue(obj, property, oldValue, value);
                 }
             }
 
