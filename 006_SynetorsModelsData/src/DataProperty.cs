@@ -512,8 +512,7 @@ namespace Synetors.Models.Data
 
 			public static int GetNextIndex()
 			{
-				Interlocked.Add(ref Global._LastIndex, 3);
-				return Global._LastIndex;
+				return Interlocked.Add(ref Global._LastIndex, 3);
 			}
 		}
 
