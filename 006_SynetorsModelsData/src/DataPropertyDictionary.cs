@@ -207,11 +207,10 @@ namespace Synetors.Models.Data
 						// and therefore no value has been set - which means that
 						// we should see if we need to simply return the default
 						// value.
-						if (entryProperty == null || entryProperty == _EmptySlot)
+						if (entryProperty == null || (entryProperty == _EmptySlot && Contains(obj, property, entries) == false))
 						{
-							// A null or tombstone slot is reused for the new entry. This happens
-							// before later slots are checked, so the same property may also sit
-							// further along a chain after an earlier removal.
+							// A null or tombstone slot is reused for the new entry. A tombstone is
+							// reused only when the property has no entry further along the chain.
 							oldValue = (T)property.DefaultValue;
 							if (DataObject.EqualValues(value, oldValue))
 								return false;
@@ -262,10 +261,19 @@ namespace Synetors.Models.Data
 					// being overridden; and since we couldn't find room
 					// in the dictionary, we know that we now have to expand
 					// the dictionary to be larger.
+					T existingValue;
+					bool hadEntry = TryGetValue(obj, property, entries, out existingValue);
+					if (hadEntry && DataObject.EqualValues(existingValue, value))
+					{
+						oldValue = default(T);
+						return false;
+					}
 					InvokeSetParent(property, value, obj);
 					// Four probes found no free or matching slot, so the array doubles and is
 					// rehashed. oldValue comes from the old array or from the default.
 					ExpandPropertyValuesArray<T>(property, value, ref entries, out oldValue);
+					if (hadEntry)
+						InvokeUnsetParent(property, oldValue, obj);
 					return true;
 				}
 			}

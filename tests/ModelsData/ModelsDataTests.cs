@@ -88,6 +88,23 @@ namespace Synetors.Tests
         }
 
         [Fact]
+        public void AValueStoredPastARemovedSlotIsUpdatedInPlace()
+        {
+            // Name and Items share a home slot in the first 4-slot store, so Items lies one past it.
+            Assert.Equal(Shape.NameProperty.GlobalIndex % 4, Shape.ItemsProperty.GlobalIndex % 4);
+            var owner = new Shape();
+            DataPropertyValue<object>[] entries = null;
+            object old;
+            DataPropertyDictionary.SetValue(owner, Shape.NameProperty, "a", ref entries, out old);
+            DataPropertyDictionary.SetValue(owner, Shape.ItemsProperty, "b", ref entries, out old);
+            DataPropertyDictionary.Remove(owner, Shape.NameProperty, ref entries, out old);
+            Assert.True(DataPropertyDictionary.SetValue(owner, Shape.ItemsProperty, "c", ref entries, out old));
+            Assert.Equal("b", old);
+            DataPropertyDictionary.Remove(owner, Shape.ItemsProperty, ref entries, out old);
+            Assert.False(DataPropertyDictionary.Contains(owner, Shape.ItemsProperty, entries));
+        }
+
+        [Fact]
         public void CatalogFindsTypesByClrTypeNameAndXmlName()
         {
             Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType(typeof(Shape)));
