@@ -57,6 +57,15 @@ namespace Synetors.Models.Data
         {
             bool success;
 
+            if (_dependencies != null)
+            {
+                for (int i = 0; i < _dependencies.Length; ++i)
+                    _dependencies[i].UnregisterDependencies(this, null);
+
+                DataEvaluation.ReleaseDependencyArray(_dependencies);
+                _dependencies = null;
+            }
+
             // The evaluator is pooled. It must be reset, detached from this source and released on
             // every path, including the path where the expression throws.
             DataEvaluation evaluator = DataPool.Get<DataEvaluation>();
