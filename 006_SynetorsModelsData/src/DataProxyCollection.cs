@@ -222,9 +222,8 @@ namespace Synetors.Models.Data
             int i = 0;
             while (i < this.Target.Count)
             {
-                // this[i] already wraps the item, so FromRealObject here receives a proxy and
-                // throws ArgumentException for composite proxy items.
-                object item = this.FromRealObject(this[i]);
+                // this[i] already wraps the item, so the condition sees the proxy form.
+                object item = this[i];
                 if (condition.Invoke(item))
                     return true;
                 ++i;
@@ -361,8 +360,8 @@ namespace Synetors.Models.Data
         {
             for (int i = 0; i < this.Count; ++i)
             {
-                // Same double wrapping as in Contains(Func): the indexer already returns proxies.
-                object value = this.FromRealObject(this[i]);
+                // The indexer already returns proxies, as in Contains(Func).
+                object value = this[i];
                 TFind obj = value as TFind;
                 if (obj != null)
                     return obj;
@@ -380,7 +379,7 @@ namespace Synetors.Models.Data
         {
             for (int i = 0; i < this.Count; ++i)
             {
-                object value = this.FromRealObject(this[i]);
+                object value = this[i];
                 if (condition.Invoke(value))
                     return value;
             }
@@ -523,9 +522,12 @@ namespace Synetors.Models.Data
         /// <param name="index">The index.</param>
         public void RemoveAt(int index)
         {
-            // No event is raised and the proxy is not marked modified here, unlike Remove and
-            // RemoveRange.
+            // The removed item is captured only when someone listens, as in TryRemove.
+            object removed = this.HasCollectionChanged ? this.Target[index] : null;
             this.Target.RemoveAt(index);
+            if (this.HasCollectionChanged)
+                this.NotifyCollectionChanged(DataCollectionChangedAction.Remove, removed, index, false, null, 0, false);
+            this.MarkModified();
         }
 
         /// <summary>

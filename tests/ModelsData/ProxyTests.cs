@@ -194,6 +194,11 @@ namespace Synetors.Tests
             Assert.Throws<ArgumentException>(() => friends.Add("not a person"));
             Assert.Empty(person.Friends);
             Assert.Equal(0, raised);
+            friends.Add(new Person { Name = "Eve" });
+            Assert.Same(friends[0], ((DataProxyCollection<List<Person>>)friends).Find(o => true));
+            friends.RemoveAt(0);
+            Assert.Empty(person.Friends);
+            Assert.Equal(2, raised);
 
             var stray = DataProxyMapper.GetProxy(new Address());
             var mixed = (IDataCollection)DataProxyMapper.GetProxy(new List<object> { stray });
