@@ -123,6 +123,8 @@ namespace Synetors.Models.Data {
             lock (_Loaders)
             {
                 _Loaders.Clear();
+                _LastLoaderKey = null;
+                _LastLoader = null;
             }
         }
 
@@ -796,6 +798,7 @@ namespace Synetors.Models.Data {
         /// <returns></returns>
         public static string GetXmlNamespace(string assemblyName, string namespaceName)
         {
+            lock (_XmlNamespaceContentCache)
             lock (_XmlNamespaceByAssemblyNamespace)
             {
                 AssemblyNamespaceKey key = new AssemblyNamespaceKey(assemblyName, namespaceName);
@@ -973,9 +976,8 @@ namespace Synetors.Models.Data {
                             break;
                     }
                 }
-                // If no separator or closing '>' is found, end equals the length and start is not
-                // advanced. The surrounding while loop is guarded only by start, so input without
-                // a terminating '>' keeps re-entering the scan.
+                // If no separator or closing '>' is found, end equals the length and start is moved
+                // there, which ends the loop and leaves the caller to report the missing assembly name.
                 if (end < typeFullName.Length)
                 {
                     // Each argument is itself an assembly-qualified name, so it is resolved
@@ -992,6 +994,10 @@ namespace Synetors.Models.Data {
                     // Separators are two characters wide. After "; " the next argument starts at
                     // end + 2, so "A, Asm; B, Asm" yields "A, Asm" and then "B, Asm".
                     start = end + 2;
+                }
+                else
+                {
+                    start = end;
                 }
             }
             DataType[] types = dataTypes.ToArray();
@@ -1275,6 +1281,10 @@ namespace Synetors.Models.Data {
                 _XmlNamespaceContentCache.Remove(xmlNamespace);
             }
             _XmlNamespaceContentCache.Add(xmlNamespace, entriesArray);
+            if (_LastXmlNamespace == xmlNamespace)
+            {
+                _LastXmlNamespaceContent = entriesArray;
+            }
             for (int i = 0; i < entriesArray.Length; i++)
             {
                 AssemblyNamespaceEntry entry = entriesArray[i];
@@ -1368,6 +1378,10 @@ namespace Synetors.Models.Data {
                     if (_typeArguments == other._typeArguments)
                     {
                         return true;
+                    }
+                    else if (_typeArguments == null || other._typeArguments == null)
+                    {
+                        return (_typeArguments ?? other._typeArguments).Length == 0;
                     }
                     else if (_typeArguments.Length == other._typeArguments.Length)
                     {
@@ -1490,12 +1504,16 @@ namespace Synetors.Models.Data {
                     }
                     else
                     {
-                        // A null argument array on the other key counts as equal to an empty one.
+                        // A null argument array on either key counts as equal to an empty one.
                         // This lets the overload that passes null share cache entries with callers
                         // that pass no arguments.
                         if (other._typeArguments == null)
                         {
                             return _typeArguments.Length == 0;
+                        }
+                        if (_typeArguments == null)
+                        {
+                            return other._typeArguments.Length == 0;
                         }
                         if (_typeArguments.Length == other._typeArguments.Length)
                         {

@@ -110,6 +110,7 @@ namespace Synetors.Tests
             Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType(typeof(Shape)));
             Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType("Synetors.Tests.Model.Shape, " + typeof(Shape).Assembly.GetName().Name));
             Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType("urn:synetors-tests", "Shape", DataType.EmptyTypes));
+            Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType(typeof(Shape).Assembly.GetName().Name, "Synetors.Tests.Model", "Shape", null));
             Assert.Equal("urn:synetors-tests", DataTypeCatalog.GetXmlNamespace(typeof(Shape).Assembly.GetName().Name, "Synetors.Tests.Model"));
             Assert.True(DataTypeCatalog.GetDataType(typeof(Color)).IsEnumType);
             Assert.IsType<DataArrayType>(DataTypeCatalog.GetDataType(typeof(int[])));
@@ -147,6 +148,7 @@ namespace Synetors.Tests
             Assert.Contains("Items", e.Message);
             Assert.Equal("Property not defined in type: Size, Synetors.Models.Data.DataEnumValue.",
                 Assert.Throws<ArgumentException>(() => Shape.SizeProperty.GetValue(new DataEnumValue("x", 1))).Message);
+            Assert.Throws<ArgumentException>(() => DataTypeCatalog.GetDataType("N.T<N.A, Asm"));
         }
     }
 }
