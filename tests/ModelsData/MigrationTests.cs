@@ -140,6 +140,12 @@ namespace Synetors.Tests
                 "<?Synetors.Models version=\"1\" name=\"OldNote\"?><OldNote xmlns=\"urn:synetors-tests\" Title=\"renamed\" />",
                 new DataXmlReaderSettings { MigrationManager = manager });
             Assert.Equal("renamed", note.Title);
+
+            // The same namespace declared twice on the root, as default and with a prefix.
+            note = DataXmlReader.LoadFromString<Note>(
+                "<?Synetors.Models version=\"1\" name=\"OldNote\"?><OldNote xmlns=\"urn:synetors-tests\" xmlns:t=\"urn:synetors-tests\" Title=\"twice\" />",
+                new DataXmlReaderSettings { MigrationManager = manager });
+            Assert.Equal("twice", note.Title);
         }
 
         [Fact]

@@ -238,9 +238,9 @@ namespace Synetors.Models.Data.Serialization.Migration
 				var localName = attribute.Name.Namespace;
 				var @namespace = XNamespace.Get(attribute.Value);
 				// The key comes from the declared value, not the prefix. Two declarations whose
-				// values reduce to the same key make Add throw ArgumentException.
+				// values reduce to the same key share one entry, and the later one is kept.
 				var key = GetNamespaceKey(attribute);
-				namespaces.Add(key, @namespace);
+				namespaces[key] = @namespace;
 
 				if (localName == XNamespace.None)
 				{
