@@ -75,6 +75,12 @@ namespace Synetors.Tests
             Assert.False(undo.CanRedo);
             undo.Undo();
             Assert.Equal("unnamed", shape.Name);
+
+            // A transaction disposed uncommitted ends, so the next one can begin.
+            using (undo.BeginTransaction("dropped", manager))
+                shape.Size = 2;
+            Assert.Equal(1, shape.Size);
+            undo.BeginTransaction("next", manager).CommitChanges();
         }
 
         [Fact]

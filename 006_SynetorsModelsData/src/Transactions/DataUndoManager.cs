@@ -144,8 +144,8 @@ namespace Synetors.Models.Data.Transactions
         /// <seealso cref="ActiveTransaction"/>
         public IDataTransaction BeginTransaction(String description, ITransactionManager manager)
         {
-            // Only one transaction begun here may be open. It stays active until its CommitChanges
-            // or RejectChanges ends it.
+            // Only one transaction begun here may be open. It stays active until its CommitChanges,
+            // RejectChanges or Dispose ends it.
             if (this.ActiveTransaction != null)
                 throw new InvalidOperationException(SR.TransactionAlreadyInProgress);
 
@@ -441,7 +441,17 @@ namespace Synetors.Models.Data.Transactions
             {
                 // Disposing an uncommitted inner transaction tries to reject its changes.
                 if (disposing)
-                    this._dataTransaction.Dispose();
+                {
+                    try
+                    {
+                        this._dataTransaction.Dispose();
+                    }
+                    finally
+                    {
+                        if (this._dataTaskManager._activeTransaction == this)
+                            this._dataTaskManager.NotifyEnded(this);
+                    }
+                }
             }
 
             #endregion
