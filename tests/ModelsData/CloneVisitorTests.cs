@@ -230,6 +230,12 @@ namespace Synetors.Tests
             order.Clear();
             Assert.Same(root.Items[1], visitor.Visit(root, "b"));
             Assert.Equal(new[] { "root", "child", "[items]", "a", "b" }, order);
+
+            // Skipping a collection leaves out its items; a is still reached through child's Link.
+            order.Clear();
+            new BreadthFirstVisitor<string>((obj, skip) => { order.Add(Name(obj)); return Name(obj) == skip ? VisitorAction.Skip : VisitorAction.Continue; })
+                .Visit(root, "[items]");
+            Assert.Equal(new[] { "root", "child", "[items]", "a", "aa" }, order);
         }
     }
 }

@@ -55,12 +55,16 @@ namespace Synetors.Models.Data.Visitors {
             queue.Enqueue( obj );
             while( !queue.IsEmpty ) {
                 DataObject current = queue.Dequeue();
+                if( current == null ) {
+                    continue;
+                }
                 VisitorAction action = this.OnVisit( current, argument );
                 if( ReferenceEquals( action, VisitorAction.Skip ) ) {
                     continue;
                 }
                 if( ReferenceEquals( action, VisitorAction.Continue ) ) {
                     _queueDataObjectsVisitor.Visit( current, queue );
+                    queue.EnqueueItems( current );
                 }
                 else {
                     return action.Result;
@@ -91,9 +95,9 @@ namespace Synetors.Models.Data.Visitors {
         #region CollectionQueue Class
 
         /// <summary>
-        /// FIFO queue of data objects. When a dequeued object is a non-empty collection, its items
-        /// are returned in index order before the rest of the linked queue, instead of each item
-        /// being queued as an entry.
+        /// FIFO queue of data objects. When the children of a dequeued non-empty collection are to be
+        /// visited, its items are returned in index order before the rest of the linked queue, instead
+        /// of each item being queued as an entry.
         /// </summary>
         private class CollectionQueue {
             private Entry _first;
@@ -145,12 +149,25 @@ namespace Synetors.Models.Data.Visitors {
                     this._last = null;
                 }
 
+                return obj;
+            }
+
+            /// <summary>
+            /// Queues the items of a non-empty collection whose children are to be visited.
+            /// </summary>
+            public void EnqueueItems( DataObject obj ) {
                 IDataCollection collection = obj as IDataCollection;
                 if( collection != null && ( ( System.Collections.ICollection )collection ).Count > 0 ) {
-                    this._currentCollection = collection;
-                    this._currentIndex = 0;
+                    if( this._currentCollection == null ) {
+                        this._currentCollection = collection;
+                        this._currentIndex = 0;
+                    }
+                    else {
+                        foreach( object item in ( System.Collections.IEnumerable )collection ) {
+                            this.Enqueue( item as DataObject );
+                        }
+                    }
                 }
-                return obj;
             }
 
             private Entry Release( Entry entry ) {
