@@ -72,17 +72,16 @@ namespace Synetors.Reports.Engine
                 for (int i = 0; i < members.Length; i++)
                 {
                     string member = members[i];
-                    // A target containing brackets, such as "Items[key]", is split into the member
-                    // name and its index arguments. Every segment of the dotted path is then
-                    // replaced by that member name.
-                    string[] split = binding.Target.Split(new char[] { '[', ']' }, StringSplitOptions.RemoveEmptyEntries);
+                    // A segment containing brackets, such as "Items[key]", is split into the member
+                    // name and its index arguments.
+                    string[] split = member.Split(new char[] { '[', ']' }, StringSplitOptions.RemoveEmptyEntries);
                     bool isIndexer = (split.Length > 1);
 
                     member = isIndexer ? split[0] : member;
 
-                    // memberInfo is looked up only on the first segment and reused for later ones.
-                    // The type found by walking the path is therefore not used for a second
-                    // lookup.
+                    // memberInfo is looked up for each segment on the type found by walking the
+                    // path.
+                    memberInfo = null;
                     if (memberInfo == null)
                     {
                         memberInfo = this.GetMemberInfo(type, member);
@@ -137,7 +136,7 @@ namespace Synetors.Reports.Engine
                                 propertyInfo.SetValue(
                                     target,
                                     value,
-                                    isIndexer ? new object[] { split.Skip(1).Cast<object>().ToArray() } : null);
+                                    isIndexer ? split.Skip(1).Cast<object>().ToArray() : null);
                             }
                         }
                     }
