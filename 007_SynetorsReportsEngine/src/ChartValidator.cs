@@ -109,7 +109,7 @@ namespace Synetors.Reports.Engine
                     // too.
                     HashSet<string> memberNames = new HashSet<string>() { priceChartSeries.CloseMemberPath, priceChartSeries.HighMemberPath, priceChartSeries.LowMemberPath, priceChartSeries.OpenMemberPath };
 
-                    bool atLeastOneMemberNullOrEmpty = memberNames.Count() < 4;
+                    bool atLeastOneMemberNullOrEmpty = memberNames.Count() < 4 || memberNames.Contains(null);
 
                     if (atLeastOneMemberNullOrEmpty || memberNames.Contains(string.Empty))
                     {
