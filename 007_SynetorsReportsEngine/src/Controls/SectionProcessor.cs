@@ -172,9 +172,9 @@ namespace Synetors.Reports.Engine.Controls
 			///////////////////////////////////////////////////////////////////////////////////////////
 
 			_currentStepBoundaries = boundaries;
-			// Suspended controls are restored first, in dictionary key order, before any control
+			// Suspended controls are restored first, in ascending key order, before any control
 			// that has not been processed yet.
-			_sectionControlsToRestore = _suspendedProcessors.Keys.ToArray();
+			_sectionControlsToRestore = _suspendedProcessors.Keys.OrderBy(i => i).ToArray();
 			_lastRestoredControlIndex = -1;
 
 			_currentInstanceSection = new Instance.Section(_sectionDefinition) {
