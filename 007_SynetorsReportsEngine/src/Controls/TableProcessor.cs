@@ -466,9 +466,9 @@ namespace Synetors.Reports.Engine.Controls
                         // A spanning row that overruns the step is allowed by growing the step
                         // bounds, so the span is not cut off between pages.
                         if (maxRowSpan > 1
-                        && _currentRowInstance.PositionYInPx + maxHeight + Epsilon > _currentStepBoundaries.Bottom)
+                        && _currentRowInstance.PositionYInPx + maxHeight - Epsilon > _currentStepBoundaries.Height)
                         {
-                                _currentStepBoundaries.ResizeBy(0d, _currentRowInstance.PositionYInPx + maxHeight - Epsilon - _currentStepBoundaries.Bottom);
+                                _currentStepBoundaries.ResizeBy(0d, _currentRowInstance.PositionYInPx + maxHeight - _currentStepBoundaries.Height);
                         }
                 }
                 #endregion
