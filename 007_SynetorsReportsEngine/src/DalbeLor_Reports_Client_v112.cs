@@ -675,7 +675,7 @@ namespace Synetors.Reports.Engine.Controls
 					parent = parent.Parent;
 
 					dataRegion = parent as IDataRegion;
-					if (dataRegion != null && string.IsNullOrEmpty(dataSourceName))
+					if (dataRegion != null && !string.IsNullOrEmpty(dataRegion.DataSourceName))
 					{
 						dataSourceName = dataRegion.DataSourceName;
 						break;
