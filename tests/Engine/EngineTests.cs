@@ -444,6 +444,36 @@ namespace Synetors.Tests.Engine
         }
 
         [Fact]
+        public void AChartSeriesOverAMemberTheRecordsLackKeepsItsRecords()
+        {
+            var report = NewReport();
+            report.DataSources.Add(new ObjectDataSource { Name = "Sales", ResultType = typeof(Item).AssemblyQualifiedName });
+            var chart = new Chart { Width = Cm(8), Height = Cm(5), DataSourceName = "Sales" };
+            chart.ChartSeries.Add(new ColumnSeries { DataSourceName = "Sales", ValueMemberPath = "Price" });
+            report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(chart);
+            var processor = NewProcessor(report, Data(3));
+            processor.ProcessReport(null, PageData(report));
+
+            var page = Read<Page>(cb => processor.GetPage(1, cb));
+            var series = page.Sections.SelectMany(s => s.Items).OfType<Synetors.Reports.Instance.Chart>().Single().ChartSeries.Single();
+            Assert.Equal(6, series.DataSource.Cast<object>().Count());
+        }
+
+        private class LargeHashGroup : Synetors.Reports.Engine.Data.Linq.GroupByDataContext
+        {
+            public override int GetHashCode()
+            {
+                return int.MaxValue;
+            }
+        }
+
+        [Fact]
+        public void ACursorLocationOfGroupsWithLargeHashCodesHasAHashCode()
+        {
+            new DataCursorLocation(new IGroupItem[] { new LargeHashGroup(), new LargeHashGroup() }).GetHashCode();
+        }
+
+        [Fact]
         public void TheReportsFilterSortAndGroupShapeItsRecords()
         {
             var report = NewReport();

@@ -25,7 +25,7 @@ namespace Synetors.Reports.Engine.Data
         {
             // A sum of element hashes, so paths with the same groups in a different order share a
             // hash code; Equals still checks the order.
-            return _groupByDataContexts.Sum(x => x.GetHashCode());
+            return _groupByDataContexts.Aggregate(0, (sum, x) => unchecked(sum + x.GetHashCode()));
         }
 
         public override bool Equals(object obj)
