@@ -34,17 +34,17 @@ namespace Synetors.Reports.Engine.Data
 			FieldBuilder privateFieldBuilder = typeBuilder.DefineField("_" + fieldName, fieldType, FieldAttributes.Private);
 			PropertyBuilder propertyBuilder = typeBuilder.DefineProperty(fieldName, PropertyAttributes.None, fieldType, new Type[] { fieldType });
 			
-            // All getters are named get_value, so several properties on one type share that name
-            // as overloads with different return types.
-            MethodBuilder getterBuilder = typeBuilder.DefineMethod("get_value", MethodAttributes.Public | MethodAttributes.HideBySig, fieldType, Type.EmptyTypes);
+            // Each getter is named get_ plus the property name, so every property on one type
+            // has its own accessor.
+            MethodBuilder getterBuilder = typeBuilder.DefineMethod("get_" + fieldName, MethodAttributes.Public | MethodAttributes.HideBySig, fieldType, Type.EmptyTypes);
 			ILGenerator getterILGenerator = getterBuilder.GetILGenerator();
 			getterILGenerator.Emit(OpCodes.Ldarg_0);
 			getterILGenerator.Emit(OpCodes.Ldfld, privateFieldBuilder);
 			getterILGenerator.Emit(OpCodes.Ret);
 			
-            // All setters are named set_value and differ only by parameter type, so two fields of
-            // the same type give two methods with the same signature.
-            MethodBuilder setterBuilder = typeBuilder.DefineMethod("set_value", MethodAttributes.Public | MethodAttributes.HideBySig, null, new Type[] { fieldType });
+            // Each setter is named set_ plus the property name, so two fields of the same type
+            // still give two distinct methods.
+            MethodBuilder setterBuilder = typeBuilder.DefineMethod("set_" + fieldName, MethodAttributes.Public | MethodAttributes.HideBySig, null, new Type[] { fieldType });
 			ILGenerator setterILGenerator = setterBuilder.GetILGenerator();
 			setterILGenerator.Emit(OpCodes.Ldarg_0);
 			setterILGenerator.Emit(OpCodes.Ldarg_1);
