@@ -64,7 +64,7 @@ namespace Synetors.Reports.Engine.Data.Linq
 
 		public override string ToString()
 		{
-			return Key.Aggregate(string.Empty, (r, k) => string.IsNullOrEmpty(r) ? k.ToString() : (r + ", " + k));
+			return Key.Aggregate(string.Empty, (r, k) => string.IsNullOrEmpty(r) ? Convert.ToString(k) : (r + ", " + k));
 		}
 
 	}
