@@ -179,6 +179,7 @@ namespace Synetors.Reports.Engine.Data
 				_currentGroupByDataContext = helper.GroupsRecordsEnumerator.Current;
 				while (null != _currentGroupByDataContext.Subgroups && !_currentGroupByDataContext.Subgroups.Any())
 				{
+					++helper.CurrentGroupIndex;
 					if (helper.GroupsRecordsEnumerator.MoveNext() == false)
 						return false;
 
@@ -201,9 +202,9 @@ namespace Synetors.Reports.Engine.Data
 
 			GroupDataContextHelper helper = _pushedGroups.Peek();
 
-			// CurrentGroupIndex starts at 0 and only NextGroup increments it, so this stays true
-			// until NextGroup has run once per group; with 3 groups it becomes false after the
-			// third call.
+			// CurrentGroupIndex starts at 0 and only NextGroup increments it, once for each group
+			// it passes, so this stays true until NextGroup has passed every group; with 3 groups
+			// it becomes false after the third group.
 			return helper.CurrentGroupIndex <= helper.GroupRecords.Count() - 1;
 		}
 
@@ -295,7 +296,7 @@ namespace Synetors.Reports.Engine.Data
 		{
 			get
 			{
-				return new DataCursorLocation((from x in _pushedGroups where x.GroupsRecordsEnumerator.Current.Subgroups != null select x.GroupsRecordsEnumerator.Current).ToArray());
+				return new DataCursorLocation((from x in _pushedGroups where x.GroupsRecordsEnumerator.Current != null && x.GroupsRecordsEnumerator.Current.Subgroups != null select x.GroupsRecordsEnumerator.Current).ToArray());
 			}
 		}
 
