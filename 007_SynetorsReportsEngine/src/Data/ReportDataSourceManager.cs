@@ -73,10 +73,13 @@ namespace Synetors.Reports.Engine.Data
             DataSource dataSource = _reportDataSources.Keys.FirstOrDefault(k => k.Name.Equals(dataSourceName, StringComparison.OrdinalIgnoreCase))
                                     ?? _report.DataSources.FirstOrDefault(rds => rds.Name.Equals(dataSourceName, StringComparison.OrdinalIgnoreCase));
 
-            // This overload goes straight to the configured query and skips the external and
-            // runtime sources that the DataSource overload tries first.
+            // This overload tries external and runtime sources before the configured query, in
+            // the same order as the DataSource overload.
             if (!_reportDataSources.ContainsKey(dataSource))
-                _reportDataSources[dataSource] = CreateReportDataSource(dataSource);
+                _reportDataSources[dataSource] =
+                    GetExternalDataSource(dataSource) ??
+                    GetRuntimeDataSource(dataSource) ??
+                    CreateReportDataSource(dataSource);
             // CreateReportDataSource either returns a value or throws, so after the assignment
             // above the key is present and this branch is not reached.
             if (!_reportDataSources.ContainsKey(dataSource))
