@@ -94,9 +94,9 @@ namespace Synetors.Reports.Engine.Data
 							// That's why we still need to check it for null in order to call.
                             if (IsEmptyData(enumerable))
 							{
-								// Locks on the shared DomainDataSource so that two readers of one
+								// Locks on the shared collection so that two readers of one
 								// source cannot both claim the manual load.
-								lock (_domainDataSource)
+								lock (_manualLoadingQueued)
 								{
 									if (!_manualLoadingQueued.Contains(_domainDataSource))
 									{
@@ -139,7 +139,10 @@ namespace Synetors.Reports.Engine.Data
 						// this source would never start a load.
 						if (_doManualLoadResponsible)
 						{
-							_manualLoadingQueued.Remove(_domainDataSource);
+							lock (_manualLoadingQueued)
+							{
+								_manualLoadingQueued.Remove(_domainDataSource);
+							}
 							_doManualLoadResponsible = false;
 						}
 					}
@@ -191,7 +194,10 @@ namespace Synetors.Reports.Engine.Data
         {
 			if (_doManualLoadResponsible)
 			{
-				_manualLoadingQueued.Remove(_domainDataSource);
+				lock (_manualLoadingQueued)
+				{
+					_manualLoadingQueued.Remove(_domainDataSource);
+				}
 			}
 
 			ReflectionHelper.UnregisterEventHandler(_domainDataSource, LoadedDataEventName, _loadedData);
