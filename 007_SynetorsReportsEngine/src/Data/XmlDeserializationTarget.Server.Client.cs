@@ -29,10 +29,11 @@ namespace Synetors.Reports.Engine.Data
         {
             Dictionary<string, Type> fieldTypes = new Dictionary<string, Type>();
 
-            // Expects a Metadata element with at least one Field child, because the do-while reads
-            // attributes before it checks that a Field was found.
+            // Expects a Metadata element. When it has no Field child an empty dictionary is returned
+            // before the do-while reads any attributes.
             _xmlReader.ReadToFollowing("Metadata");
-            _xmlReader.ReadToDescendant("Field");
+            if (!_xmlReader.ReadToDescendant("Field"))
+                return fieldTypes;
             do
             {
                 _xmlReader.MoveToAttribute("Name");

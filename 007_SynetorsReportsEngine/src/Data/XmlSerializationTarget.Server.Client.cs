@@ -63,8 +63,7 @@ namespace Synetors.Reports.Engine.Data
         }
 
         /// <summary>
-        /// Only fields listed in requiredFields are written. The reader expects at least one of
-        /// them.
+        /// Only fields listed in requiredFields are written. There may be none.
         /// </summary>
         public void SerializeMetadata(DataSource modelDataSource, ICollection<string> requiredFields)
         {
