@@ -182,9 +182,8 @@ namespace Synetors.Reports.Engine
             byte[] value = null;
             if (_serializedDataSources != null)
             {
-                // The dictionary indexer throws KeyNotFoundException for an unknown id, so it
-                // never returns null.
-                value = _serializedDataSources[serializedDataSourceId];
+                // An unknown id leaves the value null.
+                _serializedDataSources.TryGetValue(serializedDataSourceId, out value);
             }
 
             // When both sources are set, the result from the manager replaces the dictionary
