@@ -54,13 +54,16 @@ namespace Synetors.Reports.Engine.Measuring
                     // Pairs the continuation with the split part of the same definition item. This
                     // may yield null when no match exists.
                     var splittedItem = _currentContainer.Items.FirstOrDefault(splittedCandidate1 => splittedCandidate1.SplittedItem && splittedCandidate1.RelatedReportItem == splittedCandidate.RelatedReportItem);
-                    // The join remeasures the merged item, which counts it again. These decrements
-                    // undo its earlier count as a split item.
-                    _currentStep.ItemCount--;
-                    _currentStep.SplittedItemCount--;
-                    Join(splittedItem, continuationItem);
-                    this.NotifyControlMeasures(splittedItem);
-                    continue;
+                    if (splittedItem != null)
+                    {
+                        // The join remeasures the merged item, which counts it again. These decrements
+                        // undo its earlier count as a split item.
+                        _currentStep.ItemCount--;
+                        _currentStep.SplittedItemCount--;
+                        Join(splittedItem, continuationItem);
+                        this.NotifyControlMeasures(splittedItem);
+                        continue;
+                    }
                 }
 
                 _currentContainer.Items.Add(continuationItem);
@@ -271,7 +274,7 @@ namespace Synetors.Reports.Engine.Measuring
                 double hidden = 0;
                 foreach (var control in controls)
                 {
-                    hidden += control.DefinitionRect.Bottom - currentMaxBottom;
+                    hidden += Math.Max(0, control.DefinitionRect.Bottom - currentMaxBottom);
                     currentMaxBottom = Math.Max(currentMaxBottom, control.DefinitionRect.Bottom);
                 }
                 return hidden;
