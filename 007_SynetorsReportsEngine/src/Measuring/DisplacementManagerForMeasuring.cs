@@ -42,7 +42,11 @@ namespace Synetors.Reports.Engine.Measuring
             }
 
             _currentContainer = section;
-            _currentStep = new DisplacementProgressInfo { SplittedItems = new Dictionary<ReportItem, Rect>() };
+            _currentStep = new DisplacementProgressInfo
+                               {
+                                   SplittedItems = new Dictionary<ReportItem, Rect>(),
+                                   LastDefinitionProgressLine = _previousStep.LastDefinitionProgressLine
+                               };
         }
 
         /// <summary>

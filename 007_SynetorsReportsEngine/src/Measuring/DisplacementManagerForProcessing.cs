@@ -73,7 +73,8 @@ namespace Synetors.Reports.Engine.Measuring
             _currentContainer = section;
             _currentStep = new DisplacementProgressInfo
             {
-                SplittedItems = new Dictionary<ReportItem, Rect>()
+                SplittedItems = new Dictionary<ReportItem, Rect>(),
+                LastDefinitionProgressLine = _previousStep.LastDefinitionProgressLine
             };
         }
 
