@@ -491,6 +491,24 @@ namespace Synetors.Tests.Engine
         }
 
         [Fact]
+        public void HiddenItemsOneInsideAnotherFreeTheirSpaceOnce()
+        {
+            var report = NewReport();
+            // Under "All items" (0 to 0.6 cm): hidden 1 to 3 cm with hidden 1.5 to 2 cm inside it,
+            // then a shown label at 3.5 cm, which moves up to 1.1 cm.
+            var header = report.Sections.OfType<ReportHeaderSection>().Single();
+            header.Height = Cm(4);
+            header.Children.Add(new Label { Text = "Hidden", Visible = false, Left = Cm(6), Top = Cm(1), Width = Cm(3), Height = Cm(2) });
+            header.Children.Add(new Label { Text = "Inside", Visible = false, Left = Cm(6), Top = Cm(1.5), Width = Cm(3), Height = Cm(0.5) });
+            header.Children.Add(new Label { Text = "Shown", Left = Cm(6), Top = Cm(3.5), Width = Cm(3), Height = Cm(0.5) });
+            var processor = NewProcessor(report, Data(1));
+            processor.ProcessReport(null, PageData(report));
+
+            var shown = Read<Page>(cb => processor.GetPage(1, cb)).Sections.SelectMany(s => s.Items).OfType<Synetors.Reports.Instance.Label>().Single(l => l.Text == "Shown");
+            Assert.Equal(Cm(1.1).InPixels, shown.PositionYInPx, 3);
+        }
+
+        [Fact]
         public void ATableCellBoundToANullValueIsMeasuredWithoutText()
         {
             var report = NewReport();

@@ -295,7 +295,7 @@ namespace Synetors.Reports.Engine.Measuring
                     // Sums the gap from the running line to each item's bottom, so the space above
                     // a hidden item collapses too. Example: line 100, items 110 to 130 and 140 to
                     // 150 give 30 + 20 = 50.
-                    hiddenHeight += item.DefinitionRect.Bottom - line;
+                    hiddenHeight += System.Math.Max(0, item.DefinitionRect.Bottom - line);
                     line = System.Math.Max(line, item.DefinitionRect.Bottom);
                 }
 
@@ -329,7 +329,7 @@ namespace Synetors.Reports.Engine.Measuring
 
                 foreach (var item in sortedItems)
                 {
-                    hiddenHeight += item.DefinitionRect.Bottom - line;
+                    hiddenHeight += System.Math.Max(0, item.DefinitionRect.Bottom - line);
                     line = System.Math.Max(line, item.DefinitionRect.Bottom);
                 }
 

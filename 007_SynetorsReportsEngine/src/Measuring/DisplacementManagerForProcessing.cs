@@ -255,7 +255,7 @@ namespace Synetors.Reports.Engine.Measuring
                 {
                     // Each sibling adds the part below the lowest bottom reached so far. Example:
                     // bottom 10, siblings 10–20 and 25–30, adds 10 then 20.
-                    result += sibling.DefinitionRect.Bottom - lastBottom;
+                    result += Math.Max(0, sibling.DefinitionRect.Bottom - lastBottom);
                     lastBottom = Math.Max(lastBottom, sibling.DefinitionRect.Bottom);
                 }
                 return result;
@@ -281,7 +281,7 @@ namespace Synetors.Reports.Engine.Measuring
                 double result = 0;
                 foreach (var sibling in siblings)
                 {
-                    result += sibling.DefinitionRect.Bottom - lastBottom;
+                    result += Math.Max(0, sibling.DefinitionRect.Bottom - lastBottom);
                     lastBottom = Math.Max(lastBottom, sibling.DefinitionRect.Bottom);
                 }
                 return result;
