@@ -361,7 +361,7 @@ namespace Synetors.Reports.Engine.Measuring
         {
             if (_inHead)
             {
-                ReportItem controlWithMinDefinitionTop = _currentContainer.Items.FirstOrDefault();
+                ReportItem controlWithMinDefinitionTop = _currentContainer.Items.OrderBy(item => item.DefinitionRect.Top).FirstOrDefault();
                 double definitionTop = controlWithMinDefinitionTop == null ? _splittedSection.DefinitionRect.Height : controlWithMinDefinitionTop.DefinitionRect.Top;
                 // A free band of the definition before the next remaining item can be added to the
                 // head. The advance is limited to the space left below the cut.
@@ -415,8 +415,8 @@ namespace Synetors.Reports.Engine.Measuring
                 }
                 if (_currentStepTail.SplittedItemCount <= 0)
                     _currentStepTail.SafeHeight = _currentContainer.HeightInPx;
-                // The container takes the head step's safe height, not the tail's.
-                _currentContainer.SafeHeight = _currentStepHead.SafeHeight;
+                // The container takes the tail step's safe height.
+                _currentContainer.SafeHeight = _currentStepTail.SafeHeight;
             }
         }
 
@@ -516,8 +516,8 @@ namespace Synetors.Reports.Engine.Measuring
         private ReportItem GetPredecessor(Synetors.Reports.ReportItem controlDefinition)
         {
             // Picks the finished item placed directly above the target with no other finished item
-            // in between, ordered by where the target would land. Uses <= here and a strict < in
-            // the tail query below.
+            // in between, ordered by where the target would land. Uses <= here and in the tail
+            // query below.
             ReportItem headPredecessor = _finishedItemsHead.Keys.Where(control =>
             {
                 Rect definitionRect = control.DefinitionRect;
@@ -541,7 +541,7 @@ namespace Synetors.Reports.Engine.Measuring
             ReportItem tailPredecessor = _finishedItemsTail.Keys.Where(control =>
             {
                 Rect definitionRect = control.DefinitionRect;
-                return definitionRect.Bottom < controlDefinition.DefinitionRect.Top && !_finishedItemsTail.Keys.Any(between =>
+                return definitionRect.Bottom <= controlDefinition.DefinitionRect.Top && !_finishedItemsTail.Keys.Any(between =>
                 {
                     Rect betweenRect = between.DefinitionRect;
                     return betweenRect.Top >= control.DefinitionRect.Bottom && betweenRect.Bottom <= controlDefinition.DefinitionRect.Top;
