@@ -191,9 +191,10 @@ namespace Synetors.Reports.Engine
 					if ( CancelationProvider != null && CancelationProvider.Canceled )
 						break;
 
-					// Whether MoveNext succeeded is not checked; the loop ends only when Current
+					// The loop ends when there is no further fragment or when Current
 					// comes back null.
-					enumerator.MoveNext();
+					if ( !enumerator.MoveNext() )
+						break;
 					Fragment nextFragment = enumerator.Current;
 
 					logger.InfoFormatted( LogSR.NonPagedReportVisitor_MergingFragment, fragment, nextFragment );
