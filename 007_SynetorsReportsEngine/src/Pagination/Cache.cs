@@ -107,10 +107,13 @@ namespace Synetors.Reports.Engine.Pagination
 
         public IEnumerable<T> Where(Func<T, Boolean> predicate)
         {
-            // This reads the dictionary without taking the lock that the other members use, and
+            // This reads the dictionary under the same lock that the other members use, and
             // ToArray copies the matches.
-            var catched = _cache.Select(pair => pair.Value.Item);
-            return catched.Where(predicate).ToArray();
+            lock (_cache)
+            {
+                var catched = _cache.Select(pair => pair.Value.Item);
+                return catched.Where(predicate).ToArray();
+            }
         }
 
         public void Remove(TK key)
