@@ -467,14 +467,15 @@ namespace Synetors.Reports.Engine.Pagination
                 positionY = section.InstanceRect.Bottom;
             }
 
-            // A new row is available
-            PageRow++;
+            // A new row is available once the last column of this row is built
+            if (PageColumn == PageColumns)
+                PageRow++;
             // AddCurrentPage adds the footer and fills leftover space before the page is handed to
             // the pages manager.
             AddCurrentPage();
 
             // All the sections have been processed and this is the last Fragment and we need to generate the last page.
-            if (lastFragment && !_awaitingSections.Any() && LastPageCreatedHandler != null)
+            if (lastFragment && PageColumn == PageColumns && !_awaitingSections.Any() && LastPageCreatedHandler != null)
                 LastPageCreatedHandler(null, new PageAvailableEventArgs(PageCount));
         }
 
