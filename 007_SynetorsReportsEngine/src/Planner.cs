@@ -119,7 +119,7 @@ namespace Synetors.Reports.Engine
             // Linear scan over every cached entry; if several entries share the ID, the first one
             // found is returned.
             var rds = _processedDataSourcesByLocation.Values.FirstOrDefault
-                (reportDataSource => reportDataSource.ReportDataSourceId == dataSourceId);
+                (reportDataSource => reportDataSource != null && reportDataSource.ReportDataSourceId == dataSourceId);
             if (rds == null)
             {
                 throw new InternalEngineException(SR.DataSourceNotFoundErrorMsg);
@@ -153,7 +153,7 @@ namespace Synetors.Reports.Engine
         public void RemoveDataSourceById(Guid dataSourceId)
         {
             // Only the first matching entry is removed even if more than one shares the ID.
-            var lookedItem = _processedDataSourcesByLocation.Where(item => item.Value.ReportDataSourceId == dataSourceId)
+            var lookedItem = _processedDataSourcesByLocation.Where(item => item.Value != null && item.Value.ReportDataSourceId == dataSourceId)
                 .Select(item => item.Key).FirstOrDefault();
             if (lookedItem != null)
             {
