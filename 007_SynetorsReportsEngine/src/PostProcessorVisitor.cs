@@ -69,9 +69,9 @@ namespace Synetors.Reports.Engine
 					Guid dataSourceId = new Guid(propArray[0]);
 					ISerializedDataSourcesManager serializedDataSourceManager = _session.SerializedDataSourcesManager;
 					byte[] dataSource = serializedDataSourceManager.GetDataSource(dataSourceId);
-					// Add throws if the same data source id appears twice, even across charts,
-					// because this dictionary is never cleared here.
-					_serializedDataSources.Add(dataSourceId, dataSource);
+					// A data source id that appears twice, even across charts, keeps one entry;
+					// this dictionary is never cleared here.
+					_serializedDataSources[dataSourceId] = dataSource;
 					requirements[propArray[1]] = dataSource;
 				}
 			}
