@@ -39,13 +39,16 @@ namespace Synetors.Reports.Engine
                 return false;
             }
 
-            this._currentDataProcessingScheme = 
+            var parentDataProcessingScheme = this._currentDataProcessingScheme;
+            var childDataProcessingScheme =
                 this._currentDataProcessingScheme.ChildDataProcessingItems.FirstOrDefault(x => x.Group != null);
 
-            if (this._currentDataProcessingScheme == null)
+            if (childDataProcessingScheme == null)
             {
                 return false;
             }
+
+            this._currentDataProcessingScheme = childDataProcessingScheme;
 
             var groups = this._currentDataProcessingScheme.Group;
             var groupExpressions = groups.GroupExpressions;
@@ -75,7 +78,7 @@ namespace Synetors.Reports.Engine
                     reportDataSourceCursor.NextGroup();// need to move to the next group to get first group
             }
 
-            this._processingDataProcessingSchemes.Push(this._currentDataProcessingScheme);
+            this._processingDataProcessingSchemes.Push(parentDataProcessingScheme);
 
             return true;
         }
@@ -103,14 +106,9 @@ namespace Synetors.Reports.Engine
             if (this._processingDataProcessingSchemes.Count == 0)
                 return;
 
-            // The popped scheme becomes current only if another remains. Popping the last one
-            // leaves the current scheme unchanged.
-            this._processingDataProcessingSchemes.Pop();
-
-            if (this._processingDataProcessingSchemes.Count > 0)
-            {
-                this._currentDataProcessingScheme = this._processingDataProcessingSchemes.Peek();
-            }
+            // The popped scheme is the parent that was current before the matching PushGroup,
+            // and it becomes current again.
+            this._currentDataProcessingScheme = this._processingDataProcessingSchemes.Pop();
         }
 
         public void Reset()
