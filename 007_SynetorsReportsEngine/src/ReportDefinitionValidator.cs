@@ -59,6 +59,7 @@ namespace Synetors.Reports.Engine
             {
                 // Structure runs before bindings. Both set ActiveDataSource on the shared parse
                 // context and reset it to null when they finish.
+                errors.AddRange(this.ValidateReportParameters(_reportDefinition.Parameters));
                 errors.AddRange(this.ValidateReportStructure());
                 errors.AddRange(this.ValidateReportBindings());
             }
