@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
@@ -44,6 +45,7 @@ namespace Synetors.Reports.Engine
                     {
                         var dataReqs = _dataStoreRequirements.GetDataRequirements();
                         var sb = new StringBuilder();
+                        var serializedSourceIds = new HashSet<Guid>();
                         foreach (var requirement in dataReqs)
                         {
                             // Each requirement gets a fresh id that links the serialized buffer to
@@ -59,15 +61,14 @@ namespace Synetors.Reports.Engine
                                 using (var ms = new MemoryStream())
                                 {
                                     Data.DataSourceSerializerHelper.Serialize(ms, dataSource, requirement.RequiredFields);
-                                    // GetBuffer returns the whole underlying array, which can be
-                                    // longer than the written length.
-                                    _serializedDataSourcesManager.AddDataSource(requirementId, ms.GetBuffer());
+                                    // ToArray returns only the written bytes.
+                                    _serializedDataSourcesManager.AddDataSource(requirementId, ms.ToArray());
                                 }
 
-                                // After serialization the data source is taken off the planner, so
-                                // a later requirement naming the same id looks it up again after
-                                // removal.
-                                _planner.RemoveDataSourceById(requirement.ReportDataSourceId);
+                                // Data sources are taken off the planner once every requirement
+                                // has been serialized, so a later requirement naming the same id
+                                // can still look it up.
+                                serializedSourceIds.Add(requirement.ReportDataSourceId);
                             }
 
                             // Entries are written as "id;expression#", e.g. two requirements give
@@ -76,6 +77,11 @@ namespace Synetors.Reports.Engine
                             sb.Append(";");
                             sb.Append(requirement.Expression);
                             sb.Append("#");
+                        }
+
+                        foreach (var sourceId in serializedSourceIds)
+                        {
+                            _planner.RemoveDataSourceById(sourceId);
                         }
 
                         // The flag records whether serialization was on, even when no requirement
