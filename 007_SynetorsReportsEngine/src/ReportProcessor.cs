@@ -484,12 +484,6 @@ namespace Synetors.Reports.Engine
             {
                 RepaginateCallback(pageSettingsData);
             }
-
-            if (_repaginateCallback != null && 
-                _repaginateCallback.Result != null)
-            {
-                _repaginateCallback.Result(_reportInstanceSession.PagesManager.TotalPages);
-            }
         }
 
         /// <summary>
@@ -1401,9 +1395,8 @@ namespace Synetors.Reports.Engine
             catch (Exception ex)
             {
                 // On the asynchronous path the exception is handed to the callback instead of
-                // being thrown on the worker thread. AsyncError is not checked for null here,
-                // unlike in other methods.
-                if (_processReportCallback != null)
+                // being thrown on the worker thread.
+                if (_processReportCallback != null && _processReportCallback.AsyncError != null)
                 {
                     _processReportCallback.AsyncError(ex);
                 }
