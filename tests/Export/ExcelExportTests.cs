@@ -240,7 +240,7 @@ namespace Synetors.Tests.Export
             Assert.Equal(2.5, Cell(sheet, "C2").NumericCellValue);
             // The item without a name has its amount and no name.
             Assert.Equal(1, Cell(sheet, "C5").NumericCellValue);
-            Assert.Equal(CellType.Blank, Cell(sheet, "A5").CellType);
+            Assert.Null(Cell(sheet, "A5"));
             Assert.DoesNotContain("A5:B5", Merges(sheet));
         }
     }

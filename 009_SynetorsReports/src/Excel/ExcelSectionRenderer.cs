@@ -82,14 +82,17 @@ namespace Synetors.Reports.Excel
             ColumnData columnDataForItem = excelDocument.LayoutManager.GetColumnDataForItem(section);
 
             var backgroundWinColor = ExcelDocument.GetWinColor(section.Background);
+            if (backgroundWinColor.A == 0)
+            {
+                return;
+            }
 
             for (int row = rowDataForItem.Row + excelDocument.LayoutManager.RowOffset; row < rowDataForItem.Row + excelDocument.LayoutManager.RowOffset + rowDataForItem.RowSpan; row++)
             {
                 for (int col = 0; col < columnDataForItem.ColumnSpan; col++)
                 {
                     IWorksheetCellFormat cellFormat = excelDocument.ActiveWorksheet.Rows[row].Cells[col].CellFormat;
-                    // The fill is applied even when the colour is transparent, unlike the label
-                    // background.
+                    // The fill is applied only when the colour is not fully transparent.
                     cellFormat.FillPatternForegroundColor = backgroundWinColor;
                     cellFormat.FillPattern = Synetors.Documents.Excel.FillPatternStyle.Solid;
                 }
