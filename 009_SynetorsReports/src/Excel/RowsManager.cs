@@ -189,7 +189,7 @@ namespace Synetors.Reports.Excel
 
 		void ProcessTables()
 		{
-			var tables = _section.Items.Where(item => item is Table);
+			var tables = _section.Items.Where(item => item is Table).ToList();
 			foreach (var obj in tables)
 			{
 				var table = (Table)obj;
@@ -259,6 +259,7 @@ namespace Synetors.Reports.Excel
 					if (tr.HeightInPt > neededClip)
 					{
 						tr.HeightInPt -= neededClip;
+						table.HeightInPt -= neededClip;
 						return;
 					}
 
