@@ -175,10 +175,10 @@ namespace Synetors.Reports.Pdf
 
                 case ImageSizing.FillImagePreserveScale:
                     imageSite = targetSite.AddImage(pdfImage, 0, 0);
-                    // This stretches to the item size less borders only, not padding, and turns
+                    // This stretches to the item size less borders and padding, and turns
                     // off the aspect ratio.
-                    imageSite.Width = new FixedWidth((float)(((ReportItem)image).WidthInPt - image.BorderThickness.Left.InPoints - image.BorderThickness.Right.InPoints));
-                    imageSite.Height = new FixedHeight((float)(((ReportItem)image).HeightInPt - image.BorderThickness.Top.InPoints - image.BorderThickness.Bottom.InPoints));
+                    imageSite.Width = new FixedWidth(GetAvailableWidth(image));
+                    imageSite.Height = new FixedHeight(GetAvailableHeight(image));
                     imageSite.KeepRatio = false;
                     break;
 
@@ -237,7 +237,7 @@ namespace Synetors.Reports.Pdf
                     else
                     {
                         // Local files always keep alpha.
-                        using (FileStream fs = new FileStream(path, FileMode.Open))
+                        using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             var winImage = System.Drawing.Image.FromStream(fs);
                             bool keepAlpha = true;
