@@ -196,7 +196,7 @@ namespace Synetors.Reports.Controls
 
 		/// <summary>
 		/// Only category, date-time category and numeric axes are recognised. Any other axis type
-		/// leaves axisWpf null when it reaches the common-property update.
+		/// leaves axisWpf null, and null is returned.
 		/// </summary>
 		private static LinearAxis CreateAxis(Axis modelAxis)
 		{
@@ -244,7 +244,8 @@ namespace Synetors.Reports.Controls
 			                  };
 			}
 
-			UpdateAxisCommonProperties(axisWpf, modelAxis);
+			if (axisWpf != null)
+				UpdateAxisCommonProperties(axisWpf, modelAxis);
 			return axisWpf;
 		}
 
@@ -290,6 +291,8 @@ namespace Synetors.Reports.Controls
 		    foreach (Axis axis in modelChart.Axes)
 			{
                 LinearAxis axisWpf = CreateAxis(axis);
+                if (axisWpf == null)
+                    continue;
                 axisWpf.IsTabStop = false;
                 _resultingChart.Axes.Add(axisWpf);
            } 
@@ -338,12 +341,10 @@ namespace Synetors.Reports.Controls
                     seriesWpf = UpdateFinancialPriceSeries(chartSeries, financialPriceSeries);
                 }
 
-                // This runs before the null check below, so it receives seriesWpf even when no
-                // branch matched.
-                UpdateSeriesCommonProperties(seriesWpf, chartSeries.RelatedSeries);
-
+                // Common properties are applied only when a branch matched.
                 if (seriesWpf != null)
                 {
+                    UpdateSeriesCommonProperties(seriesWpf, chartSeries.RelatedSeries);
                     seriesWpf.IsTabStop = false;
 	                _resultingChart.Series.Add(seriesWpf);
                 }
