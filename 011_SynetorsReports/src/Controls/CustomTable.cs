@@ -263,9 +263,14 @@ namespace Synetors.Reports.Controls
         public ObservableCollection<UIElement> Children
         {
             get { return _children; }
-            // Replacing the collection does not move the CollectionChanged handler onto the new
-            // instance, so additions to the new collection do not trigger rendering.
-            set { _children = value; }
+            // Replacing the collection moves the CollectionChanged handler onto the new
+            // instance, so additions to the new collection trigger rendering.
+            set
+            {
+                if (_children != null) _children.CollectionChanged -= OnChildrenCollectionChanged;
+                _children = value;
+                if (_children != null) _children.CollectionChanged += OnChildrenCollectionChanged;
+            }
         }
 
         /// <summary>
@@ -355,8 +360,8 @@ namespace Synetors.Reports.Controls
             // unset size yields NaN values here.
             _mainPanel.Width = this.Width;
             _mainPanel.Height = this.Height;
-            // Clearing the canvas first lets a rerender reparent children that are still inside
-            // cells from the previous pass.
+            // Clearing the canvas first discards the cells from the previous pass; each child is
+            // detached from its old cell before it is reparented below.
             _mainPanel.Children.Clear();
 
             // need clipping to depict the shrinking
@@ -419,6 +424,8 @@ namespace Synetors.Reports.Controls
                 child.Height = rect.Height;
                 // The child is added after the line container so the content draws above the grid
                 // lines.
+                var oldCell = child.Parent as Panel;
+                if (oldCell != null) oldCell.Children.Remove(child);
                 cell.Children.Add(child);
             }
         }
