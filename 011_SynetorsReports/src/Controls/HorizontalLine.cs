@@ -70,6 +70,10 @@ namespace Synetors.Reports.Controls
                     double ratio = this._line.StrokeThickness / value;
 
                     this._line.StrokeThickness = value;
+                    if (this._line.StrokeDashArray == null)
+                    {
+                        return;
+                    }
                     var array = new DoubleCollection();
                     foreach (double el in this._line.StrokeDashArray)
                     {
