@@ -218,7 +218,7 @@ namespace Synetors.Reports.Expressions
 
         /// <summary>
         /// The right operand is pushed last, so it is popped first. If only one operand is on the
-        /// stack, right is null and left, which is also null, is returned.
+        /// stack, left is null and that single operand is pushed back and returned.
         /// </summary>
         internal Expression BuildBinaryExpression(string @operator)
         {
@@ -227,8 +227,11 @@ namespace Synetors.Reports.Expressions
 
             //If we only have one operand there's no need to build a 
             //binary expression
-            if (right == null)
-                return left;
+            if (left == null)
+            {
+                Push(right);
+                return right;
+            }
 
             var expression = BinaryExpression.Create(@operator);
             expression.LeftOperand = left;
