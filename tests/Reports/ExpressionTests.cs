@@ -161,7 +161,7 @@ namespace Synetors.Tests.Reports
         [Fact]
         public void FieldsParametersAndCustomFunctionsReadTheirContext()
         {
-            var accessor = new RecordsAccessor(new Record { Price = 2.5m, Quantity = 4 });
+            var accessor = new RecordsAccessor(new Record { Name = "abcd", Price = 2.5m, Quantity = 4 });
             var region = new EngineParameter { Name = "Region", ParameterType = typeof(string), SelectedValues = new List<object> { "North" } };
             var context = NewContext(accessor, region);
             foreach (var function in TypeInspector.Instance.InspectMethods(new ReflectionType(typeof(ExpressionTests)), new[] { "Twice" }))
@@ -173,6 +173,7 @@ namespace Synetors.Tests.Reports
             Assert.Equal("North-North", Evaluate("=Parameters.Region + \"-\" + Region", context));
             Assert.Equal(10, EvaluateGenerated("=Twice(Fields.Quantity + 1)", context, accessor));
             Assert.Equal(8, Evaluate("=Twice(Fields.Quantity)", context));
+            Assert.Equal(3, Evaluate("=Fields.Name.Substring(1).Length", context));
 
             context.Globals.CurrentPage = 3;
             Assert.Equal(Synetors.Reports.SR.ExpressionsPostProcessingRequired, Evaluate("=Global.CurrentPage + 1", context));

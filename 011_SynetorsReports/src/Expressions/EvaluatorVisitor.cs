@@ -39,10 +39,11 @@ namespace Synetors.Reports.Expressions
 		private readonly ErrorManager _errorManager;
 
 		/// <summary>
-		/// This is a single flag rather than a stack, so it is cleared on leaving any member
-		/// access, including a nested one.
+		/// The value before each member access is saved and restored on leaving it, so leaving a
+		/// nested access keeps the outer access's flag.
 		/// </summary>
 		private bool _accessingMember = false;
+		private readonly Stack<bool> _accessingMemberStack = new Stack<bool>();
 
 		#endregion Fields
 
@@ -497,6 +498,7 @@ namespace Synetors.Reports.Expressions
 		/// <seealso cref="Synetors.Reports.Expressions.ExpressionVisitor"/>
 		public override void VisitEnter(MemberAccessExpression expression)
 		{
+			_accessingMemberStack.Push(_accessingMember);
 			_accessingMember = true;
 		} 
 
@@ -508,7 +510,7 @@ namespace Synetors.Reports.Expressions
 		/// <seealso cref="Synetors.Reports.Expressions.ExpressionVisitor"/>
 		public override void VisitLeave(MemberAccessExpression expression)
 		{
-			_accessingMember = false;
+			_accessingMember = _accessingMemberStack.Count > 0 ? _accessingMemberStack.Pop() : false;
 		} 
 
 		#endregion VisitLeave(MemberAccessExpression expression)
