@@ -155,6 +155,8 @@ namespace Synetors.Tests.Reports
             Assert.Equal(true, EvaluateGenerated("=Like(\"Report\", \"Rep%\")", context));
             Assert.Equal(true, EvaluateGenerated("=Like(\"Report\", \"R%t\")", context));
             Assert.Equal(false, EvaluateGenerated("=Like(\"Rapport\", \"Rep%\")", context));
+            Assert.Equal(false, EvaluateGenerated("=Like(\"Reports\", \"R%r\")", context));
+            Assert.Equal(false, EvaluateGenerated("=Like(\"Reports\", \"port\")", context));
             Assert.Equal("ok", EvaluateGenerated("=If(IsNull(1), \"null\", \"ok\")", context));
         }
 

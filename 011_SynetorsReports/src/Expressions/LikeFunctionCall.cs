@@ -230,11 +230,11 @@ namespace Synetors.Reports.Expressions
                 }
             }
 
-            // With no wildcard at all StartsWith is dropped. With more than one wildcard EndsWith
-            // is dropped.
+            // With no wildcard at all StartsWith and Contains are dropped. With more than one
+            // wildcard EndsWith is dropped.
             if (wildcardCount == 0)
             {
-                canUseStartsWith = false;
+                canUseStartsWith = canUseContains = false;
             }
             else
             {
@@ -245,9 +245,9 @@ namespace Synetors.Reports.Expressions
                 }
             }
 
-            // The regex is unanchored and built with default options, so matching is
-            // case-sensitive.
-            return new Regex(builder.ToString());
+            // The regex is anchored to the whole value and built with default options, so
+            // matching is case-sensitive.
+            return new Regex("^" + builder.ToString() + "$");
         }
 
 		#endregion
