@@ -594,13 +594,13 @@ namespace Synetors.Reports.Expressions
 		}
 
 		/// <summary>
-		/// Matches the exact type or a subclass of it. A null right side, or a right side that is
-		/// not an IType, gives false. A null left side throws.
+		/// Matches the exact type, a subclass of it or an interface it implements. A null right
+		/// side, or a right side that is not an IType, gives false. A null left side throws.
 		/// </summary>
 		protected static object Is(object left, object right)
 		{
 			var type = right as IType;
-			return type != null && (left.GetType() == type.ToType() || left.GetType().IsInstanceOfType(type.ToType()) || left.GetType().IsSubclassOf(type.ToType()));
+			return type != null && (left.GetType() == type.ToType() || type.ToType().IsInstanceOfType(left) || left.GetType().IsSubclassOf(type.ToType()));
 		}
 
 		// << operator
