@@ -18,6 +18,8 @@ namespace Synetors.Reports.Logging
         /// </summary>
         private static StreamWriter _logWriter = new StreamWriter(_log);
 
+        private static readonly object _logLock = new object();
+
         #region Public Properties
 
         /// <summary>
@@ -81,16 +83,22 @@ namespace Synetors.Reports.Logging
         {
             // Callers that already took LoggedStream keep the old stream, holding the old
             // contents. Fetch LoggedStream again after a reset.
-            _log = new MemoryStream();
-            _logWriter = new StreamWriter(_log);
+            lock (_logLock)
+            {
+                _log = new MemoryStream();
+                _logWriter = new StreamWriter(_log);
+            }
         }
 
         internal static void WriteMessage(string message)
         {
-            _logWriter.WriteLine(message);
-            // The flush after each line makes the text visible in LoggedStream at once, at the
-            // cost of one flush per message.
-            _logWriter.Flush();
+            lock (_logLock)
+            {
+                _logWriter.WriteLine(message);
+                // The flush after each line makes the text visible in LoggedStream at once, at the
+                // cost of one flush per message.
+                _logWriter.Flush();
+            }
         }
     }
 }
