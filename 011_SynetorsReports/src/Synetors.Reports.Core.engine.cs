@@ -30,7 +30,9 @@ namespace Synetors.Reports {
         protected override void SetParent(Synetors.Models.Data.DataObject parent, Synetors.Models.Data.DataProperty property) {
             base.SetParent(parent, property);
             this.Table = parent as Table;
-            this.Table.PropertyChanged += OnTablePropertyChanged;
+            if (this.Table != null) {
+                this.Table.PropertyChanged += OnTablePropertyChanged;
+            }
         }
         
         private void OnTablePropertyChanged(object sender, Synetors.Models.Data.DataPropertyChangedEventArgs e) {
@@ -178,7 +180,9 @@ namespace Synetors.Reports {
         protected override void SetParent(Synetors.Models.Data.DataObject parent, Synetors.Models.Data.DataProperty property) {
             base.SetParent(parent, property);
             this.Table = parent as Table;
-            this.Table.PropertyChanged += OnTablePropertyChanged;
+            if (this.Table != null) {
+                this.Table.PropertyChanged += OnTablePropertyChanged;
+            }
         }
         
         private void OnTablePropertyChanged(object sender, Synetors.Models.Data.DataPropertyChangedEventArgs e) {
