@@ -394,7 +394,7 @@ namespace Synetors.Reports
             table.RowsDefinition.Items.RemoveAt(rowNumber);
 
             // If is the last row of the part of the group it will delete the group.
-            if (!table.RowsDefinition.Items.Any(row => row.GroupName == rowToRemove.GroupName))
+            if (!string.IsNullOrEmpty(rowToRemove.GroupName) && !table.RowsDefinition.Items.Any(row => row.GroupName == rowToRemove.GroupName))
             {
                 DeleteGroupInternal(table, rowToRemove.GroupName);
             }
@@ -581,10 +581,14 @@ namespace Synetors.Reports
                 }
             }
 
-            // This query is lazy. ColumnNumber is read on each enumeration, so its value depends
-            // on the definitions being renumbered as they are removed and inserted below.
+            // The matching definitions are taken once here. ColumnNumber is read again in the loops
+            // below, so its value depends on the definitions being renumbered as they are removed and inserted.
             IEnumerable<TabularColumn> columnsToMoveDefinition = table.ColumnsDefinition.Items.Where(column =>
-                                                                                  columnsNumber.Contains(column.ColumnNumber));
+                                                                                  columnsNumber.Contains(column.ColumnNumber)).ToList();
+
+            // The current layout is kept so it can be put back if the move turns out to be invalid.
+            List<TabularColumn> originalColumnsDefinition = table.ColumnsDefinition.Items.ToList();
+            Dictionary<ReportItem, int> originalCellColumns = table.Cells.ToDictionary(cell => cell, cell => cell.GetColumn());
 
             // It refreshes the cells, and after that specifies the new columns and row of the desired columns.
             RefreshTableCells(table);
@@ -626,12 +630,12 @@ namespace Synetors.Reports
                     }
                 }
 
-                foreach (var column in columnsToMoveDefinition)
+                foreach (var column in columnsToMoveDefinition.Reverse())
                 {
                     var columnIndex = column.ColumnNumber;
-                    // Each definition is taken out at its current index and put in at its offset
-                    // from the block start. This depends on ColumnNumber following the
-                    // definition's current index.
+                    // Each definition, the last first, is taken out at its current index and put
+                    // in at its offset from the block start. This depends on ColumnNumber
+                    // following the definition's current index.
                     table.ColumnsDefinition.Items.RemoveAt(columnIndex);
                     table.ColumnsDefinition.Items.Insert(colCount + columnIndex - lowerColumnNumber, column);
                 }
@@ -686,8 +690,8 @@ namespace Synetors.Reports
                 {
                     // Slots with no covering cell also read (0, 0). Any such slot outside the span
                     // of the cell at (0, 0) counts as an overlap or gap, and the move is reported
-                    // as refused. Cells have already been moved by then, and they are not moved
-                    // back.
+                    // as refused. Cells and definitions have already been moved by then, so they
+                    // are put back first.
                     if (gridMatrix[i, j].First == 0 && gridMatrix[i, j].Second == 0)
                     {
                         ReportItem firstCell = table.GetCell(0, 0);
@@ -696,6 +700,19 @@ namespace Synetors.Reports
 
                         if ((colSpan - 1) < j || (rowSpan - 1) < i)
                         {
+                            table.ColumnsDefinition.Items.Clear();
+                            foreach (var column in originalColumnsDefinition)
+                            {
+                                table.ColumnsDefinition.Items.Add(column);
+                            }
+
+                            foreach (var originalCellColumn in originalCellColumns)
+                            {
+                                originalCellColumn.Key.SetColumn(originalCellColumn.Value);
+                            }
+
+                            RefreshTableCells(table);
+
                             MessageBox.Show(SR.TableColumnCanNotBeMoved);
                             return false;
                         }

@@ -86,6 +86,12 @@ namespace Synetors.Tests.Reports
             Assert.Equal(RowType.Detail, table.RowsDefinition.Items.Single().Type);
             Assert.Equal(0, table.RowsDefinition.Items[0].RowNumber);
             Assert.All(table.Cells, c => Assert.Equal(0, c.GetRow()));
+
+            // The header row of a grouped table goes without touching the groups.
+            var grouped = NewTable();
+            grouped.DeleteRow(0);
+            Assert.Equal(new List<RowType> { RowType.GroupHeader, RowType.Detail, RowType.GroupFooter }, grouped.RowsDefinition.Items.Select(r => r.Type).ToList());
+            Assert.Equal(9, grouped.Cells.Count);
         }
 
         [Fact]
