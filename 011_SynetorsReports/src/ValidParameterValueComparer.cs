@@ -48,8 +48,10 @@ namespace Synetors.Reports
         {
             if (!Object.ReferenceEquals(obj, null))
             {
-                // The hash comes from the object itself, not from Label and Value as Equals uses.
-                return obj.GetHashCode();
+                // The hash comes from Label and Value, the same fields Equals uses.
+                int labelHash = obj.Label == null ? 0 : obj.Label.GetHashCode();
+                int valueHash = Object.ReferenceEquals(obj.Value, null) ? 0 : obj.Value.GetHashCode();
+                return labelHash ^ valueHash;
             }
             // Null hashes to zero so a null element in a sequence does not throw.
             return 0;
