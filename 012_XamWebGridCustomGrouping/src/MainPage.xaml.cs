@@ -143,10 +143,9 @@ namespace XamWebGridCustomGrouping
 			var g = sender as XamGrid;
 			if (e.NewGroupedColumns.Count > 0)
 				g.GroupBySettings.GroupByColumns.Grid.PagerSettings.AllowPaging = PagingLocation.None;
-
-			// Bottom paging is set after the check, so it is applied even when grouped columns
-			// exist.
-			g.PagerSettings.AllowPaging = PagingLocation.Bottom;
+			// Bottom paging is set only when no grouped columns exist.
+			else
+				g.PagerSettings.AllowPaging = PagingLocation.Bottom;
 		}
 
 		private void igGrid_RowExpansionChanged(object sender, RowExpansionChangedEventArgs e)
