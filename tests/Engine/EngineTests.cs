@@ -444,6 +444,36 @@ namespace Synetors.Tests.Engine
         }
 
         [Fact]
+        public void AChartSeriesOverAMemberTheRecordsLackKeepsItsRecords()
+        {
+            var report = NewReport();
+            report.DataSources.Add(new ObjectDataSource { Name = "Sales", ResultType = typeof(Item).AssemblyQualifiedName });
+            var chart = new Chart { Width = Cm(8), Height = Cm(5), DataSourceName = "Sales" };
+            chart.ChartSeries.Add(new ColumnSeries { DataSourceName = "Sales", ValueMemberPath = "Price" });
+            report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(chart);
+            var processor = NewProcessor(report, Data(3));
+            processor.ProcessReport(null, PageData(report));
+
+            var page = Read<Page>(cb => processor.GetPage(1, cb));
+            var series = page.Sections.SelectMany(s => s.Items).OfType<Synetors.Reports.Instance.Chart>().Single().ChartSeries.Single();
+            Assert.Equal(6, series.DataSource.Cast<object>().Count());
+        }
+
+        private class LargeHashGroup : Synetors.Reports.Engine.Data.Linq.GroupByDataContext
+        {
+            public override int GetHashCode()
+            {
+                return int.MaxValue;
+            }
+        }
+
+        [Fact]
+        public void ACursorLocationOfGroupsWithLargeHashCodesHasAHashCode()
+        {
+            new DataCursorLocation(new IGroupItem[] { new LargeHashGroup(), new LargeHashGroup() }).GetHashCode();
+        }
+
+        [Fact]
         public void TheReportsFilterSortAndGroupShapeItsRecords()
         {
             var report = NewReport();
@@ -458,6 +488,24 @@ namespace Synetors.Tests.Engine
             processor.ProcessReport(null, PageData(report));
             var page = Read<Page>(cb => processor.GetPage(1, cb));
             Assert.Equal(new[] { "All items", "Even", "Item 6", "Item 4", "Item 2", "12", "Odd", "Item 5", "Item 3", "8" }, Texts(page));
+        }
+
+        [Fact]
+        public void HiddenItemsOneInsideAnotherFreeTheirSpaceOnce()
+        {
+            var report = NewReport();
+            // Under "All items" (0 to 0.6 cm): hidden 1 to 3 cm with hidden 1.5 to 2 cm inside it,
+            // then a shown label at 3.5 cm, which moves up to 1.1 cm.
+            var header = report.Sections.OfType<ReportHeaderSection>().Single();
+            header.Height = Cm(4);
+            header.Children.Add(new Label { Text = "Hidden", Visible = false, Left = Cm(6), Top = Cm(1), Width = Cm(3), Height = Cm(2) });
+            header.Children.Add(new Label { Text = "Inside", Visible = false, Left = Cm(6), Top = Cm(1.5), Width = Cm(3), Height = Cm(0.5) });
+            header.Children.Add(new Label { Text = "Shown", Left = Cm(6), Top = Cm(3.5), Width = Cm(3), Height = Cm(0.5) });
+            var processor = NewProcessor(report, Data(1));
+            processor.ProcessReport(null, PageData(report));
+
+            var shown = Read<Page>(cb => processor.GetPage(1, cb)).Sections.SelectMany(s => s.Items).OfType<Synetors.Reports.Instance.Label>().Single(l => l.Text == "Shown");
+            Assert.Equal(Cm(1.1).InPixels, shown.PositionYInPx, 3);
         }
 
         [Fact]

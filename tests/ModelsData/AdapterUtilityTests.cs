@@ -59,6 +59,14 @@ namespace Synetors.Tests
 
         public class Pooled { }
 
+        public interface IGreeter : INamed { string Greet(string who); }
+
+        public class Greeter
+        {
+            public string Name { get { return "greeter"; } }
+            public string Greet(string who) { return "hello " + who; }
+        }
+
         [Fact]
         public void RegistryAdaptsRegisteredSourcesAndCachesTheAdapters()
         {
@@ -130,6 +138,14 @@ namespace Synetors.Tests
         }
 
         [Fact]
+        public void DynamicAdapterForwardsInheritedMembersAndArguments()
+        {
+            IGreeter greeter = DynamicAdapterCreator.Adapt<IGreeter>(new Greeter());
+            Assert.Equal("hello you", greeter.Greet("you"));
+            Assert.Equal("greeter", greeter.Name);
+        }
+
+        [Fact]
         public void DependenciesFactoryBindsAndCreatesWithDependencies()
         {
             var factory = new DependenciesFactory();
@@ -147,6 +163,9 @@ namespace Synetors.Tests
             var labelled = factory.CreateWith<Labelled>("x");
             Assert.Equal("x", labelled.Label);
             Assert.Same(first.Log, labelled.Log);
+
+            factory.Bind(typeof(Pooled));
+            Assert.Same(factory.Create<Pooled>(), factory.Create<Pooled>());
 
             factory.Bind<INamed>().To(() => new DocName(new Doc())).InitWith(n => first.Log.Lines.Add(n.Name));
             Assert.Equal("doc", factory.Create<INamed>().Name);

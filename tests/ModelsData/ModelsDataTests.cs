@@ -52,6 +52,26 @@ namespace Synetors.Tests
             Assert.Equal("a", back.Items.Single().Name);
             Assert.Same(back.Items[0], back.Child.Link);
         }
+
+        [Fact]
+        public void ArrayTextKeepsATrailingEmptyItem()
+        {
+            var type = DataTypeCatalog.GetDataType(typeof(string[]));
+            string text = type.Serializer.ObjectToString(type, new[] { "a,b", "" });
+            Assert.Equal(new[] { "a,b", "" }, type.Serializer.ObjectFromString(type, text));
+        }
+
+        [Flags]
+        public enum Sides { Vertical = 5, Top = 1, Left = 2, Bottom = 4 }
+
+        [Fact]
+        public void FlagsTextNamesOnlyTheSetFlags()
+        {
+            var type = new DataPrimitiveEnumType<Sides>(typeof(Sides));
+            string text = DataEnumFlagsSerializer.ValueToString(type, (int)(Sides.Top | Sides.Left));
+            Assert.Equal("Top|Left", text);
+            Assert.Equal((int)(Sides.Top | Sides.Left), DataEnumFlagsSerializer.ValueFromString(type, text));
+        }
     
         [Fact]
         public void ExtensionPropertiesAndUuidsLiveBesideTheTypedValues()
@@ -68,11 +88,29 @@ namespace Synetors.Tests
         }
 
         [Fact]
+        public void AValueStoredPastARemovedSlotIsUpdatedInPlace()
+        {
+            // Name and Items share a home slot in the first 4-slot store, so Items lies one past it.
+            Assert.Equal(Shape.NameProperty.GlobalIndex % 4, Shape.ItemsProperty.GlobalIndex % 4);
+            var owner = new Shape();
+            DataPropertyValue<object>[] entries = null;
+            object old;
+            DataPropertyDictionary.SetValue(owner, Shape.NameProperty, "a", ref entries, out old);
+            DataPropertyDictionary.SetValue(owner, Shape.ItemsProperty, "b", ref entries, out old);
+            DataPropertyDictionary.Remove(owner, Shape.NameProperty, ref entries, out old);
+            Assert.True(DataPropertyDictionary.SetValue(owner, Shape.ItemsProperty, "c", ref entries, out old));
+            Assert.Equal("b", old);
+            DataPropertyDictionary.Remove(owner, Shape.ItemsProperty, ref entries, out old);
+            Assert.False(DataPropertyDictionary.Contains(owner, Shape.ItemsProperty, entries));
+        }
+
+        [Fact]
         public void CatalogFindsTypesByClrTypeNameAndXmlName()
         {
             Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType(typeof(Shape)));
             Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType("Synetors.Tests.Model.Shape, " + typeof(Shape).Assembly.GetName().Name));
             Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType("urn:synetors-tests", "Shape", DataType.EmptyTypes));
+            Assert.Same(Shape.DataTypeInstance, DataTypeCatalog.GetDataType(typeof(Shape).Assembly.GetName().Name, "Synetors.Tests.Model", "Shape", null));
             Assert.Equal("urn:synetors-tests", DataTypeCatalog.GetXmlNamespace(typeof(Shape).Assembly.GetName().Name, "Synetors.Tests.Model"));
             Assert.True(DataTypeCatalog.GetDataType(typeof(Color)).IsEnumType);
             Assert.IsType<DataArrayType>(DataTypeCatalog.GetDataType(typeof(int[])));
@@ -110,6 +148,7 @@ namespace Synetors.Tests
             Assert.Contains("Items", e.Message);
             Assert.Equal("Property not defined in type: Size, Synetors.Models.Data.DataEnumValue.",
                 Assert.Throws<ArgumentException>(() => Shape.SizeProperty.GetValue(new DataEnumValue("x", 1))).Message);
+            Assert.Throws<ArgumentException>(() => DataTypeCatalog.GetDataType("N.T<N.A, Asm"));
         }
     }
 }
