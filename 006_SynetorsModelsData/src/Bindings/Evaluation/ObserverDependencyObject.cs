@@ -97,10 +97,7 @@ namespace Synetors.Models.Data.Bindings.Evaluation
 
 		private DependencyProperty GetDependencyProperty(Type propertyOwner, string propertyName)
 		{
-			if (_typeInfo == null || !ReferenceEquals(_typeInfo, GetTypeInfo(propertyOwner)))
-			{
-				_typeInfo = GetTypeInfo(propertyOwner);
-			}
+			_typeInfo = GetTypeInfo(propertyOwner);
 			return _typeInfo.GetDependencyProperty(propertyName);
 		}
 
