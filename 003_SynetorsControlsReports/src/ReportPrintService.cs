@@ -300,13 +300,13 @@ namespace Synetors.Controls.Reports
                         _scalingConfirmed = true;
                     }
 
-                    double heightRatio = e.PrintableArea.Width / renderedPage.Width;
-                    double widthRatio = e.PrintableArea.Height / renderedPage.Height;
+                    double widthRatio = e.PrintableArea.Width / renderedPage.Width;
+                    double heightRatio = e.PrintableArea.Height / renderedPage.Height;
                     var scale = new ScaleTransform();
                     // The smaller ratio is used for both axes so the aspect ratio is kept and the
                     // page fits both dimensions. For a 700 x 1000 printable area and an 800 x 1000
                     // page the ratios are 0.875 and 1.0, so the scale is 0.875.
-                    double minRatio = Math.Min(heightRatio, widthRatio);
+                    double minRatio = Math.Min(widthRatio, heightRatio);
                     scale.ScaleX = minRatio;
                     scale.ScaleY = minRatio;
                     renderedPage.RenderTransform = scale;
