@@ -746,9 +746,8 @@ namespace Synetors.Controls.Charts
 			{
 				var contourIndex = 0;
 
-				foreach (var value in contourValues)
+				foreach (var contourValue in contourValues)
 				{
-					var contourValue = (double)value;
 					var polylines = contours[contourIndex];
 					var geometry = new PathGeometry();
 

@@ -107,7 +107,7 @@ namespace Synetors.Controls.Maps
             }
             set
             {
-                SetValue(GeographicSymbolSeries.LongitudeMemberPathProperty, (string)value);
+                SetValue(GeographicSymbolSeries.LongitudeMemberPathProperty, value);
             }
         }
         /// <summary>
