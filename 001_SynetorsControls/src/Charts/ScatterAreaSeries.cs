@@ -365,17 +365,17 @@ namespace Synetors.Controls.Charts
                     double middleEdgeX = p0.X + ratio1 * (p1.X - p0.X);
                     double middleValue = value0 + ratio1 * (value1 - value0);
                     double ratio2 = (double)(scanlineY - roundedy0) / (roundedy2 - roundedy0);
-                    double late2Val = p0.X + ratio2 * (p2.X - p0.X);
+                    double longEdgeX = p0.X + ratio2 * (p2.X - p0.X);
                     double longEdgeValue = value0 + ratio2 * (value2 - value0);
 
                     // Rasterize either left to right or right to left as dependent upon isMajorRightEdge
                     if (isMajorRightEdge)
                     {
-                        RasterizeLine(scanlineY, (int)Math.Round(late2Val), (int)Math.Round(middleEdgeX), longEdgeValue, middleValue);
+                        RasterizeLine(scanlineY, (int)Math.Round(longEdgeX), (int)Math.Round(middleEdgeX), longEdgeValue, middleValue);
                     }
                     else
                     {
-                        RasterizeLine(scanlineY, (int)Math.Round(middleEdgeX), (int)Math.Round(late2Val), middleValue, longEdgeValue);
+                        RasterizeLine(scanlineY, (int)Math.Round(middleEdgeX), (int)Math.Round(longEdgeX), middleValue, longEdgeValue);
                     }
                 }
 

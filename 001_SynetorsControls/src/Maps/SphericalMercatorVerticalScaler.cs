@@ -153,10 +153,10 @@ namespace Synetors.Controls.Maps
             unscaledValue   = Clamp( unscaledValue );
 
             double maxValue = GetProjectedValue( max );
-            double valueValue   = GetProjectedValue( unscaledValue );
+            double projectedValue   = GetProjectedValue( unscaledValue );
             // Screen y grows downward, so the value is max minus point. Example: the equator with
             // max 85.0511 projects to about π, which is π·scale pixels below the top.
-            double value    = ( maxValue - valueValue ) * viewportScale;
+            double value    = ( maxValue - projectedValue ) * viewportScale;
 
             return value;
         }
