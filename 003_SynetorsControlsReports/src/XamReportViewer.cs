@@ -142,11 +142,11 @@ namespace Synetors.Controls.Reports
             // rescaled, so the view can be re-anchored to the same relative position afterwards.
             var offsetX = viewer._scvReportPanel != null ? viewer._scvReportPanel.HorizontalOffset : 0.0;
             var offsetY = viewer._scvReportPanel != null ? viewer._scvReportPanel.VerticalOffset : 0.0;
-            // z1 and z2 are the report panel's height and width, even though the guard tests the
+            // The panel height and width are the report panel's, even though the guard tests the
             // scroll viewer. Both are used as divisors below, so a zero size gives an infinite or
             // NaN offset.
-            var z1 = viewer._scvReportPanel != null ? viewer._reportPanel.ActualHeight : 0.0;
-            var z2 = viewer._scvReportPanel != null ? viewer._reportPanel.ActualWidth : 0.0;
+            var panelHeight = viewer._scvReportPanel != null ? viewer._reportPanel.ActualHeight : 0.0;
+            var panelWidth = viewer._scvReportPanel != null ? viewer._reportPanel.ActualWidth : 0.0;
 
             lock (viewer._lock)
             {
@@ -196,8 +196,8 @@ namespace Synetors.Controls.Reports
             }
             // Moves the old offset in proportion to the new content size against the old panel
             // size. Example: offset 100, helper width 1200 and panel width 600 scroll to 200.
-            viewer._scvReportPanel.ScrollToHorizontalOffset(offsetX * viewer._scrollHelperPanel.Width / z2);
-            viewer._scvReportPanel.ScrollToVerticalOffset(offsetY * viewer._scrollHelperPanel.Height / z1);
+            viewer._scvReportPanel.ScrollToHorizontalOffset(offsetX * viewer._scrollHelperPanel.Width / panelWidth);
+            viewer._scvReportPanel.ScrollToVerticalOffset(offsetY * viewer._scrollHelperPanel.Height / panelHeight);
         }
 
         private void OnExportControlCancelClick(object sender, EventArgs e)
