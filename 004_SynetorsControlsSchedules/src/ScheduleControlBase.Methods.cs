@@ -545,7 +545,7 @@ namespace Synetors.Controls.Schedules
 			if (set)
 				this._flags |= flag;
 			else
-				this._flags = (InternalFlags)((long)this._flags & ~(long)flag);
+				this._flags &= ~flag;
 		}
 		#endregion //SetFlag
 
