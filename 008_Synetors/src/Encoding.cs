@@ -186,28 +186,28 @@ namespace Synetors
         {
             Dictionary<char, byte[]> CodePage = _reverseCodePages;
             int count = 0;
-            int THEindex = byteStartIndex;
+            int byteIndex = byteStartIndex;
             for (int i = charIndex; i < charIndex + charCount; i++)
             {
                 if (CodePage.ContainsKey(chars[i]))
                 {
                     if (CodePage[chars[i]][0] == 0)
                     {
-                        if (bytes.Length > THEindex)
+                        if (bytes.Length > byteIndex)
                         {
-                            bytes[THEindex] = CodePage[chars[i]][1];
+                            bytes[byteIndex] = CodePage[chars[i]][1];
                             count++;
-                            THEindex++;
+                            byteIndex++;
                         }
                     }
                     else
                     {
-                        if (bytes.Length > THEindex + 1)
+                        if (bytes.Length > byteIndex + 1)
                         {
-                            bytes[THEindex] = CodePage[chars[i]][0];
-                            bytes[THEindex + 1] = CodePage[chars[i]][1];
+                            bytes[byteIndex] = CodePage[chars[i]][0];
+                            bytes[byteIndex + 1] = CodePage[chars[i]][1];
                             count += 2;
-                            THEindex += 2;
+                            byteIndex += 2;
                         }
                     }
                 }
@@ -219,14 +219,14 @@ namespace Synetors
                     {
                         // This write has no length check, unlike the mapped branches, so a full
                         // target array raises IndexOutOfRangeException.
-                        bytes[THEindex] = GetBytes(FallbackCharacter.ToString())[0];
+                        bytes[byteIndex] = GetBytes(FallbackCharacter.ToString())[0];
                     }
                     else
                     {
-                        bytes[THEindex] = (byte)FallbackCharacter;
+                        bytes[byteIndex] = (byte)FallbackCharacter;
                     }
                     count++;
-                    THEindex++;
+                    byteIndex++;
                 }
             }
             return count;
