@@ -158,14 +158,13 @@ namespace Synetors
         public override int GetByteCount(char[] chars, int index, int count)
         {
             int returning = 0;
-            Dictionary<char, byte[]> CodePage = _reverseCodePages;
             for (int i = index; i < index + count; i++)
             {
                 // Characters missing from the table still count one byte each, because GetBytes
                 // writes a single fallback byte for them.
-                if (CodePage.ContainsKey(chars[i]))
+                if (_reverseCodePages.ContainsKey(chars[i]))
                 {
-                    if (CodePage[chars[i]][0] == 0)
+                    if (_reverseCodePages[chars[i]][0] == 0)
                         returning++;
                     else
                         returning += 2;
@@ -184,18 +183,17 @@ namespace Synetors
         /// </summary>
         public override int GetBytes(char[] chars, int charIndex, int charCount, byte[] bytes, int byteStartIndex)
         {
-            Dictionary<char, byte[]> CodePage = _reverseCodePages;
             int count = 0;
             int byteIndex = byteStartIndex;
             for (int i = charIndex; i < charIndex + charCount; i++)
             {
-                if (CodePage.ContainsKey(chars[i]))
+                if (_reverseCodePages.ContainsKey(chars[i]))
                 {
-                    if (CodePage[chars[i]][0] == 0)
+                    if (_reverseCodePages[chars[i]][0] == 0)
                     {
                         if (bytes.Length > byteIndex)
                         {
-                            bytes[byteIndex] = CodePage[chars[i]][1];
+                            bytes[byteIndex] = _reverseCodePages[chars[i]][1];
                             count++;
                             byteIndex++;
                         }
@@ -204,8 +202,8 @@ namespace Synetors
                     {
                         if (bytes.Length > byteIndex + 1)
                         {
-                            bytes[byteIndex] = CodePage[chars[i]][0];
-                            bytes[byteIndex + 1] = CodePage[chars[i]][1];
+                            bytes[byteIndex] = _reverseCodePages[chars[i]][0];
+                            bytes[byteIndex + 1] = _reverseCodePages[chars[i]][1];
                             count += 2;
                             byteIndex += 2;
                         }
@@ -215,7 +213,7 @@ namespace Synetors
                 {
                     // The fallback is encoded through this same encoding when '?' is in the table;
                     // otherwise its raw char value is cast to a byte.
-                    if (CodePage.ContainsKey(FallbackCharacter))
+                    if (_reverseCodePages.ContainsKey(FallbackCharacter))
                     {
                         // This write has no length check, unlike the mapped branches, so a full
                         // target array raises IndexOutOfRangeException.
@@ -586,14 +584,13 @@ namespace Synetors
             int noOfChars = bytes.Length - byteIndex;
             if (chars.Length == 0)
                 return 1;
-            char?[] CodePage = codePageLayout;
 
             int charCount = 1;
             int count = 0;
 
             for (int i = byteIndex; i < byteIndex + noOfChars; i++)
             {
-                char? UChar = CodePage[bytes[i]];
+                char? UChar = codePageLayout[bytes[i]];
                 if (UChar != null)
                 {
                     if (ReverseCodePage.ContainsKey(UChar.Value))
@@ -666,14 +663,13 @@ namespace Synetors
 
         public override string GetString(byte[] bytes, int index, int count)
         {
-            char?[] CodePage = codePageLayout;
             var builder = new StringBuilder();
 
             for (int i = index; i < index + count; i++)
             {
                 // A null layout entry appends nothing, so unmapped bytes shorten the string
                 // instead of producing '?'.
-                builder.Append(CodePage[bytes[i]]);
+                builder.Append(codePageLayout[bytes[i]]);
             }
 
             return builder.ToString();
