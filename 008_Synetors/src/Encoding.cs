@@ -158,14 +158,13 @@ namespace Synetors
         public override int GetByteCount(char[] chars, int index, int count)
         {
             int returning = 0;
-            Dictionary<char, byte[]> CodePage = _reverseCodePages;
             for (int i = index; i < index + count; i++)
             {
                 // Characters missing from the table still count one byte each, because GetBytes
                 // writes a single fallback byte for them.
-                if (CodePage.ContainsKey(chars[i]))
+                if (_reverseCodePages.ContainsKey(chars[i]))
                 {
-                    if (CodePage[chars[i]][0] == 0)
+                    if (_reverseCodePages[chars[i]][0] == 0)
                         returning++;
                     else
                         returning += 2;
@@ -184,30 +183,29 @@ namespace Synetors
         /// </summary>
         public override int GetBytes(char[] chars, int charIndex, int charCount, byte[] bytes, int byteStartIndex)
         {
-            Dictionary<char, byte[]> CodePage = _reverseCodePages;
             int count = 0;
-            int THEindex = byteStartIndex;
+            int byteIndex = byteStartIndex;
             for (int i = charIndex; i < charIndex + charCount; i++)
             {
-                if (CodePage.ContainsKey(chars[i]))
+                if (_reverseCodePages.ContainsKey(chars[i]))
                 {
-                    if (CodePage[chars[i]][0] == 0)
+                    if (_reverseCodePages[chars[i]][0] == 0)
                     {
-                        if (bytes.Length > THEindex)
+                        if (bytes.Length > byteIndex)
                         {
-                            bytes[THEindex] = CodePage[chars[i]][1];
+                            bytes[byteIndex] = _reverseCodePages[chars[i]][1];
                             count++;
-                            THEindex++;
+                            byteIndex++;
                         }
                     }
                     else
                     {
-                        if (bytes.Length > THEindex + 1)
+                        if (bytes.Length > byteIndex + 1)
                         {
-                            bytes[THEindex] = CodePage[chars[i]][0];
-                            bytes[THEindex + 1] = CodePage[chars[i]][1];
+                            bytes[byteIndex] = _reverseCodePages[chars[i]][0];
+                            bytes[byteIndex + 1] = _reverseCodePages[chars[i]][1];
                             count += 2;
-                            THEindex += 2;
+                            byteIndex += 2;
                         }
                     }
                 }
@@ -215,18 +213,18 @@ namespace Synetors
                 {
                     // The fallback is encoded through this same encoding when '?' is in the table;
                     // otherwise its raw char value is cast to a byte.
-                    if (CodePage.ContainsKey(FallbackCharacter))
+                    if (_reverseCodePages.ContainsKey(FallbackCharacter))
                     {
                         // This write has no length check, unlike the mapped branches, so a full
                         // target array raises IndexOutOfRangeException.
-                        bytes[THEindex] = GetBytes(FallbackCharacter.ToString())[0];
+                        bytes[byteIndex] = GetBytes(FallbackCharacter.ToString())[0];
                     }
                     else
                     {
-                        bytes[THEindex] = (byte)FallbackCharacter;
+                        bytes[byteIndex] = (byte)FallbackCharacter;
                     }
                     count++;
-                    THEindex++;
+                    byteIndex++;
                 }
             }
             return count;
@@ -586,14 +584,13 @@ namespace Synetors
             int noOfChars = bytes.Length - byteIndex;
             if (chars.Length == 0)
                 return 1;
-            char?[] CodePage = codePageLayout;
 
             int charCount = 1;
             int count = 0;
 
             for (int i = byteIndex; i < byteIndex + noOfChars; i++)
             {
-                char? UChar = CodePage[bytes[i]];
+                char? UChar = codePageLayout[bytes[i]];
                 if (UChar != null)
                 {
                     if (ReverseCodePage.ContainsKey(UChar.Value))
@@ -666,14 +663,13 @@ namespace Synetors
 
         public override string GetString(byte[] bytes, int index, int count)
         {
-            char?[] CodePage = codePageLayout;
             var builder = new StringBuilder();
 
             for (int i = index; i < index + count; i++)
             {
                 // A null layout entry appends nothing, so unmapped bytes shorten the string
                 // instead of producing '?'.
-                builder.Append(CodePage[bytes[i]]);
+                builder.Append(codePageLayout[bytes[i]]);
             }
 
             return builder.ToString();
