@@ -246,7 +246,7 @@ namespace Synetors.Models.Data
             // default state means no command is attached.
             if (property.IsEventCommand)
             {
-                var command = DataEventManager.GetCommand(this, (DataEventCommandProperty)(DataProperty)property);
+                var command = DataEventManager.GetCommand(this, (DataEventCommandProperty)property);
                 return command == null;
             }
 
@@ -285,7 +285,7 @@ namespace Synetors.Models.Data
             }
             else if (property.IsEventCommand)
             {
-                DataEventManager.RemoveCommand(this, (DataEventCommandProperty)(DataProperty)property);
+                DataEventManager.RemoveCommand(this, (DataEventCommandProperty)property);
             }
             else
             {
@@ -329,7 +329,7 @@ namespace Synetors.Models.Data
             // type T throws here.
             if (property.IsEventCommand)
             {
-                o = DataEventManager.GetCommand(this, (DataEventCommandProperty)(DataProperty)property);
+                o = DataEventManager.GetCommand(this, (DataEventCommandProperty)property);
                 value = (T)o;
                 return (o != null);
 
@@ -606,7 +606,7 @@ namespace Synetors.Models.Data
         {
             if (property.IsEventCommand)
             {
-                return DataEventManager.GetCommand(this, (DataEventCommandProperty)(DataProperty)property);
+                return DataEventManager.GetCommand(this, (DataEventCommandProperty)property);
             }
 
             object value;
@@ -641,7 +641,7 @@ namespace Synetors.Models.Data
 
             if (property.IsEventCommand)
             {
-                DataEventManager.SetCommand(this, (DataEventCommandProperty)(DataProperty)property, (DataEventCommand)value);
+                DataEventManager.SetCommand(this, (DataEventCommandProperty)property, (DataEventCommand)value);
                 return;
             }
 

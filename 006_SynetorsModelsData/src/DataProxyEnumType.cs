@@ -95,7 +95,7 @@ namespace Synetors.Models.Data
             object[] attributes = type.GetCustomAttributes(typeof(FlagsAttribute), false);
             bool flags = attributes != null && attributes.Length > 0;
             // New instances default to zero whatever values the enum declares.
-            return new DataProxyEnumType(type.Namespace, type.Name, type, (t) => (int)0, flags);
+            return new DataProxyEnumType(type.Namespace, type.Name, type, (t) => 0, flags);
         }
         #endregion //Create
 

@@ -223,7 +223,7 @@ namespace Synetors.Models.Data.Clone
 
             T clone = this.Clone(source, property, out isNew);
             _identityMap.Add(source, clone);
-            return (T)clone;
+            return clone;
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Synetors.Models.Data.Bindings.Cases
         {
             // Evaluated once when the binding is created; later changes to the source do not
             // re-check it.
-            if (!_condition((object)relation.Source))
+            if (!_condition(relation.Source))
             {
                 return null;
             }
