@@ -1023,14 +1023,14 @@ namespace Synetors.Models.Data {
             if (dataType.AssemblyName.EndsWith(SilverlightAssemblySuffix, StringComparison.OrdinalIgnoreCase))
             {
                 // Registers the same type without the SL assembly suffix to be returned by the tolerant GetDataType method.
-                var silverlightPrismTypeKey = new TypeKey(dataType.AssemblyName.Substring(0, dataType.AssemblyName.Length - SilverlightAssemblySuffix.Length), dataType.Namespace, dataType.Name, dataType.TypeArguments);
-                _DataTypesByKey.Add(silverlightPrismTypeKey, dataType);
+                var alternateTypeKey = new TypeKey(dataType.AssemblyName.Substring(0, dataType.AssemblyName.Length - SilverlightAssemblySuffix.Length), dataType.Namespace, dataType.Name, dataType.TypeArguments);
+                _DataTypesByKey.Add(alternateTypeKey, dataType);
             }
             else
             {
                 // Registers the same type with the SL assembly suffix.
-                var silverlightPrismTypeKey = new TypeKey(dataType.AssemblyName + SilverlightAssemblySuffix, dataType.Namespace, dataType.Name, dataType.TypeArguments);
-                _DataTypesByKey.Add(silverlightPrismTypeKey, dataType);
+                var alternateTypeKey = new TypeKey(dataType.AssemblyName + SilverlightAssemblySuffix, dataType.Namespace, dataType.Name, dataType.TypeArguments);
+                _DataTypesByKey.Add(alternateTypeKey, dataType);
             }
             // Add throws on a duplicate key. Two built-in descriptors sharing a key or instance
             // type would make the static constructor fail.
@@ -1270,9 +1270,9 @@ namespace Synetors.Models.Data {
             }
         }
 
-        private static void AddXmlNamespaceContent(string xmlNamespace, List<AssemblyNamespaceEntry> entires)
+        private static void AddXmlNamespaceContent(string xmlNamespace, List<AssemblyNamespaceEntry> entries)
         {
-            var entriesArray = entires.ToArray();
+            var entriesArray = entries.ToArray();
             // This approach allows to override namespaces, the xmlnses that were defined later in the assembly
             // are processed at first in the GetXmlnsDefinitions method, because the built in are defines earlier
             // they are processed at last, so just the later defined are cached in terms of XmlNamespace.
