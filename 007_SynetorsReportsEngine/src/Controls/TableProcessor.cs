@@ -42,8 +42,8 @@ namespace Synetors.Reports.Engine.Controls
 
                         // The column and row definitions are copied into arrays once, so indexes
                         // into them stay fixed across every paging step of this table.
-                        _columnDefinitionsToProcess = ((Report.Tabular)_tableDefinition).ColumnsDefinition.Items.ToArray();
-                        _rowDefinitionsToProcess = ((Report.Tabular)_tableDefinition).RowsDefinition.Items.ToArray();
+                        _columnDefinitionsToProcess = _tableDefinition.ColumnsDefinition.Items.ToArray();
+                        _rowDefinitionsToProcess = _tableDefinition.RowsDefinition.Items.ToArray();
 
                         _rootMember = new PendingMember(_tableDefinition);
                         // A null cursor means there is no data source, and the table is then
@@ -369,7 +369,7 @@ namespace Synetors.Reports.Engine.Controls
 
                         // The cells for this row are sorted by column so the fields are added left
                         // to right.
-                        _currentRowCellsDefinitions = ((Report.Tabular)_tableDefinition).Cells
+                        _currentRowCellsDefinitions = _tableDefinition.Cells
                                 .Where(cell => Report.Cell.GetRow(cell) == _currentRowDefinition.RowNumber)
                                 .OrderBy(Report.Cell.GetColumn)
                                 .ToArray();

@@ -27,10 +27,10 @@ namespace Synetors.Reports.Engine.Data.Linq
 				              		Records = item.Records,
 				              		Value = item.Value,
 				              		Count = item.Count,
-									FirstItem = (object)item.FirstItem,
+									FirstItem = item.FirstItem,
 				              		ItemType = item.ItemType,
 				              		Subgroups = item.Subgroups.ToList()
-				              	} as IGroupItem );
+				              	} );
 			}
 
 			return newResult;
