@@ -45,7 +45,7 @@ namespace Synetors.Reports.Engine.Controls
             // Only cells spanning one row set this record's height; spanning cells are handled by
             // the table.
             double maxHeightRowSpan1 = 0;
-            // copy that is used at the end to assign the maximum height found to iss parent upwards. Id #436.
+            // copy that is used at the end to assign the maximum height found to iss parent upwards.
             double localheight = _record.HeightInPx;
 
             foreach (TableRecordField field in _record.Fields)
