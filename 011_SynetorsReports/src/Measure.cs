@@ -21,9 +21,9 @@ namespace Synetors.Reports
 		private const int PointsPerInch = 72;
 
 		/// <summary>
-		/// Used as twips per point. 1440 twips are 72 points, which is one inch.
+		/// 1440 twips are 72 points, which is one inch.
 		/// </summary>
-		private const int TwipsPerDot = 20;
+		private const int TwipsPerPoint = 20;
 
 		private const double CentimetersPerInch = 2.54;
 
@@ -318,7 +318,7 @@ namespace Synetors.Reports
 
 				case Unit.Twips:
 					// Example: 72 points become 1440 twips.
-					value = value * TwipsPerDot;
+					value = value * TwipsPerPoint;
 					break;
 
                 case Unit.Points:
@@ -376,7 +376,7 @@ namespace Synetors.Reports
                     return _value * PointsPerInch;
 
                 case Unit.Twips:
-                    return _value / TwipsPerDot;
+                    return _value / TwipsPerPoint;
 
                 default:
                     throw new NotImplementedException(SR.InvalidMeasureUnitErrorMsg(_unit));
