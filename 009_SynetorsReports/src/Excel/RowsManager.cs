@@ -42,12 +42,12 @@ namespace Synetors.Reports.Excel
 		long[] _tableRows;
 		long _tableTop;
 
-		internal RowsManager(int rowOffset, long horizontalAlignmentTolerance, long verticalVerticalAlignmentTolerance)
+		internal RowsManager(int rowOffset, long horizontalAlignmentTolerance, long verticalAlignmentTolerance)
 		{
 			_rowOffset = rowOffset;
 
 			_horizontalAlignmentToleranceInPoints = (long)Measure.ConvertTo(horizontalAlignmentTolerance, Unit.Twip, Unit.PostScriptPoint);
-			_verticalAlignmentTolerance = verticalVerticalAlignmentTolerance;
+			_verticalAlignmentTolerance = verticalAlignmentTolerance;
 			_rowHeights = new List<long>();
 		}
 
