@@ -232,11 +232,11 @@ namespace Synetors.Reports
             }
 
             // Resize the height if it is necesary (if the table has space don't is necesary)
-            var heighToExpand = GetHeightToIncrement(table);
+            var heightToExpand = GetHeightToIncrement(table);
             // This grows the table only when the rows now need more than its inner height.
-            if (heighToExpand < 0)
+            if (heightToExpand < 0)
             {
-                table.Height = table.Height.IncreaseBy(Math.Abs(heighToExpand)).ConvertTo(table.Height.Unit);
+                table.Height = table.Height.IncreaseBy(Math.Abs(heightToExpand)).ConvertTo(table.Height.Unit);
             }
             
             RefreshTableCells(table);

@@ -718,7 +718,7 @@ namespace Synetors.Reports.Expressions
 			};
 		}
 
-		internal LambdaExpression BuilLambda(Expression expression, Type parameterType, Type groupingType, bool isOverGrouping)
+		internal LambdaExpression BuildLambda(Expression expression, Type parameterType, Type groupingType, bool isOverGrouping)
 		{
 			// Over a grouping, the lambda's parameter is the grouping type rather than the item
 			// type.
@@ -808,7 +808,7 @@ namespace Synetors.Reports.Expressions
 			// In lazy mode both operands are compiled into delegates and passed as constants with
 			// the current parameter, so the helper can decide whether to invoke the right-hand
 			// delegate at all; the helper is made over that parameter's type (the accessor, or the
-			// item or grouping of a lambda from BuilLambda or an aggregate). In eager mode both
+			// item or grouping of a lambda from BuildLambda or an aggregate). In eager mode both
 			// bodies are inlined and always evaluated before the call.
 			if (lazy)
 			{
@@ -878,7 +878,7 @@ namespace Synetors.Reports.Expressions
 			// is embedded as a constant so that the aggregator can apply it to each item.
 			Func<object, object> lex = _lambdaStack.Pop().Compile() as Func<object, object>;
 			// The enclosing parameter is the data source accessor only at the top level of
-			// Evaluate. Inside BuilLambda or a nested aggregate it is an item or grouping, so the
+			// Evaluate. Inside BuildLambda or a nested aggregate it is an item or grouping, so the
 			// other aggregator overload is used.
 			MethodCallExpression aggregatorExpression = LinqExpression.Call((_parameterStack.Peek().Type == typeof(IReportDataSourceAccessor)) ? EvaluatorHelper.AggregatorMethod : EvaluatorHelper.Aggregator2Method, _parameterStack.Peek(), LinqExpression.Constant(expression), LinqExpression.Constant(lex));
 			_lambdaStack.Push(LinqExpression.Lambda(aggregatorExpression, _parameterStack.Peek()));

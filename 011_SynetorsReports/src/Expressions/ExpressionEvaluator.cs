@@ -47,7 +47,7 @@ namespace Synetors.Reports.Expressions
 
             var visitor = new EvaluatorVisitor(this._context, new ErrorManager());
 
-            return visitor.BuilLambda(expression, parameterType, groupingType, isOverGrouping);
+            return visitor.BuildLambda(expression, parameterType, groupingType, isOverGrouping);
         }
 
         public Action<IReportDataSourceAccessor> GeneratePrecalculator(Expression expression)

@@ -324,10 +324,10 @@ namespace Synetors.Reports.Expressions
 			}
 
 			var leftType = new ReflectionType(left.GetType());
-			var righType = new ReflectionType(right.GetType());
+			var rightType = new ReflectionType(right.GetType());
 			// Both operands are widened to the larger scalar type. The result is then narrowed
 			// back toward that type where the value fits.
-			var resultType = ReflectionTypeHelper.Instance.GetLargerScalar(leftType, righType);
+			var resultType = ReflectionTypeHelper.Instance.GetLargerScalar(leftType, rightType);
 
 			if (resultType.ToType() == typeof(ulong))
 				return Convert.ToUInt64(left, CultureInfo.InvariantCulture) + Convert.ToUInt64(right, CultureInfo.InvariantCulture);

@@ -31,7 +31,7 @@ namespace Synetors.Reports.Expressions.Visitors
         internal Func<IReportDataSourceAccessor, object> GetEvaluator(Expression expression)
         {
             DataContract.NotNull(expression, "expression");
-            return (Func<IReportDataSourceAccessor, object>)this.BuilLambda(expression, typeof(IReportDataSourceAccessor), null, false).Compile();
+            return (Func<IReportDataSourceAccessor, object>)this.BuildLambda(expression, typeof(IReportDataSourceAccessor), null, false).Compile();
         }
 
         /// <summary>
