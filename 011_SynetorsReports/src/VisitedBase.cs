@@ -30,7 +30,7 @@ namespace Synetors.Reports
                 { typeof(Report), (report) => this.Accept((Report)report) },
                 { typeof(Section), (section) => this.Accept((Section)section) },
                 { typeof(Label), (label) => this.Accept((Label)label) },
-                { typeof(Table), (table) => this.Accept((Tabular)(Table)table) },
+                { typeof(Table), (table) => this.Accept((Table)table) },
                 { typeof (Image), (image) => this.Accept((Image)image) },
                 { typeof (HorizontalLine), (horizontalLine) => this.Accept((HorizontalLine)horizontalLine)},
                 { typeof(Chart), (chart) => this.Accept((Chart)chart) }

@@ -118,7 +118,7 @@ namespace Synetors.Reports.Expressions
                 this._newExpressionStack.Pop() as ArgumentList : null;
 
 			var innerExpression = expression.PrimaryExpression != null ?
-                (Expression)this._newExpressionStack.Pop() : null;
+                this._newExpressionStack.Pop() : null;
 
 			// FunctionName is taken from the original node because identifier literals leave
 			// nothing on the stack.
