@@ -175,24 +175,27 @@ namespace Synetors.Controls.Reports.Primitives
 
             int index;
 
+            // Previously hidden elements are appended after the current children so every item
+            // is measured again, or shown when expanded. Each is detached from any other panel
+            // first, because an element can have only one parent.
+            while (this._invisibleElements.Count > 0)
+            {
+                FrameworkElement invisibleElement = this._invisibleElements.Dequeue();
+
+                var panel = invisibleElement.Parent as Panel;
+
+                if (panel != null)
+                {
+                    panel.Children.Remove(invisibleElement);
+                }
+
+                this.Children.Add(invisibleElement);
+            }
+
             if (this.Expanded)
             {
-                // Elements held in the invisible queue are attached again, then every child is shown.
+                // Every child is shown.
                 this.MaxHeight = double.PositiveInfinity;
-
-                while (this._invisibleElements.Count > 0)
-                {
-                    FrameworkElement invisibleElement = this._invisibleElements.Dequeue();
-
-                    var panel = invisibleElement.Parent as Panel;
-
-                    if (panel != null)
-                    {
-                        panel.Children.Remove(invisibleElement);
-                    }
-
-                    this.Children.Add(invisibleElement);
-                }
 
                 for (index = 0; index < this.Children.Count; index++)
                 {
@@ -210,23 +213,6 @@ namespace Synetors.Controls.Reports.Primitives
                 // The parent must be a FrameworkElement, or this cast throws. For example, a
                 // parent 500 wide with an offset of 40 leaves 460 for the items.
                 double maxWidth = ((FrameworkElement)this.Parent).ActualWidth - this.ExtrasOffset;
-
-                // Previously hidden elements are appended after the current children so every item
-                // is measured again. Each is detached from any other panel first, because an
-                // element can have only one parent.
-                while (this._invisibleElements.Count > 0)
-                {
-                    FrameworkElement invisibleElement = this._invisibleElements.Dequeue();
-
-                    var panel = invisibleElement.Parent as Panel;
-
-                    if (panel != null)
-                    {
-                        panel.Children.Remove(invisibleElement);
-                    }
-
-                    this.Children.Add(invisibleElement);
-                }
 
                 // Widths accumulate in child order, so once one element overflows, every later one
                 // is collapsed too. For example, widths 200, 200 and 100 with a limit of 460 give
