@@ -359,11 +359,7 @@ namespace Synetors.Documents.Reports.Graphics
 		public override Brush Clone()
 		{
 			// Clone copies the blend entries, center, focus, radii and Circular into new objects.
-			RadialGradientBrush clone = new RadialGradientBrush(this.Angle);
-			for (Int32 i = 0; i < this._blend.Count; i++)
-			{
-				clone._blend.Add(this._blend[i].Color, this._blend[i].Position);
-			}
+			RadialGradientBrush clone = new RadialGradientBrush(this._blend.Clone(), this.Angle);
 			clone._center	= new Point(this._center.X, this._center.Y);
 			clone._focus	= new Point(this._focus.X, this._focus.Y);
 			clone._radiusX	= this._radiusX;
