@@ -522,7 +522,8 @@ namespace Synetors.Models.Data
         /// <param name="index">The index.</param>
         public void RemoveAt(int index)
         {
-            // The removed item is captured only when someone listens, as in TryRemove.
+            // The event reports the raw stored item, while Remove reports the value the caller
+            // passed. The item is captured only when someone listens.
             object removed = this.HasCollectionChanged ? this.Target[index] : null;
             this.Target.RemoveAt(index);
             if (this.HasCollectionChanged)
@@ -611,19 +612,7 @@ namespace Synetors.Models.Data
             if (index == -1)
                 return false;
 
-            if (!this.HasCollectionChanged)
-            {
-                this.Target.RemoveAt(index);
-            }
-            else
-            {
-                // The event reports the raw stored item, while Remove reports the value the caller
-                // passed.
-                var toRemove = Target[index];
-                this.Target.RemoveAt(index);
-                this.NotifyCollectionChanged(DataCollectionChangedAction.Remove, toRemove, index, false, null, 0, false);
-            }
-            MarkModified();
+            this.RemoveAt(index);
             return true;
         }
 
