@@ -441,7 +441,7 @@ namespace Synetors.Controls.Charts
                 // column 0 in row y.
                 int position = y * Bitmap.PixelWidth;
                 int left = (int)Math.Max(x0, 0.0);
-                int right = (int)Math.Min(x1, Bitmap.PixelWidth - 1);
+                int right = Math.Min(x1, Bitmap.PixelWidth - 1);
 
                 for (int x = left; x <= right; x++)
                 {

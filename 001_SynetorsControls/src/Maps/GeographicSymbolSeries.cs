@@ -186,7 +186,7 @@ namespace Synetors.Controls.Maps
             }
             set
             {
-                SetValue(GeographicSymbolSeries.MarkerTemplateProperty, (DataTemplate)value);
+                SetValue(GeographicSymbolSeries.MarkerTemplateProperty, value);
             }
         }
 
