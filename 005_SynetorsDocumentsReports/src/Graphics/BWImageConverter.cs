@@ -261,7 +261,7 @@ namespace Synetors.Documents.Reports.Graphics
                     byte a = data[j++];
                     // Kept as an int here, whereas the other paths cast to byte. The result is the
                     // same, since the value is at most 255.
-                    int c = (int)((r * 3) + (g * 6) + (a)) / 10;
+                    int c = ((r * 3) + (g * 6) + (a)) / 10;
 
                     if (invert)
                     {

@@ -50,7 +50,7 @@ namespace Synetors.Documents.Reports.Graphics
             }
 
             int i = 0;
-            int n = (int)path.PointCount;
+            int n = path.PointCount;
             while (i < n)
             {
                 byte t = path.PathTypes[i];

@@ -169,7 +169,7 @@ namespace Synetors.Documents.Reports.TTF
             _Writer.Write(this.Descriptor.FontCapHeight);
             _Writer.Write(this.Descriptor.FontName);
             _Writer.Write(this.Descriptor.FontStemVertical);
-            _Writer.Write((UInt64)this.Descriptor.FontFlags);
+            _Writer.Write(this.Descriptor.FontFlags);
             _Writer.Write((double)this.Descriptor.FontBBox.Height);
             _Writer.Write((double)this.Descriptor.FontBBox.Width);
             _Writer.Write((double)this.Descriptor.FontBBox.X);

@@ -85,7 +85,7 @@ namespace Synetors.Documents.Reports.XPS
         public virtual MemoryStream GetData()
         {
             MemoryStream stream = new MemoryStream();
-            System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)_image.Preferences.Converter.ToNative(_image);
+            System.Drawing.Bitmap bitmap = _image.Preferences.Converter.ToNative(_image);
 
             if (_transparentColor != null)
             {
@@ -113,7 +113,7 @@ namespace Synetors.Documents.Reports.XPS
                     // Images that have an alpha channel are converted again through the ARGB
                     // converter, so alpha reaches the PNG.
                     if (this._image.AlphaChannel != null)
-                        bitmap = ((Graphics.ArgbImageConverter)new Graphics.ArgbImageConverter()).ToNative(_image);
+                        bitmap = new Graphics.ArgbImageConverter().ToNative(_image);
 
                     bitmap.Save(stream, ImageFormat.Png);
                 }
