@@ -42,7 +42,7 @@ namespace XamWebGridCustomGrouping
 		{
 			get
 			{
-				return (object)GetValue(CurrentActiveItemProperty);
+				return GetValue(CurrentActiveItemProperty);
 			}
 			set
 			{
