@@ -36,7 +36,6 @@ namespace Synetors.Controls.Maps
         /// </summary>
 		public GeographicMapSeriesHost()
 		{
-			// CR 178243
 			this.HostedSeries = this.CreateSeries();
 		}
 

@@ -32,7 +32,6 @@ namespace Synetors.Controls.Maps
 			this.HostedSeries.SetBinding(Synetors.Controls.Charts.ShapeSeriesBase.ShapeStyleSelectorProperty, new Binding(ShapeStyleSelectorPropertyName) { Source = this });
 			this.HostedSeries.SetBinding(Synetors.Controls.Charts.ShapeSeriesBase.ShapeStyleProperty, new Binding(ShapeStylePropertyName) { Source = this });
 
-			// CR179521
 			this.HostedSeries.SetBinding(Synetors.Controls.Charts.Series.ActualBrushProperty, new Binding("ActualBrush") { Source = this });
 			// Brush and outline follow this series' resolved values, so palette colors given to
 			// this series reach the drawn shapes.
