@@ -174,9 +174,9 @@ namespace Synetors.Controls.Charts
 			if (ClearAndAbortIfInvalid())
 				return;
 
-			Rect rectWindow;
 			Rect rectViewport;
-			GetViewInfo(out rectWindow, out rectViewport);
+			Rect rectWindow;
+			GetViewInfo(out rectViewport, out rectWindow);
 
 			// The levels are enumerated more than once (Count, per triangle, ApplyVisuals), so a
 			// lazy resolver recomputes them each pass; every pass must yield the same values in
@@ -203,35 +203,35 @@ namespace Synetors.Controls.Charts
 				var index3 = TriangleVertexColumn3[i];
 
 				// Получаем их координаты
-				var x1 = XAxis.GetScaledValue(XColumn[index1], rectViewport, rectWindow);
-				var y1 = YAxis.GetScaledValue(YColumn[index1], rectViewport, rectWindow);
+				var x1 = XAxis.GetScaledValue(XColumn[index1], rectWindow, rectViewport);
+				var y1 = YAxis.GetScaledValue(YColumn[index1], rectWindow, rectViewport);
 				var p1 = new Point(x1, y1);
 
-				var x2 = XAxis.GetScaledValue(XColumn[index2], rectViewport, rectWindow);
-				var y2 = YAxis.GetScaledValue(YColumn[index2], rectViewport, rectWindow);
+				var x2 = XAxis.GetScaledValue(XColumn[index2], rectWindow, rectViewport);
+				var y2 = YAxis.GetScaledValue(YColumn[index2], rectWindow, rectViewport);
 				var p2 = new Point(x2, y2);
 
-				var x3 = XAxis.GetScaledValue(XColumn[index3], rectViewport, rectWindow);
-				var y3 = YAxis.GetScaledValue(YColumn[index3], rectViewport, rectWindow);
+				var x3 = XAxis.GetScaledValue(XColumn[index3], rectWindow, rectViewport);
+				var y3 = YAxis.GetScaledValue(YColumn[index3], rectWindow, rectViewport);
 				var p3 = new Point(x3, y3);
 
 				// Проверяем, попадает ли треугольник в область отображения
 				var yMin = MathUtil.Min(p1.Y, p2.Y, p3.Y);
 				// The negated comparisons also skip a triangle when any scaled coordinate is NaN,
 				// since every comparison with NaN is false.
-				if (!(yMin < rectWindow.Bottom))
+				if (!(yMin < rectViewport.Bottom))
 					continue;
 
 				var yMax = MathUtil.Max(p1.Y, p2.Y, p3.Y);
-				if (!(yMax > rectWindow.Top))
+				if (!(yMax > rectViewport.Top))
 					continue;
 
 				var xMin = MathUtil.Min(p1.X, p2.X, p3.X);
-				if (!(xMin < rectWindow.Right))
+				if (!(xMin < rectViewport.Right))
 					continue;
 
 				var xMax = MathUtil.Max(p1.X, p2.X, p3.X);
-				if (!(xMax > rectWindow.Left))
+				if (!(xMax > rectViewport.Left))
 					continue;
 
 				// Получаем значения на вершинах
@@ -342,9 +342,9 @@ namespace Synetors.Controls.Charts
 				}
 			}
 
-			// The window is inflated by 2 pixels so line ends just outside the view are not cut
+			// The viewport is inflated by 2 pixels so line ends just outside the view are not cut
 			// visibly at the edge.
-			var clipper = new Clipper(RectUtil.Inflate(rectWindow, new Thickness(2)), false);
+			var clipper = new Clipper(RectUtil.Inflate(rectViewport, new Thickness(2)), false);
 
 			var contours = new List<List<List<Point>>>();
 
