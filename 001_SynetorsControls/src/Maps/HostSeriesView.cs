@@ -25,11 +25,11 @@ namespace Synetors.Controls.Maps
         public override void AttachUI(Canvas rootCanvas)
         {
             base.AttachUI(rootCanvas);
-            T host = this.HostModel.HostedSeries;
+            T hostedSeries = this.HostModel.HostedSeries;
             // The wrapped series' view draws onto the same root canvas as this series, so the
             // canvas shows while the wrapped series is visible.
-            host.View.AttachUI(rootCanvas);
-            rootCanvas.SetBinding(UIElement.VisibilityProperty, new System.Windows.Data.Binding("Visibility") { Source = host });
+            hostedSeries.View.AttachUI(rootCanvas);
+            rootCanvas.SetBinding(UIElement.VisibilityProperty, new System.Windows.Data.Binding("Visibility") { Source = hostedSeries });
         }
     }
 }
