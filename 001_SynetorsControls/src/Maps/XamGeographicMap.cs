@@ -275,14 +275,14 @@ namespace Synetors.Controls.Maps
             }
 
             // These casts throw if either axis scaler has been replaced by another type.
-            var scaler1 = ( SphericalMercatorHorizontalScaler )XAxis.Scaler;
-            var scaler2 = ( SphericalMercatorVerticalScaler )YAxis.Scaler;
+            var xScaler = ( SphericalMercatorHorizontalScaler )XAxis.Scaler;
+            var yScaler = ( SphericalMercatorVerticalScaler )YAxis.Scaler;
 
             var renderRect = new System.Windows.Rect( 0 , 0 , this.RenderSize.Width, this.RenderSize.Height );
 
-            double xScale = scaler1.GetScalerViewportScale( renderRect,
+            double xScale = xScaler.GetScalerViewportScale( renderRect,
                 this.WorldRect.Left , this.WorldRect.Right );
-            double yScale = scaler2.GetScalerViewportScale( renderRect,
+            double yScale = yScaler.GetScalerViewportScale( renderRect,
                 this.WorldRect.Top , this.WorldRect.Bottom);
 
             // Uses the smaller scale so the whole world rect fits both dimensions.
