@@ -94,30 +94,30 @@ namespace Synetors.Controls.Charts
         internal FrameworkElement ShapeControlCreate()
         {
             var model = this.ShapeModel;
-            var path = new ShapeControl
+            var shapeControl = new ShapeControl
             {
                 DataContext = new DataContext { Series = model }
             };
-            return path;
+            return shapeControl;
         }
 
-        internal void ShapeControlActivate(FrameworkElement path)
+        internal void ShapeControlActivate(FrameworkElement shapeControl)
         {
-            path.Detach();
-            this.RootCanvas.Children.Add(path);
+            shapeControl.Detach();
+            this.RootCanvas.Children.Add(shapeControl);
         }
 
-        internal void ShapeControlDeactivate(FrameworkElement path)
+        internal void ShapeControlDeactivate(FrameworkElement shapeControl)
         {
-            ((DataContext)path.DataContext).Item = null;
+            ((DataContext)shapeControl.DataContext).Item = null;
             // As in the base view, the element is removed only while it is parented.
-            if (path.Parent is System.Windows.Controls.Panel)
+            if (shapeControl.Parent is System.Windows.Controls.Panel)
             {
-                this.RootCanvas.Children.Remove(path);
+                this.RootCanvas.Children.Remove(shapeControl);
             }
         }
 
-        internal void ShapeControlDestroy(FrameworkElement path)
+        internal void ShapeControlDestroy(FrameworkElement shapeControl)
         {
             // Do nothing
         }
