@@ -411,7 +411,7 @@ namespace Synetors.Documents.Reports.Graphics
 			ColorBlend blend2;
 			ColorBlend blend3;
 			Int32 i;
-			ColorBlendEntry blend4;
+			ColorBlendEntry entry;
 			Matrix matrix;
 
 			count = this._blend.Count;
@@ -494,8 +494,8 @@ namespace Synetors.Documents.Reports.Graphics
 			offset = 1 - ratio;
 			for (; i >= 0; i--)
 			{
-				blend4 = blend2[i];
-				blend3.Add(blend4.Color, (1 - blend4.Position) * ratio + offset);
+				entry = blend2[i];
+				blend3.Add(entry.Color, (1 - entry.Position) * ratio + offset);
 			}
 
 			// Matrix.
