@@ -154,9 +154,9 @@ namespace Synetors.Documents.Reports.Graphics
                 FileStream fs = new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.Read);
                 // The file length is cast to Int32 and read with a single Read call, whose
                 // returned count is not checked.
-                Int32 size2 = (Int32)fs.Length;
-                _data = new Byte[size2];
-                fs.Read(_data, 0, size2);
+                Int32 length = (Int32)fs.Length;
+                _data = new Byte[length];
+                fs.Read(_data, 0, length);
                 fs.Close();
             }
 
@@ -209,10 +209,10 @@ namespace Synetors.Documents.Reports.Graphics
             }
             // The stream must support Length and seeking, because it is rewound to position zero
             // and read in full from the start regardless of its current position.
-            Int32 size2 = (Int32)stream.Length;
-            _data = new Byte[size2];
+            Int32 length = (Int32)stream.Length;
+            _data = new Byte[length];
             stream.Position = 0;
-            stream.Read(_data, 0, size2);
+            stream.Read(_data, 0, length);
 
             _preferences.Embed = true;
             _preferences.Subset = true;
