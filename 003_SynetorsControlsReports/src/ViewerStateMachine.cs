@@ -1090,7 +1090,6 @@ namespace Synetors.Controls.Reports
         
 		private void GetPageOnce(int actualPage, int newPage, IAsyncReportProcessorAction action)
 		{
-			// if condition modified for DEFECT NOV12CTP-101
 			if ((_waitingForRender || actualPage != newPage || _viewer.CurrentPage != newPage) && !_gettingPage || (!_processingCompleted && _pageRequiresPostProcessing))
 			{
 				lock (this._lock)
@@ -1098,7 +1097,6 @@ namespace Synetors.Controls.Reports
 					_gettingPage = true;
 					_viewer.CurrentPage = newPage;
 
-					// if condition modified for DEFECT NOV12CTP-101
 					if (_waitingForRender || actualPage != newPage || (!_processingCompleted && _pageRequiresPostProcessing))
 					{
 						this.ProcessingSession.GetPage(newPage, action);
