@@ -93,7 +93,7 @@ namespace Synetors.Controls.Reports
         #endregion Callbacks
 
         private int _lastRequestedPage;
-        private int _lastReturneddPage;
+        private int _lastReturnedPage;
         private bool _disposed;
         private bool _processingCompleted;
         private bool _isCanceled;
@@ -311,7 +311,7 @@ namespace Synetors.Controls.Reports
             }
 
             resultPage = null;
-            // Locking is needed because the _lastRequestedPage and _lastReturneddPage are changed from different threads.
+            // Locking is needed because the _lastRequestedPage and _lastReturnedPage are changed from different threads.
             lock (_synclock)
             {
                 _lastRequestedPage = pageNumber;
@@ -319,11 +319,11 @@ namespace Synetors.Controls.Reports
                 // A page already returned is not returned again from cache when requested twice in
                 // a row. The code falls through and then only issues a server request if no
                 // in-flight range covers it.
-                if (_lastRequestedPage != _lastReturneddPage)
+                if (_lastRequestedPage != _lastReturnedPage)
                 {
                     if (_cache.TryGet(pageNumber, out resultPage))
                     {
-                        _lastReturneddPage = _lastRequestedPage;
+                        _lastReturnedPage = _lastRequestedPage;
                     }
                 }
             }
@@ -376,9 +376,9 @@ namespace Synetors.Controls.Reports
                             // requested page and that page was not yet returned. Pages requested
                             // earlier and since superseded are cached but not delivered.
                             if (page.PageNumber == _lastRequestedPage &&
-                                _lastRequestedPage != _lastReturneddPage)
+                                _lastRequestedPage != _lastReturnedPage)
                             {
-                                _lastReturneddPage = _lastRequestedPage;
+                                _lastReturnedPage = _lastRequestedPage;
                                 requestedPage = page;
                             }
                         }
@@ -418,16 +418,16 @@ namespace Synetors.Controls.Reports
             var range = new Range { From = pageNumber, To = pageNumber };
 
             var recomputeForward = true;
-            var recomputeBackwrad = true;
+            var recomputeBackward = true;
 
             // The loop needs both sides to have stopped or the size to exceed
             // PrefetchingRangeSize. Each pass adds at most two pages, so the result can be up to
             // two pages larger than the constant.
-            while ((recomputeForward || recomputeBackwrad) && range.Size <= PrefetchingRangeSize)
+            while ((recomputeForward || recomputeBackward) && range.Size <= PrefetchingRangeSize)
             {
                 // Compute the new ForwardPosition and BackwardPosition.
                 var backwardPosition = range.From - 1;
-                this.TryToExtendRange(backwardPosition, x => range.From = x, ref recomputeBackwrad);
+                this.TryToExtendRange(backwardPosition, x => range.From = x, ref recomputeBackward);
                 var forwardPosition = range.To + 1;
                 this.TryToExtendRange(forwardPosition, x => range.To = x, ref recomputeForward);
             }
@@ -743,7 +743,7 @@ namespace Synetors.Controls.Reports
             lock (_synclock)
             {
                 // Reset last returned page
-                _lastReturneddPage = 0;
+                _lastReturnedPage = 0;
             }
         }
 
@@ -759,12 +759,12 @@ namespace Synetors.Controls.Reports
 
                 // If the evicted page was the last one returned, the marker is reset so that a
                 // repeated GetPage for it is not treated as already returned.
-                if (page.PageNumber == _lastReturneddPage)
+                if (page.PageNumber == _lastReturnedPage)
                 {
                     lock (_synclock)
                     {
                         // Reset last returned page
-                        _lastReturneddPage = 0;
+                        _lastReturnedPage = 0;
                     }
                 }
             }
@@ -964,9 +964,9 @@ namespace Synetors.Controls.Reports
             _getParametersValuesCallback = callback;
 
             // As in ProcessReport, non-Dictionary inputs are passed as null.
-            var selectedParaneters = selectedParametersValues as Dictionary<string, string>;
+            var selectedParameters = selectedParametersValues as Dictionary<string, string>;
 
-            _service.GetParametersValuesAsync(_reportSource, selectedParaneters);
+            _service.GetParametersValuesAsync(_reportSource, selectedParameters);
         }
 
         private void GetParametersValuesCompleted(object sender, GetParametersValuesCompletedEventArgs e)
