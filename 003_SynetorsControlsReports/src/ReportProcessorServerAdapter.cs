@@ -924,10 +924,10 @@ namespace Synetors.Controls.Reports
         private static byte[] Decompress(byte[] compressedData)
         {
             using (var stream = new MemoryStream(compressedData))
-            using (var gzipStream = new DeflateStream(stream, CompressionMode.Decompress))
+            using (var deflateStream = new DeflateStream(stream, CompressionMode.Decompress))
             using (var memoryStream = new MemoryStream())
             {
-                gzipStream.CopyTo(memoryStream);
+                deflateStream.CopyTo(memoryStream);
                 return memoryStream.ToArray();
             }
         }
