@@ -2216,7 +2216,7 @@ namespace Synetors.Controls.Reports
                     return;
                 }
             }
-            UnsuscribeParameterReadyNotification();
+            UnsubscribeParameterReadyNotification();
             ApplyAutoRender();
         }
 
@@ -2224,7 +2224,7 @@ namespace Synetors.Controls.Reports
 
         #region Can be merged - UnsubscribeParameterReadyNotification
 
-        private void UnsuscribeParameterReadyNotification()
+        private void UnsubscribeParameterReadyNotification()
         {
             foreach (var item in Parameters)
             {
