@@ -1466,7 +1466,7 @@ namespace Synetors.Controls.Reports
         {
             // Page settings come back in millimeters for metric regions and inches otherwise. They
             // are converted from pixels and rounded to 2 decimals.
-            var metric = RegionInfo.IsMetric ? Unit.Millimeters : Unit.Inches;
+            var unit = RegionInfo.IsMetric ? Unit.Millimeters : Unit.Inches;
             // Returns null until a page has been rendered, and always in design mode.
             if (CurrentPageSettingsData == null)
             {
@@ -1486,11 +1486,11 @@ namespace Synetors.Controls.Reports
                                   BottomMargin = new Measure(CurrentPageSettingsData.BottomMargin, Unit.Pixels),
                                   Mirrored = CurrentPageSettingsData.IsMirrored
                               };
-            margins.ConvertMeasuresTo(metric);
+            margins.ConvertMeasuresTo(unit);
             margins.RoundMeasuresTo(2);
             result.MarginSettings = margins;
             result.PaperSize = PaperSize.GetPaperSizeByDimensions(CurrentPageSettingsData.Width, CurrentPageSettingsData.Height);
-            result.PaperSize.ConvertMeasuresTo(metric);
+            result.PaperSize.ConvertMeasuresTo(unit);
             result.PaperSize.RoundMeasuresTo(2);
             return result;
         }
@@ -1752,10 +1752,10 @@ namespace Synetors.Controls.Reports
         {
             if (RenderingError != null)
             {
-                var results = RenderingError.GetInvocationList().Cast<EventHandler<ErrorEventArgs>>();
-                foreach (var result in results)
+                var handlers = RenderingError.GetInvocationList().Cast<EventHandler<ErrorEventArgs>>();
+                foreach (var handler in handlers)
                 {
-                    result(this, args);
+                    handler(this, args);
                     if (args.Handled)
                     {
                         return true;
