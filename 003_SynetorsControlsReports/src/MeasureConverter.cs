@@ -44,7 +44,7 @@ namespace Synetors.Controls.Reports
                 return retVal;
             }
 
-            var type = value.ToString();
+            var text = value.ToString();
 
             // Any failure yields the sentinel, including KeyNotFoundException when a bare number
             // arrives before Convert has run for that parameter.
@@ -56,7 +56,7 @@ namespace Synetors.Controls.Reports
                 Measure measure;
 
                 // If the input string is only a number
-                if (double.TryParse(type, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number))
+                if (double.TryParse(text, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number))
                 {
                     // The number should be in the last used unit
                     measure = new Measure(number, this._previousUnits[(string)parameter]);
@@ -65,7 +65,7 @@ namespace Synetors.Controls.Reports
                 {
                     // Text that is not a plain number is parsed by the Measure constructor; if
                     // that throws, the catch below returns the sentinel.
-                    measure = new Measure(type);
+                    measure = new Measure(text);
                 }
 
                 // Negative and NaN values are rejected; positive infinity passes through.
