@@ -136,7 +136,7 @@ namespace Synetors.Controls.Reports
         /// a later collection change can detach exactly those and attach only new ones; the
         /// capacity of 5 is only an initial size.
         /// </summary>
-        private readonly IList<DataSource> _currentlyRegistred = new List<DataSource>(5);
+        private readonly IList<DataSource> _currentlyRegistered = new List<DataSource>(5);
 
         #endregion // private fields
 
@@ -227,7 +227,7 @@ namespace Synetors.Controls.Reports
         {
             // Cleared first because the registered list always mirrors the collection currently
             // assigned; items of the old collection are unhooked below from the collection itself.
-            this._currentlyRegistred.Clear();
+            this._currentlyRegistered.Clear();
 
             if (null != oldCollection)
             {
@@ -244,7 +244,7 @@ namespace Synetors.Controls.Reports
                 // calling for all items mentioned OnCollectionChanged(action = items added)
                 foreach (var dataSource in newCollection)
                 {
-                    this._currentlyRegistred.Add(dataSource);
+                    this._currentlyRegistered.Add(dataSource);
                     dataSource.PropertyChanged += OnDataReadyNotifierItemMonitor;
                 }
                 // if data is ready, then call
@@ -265,12 +265,12 @@ namespace Synetors.Controls.Reports
             DataSourceCollection senderCollection = (DataSourceCollection)sender;
             // The index advances only when nothing is removed, since Remove shifts the next item
             // into the current slot.
-            for (int i = 0; i < _currentlyRegistred.Count; )
+            for (int i = 0; i < _currentlyRegistered.Count; )
             {
-                var dataSource = _currentlyRegistred[i];
+                var dataSource = _currentlyRegistered[i];
                 if (!senderCollection.Contains(dataSource))
                 {
-                    _currentlyRegistred.Remove(dataSource);
+                    _currentlyRegistered.Remove(dataSource);
                     dataSource.PropertyChanged -= OnDataReadyNotifierItemMonitor;
                 } else
                 {
@@ -282,9 +282,9 @@ namespace Synetors.Controls.Reports
             for (int i = 0; i < senderCollection.Count; ++i)
             {
                 var dataSource = senderCollection[i];
-                if (!_currentlyRegistred.Contains(dataSource))
+                if (!_currentlyRegistered.Contains(dataSource))
                 {
-                    _currentlyRegistred.Add(dataSource);
+                    _currentlyRegistered.Add(dataSource);
                     dataSource.PropertyChanged += OnDataReadyNotifierItemMonitor;
                 }
             }
