@@ -449,7 +449,7 @@ namespace Synetors.Controls.Reports.Primitives
                 return;
             }
 
-            double sliderValue = Convert.ToDouble(this._slrZoomScale.Value);
+            double sliderValue = this._slrZoomScale.Value;
 
             this._slrZoomScale.Value = sliderValue + mouseWheelFactor;
         }
@@ -1149,7 +1149,7 @@ namespace Synetors.Controls.Reports.Primitives
             // Rounds the zoom up to the next multiple of 10, or adds 10 if it is already one. For
             // example, 73 becomes 80 and 80 becomes 90. The result is then capped at
             // XamReportViewer.MaxZoom.
-            int zoom = Convert.ToInt32(this.Viewer.ZoomScale);
+            int zoom = this.Viewer.ZoomScale;
 
             if (zoom % 10 != 0)
             {
@@ -1185,7 +1185,7 @@ namespace Synetors.Controls.Reports.Primitives
             // Rounds the zoom down to the previous multiple of 10, or subtracts 10 if it is
             // already one. For example, 73 becomes 70 and 70 becomes 60. The result is then
             // floored at XamReportViewer.MinZoom.
-            int zoom = Convert.ToInt32(this.Viewer.ZoomScale);
+            int zoom = this.Viewer.ZoomScale;
 
             if (zoom % 10 != 0)
             {
