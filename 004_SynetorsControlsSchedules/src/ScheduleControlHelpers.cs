@@ -453,7 +453,7 @@ namespace Synetors.Controls.Schedules
 	#endregion // ActivityDeletionHelper
 }
 
-// ScheduleControlBase.2.cs and six 006 files import this namespace and use nothing from it.
+// ScheduleControlBase.Methods.cs and six 006 files import this namespace and use nothing from it.
 namespace Synetors.Shared
 {
 }
