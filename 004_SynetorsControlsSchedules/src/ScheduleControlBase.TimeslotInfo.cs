@@ -110,8 +110,8 @@ using Synetors.Controls.Schedules.Primitives;
                         if (value <= TimeSpan.FromSeconds(1.0))
                             value = TimeSpan.FromSeconds(1.0);
                         // avoid an out of range exception
-                        else if (value.Ticks > 864000000000L)
-                            value = TimeSpan.FromTicks(864000000000L);
+                        else if (value.Ticks > TimeSpan.TicksPerDay)
+                            value = TimeSpan.FromTicks(TimeSpan.TicksPerDay);
 
                         _timeslotInterval = value;
                         this.InvalidateGroupRanges();
