@@ -61,7 +61,7 @@ namespace Synetors.Reports.Pdf
                 HttpWebRequest request = (HttpWebRequest)asynchronousResult.AsyncState;
                 HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asynchronousResult);
 
-                if ((int)response.StatusCode != 200)
+                if (response.StatusCode != HttpStatusCode.OK)
                 {
                     _downloadedData = null;
                     // Clearing the field first lets the callback's finally check see null if
