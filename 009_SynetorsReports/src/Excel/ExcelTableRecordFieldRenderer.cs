@@ -1,7 +1,7 @@
 namespace Synetors.Reports.Excel
 {
     using Synetors.Reports.Engine;
-    using Column = Synetors.Reports.Instance.TableRecordField;
+    using TableRecordField = Synetors.Reports.Instance.TableRecordField;
 
     /// <summary>
     /// Represents the Excel implementation of the <see cref="IReportItemRenderer"/> interface.
@@ -22,9 +22,7 @@ namespace Synetors.Reports.Excel
         public Synetors.Reports.Instance.RenderResult BeginRender(Synetors.Reports.Instance.IRenderableElementRenderer document, Synetors.Reports.Instance.IRenderableElement element)
         {
             var excelDocument = document as ExcelDocument;
-            // The cast target is the TableRecordField alias named Column; it is not a worksheet
-            // column.
-            var tableRecordField = element as Column;
+            var tableRecordField = element as TableRecordField;
 
             if (excelDocument == null || tableRecordField == null)
                 return Synetors.Reports.Instance.RenderResult.RenderFailed;
@@ -60,7 +58,7 @@ namespace Synetors.Reports.Excel
 
         #region Private
         
-        static void SetBorders(ExcelDocument excelDocument, Column tableRecordField, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat)
+        static void SetBorders(ExcelDocument excelDocument, TableRecordField tableRecordField, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat)
         {
             // The field's parent is a record and the record's parent is the table; the cast fails
             // if that nesting does not hold.
@@ -87,7 +85,7 @@ namespace Synetors.Reports.Excel
         // The outer border is used only on the first record row, and only when it is visible and
         // has a top thickness above zero; in every other case the grid-line style and colour are
         // used.
-        static void SetTopBorder(Column tableRecordField, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat, Thickness tableBorderThickness, Color tableBorderColor, Measure gridLinesThickness, Color gridLinesColor, bool isTableBorderTransparent)
+        static void SetTopBorder(TableRecordField tableRecordField, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat, Thickness tableBorderThickness, Color tableBorderColor, Measure gridLinesThickness, Color gridLinesColor, bool isTableBorderTransparent)
         {
             if (tableRecordField.Row == 0 && !isTableBorderTransparent)
             {
@@ -116,7 +114,7 @@ namespace Synetors.Reports.Excel
 
         // Same rule as the top border, applied to the first column (Column == 0) with the left
         // thickness.
-        static void SetLeftBorder(Column tableRecordField, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat, Thickness tableBorderThickness, Color tableBorderColor, Measure gridLinesThickness, Color gridLinesColor, bool isTableBorderTransparent)
+        static void SetLeftBorder(TableRecordField tableRecordField, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat, Thickness tableBorderThickness, Color tableBorderColor, Measure gridLinesThickness, Color gridLinesColor, bool isTableBorderTransparent)
         {
             if (tableRecordField.Column == 0 && !isTableBorderTransparent)
             {
@@ -143,7 +141,7 @@ namespace Synetors.Reports.Excel
         // records. For example, Row 2 with RowSpan 2 in a table of 4 records gives 2 + 2 = 4,
         // which is not below 4, so the field is on the edge. A split table gets grid lines at the
         // bottom instead.
-        static void SetBottomBorder(Column tableRecordField, Synetors.Reports.Instance.Table table, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat, Thickness tableBorderThickness, Color tableBorderColor, Measure gridLinesThickness, Color gridLinesColor, bool isTableBorderTransparent)
+        static void SetBottomBorder(TableRecordField tableRecordField, Synetors.Reports.Instance.Table table, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat, Thickness tableBorderThickness, Color tableBorderColor, Measure gridLinesThickness, Color gridLinesColor, bool isTableBorderTransparent)
         {
             if (!table.SplittedItem && !(tableRecordField.Row + tableRecordField.RowSpan < table.Records.Count) && !isTableBorderTransparent)
             {
@@ -166,7 +164,7 @@ namespace Synetors.Reports.Excel
             }
         }
 
-        static void SetRightBorder(Column tableRecordField, Synetors.Reports.Instance.Table table, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat, Thickness tableBorderThickness, Color tableBorderColor, Measure gridLinesThickness, Color gridLinesColor, bool isTableBorderTransparent)
+        static void SetRightBorder(TableRecordField tableRecordField, Synetors.Reports.Instance.Table table, Synetors.Documents.Excel.IWorksheetCellFormat cellFormat, Thickness tableBorderThickness, Color tableBorderColor, Measure gridLinesThickness, Color gridLinesColor, bool isTableBorderTransparent)
         {
             // The right edge is reached when Column + ColumnSpan is at least the number of table
             // columns. For example, Column 1 with ColumnSpan 2 in a table of 3 columns gives 3, so
