@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Synetors.Documents.Excel;
 using Synetors.Reports.Instance;
-using RelatedTabular = Synetors.Reports.Instance.Table;
+using InstanceTable = Synetors.Reports.Instance.Table;
 
 namespace Synetors.Reports.Excel
 {
@@ -235,7 +235,7 @@ namespace Synetors.Reports.Excel
             ColumnSpan = column.ColumnSpan;
         }
 
-        public System.Collections.Generic.IList<int> CalculateColspansForTable(int firstTableColumn, RelatedTabular table)
+        public System.Collections.Generic.IList<int> CalculateColspansForTable(int firstTableColumn, InstanceTable table)
         {
             var relatedTabular = table.RelatedTabular;
             var columns = relatedTabular.ColumnsDefinition.Items;
@@ -253,7 +253,7 @@ namespace Synetors.Reports.Excel
             return columnSpans;
         }
 
-        public System.Collections.Generic.IList<int> CalculateRowspansForTable(int firstTableRow, RelatedTabular table)
+        public System.Collections.Generic.IList<int> CalculateRowspansForTable(int firstTableRow, InstanceTable table)
         {
             // The first table row is worksheet-absolute, but the row heights are relative to the
             // section, so RowOffset is removed first.
