@@ -75,9 +75,8 @@ namespace Synetors.Reports.Controls
                         return;
                     }
                     var array = new DoubleCollection();
-                    foreach (double el in this._line.StrokeDashArray)
+                    foreach (double element in this._line.StrokeDashArray)
                     {
-                        double element = (double) el;
                         array.Add(element * ratio);
                     }
                     this._line.StrokeDashArray = array;
@@ -99,9 +98,8 @@ namespace Synetors.Reports.Controls
                 if (value != null)
                 {
                     DoubleCollection array = new DoubleCollection();
-                    foreach (double el in value)
+                    foreach (double element in value)
                     {
-                        double element = (double) el;
                         // Dash entries count in multiples of StrokeThickness, so the given values
                         // are divided by the current thickness. For example, {6,3} at thickness 3
                         // gives {2,1}, which is 6 and 3 pixels.
