@@ -190,8 +190,7 @@ namespace Synetors.Reports.Controls
 
 		private static System.Windows.Thickness GetThickness(Synetors.Reports.Thickness thickness)
 		{
-			var left = thickness.Left;
-		    return new System.Windows.Thickness(left.InPixels, thickness.Top.InPixels, thickness.Right.InPixels, thickness.Bottom.InPixels);
+		    return new System.Windows.Thickness(thickness.Left.InPixels, thickness.Top.InPixels, thickness.Right.InPixels, thickness.Bottom.InPixels);
 		}
 
 		/// <summary>

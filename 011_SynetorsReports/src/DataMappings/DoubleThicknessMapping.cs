@@ -12,16 +12,13 @@ namespace Synetors.Reports.DataMappings
             // For a uniform width, only Left is read and applied to all four sides.
             if (value.IsUniformWidth)
             {
-                var left = value.Left;
                 // Negative widths are clamped to 0, since a negative Thickness would be invalid
                 // for layout. For example, -2 px becomes 0.
-                return new System.Windows.Thickness(left.InPixels >= 0 ? value.Left.InPixels : 0);
+                return new System.Windows.Thickness(value.Left.InPixels >= 0 ? value.Left.InPixels : 0);
             }
 
-            var leftThickness = value.Left;
-
             return new System.Windows.Thickness(
-                leftThickness.InPixels >= 0 ? value.Left.InPixels : 0,
+                value.Left.InPixels >= 0 ? value.Left.InPixels : 0,
                 value.Top.InPixels >= 0 ? value.Top.InPixels : 0,
                 value.Right.InPixels >= 0 ? value.Right.InPixels : 0,
                 value.Bottom.InPixels >= 0 ? value.Bottom.InPixels : 0);
