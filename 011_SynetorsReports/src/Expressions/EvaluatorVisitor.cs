@@ -23,7 +23,7 @@ namespace Synetors.Reports.Expressions
 
 		private const char Space = ' ';
 		private const char Enter = '\n';
-		private const char LineFeed = '\r';
+		private const char CarriageReturn = '\r';
 		private const char Tab = '\t';
 
 		#endregion Constants
@@ -776,7 +776,7 @@ namespace Synetors.Reports.Expressions
 		/// </summary>
 		protected static bool IsControlCharacter(char c)
 		{
-			return c < Space && c != Enter && c != LineFeed && c != Tab;
+			return c < Space && c != Enter && c != CarriageReturn && c != Tab;
 		}
 
 		private void ResolveConstant<T>(Literal<T> expression)
