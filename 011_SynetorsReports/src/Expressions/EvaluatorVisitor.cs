@@ -797,14 +797,14 @@ namespace Synetors.Reports.Expressions
 		}
 
 		/// <summary>
-		/// The left operand is pushed first, so the right operand ("longer") is popped first and
-		/// the left ("shorter") second. Swapping these pops would reverse operand order for
+		/// The left operand is pushed first, so the right operand is popped first and
+		/// the left second. Swapping these pops would reverse operand order for
 		/// subtraction, division, comparisons and the like.
 		/// </summary>
 		private void ResolveBinary(System.Reflection.MethodInfo methodInfo, bool lazy)
 		{
-			LambdaExpression longer = _lambdaStack.Pop();
-			LambdaExpression shorter = _lambdaStack.Pop();
+			LambdaExpression right = _lambdaStack.Pop();
+			LambdaExpression left = _lambdaStack.Pop();
 			// In lazy mode both operands are compiled into delegates and passed as constants with
 			// the current parameter, so the helper can decide whether to invoke the right-hand
 			// delegate at all; the helper is made over that parameter's type (the accessor, or the
@@ -812,16 +812,16 @@ namespace Synetors.Reports.Expressions
 			// bodies are inlined and always evaluated before the call.
 			if (lazy)
 			{
-				ConstantExpression shorterexpression = LinqExpression.Constant(shorter.Compile());
-				ConstantExpression longerexpression = LinqExpression.Constant(longer.Compile());
-				LambdaExpression lazyLambda = LinqExpression.Lambda(LinqExpression.Convert(LinqExpression.Call(methodInfo.MakeGenericMethod(_parameterStack.Peek().Type), shorterexpression, longerexpression, _parameterStack.Peek()), typeof(object)), _parameterStack.Peek());
+				ConstantExpression leftDelegate = LinqExpression.Constant(left.Compile());
+				ConstantExpression rightDelegate = LinqExpression.Constant(right.Compile());
+				LambdaExpression lazyLambda = LinqExpression.Lambda(LinqExpression.Convert(LinqExpression.Call(methodInfo.MakeGenericMethod(_parameterStack.Peek().Type), leftDelegate, rightDelegate, _parameterStack.Peek()), typeof(object)), _parameterStack.Peek());
 				_lambdaStack.Push(lazyLambda);
 			}
 			else
 			{
-				UnaryExpression bodyShorter0 = LinqExpression.Convert(shorter.Body, typeof(object));
-				UnaryExpression bodyLonger = LinqExpression.Convert(longer.Body, typeof(object));
-				LambdaExpression callLambda = LinqExpression.Lambda(LinqExpression.Convert(LinqExpression.Call(methodInfo, bodyShorter0, bodyLonger), typeof(object)), _parameterStack.Peek());
+				UnaryExpression leftBody = LinqExpression.Convert(left.Body, typeof(object));
+				UnaryExpression rightBody = LinqExpression.Convert(right.Body, typeof(object));
+				LambdaExpression callLambda = LinqExpression.Lambda(LinqExpression.Convert(LinqExpression.Call(methodInfo, leftBody, rightBody), typeof(object)), _parameterStack.Peek());
 				_lambdaStack.Push(callLambda);
 			}
 		}
