@@ -788,10 +788,10 @@ namespace Synetors.Reports.Expressions
 
 		private void ResolveUnary(System.Reflection.MethodInfo methodInfo)
 		{
-			LambdaExpression lambda1 = _lambdaStack.Pop();
+			LambdaExpression operand = _lambdaStack.Pop();
 			// The operand body is boxed to object because the helper methods take object
 			// arguments.
-			UnaryExpression argumentBody = LinqExpression.Convert(lambda1.Body, typeof(object));
+			UnaryExpression argumentBody = LinqExpression.Convert(operand.Body, typeof(object));
 			LambdaExpression lambda = LinqExpression.Lambda(LinqExpression.Convert(LinqExpression.Call(methodInfo, argumentBody), typeof(object)), _parameterStack.Peek());
 			_lambdaStack.Push(lambda);
 		}
