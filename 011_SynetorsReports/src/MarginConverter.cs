@@ -99,7 +99,7 @@ namespace Synetors.Reports
                 Thickness defaultThickness = new Thickness(defaultValue.Left,
                     defaultValue.Top, defaultValue.Right, defaultValue.Bottom);
 
-                Thickness value_t = ThicknessConverter.ConvertFromStringToThickness(
+                Thickness thickness = ThicknessConverter.ConvertFromStringToThickness(
                     ruleString, defaultThickness);
 
                 bool isMetric = false;
@@ -118,10 +118,10 @@ namespace Synetors.Reports
                 // are stored as inches or centimetres.
                 return new Margin
                 {
-                    Left = value_t.Left.ConvertTo(m),
-                    Top = value_t.Top.ConvertTo(m),
-                    Right = value_t.Right.ConvertTo(m),
-                    Bottom = value_t.Bottom.ConvertTo(m),
+                    Left = thickness.Left.ConvertTo(m),
+                    Top = thickness.Top.ConvertTo(m),
+                    Right = thickness.Right.ConvertTo(m),
+                    Bottom = thickness.Bottom.ConvertTo(m),
                     Mirrored = mirrored
                 };
             }

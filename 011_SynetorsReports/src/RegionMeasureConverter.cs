@@ -25,7 +25,7 @@ namespace Synetors.Reports
                 return null;
             }
 
-            Measure v_m = (Measure)value;
+            Measure measure = (Measure)value;
 
             if (destinationType == typeof(string))
             {
@@ -45,7 +45,7 @@ namespace Synetors.Reports
 
                 // Two decimals at most with an invariant decimal point; e.g. 1 inch in a metric
                 // region gives "2.54" plus the unit text.
-                return v_m.ConvertTo(m).Value.ToString("0.##", CultureInfo.InvariantCulture)
+                return measure.ConvertTo(m).Value.ToString("0.##", CultureInfo.InvariantCulture)
                 + " " + m.GetStringValue();
             }
 
@@ -75,7 +75,7 @@ namespace Synetors.Reports
 
             if (ruleString != null)
             {
-                Measure val_m = (Measure)MeasureConverter.ConvertFromStringToMeasure(ruleString, defaultValue);
+                Measure measure = (Measure)MeasureConverter.ConvertFromStringToMeasure(ruleString, defaultValue);
 
                 bool isMetric = false;
                 if (context != null)
@@ -91,7 +91,7 @@ namespace Synetors.Reports
 
                 // The result is always in the region's unit, whatever unit the text was written
                 // in.
-                return val_m.ConvertTo(m);
+                return measure.ConvertTo(m);
             }
 
             return base.ConvertFrom(context, culture, value);
