@@ -117,9 +117,9 @@ namespace Synetors.Reports.Logging
                 {
                     // The arguments are formatted with the current culture, unlike the invariant
                     // header. Formatting runs only after both filters pass.
-                    var xmlMessage =
+                    var formattedMessage =
                         string.Format(CultureInfo.CurrentCulture, message, parameters);
-                    LogService.WriteMessage(this.MessageFactory.GetMessage(_tags, xmlMessage));
+                    LogService.WriteMessage(this.MessageFactory.GetMessage(_tags, formattedMessage));
                 }
             }
         }
