@@ -425,7 +425,7 @@ namespace Synetors.Reports.Controls
 			{
                 YAxis = _resultingChart.Axes[1] as Synetors.Controls.Charts.NumericYAxis,
                 ItemsSource = modelSeries.DataSource,
-                DisplayType = (int)financialPriceSeries.Display == 0 ? Synetors.Controls.Charts.PriceDisplayType.Candlestick : Synetors.Controls.Charts.PriceDisplayType.OHLC,
+                DisplayType = financialPriceSeries.Display == FinancialPriceSeriesDisplayType.Candlestick ? Synetors.Controls.Charts.PriceDisplayType.Candlestick : Synetors.Controls.Charts.PriceDisplayType.OHLC,
                 Outline = GetBrush(financialPriceSeries.Outline),
 				Thickness = financialPriceSeries.OutlineThickness.InPixels,
 
