@@ -53,7 +53,7 @@ namespace Synetors.Reports.Engine.Controls
             bool required = false;
 
             // we avoid to call again "measure" if the section is a 'content section' and doesn't need
-            // to be splitted, it avoids incorrect heights. r.d.: 20110986
+            // to be splitted, it avoids incorrect heights.
             if (_section.MeasuringRequired || this._section.SplittedItem || this._section.Continuation)
             {
                 foreach (Synetors.Reports.Instance.ReportItem reportItem in _section.Items)
