@@ -92,9 +92,7 @@ namespace Synetors.Reports.Engine.Data.Linq
                     {
                         Synetors.Reports.Expressions.AndExpression andExp = new Synetors.Reports.Expressions.AndExpression()
                         { LeftOperand = expression, RightOperand = tempExpression, ShortCircuit = true, ResultType = Synetors.Reports.Expressions.ReflectionType.GetBoolType() };
-                        Synetors.Reports.Expressions.AndExpression andExpTemp = andExp;
-
-                        tempExpression = andExpTemp;
+                        tempExpression = andExp;
                     }
                 }
 
