@@ -95,7 +95,7 @@ namespace Synetors.Reports.Engine
             // location, so a region gets a single cached data source for the whole report.
             var cursorLocation = dataRegion.InvoiceMode && dataCursor != null ? dataCursor.CursorLocation : new DataCursorLocation(Enumerable.Empty<IGroupItem>());
             var groupRecords = dataRegion.InvoiceMode && dataCursor != null ? dataCursor.CurrentGroupRecords : null;
-            var groupPath = dataRegion.InvoiceMode && dataCursor != null ? (IEnumerable<object>)dataCursor.CurrentGroupPath : null;
+            var groupPath = dataRegion.InvoiceMode && dataCursor != null ? dataCursor.CurrentGroupPath : null;
 
             var itemToCache = new DataCursorLocationHelper { DataRegionItem = dataRegion, DataCursorLocation = cursorLocation };
 
