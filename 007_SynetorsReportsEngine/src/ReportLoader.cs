@@ -309,7 +309,7 @@ namespace Synetors.Reports.Engine
                 {
                     // The downloaded string is re-encoded as UTF-8 so the same stream parser
                     // serves both sources.
-                    Byte[] buffer = UTF8Encoding.UTF8.GetBytes((string)e.Result);
+                    Byte[] buffer = UTF8Encoding.UTF8.GetBytes(e.Result);
 
                     using (MemoryStream reportStream = new MemoryStream(buffer))
                     {
