@@ -163,8 +163,7 @@ namespace Synetors.Reports.Engine.Processing
 
                 if (ReportDefinition.DesignTimeSettings != null)
                 {
-                    var measure = ReportDefinition.DesignTimeSettings.DesignSurfaceWidth;
-                    width = (measure).InPixels;
+                    width = ReportDefinition.DesignTimeSettings.DesignSurfaceWidth.InPixels;
                 }
                 else
                 {
