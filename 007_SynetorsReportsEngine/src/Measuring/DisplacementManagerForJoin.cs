@@ -50,10 +50,9 @@ namespace Synetors.Reports.Engine.Measuring
                 
                 if (continuationItem.Continuation)
                 {
-                    Instance.ReportItem splittedCandidate = continuationItem;
                     // Pairs the continuation with the split part of the same definition item. This
                     // may yield null when no match exists.
-                    var splittedItem = _currentContainer.Items.FirstOrDefault(splittedCandidate1 => splittedCandidate1.SplittedItem && splittedCandidate1.RelatedReportItem == splittedCandidate.RelatedReportItem);
+                    var splittedItem = _currentContainer.Items.FirstOrDefault(splittedCandidate => splittedCandidate.SplittedItem && splittedCandidate.RelatedReportItem == continuationItem.RelatedReportItem);
                     if (splittedItem != null)
                     {
                         // The join remeasures the merged item, which counts it again. These decrements
