@@ -91,10 +91,9 @@ namespace Synetors.Reports.Engine.Measuring
             {
                 if (!reportItem.SplittedItem)
                 {
-                    Rect instanceRect = reportItem.InstanceRect;
                     // Items that end on or above the cut move into the head whole. Items that
                     // cross it stay in the container and may leave a head part behind.
-                    if (instanceRect.Bottom <= splitHeight)
+                    if (reportItem.InstanceRect.Bottom <= splitHeight)
                     {
                         _currentContainer.Items.Remove(reportItem);
                         _splittedSection.Items.Add(reportItem);
@@ -304,10 +303,9 @@ namespace Synetors.Reports.Engine.Measuring
             Table table = item as Table;
             if (table != null)
                 return true;
-            Rect instanceRect = item.InstanceRect;
             // An item taller than a whole page must break, whatever its KeepTogether setting, or
             // it could never be placed.
-            if (instanceRect.Height > contentAvailableHeight || item.DefinitionRect.Height > contentAvailableHeight)
+            if (item.InstanceRect.Height > contentAvailableHeight || item.DefinitionRect.Height > contentAvailableHeight)
                 return true;
             Section section = item as Section;
             if (section != null)
@@ -343,8 +341,7 @@ namespace Synetors.Reports.Engine.Measuring
             {
                 if (!IsBreakable(item, _contentAvailableHeight))
                 {
-                    Rect instanceRect = item.InstanceRect;
-                    if (instanceRect.Top < splitHeight)
+                    if (item.InstanceRect.Top < splitHeight)
                         return item.InstanceRect.Bottom > splitHeight;
                 }
                 return false;
@@ -424,8 +421,7 @@ namespace Synetors.Reports.Engine.Measuring
         {
             if (_inHead)
             {
-                Rect rect = control.InstanceRect;
-                return rect.Top;
+                return control.InstanceRect.Top;
             }
             // Continued items restart at the top of the tail. Split tables start at 0; others sit
             // where their definition lies below what the head consumed.
@@ -433,15 +429,13 @@ namespace Synetors.Reports.Engine.Measuring
             {
                 if (IsSplittable(control))
                     return 0.0;
-                Rect rect = control.DefinitionRect;
-                return rect.Top - _accumulated.LastDefinitionProgressLine;
+                return control.DefinitionRect.Top - _accumulated.LastDefinitionProgressLine;
             }
             // Behind a conflict, every tail item keeps its offset from that item's top. The
             // conflict lands at 0 and the rest follow.
             if (_firstConlfictItem != null)
             {
-                Rect rect = control.InstanceRect;
-                return rect.Top - _firstConlfictRect.Top;
+                return control.InstanceRect.Top - _firstConlfictRect.Top;
             }
             ReportItem predecessor = GetPredecessor(control.RelatedReportItem);
             if (predecessor != null)
@@ -520,8 +514,7 @@ namespace Synetors.Reports.Engine.Measuring
             // query below.
             ReportItem headPredecessor = _finishedItemsHead.Keys.Where(control =>
             {
-                Rect definitionRect = control.DefinitionRect;
-                return definitionRect.Bottom <= controlDefinition.DefinitionRect.Top && !_finishedItemsHead.Keys.Any(between =>
+                return control.DefinitionRect.Bottom <= controlDefinition.DefinitionRect.Top && !_finishedItemsHead.Keys.Any(between =>
                 {
                     Rect rect = between.DefinitionRect;
                     if (rect.Top >= control.DefinitionRect.Bottom)
@@ -540,8 +533,7 @@ namespace Synetors.Reports.Engine.Measuring
                 return headPredecessor;
             ReportItem tailPredecessor = _finishedItemsTail.Keys.Where(control =>
             {
-                Rect definitionRect = control.DefinitionRect;
-                return definitionRect.Bottom <= controlDefinition.DefinitionRect.Top && !_finishedItemsTail.Keys.Any(between =>
+                return control.DefinitionRect.Bottom <= controlDefinition.DefinitionRect.Top && !_finishedItemsTail.Keys.Any(between =>
                 {
                     Rect betweenRect = between.DefinitionRect;
                     return betweenRect.Top >= control.DefinitionRect.Bottom && betweenRect.Bottom <= controlDefinition.DefinitionRect.Top;
@@ -562,8 +554,7 @@ namespace Synetors.Reports.Engine.Measuring
             // is chosen.
             ReportItem headBottomMost = _finishedItemsHead.Keys.Where(item => !_finishedItemsHead.Keys.Any(postitem =>
             {
-                Rect rect = postitem.DefinitionRect;
-                return rect.Top > item.DefinitionRect.Bottom;
+                return postitem.DefinitionRect.Top > item.DefinitionRect.Bottom;
             })).OrderByDescending(item =>
             {
                 FinishedControlInfo finished = _finishedItemsHead[item];
@@ -573,8 +564,7 @@ namespace Synetors.Reports.Engine.Measuring
                 return headBottomMost;
             ReportItem tailBottomMost = _finishedItemsTail.Keys.Where(item => !_finishedItemsTail.Keys.Any(postitem =>
             {
-                Rect rect = postitem.DefinitionRect;
-                return rect.Top > item.DefinitionRect.Bottom;
+                return postitem.DefinitionRect.Top > item.DefinitionRect.Bottom;
             })).OrderByDescending(item =>
             {
                 FinishedControlInfo finished = _finishedItemsTail[item];
