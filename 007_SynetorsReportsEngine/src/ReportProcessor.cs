@@ -879,7 +879,7 @@ namespace Synetors.Reports.Engine
                 parameters.Add(newParameter);
             }
 
-            parseContext.Parameters = (IEnumerable<Parameter>)parameters;
+            parseContext.Parameters = parameters;
 
             return evaluationContextFactory.GetParseContext(parseContext, _typeFactory, false);
         }
@@ -1141,7 +1141,7 @@ namespace Synetors.Reports.Engine
                 parameters.Add(newParameter);
             }
 
-            parseContext.Parameters = (IEnumerable<Parameter>)parameters;
+            parseContext.Parameters = parameters;
 
             return evaluationContextFactory.GetParseContext(parseContext, _typeFactory, false);
         }
