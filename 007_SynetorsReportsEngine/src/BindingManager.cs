@@ -50,7 +50,7 @@ namespace Synetors.Reports.Engine
             DataContract.NotNull(item, "item");
             var bindings = item.Bindings;
 
-            bool bPreProcessingRequired = false;
+            bool bPostProcessingRequired = false;
             // The culture resolver points at this item while its bindings are evaluated and is
             // cleared after the loop. An exception thrown inside the loop leaves it set.
             this._evaluator.EvaluationContext.Globals.CultureResolver.CurrentItem = item as ILocalizableItem;
@@ -61,7 +61,7 @@ namespace Synetors.Reports.Engine
                 ParseResult parseResult = ParseSourceExpression(binding);
                 if (onlyPostProcessingBindings && (parseResult.Expression == null || !parseResult.Expression.RequiresPostProcessing))
                     continue;
-                bPreProcessingRequired = bPreProcessingRequired || (parseResult.Expression != null && parseResult.Expression.RequiresPostProcessing);
+                bPostProcessingRequired = bPostProcessingRequired || (parseResult.Expression != null && parseResult.Expression.RequiresPostProcessing);
                 object value = EvaluateExpression(parseResult);
 
                 string[] members = ParseMembers(binding);
@@ -143,7 +143,7 @@ namespace Synetors.Reports.Engine
                 }
             }
             this._evaluator.EvaluationContext.Globals.CultureResolver.CurrentItem = null;
-            return bPreProcessingRequired;
+            return bPostProcessingRequired;
         }
 
         /// <summary>
