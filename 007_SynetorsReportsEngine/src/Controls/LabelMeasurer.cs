@@ -40,7 +40,7 @@ namespace Synetors.Reports.Engine.Controls
             // CanGrow is read from the related definition, not from this instance.
             if (otherDef.CanGrow == true)
             {
-                double otherDefReportItemWidth = _label.WidthInPx;                
+                double labelWidth = _label.WidthInPx;                
                 double paddingLeft = _label.Padding.Left.InPixels;
                 double paddingRight = _label.Padding.Right.InPixels;
                 double paddingTop = _label.Padding.Top.InPixels;
@@ -51,7 +51,7 @@ namespace Synetors.Reports.Engine.Controls
                 double borderBottom = _label.BorderThickness.Bottom.InPixels;                
                 // Text wraps inside the content box, e.g. width 100 with padding 4+4 and border
                 // 1+1 leaves 90.
-                double reportItemWidth = otherDefReportItemWidth - paddingLeft - paddingRight - borderLeft - borderRight;
+                double reportItemWidth = labelWidth - paddingLeft - paddingRight - borderLeft - borderRight;
                 string fontFamily = _label.FontFamily;
                 double fontSize = _label.FontSize.InPoints;
                 bool bBold = (_label.FontWeight == FontWeight.Bold);
