@@ -21,7 +21,7 @@ namespace Synetors.Reports.Engine.Data
 			}
 		}
 
-		public ConnectionStringData GetConnectionString(string connectionString, ConnectionLocation location)
+		public ConnectionStringData GetConnectionString(string connectionName, ConnectionLocation location)
 		{
 			return null;
 		}
