@@ -50,8 +50,7 @@ namespace Synetors.Reports.Engine
 
             this._currentDataProcessingScheme = childDataProcessingScheme;
 
-            var groups = this._currentDataProcessingScheme.Group;
-            var groupExpressions = groups.GroupExpressions;
+            var groupExpressions = this._currentDataProcessingScheme.Group.GroupExpressions;
 
             if (groupExpressions.Count == 0)
             {
@@ -90,8 +89,7 @@ namespace Synetors.Reports.Engine
                 return;
             }
 
-            var groups = this._currentDataProcessingScheme.Group;
-            var groupExpressions = groups.GroupExpressions;
+            var groupExpressions = this._currentDataProcessingScheme.Group.GroupExpressions;
             
 
             for (int i = 0; i < groupExpressions.Count; i++)
@@ -141,8 +139,7 @@ namespace Synetors.Reports.Engine
                 return false;
             }
 
-            var groups = this._currentDataProcessingScheme.Group;
-            var groupExpressions = groups.GroupExpressions;
+            var groupExpressions = this._currentDataProcessingScheme.Group.GroupExpressions;
 
             var nextGroup = reportDataSourceCursor.NextGroup();
 
