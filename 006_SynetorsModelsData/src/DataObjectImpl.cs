@@ -285,10 +285,10 @@ namespace Synetors.Models.Data
             // Changes to a collection owned by a hidden property are not reported.
             if (ownerProperty != null && ownerProperty.IsHidden) return;
 
-            int dependencyVersion;
+            int dependencyCount;
             // The out value is the number of entries in use in the dependency array, which the
             // update reads up to.
-            DataDependency[] dependencies = collection.BeginUpdateDependencies(out dependencyVersion);
+            DataDependency[] dependencies = collection.BeginUpdateDependencies(out dependencyCount);
             DataEventHandler[] eventHandlers = DataEventManager.BeginRaiseEvent(collection);
             try
             {
@@ -296,7 +296,7 @@ namespace Synetors.Models.Data
                     collection.DataContext.NotifyCollectionChanged(collection, oldItem, oldStartingIndex, oldItemArray, newItem, newStartingIndex, newItemArray);
 
                 if (dependencies != null)
-                    DataDependencyList.UpdateCollectionDependencies(dependencies, dependencyVersion, collection, action, oldItem, oldStartingIndex, oldItemArray, newItem, newStartingIndex, newItemArray);
+                    DataDependencyList.UpdateCollectionDependencies(dependencies, dependencyCount, collection, action, oldItem, oldStartingIndex, oldItemArray, newItem, newStartingIndex, newItemArray);
 
                 // The check reads collection.EventHandlers, but the handlers raised are the ones
                 // captured by BeginRaiseEvent.
@@ -711,8 +711,8 @@ namespace Synetors.Models.Data
             // A null property is accepted and raises nothing.
             if (property != null && !property.IsHidden)
             {
-                int dependencyVersion;
-                DataDependency[] dependencies = obj.BeginUpdateDependencies(out dependencyVersion);
+                int dependencyCount;
+                DataDependency[] dependencies = obj.BeginUpdateDependencies(out dependencyCount);
                 DataEventHandler[] eventHandlers = DataEventManager.BeginRaiseEvent(obj);
                 try
                 {
@@ -720,7 +720,7 @@ namespace Synetors.Models.Data
                         obj.DataContext.NotifySetPropertyValue(obj, property, oldValue, newValue);
 
                     if (dependencies != null)
-                        DataDependencyManager.UpdateDependencies(dependencies, dependencyVersion, property.Name);
+                        DataDependencyManager.UpdateDependencies(dependencies, dependencyCount, property.Name);
 
                     if (propertyChanged != null)
                         propertyChanged.Invoke(oldValue, newValue);
@@ -740,13 +740,13 @@ namespace Synetors.Models.Data
         internal static void NotifyCalculatedValueSet<TObject, TValue>(DataObject obj, DataPropertyExpression<TObject, TValue> expression)
             where TObject : DataObject
         {
-            int dependencyVersion;
-            DataDependency[] dependencies = obj.BeginUpdateDependencies(out dependencyVersion);
+            int dependencyCount;
+            DataDependency[] dependencies = obj.BeginUpdateDependencies(out dependencyCount);
             DataEventHandler[] eventHandlers = DataEventManager.BeginRaiseEvent(obj);
             try
             {
                 if (dependencies != null)
-                    DataDependencyManager.UpdateDependencies(dependencies, dependencyVersion, expression.Property.Name);
+                    DataDependencyManager.UpdateDependencies(dependencies, dependencyCount, expression.Property.Name);
 
                 if (eventHandlers != null)
                     DataEventManager.Raise(eventHandlers, obj, DataObject.PropertyChangedEvent, new DataPropertyChangedEventArgs(expression.Property, expression.LastValue, expression.EvaluateObject));
