@@ -217,9 +217,9 @@ namespace Synetors.Models.Data.Adapters
         [SuppressMessage("Microsoft.Design", "CA1062:ValidateArgumentsOfPublicMethods", Justification = "Throws FactoryException instead if the argument is null.")]
         public object Create(Type type, bool throwExceptionIfNotFound = true)
         {
-            IDependencyFactory<object> factoryType;
+            IDependencyFactory<object> factory;
             // A null type throws here from the dictionary lookup rather than a FactoryException.
-            if (!this._factories.TryGetValue(type, out factoryType))
+            if (!this._factories.TryGetValue(type, out factory))
             {
                 // Interfaces and abstract types cannot be constructed, so they need an explicit
                 // binding.
@@ -237,13 +237,13 @@ namespace Synetors.Models.Data.Adapters
 
                 // Concrete unbound types are auto-registered with a TypeFactory, so later requests
                 // reuse its cached first constructor.
-                factoryType = (IDependencyFactory<object>)typeof(TypeFactory<>).MakeGenericType(type).GetConstructor(
+                factory = (IDependencyFactory<object>)typeof(TypeFactory<>).MakeGenericType(type).GetConstructor(
  _DependenciesFactoryTypeArray).Invoke(this._selfArray);
 
-                this._factories.Add(type, factoryType);
+                this._factories.Add(type, factory);
             }
 
-            return factoryType.Create();
+            return factory.Create();
         }
 
         /// <summary>
@@ -379,12 +379,12 @@ namespace Synetors.Models.Data.Adapters
 
             foreach (var constructor in type.GetConstructors())
             {
-                ParameterInfo[] parameterTypes = constructor.GetParameters();
+                ParameterInfo[] parameters = constructor.GetParameters();
 
                 // Only a strictly larger parameter count replaces the current choice, so among
                 // equal counts the earlier constructor wins.
-                if (parameterTypes.Length >= firstArguments.Length &&
-                    biggestNumberOfArguments < parameterTypes.Length)
+                if (parameters.Length >= firstArguments.Length &&
+                    biggestNumberOfArguments < parameters.Length)
                 {
                     bool isValid = true;
 
@@ -392,7 +392,7 @@ namespace Synetors.Models.Data.Adapters
                     {
                         // A null argument matches any parameter type, because its type cannot be
                         // checked.
-                        if (firstArguments[i] != null && !parameterTypes[i].ParameterType.IsAssignableFrom(firstArguments[i].GetType()))
+                        if (firstArguments[i] != null && !parameters[i].ParameterType.IsAssignableFrom(firstArguments[i].GetType()))
                         {
                             isValid = false;
                             break;
@@ -401,7 +401,7 @@ namespace Synetors.Models.Data.Adapters
 
                     if (isValid)
                     {
-                        biggestNumberOfArguments = parameterTypes.Length;
+                        biggestNumberOfArguments = parameters.Length;
                         result = constructor;
                     }
                 }
@@ -429,23 +429,23 @@ namespace Synetors.Models.Data.Adapters
             public Initialize<T, TInstance> To<TInstance>(Func<TInstance> factory)
                 where TInstance : class, T
             {
-                DelegateFactory<TInstance> tmp = new DelegateFactory<TInstance>(factory);
+                DelegateFactory<TInstance> delegateFactory = new DelegateFactory<TInstance>(factory);
 
                 // The indexer overwrites any earlier binding for T instead of throwing.
-                this._factory._factories[typeof(T)] = tmp;
+                this._factory._factories[typeof(T)] = delegateFactory;
 
-                return new Initialize<T, TInstance>(this._factory, tmp);
+                return new Initialize<T, TInstance>(this._factory, delegateFactory);
             }
 
             public InitializeTypeFactory<T, TInstance> To<TInstance>()
                 where TInstance : class, T
             {
 
-                TypeFactory<TInstance> tmp = new TypeFactory<TInstance>(this._factory);
+                TypeFactory<TInstance> typeFactory = new TypeFactory<TInstance>(this._factory);
 
-                this._factory._factories[typeof(T)] = tmp;
+                this._factory._factories[typeof(T)] = typeFactory;
 
-                return new InitializeTypeFactory<T, TInstance>(this._factory, tmp);
+                return new InitializeTypeFactory<T, TInstance>(this._factory, typeFactory);
             }
         }
 
@@ -524,21 +524,21 @@ namespace Synetors.Models.Data.Adapters
             public NamedInitialize<TInstance> To<TInstance>(Func<TInstance> factory)
                 where TInstance : class
             {
-                DelegateFactory<TInstance> tmp = new DelegateFactory<TInstance>(factory);
+                DelegateFactory<TInstance> delegateFactory = new DelegateFactory<TInstance>(factory);
 
-                this._factory._namedFactories[this._name] = tmp;
+                this._factory._namedFactories[this._name] = delegateFactory;
 
-                return new NamedInitialize<TInstance>(this._factory, this._name, tmp);
+                return new NamedInitialize<TInstance>(this._factory, this._name, delegateFactory);
             }
 
             public NamedInitialize<TInstance> To<TInstance>()
                 where TInstance : class
             {
-                TypeFactory<TInstance> tmp = new TypeFactory<TInstance>(this._factory);
+                TypeFactory<TInstance> typeFactory = new TypeFactory<TInstance>(this._factory);
 
-                this._factory._namedFactories[this._name] = tmp;
+                this._factory._namedFactories[this._name] = typeFactory;
 
-                return new NamedInitialize<TInstance>(this._factory, this._name, tmp);
+                return new NamedInitialize<TInstance>(this._factory, this._name, typeFactory);
             }
         }
 
