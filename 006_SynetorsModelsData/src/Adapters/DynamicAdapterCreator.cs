@@ -44,19 +44,19 @@ namespace Synetors.Models.Data.Adapters
 
 			// A null source throws here, unless it was already handled by the cast above.
 			Type sourceType = source.GetType();
-			ModuleBuilder _Builder = GetModuleBuilder();
+			ModuleBuilder moduleBuilder = GetModuleBuilder();
 
 			// try get existing use one, otherwise create
-			string sourceTypeName = newTypeName
+			string adapterTypeName = newTypeName
 				?? sourceType.Namespace + "_" + sourceType.Name + "AdapterTo" + typeof(T).Name;
 
 			// Types are reused by name. Two different source and interface pairs given the same
 			// name get the first type built, and its casts then fail.
-			Type assemblyType = _Builder.Assembly.GetType(sourceTypeName, false);
+			Type assemblyType = moduleBuilder.Assembly.GetType(adapterTypeName, false);
 
 			if (assemblyType == null)
 			{
-				TypeBuilder typeBuilder = _Builder.DefineType(sourceTypeName,
+				TypeBuilder typeBuilder = moduleBuilder.DefineType(adapterTypeName,
 								TypeAttributes.Public, typeof(DynamicAdapter), new[] { typeof(T) });
 
 				typeBuilder.AddInterfaceImplementation(typeof(T));
