@@ -125,11 +125,11 @@ namespace Synetors.Models.Data.Bindings
                 // Walks from the source type up its base types, so a converter registered for a
                 // base type also serves derived types; the most derived match wins. Interfaces are
                 // not searched.
-                for (Type type1 = fromType; type1 != null; type1 = type1.BaseType)
+                for (Type type = fromType; type != null; type = type.BaseType)
                 {
                     ConverterEntry converterEntry;
 
-                    if (_Converters.TryGetValue(new ConverterKey(type1, toType), out converterEntry))
+                    if (_Converters.TryGetValue(new ConverterKey(type, toType), out converterEntry))
                         return converterEntry.GetInstance();
                 }
             }
