@@ -121,8 +121,7 @@ namespace Synetors.Models.Data
                 _dependencies = null;
             }
 
-            TObject obj = _obj;
-            obj.NotifyCalculatedPropertyChanged<TObject,TValue>(this);
+            _obj.NotifyCalculatedPropertyChanged<TObject,TValue>(this);
         }
 
         internal object EvaluateObject()

@@ -105,9 +105,7 @@ namespace Synetors.Models.Data
                         // A cached proxy whose generic type differs from T yields null here rather
                         // than a new proxy, so asking for the same object under another T does not
                         // rebuild it.
-                        IDataProxy<T> dataProxy = cacheObject as IDataProxy<T>;
-
-                        return dataProxy;
+                        return cacheObject as IDataProxy<T>;
                     }
                 }
                 else
@@ -115,8 +113,7 @@ namespace Synetors.Models.Data
                     IDataProxy proxy;
                     if (_ProxyCache.TryGetValue(value, out proxy))
                     {
-                        IDataProxy<T> dataProxy = proxy as IDataProxy<T>;
-                        return dataProxy;
+                        return proxy as IDataProxy<T>;
                     }
                 }
 
@@ -129,8 +126,7 @@ namespace Synetors.Models.Data
                 {
                     // A data type that exists but is not a DataProxyType leaves proxyType null and
                     // ends in the exception below.
-                    DataType baseType = DataTypeCatalog.GetProxyDataType(objectType);
-                    proxyType = baseType as DataProxyType;
+                    proxyType = DataTypeCatalog.GetProxyDataType(objectType) as DataProxyType;
                 }
 
                 // now create the proxy and return it

@@ -352,9 +352,7 @@ namespace Synetors.Models.Data.Adapters
                     }
                 }
 
-                object createdInstance = entry.Constructor.DynamicInvoke(arguments);
-
-                return createdInstance;
+                return entry.Constructor.DynamicInvoke(arguments);
             }
             finally
             {
