@@ -1195,12 +1195,12 @@ namespace Synetors.Models.Data
         {
             if (this._list.Count < min) 
             {
-                var num = this._list.Count == 0 ? 4 : this._list.Count * 2; 
-                if (num < min)
+                var newCapacity = this._list.Count == 0 ? 4 : this._list.Count * 2; 
+                if (newCapacity < min)
                 {
-                    num = min; 
+                    newCapacity = min; 
                 }
-                this._list.Capacity = num;
+                this._list.Capacity = newCapacity;
             }
         }
 
