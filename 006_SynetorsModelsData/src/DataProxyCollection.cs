@@ -701,9 +701,9 @@ namespace Synetors.Models.Data
             if (value == null)
                 return null;
 
-            var ret = value as IDataProxy;
-            if (ret != null)
-                return ret.TargetObject;
+            var proxy = value as IDataProxy;
+            if (proxy != null)
+                return proxy.TargetObject;
 
             return value;
         }
