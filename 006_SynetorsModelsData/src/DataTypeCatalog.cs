@@ -1085,12 +1085,12 @@ namespace Synetors.Models.Data {
                 {
                     return _LastXmlNamespaceContent;
                 }
-                AssemblyNamespaceEntry[] types;
-                if (_XmlNamespaceContentCache.TryGetValue(xmlNamespace, out types))
+                AssemblyNamespaceEntry[] entries;
+                if (_XmlNamespaceContentCache.TryGetValue(xmlNamespace, out entries))
                 {
                     _LastXmlNamespace = xmlNamespace;
-                    _LastXmlNamespaceContent = types;
-                    return types;
+                    _LastXmlNamespaceContent = entries;
+                    return entries;
                 }
                 bool updateCacheWorked;
                 try
@@ -1103,11 +1103,11 @@ namespace Synetors.Models.Data {
                 {
                     throw new InvalidOperationException(SR.XmlNamespaceNotAvailable(xmlNamespace), ex);
                 }
-                if (updateCacheWorked && _XmlNamespaceContentCache.TryGetValue(xmlNamespace, out types))
+                if (updateCacheWorked && _XmlNamespaceContentCache.TryGetValue(xmlNamespace, out entries))
                 {
                     _LastXmlNamespace = xmlNamespace;
-                    _LastXmlNamespaceContent = types;
-                    return types;
+                    _LastXmlNamespaceContent = entries;
+                    return entries;
                 }
                 return null;
             }
