@@ -235,14 +235,14 @@ namespace Synetors.Models.Data.Serialization.Migration
 				// A default xmlns attribute has a name with no namespace, while prefixed
 				// declarations are named in the xmlns namespace. None therefore marks the default
 				// declaration.
-				var localName = attribute.Name.Namespace;
+				var attributeNamespace = attribute.Name.Namespace;
 				var @namespace = XNamespace.Get(attribute.Value);
 				// The key comes from the declared value, not the prefix. Two declarations whose
 				// values reduce to the same key share one entry, and the later one is kept.
 				var key = GetNamespaceKey(attribute);
 				namespaces[key] = @namespace;
 
-				if (localName == XNamespace.None)
+				if (attributeNamespace == XNamespace.None)
 				{
 					defaultNamespace = @namespace;
 				}
