@@ -1038,7 +1038,7 @@ namespace Synetors.Models.Data.Serialization
 			/// </summary>
 			private void InsertObjectId(int offset, string id)
 			{
-				int offset2 = offset;
+				int shiftedOffset = offset;
 
 				// Adapt the offset to account for the Uid attributes already inserted before the target insertion point.
 				int deltaLast = 0;
@@ -1053,14 +1053,14 @@ namespace Synetors.Models.Data.Serialization
 						if (offset >= _offsetShifts[i].SourceOffset)
 						{
 							deltaLast = _offsetShifts[i].Delta;
-							offset2 += deltaLast;
+							shiftedOffset += deltaLast;
 							break;
 						}
 					}
 				}
 
 				string idAttribute = GetWriterAttribute("Uid", id);
-				_output.Insert(offset2, idAttribute);
+				_output.Insert(shiftedOffset, idAttribute);
 
 				if (_offsetShifts == null)
 					_offsetShifts = new List<OffsetShift>();
@@ -1733,9 +1733,9 @@ namespace Synetors.Models.Data.Serialization
 				// The declared type can be Object, so use the serializer of the value's actual type when there is one.
 				if (type == DataBuiltInTypes.Object)
 				{
-					bool allowInterface = false;
+					bool allowProxies = false;
 					bool throwOnFailure = false;
-					DataType finalType = DataTypeCatalog.GetDataType(value.GetType(), allowInterface, throwOnFailure);
+					DataType finalType = DataTypeCatalog.GetDataType(value.GetType(), allowProxies, throwOnFailure);
 					if (finalType != null)
 					{
 						if (finalType.Serializer != null)
@@ -1751,19 +1751,19 @@ namespace Synetors.Models.Data.Serialization
 				if (collection == null || collection.Count == 0)
 					return string.Empty;
 
-				StringBuilder arguments = DataPool.Get<StringBuilder>();
-				arguments.Length = 0;
+				StringBuilder items = DataPool.Get<StringBuilder>();
+				items.Length = 0;
 				for (int i = 0; i < collection.Count; i++)
 				{
 					if (i != 0)
-						arguments.Append(',');
+						items.Append(',');
 
 					// The items are comma-separated, with commas and backslashes in the items escaped.
-					arguments.Append(Escape(Serialize(itemType, ((IList)collection)[i])));
+					items.Append(Escape(Serialize(itemType, ((IList)collection)[i])));
 				}
 
-				string value = arguments.ToString();
-				DataPool.Release<StringBuilder>(arguments);
+				string value = items.ToString();
+				DataPool.Release<StringBuilder>(items);
 				return value;
 			}
 
