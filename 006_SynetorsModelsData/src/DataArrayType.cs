@@ -147,8 +147,8 @@ namespace Synetors.Models.Data
                 var tArray = (Array)obj;
                 int length = tArray.GetLength(0);
 
-                StringBuilder item = DataPool.Get<StringBuilder>();
-                item.Length = 0;
+                StringBuilder items = DataPool.Get<StringBuilder>();
+                items.Length = 0;
 
                 DataType elementType = type.TypeArguments[0];
                 DataSerializer serializer = elementType.Serializer;
@@ -156,7 +156,7 @@ namespace Synetors.Models.Data
                 for (int i = 0; i < length; i++)
                 {
                     if (i != 0)
-                        item.Append(",");
+                        items.Append(",");
 
                     string value;
                     if (context != null)
@@ -167,13 +167,13 @@ namespace Synetors.Models.Data
                     // Backslashes are doubled before commas are escaped, so an item such as "a,b"
                     // becomes a\,b and its escape cannot be confused with a literal backslash.
                     value = value.Replace(@"\", @"\\").Replace(",", @"\,");
-                    item.Append(value);
+                    items.Append(value);
                 }
 
-                string result = item.ToString();
+                string result = items.ToString();
                 // The builder is emptied before release so the pool never hands out leftover text.
-                item.Length = 0;
-                DataPool.Release<StringBuilder>(item);
+                items.Length = 0;
+                DataPool.Release<StringBuilder>(items);
 
                 return result;
             }
