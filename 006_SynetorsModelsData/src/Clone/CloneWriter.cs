@@ -372,10 +372,10 @@ namespace Synetors.Models.Data.Clone
                 return;
             }
 
-            DataObject targetProperty = obj as DataObject;
-            if(targetProperty != null)
+            DataObject sourceObject = obj as DataObject;
+            if(sourceObject != null)
             {
-                ((IDataPropertyWriter)this).WriteDataObject( prop, targetProperty );
+                ((IDataPropertyWriter)this).WriteDataObject( prop, sourceObject );
                 return;
             }
 
