@@ -62,11 +62,11 @@ namespace Synetors.Models.Data.Transactions
         /// <summary>
         /// Initializes a new instance of the <see cref="DataTransaction"/> class.
         /// </summary>
-        /// <param name="context">The context.</param>
+        /// <param name="manager">The transaction manager.</param>
         /// <param name="parentTransaction">The parent transaction or <c>null</c>.</param>
-        protected internal DataTransaction(TransactionManager context, DataTransaction parentTransaction)
+        protected internal DataTransaction(TransactionManager manager, DataTransaction parentTransaction)
         {
-            this._manager = context;
+            this._manager = manager;
             this._parentTransaction = parentTransaction;
             if (this._parentTransaction == null)
             {
