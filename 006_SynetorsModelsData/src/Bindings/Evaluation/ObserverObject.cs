@@ -128,11 +128,11 @@ namespace Synetors.Models.Data.Bindings.Evaluation
             if (_propertyChangedRegistered)
                 return true;
 
-            INotifyPropertyChanged observer = _obj as INotifyPropertyChanged;
+            INotifyPropertyChanged notifier = _obj as INotifyPropertyChanged;
 
-            if (observer != null)
+            if (notifier != null)
             {
-                observer.PropertyChanged += OnPropertyChanged;
+                notifier.PropertyChanged += OnPropertyChanged;
                 _propertyChangedRegistered = true;
                 return true;
             }
@@ -144,11 +144,11 @@ namespace Synetors.Models.Data.Bindings.Evaluation
         {
             if (_propertyChangedRegistered)
             {
-                INotifyPropertyChanged observer = _obj as INotifyPropertyChanged;
+                INotifyPropertyChanged notifier = _obj as INotifyPropertyChanged;
 
-                if (observer != null)
+                if (notifier != null)
                 {
-                    observer.PropertyChanged -= OnPropertyChanged;
+                    notifier.PropertyChanged -= OnPropertyChanged;
                     _propertyChangedRegistered = false;
                 }
             }
