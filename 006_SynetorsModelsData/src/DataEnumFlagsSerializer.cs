@@ -141,13 +141,14 @@ namespace Synetors.Models.Data
                 // If we didn't find an exact match, let's try to find the flag combination
                 if (!safeValue)
                 {
+                    int setBits = enumValue;
                     for (int i = 0; i < typeCast.Values.Count; i++)
                     {
                         DataEnumValue dataValue = typeCast.Values[i];
                         // Values are taken in declaration order. A multi-bit value is chosen when
-                        // all of its bits are in the remainder. For DataPropertyFlags, 3 gives
-                        // "Extension|NotCloneable".
-                        if (dataValue.Value != 0 && (dataValue.Value & enumValue) == dataValue.Value)
+                        // it shares a bit with the remainder and all of its bits are set. For
+                        // DataPropertyFlags, 3 gives "Extension|NotCloneable".
+                        if ((dataValue.Value & enumValue) != 0 && (dataValue.Value & ~setBits) == 0)
                         {
                             if (string.IsNullOrEmpty(result))
                             {

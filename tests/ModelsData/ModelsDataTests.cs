@@ -71,7 +71,12 @@ namespace Synetors.Tests
             string text = DataEnumFlagsSerializer.ValueToString(type, (int)(Sides.Top | Sides.Left));
             Assert.Equal("Top|Left", text);
             Assert.Equal((int)(Sides.Top | Sides.Left), DataEnumFlagsSerializer.ValueFromString(type, text));
+            var overlapping = new DataPrimitiveEnumType<Overlapping>(typeof(Overlapping));
+            Assert.Equal("Low|High", DataEnumFlagsSerializer.ValueToString(overlapping, 7));
         }
+
+        [Flags]
+        public enum Overlapping { Low = 3, High = 6 }
     
         [Fact]
         public void ExtensionPropertiesAndUuidsLiveBesideTheTypedValues()
