@@ -129,7 +129,7 @@ namespace Synetors.Reports.Engine
                     // region.
                     parent = parent.Parent;
                     var region = parent as IDataRegion;
-                    if (region == null || !string.IsNullOrEmpty(dataSourceName))
+                    if (region == null || string.IsNullOrEmpty(region.DataSourceName))
                         continue;
                     dataSourceName = region.DataSourceName;
                     break;

@@ -77,7 +77,7 @@ namespace Synetors.Reports.Engine.Controls
 		private DataSource GetDataSource()
 		{
 			// A data source name on the chart wins; otherwise the first data region ancestor above
-			// the chart's parent supplies it.
+			// the chart's parent that names one supplies it.
 			string dataSourceName = this._chart.DataSourceName;
 			if (string.IsNullOrEmpty(dataSourceName))
 			{
@@ -87,7 +87,7 @@ namespace Synetors.Reports.Engine.Controls
 					current = current.Parent;
 					IDataRegion region = current as IDataRegion;
 					if (region != null
-						&& string.IsNullOrEmpty(dataSourceName))
+						&& !string.IsNullOrEmpty(region.DataSourceName))
 					{
 						dataSourceName = region.DataSourceName;
 						break;
@@ -114,7 +114,7 @@ namespace Synetors.Reports.Engine.Controls
 					current = current.Parent;
 					IDataRegion region = current as IDataRegion;
 					if (region != null
-						&& string.IsNullOrEmpty(dataSourceName))
+						&& !string.IsNullOrEmpty(region.DataSourceName))
 					{
 						dataSourceName = region.DataSourceName;
 						break;
