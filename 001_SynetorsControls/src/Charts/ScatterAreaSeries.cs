@@ -179,6 +179,7 @@ namespace Synetors.Controls.Charts
                         this.FastItemsSource.DeregisterColumn(this.ColorColumn);
                         this.ColorColumn = this.FastItemsSource.RegisterColumn(this.ColorMemberPath);
                     }
+                    this.RenderSeries(false);
                     break;
             }
         }

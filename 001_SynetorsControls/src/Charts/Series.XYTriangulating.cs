@@ -331,7 +331,10 @@ namespace Synetors.Controls.Charts
 					{
 						FastItemsSource.DeregisterColumn( XColumn );
 						XColumn = FastItemsSource.RegisterColumn( XMemberPath );
+						InvalidateAxes();
 					}
+					RefreshAutoTriangulation();
+					RenderSeries( false );
 					break;
 
 				case YMemberPathPropertyName:
@@ -339,7 +342,10 @@ namespace Synetors.Controls.Charts
 					{
 						FastItemsSource.DeregisterColumn( YColumn );
 						YColumn = FastItemsSource.RegisterColumn( YMemberPath );
+						InvalidateAxes();
 					}
+					RefreshAutoTriangulation();
+					RenderSeries( false );
 					break;
 
 				case XAxisPropertyName:
