@@ -37,11 +37,11 @@ namespace Synetors.Documents.Reports.XPS
                     // and 255 are left as they are, which also avoids dividing by zero.
                     if (_image.AlphaChannel != null && alpha != 0 && alpha != 255)
                     {
-                        // For example, r = 64 with alpha = 128 gives 64 * 255 / 128 = 127. The
-                        // channel should not exceed alpha, so the result stays within 255.
-                        r = (byte)(r * 255 / alpha);
-                        g = (byte)(g * 255 / alpha);
-                        b = (byte)(b * 255 / alpha);
+                        // For example, r = 64 with alpha = 128 gives 64 * 255 / 128 = 127. A
+                        // channel above alpha is clamped to 255.
+                        r = (byte)Math.Min(255, r * 255 / alpha);
+                        g = (byte)Math.Min(255, g * 255 / alpha);
+                        b = (byte)Math.Min(255, b * 255 / alpha);
                     }
                     System.Windows.Media.Color newColor = new System.Windows.Media.Color
                                                               {
