@@ -427,16 +427,7 @@ namespace Synetors.Tests.Engine
         [Fact]
         public void AChartsDataSourceIsSerializedWithTheReportAndMergedBackIntoItsPage()
         {
-            var report = NewReport();
-            report.DataSources.Add(new ObjectDataSource { Name = "Sales", ResultType = typeof(Item).AssemblyQualifiedName });
-            var chart = new Chart { Width = Cm(8), Height = Cm(5), DataSourceName = "Sales" };
-            chart.ChartSeries.Add(new ColumnSeries { DataSourceName = "Sales", ValueMemberPath = "Amount" });
-            report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(chart);
-            var processor = NewProcessor(report, Data(3));
-            processor.ProcessReport(null, PageData(report));
-
-            var page = Read<Page>(cb => processor.GetPage(1, cb));
-            var series = page.Sections.SelectMany(s => s.Items).OfType<Synetors.Reports.Instance.Chart>().Single().ChartSeries.Single();
+            var series = ProcessedChartSeries("Amount");
             var records = series.DataSource.Cast<object>().ToList();
             // Read back from its serialized form, as records of a type made for the fields used.
             Assert.NotEqual(typeof(Item), records[0].GetType());
@@ -446,17 +437,22 @@ namespace Synetors.Tests.Engine
         [Fact]
         public void AChartSeriesOverAMemberTheRecordsLackKeepsItsRecords()
         {
+            var series = ProcessedChartSeries("Price");
+            Assert.Equal(6, series.DataSource.Cast<object>().Count());
+        }
+
+        private static Synetors.Reports.Instance.ChartSeries ProcessedChartSeries(string valueMemberPath)
+        {
             var report = NewReport();
             report.DataSources.Add(new ObjectDataSource { Name = "Sales", ResultType = typeof(Item).AssemblyQualifiedName });
             var chart = new Chart { Width = Cm(8), Height = Cm(5), DataSourceName = "Sales" };
-            chart.ChartSeries.Add(new ColumnSeries { DataSourceName = "Sales", ValueMemberPath = "Price" });
+            chart.ChartSeries.Add(new ColumnSeries { DataSourceName = "Sales", ValueMemberPath = valueMemberPath });
             report.Sections.OfType<ReportHeaderSection>().Single().Children.Add(chart);
             var processor = NewProcessor(report, Data(3));
             processor.ProcessReport(null, PageData(report));
 
             var page = Read<Page>(cb => processor.GetPage(1, cb));
-            var series = page.Sections.SelectMany(s => s.Items).OfType<Synetors.Reports.Instance.Chart>().Single().ChartSeries.Single();
-            Assert.Equal(6, series.DataSource.Cast<object>().Count());
+            return page.Sections.SelectMany(s => s.Items).OfType<Synetors.Reports.Instance.Chart>().Single().ChartSeries.Single();
         }
 
         private class LargeHashGroup : Synetors.Reports.Engine.Data.Linq.GroupByDataContext
