@@ -327,24 +327,24 @@ namespace Synetors.Controls.Charts
 				// read when the next FastItemsSource is assigned. Here the old column is
 				// deregistered before the new one is registered.
 				case XMemberPathPropertyName:
+					RefreshAutoTriangulation();
 					if ( FastItemsSource != null )
 					{
 						FastItemsSource.DeregisterColumn( XColumn );
 						XColumn = FastItemsSource.RegisterColumn( XMemberPath );
 						InvalidateAxes();
 					}
-					RefreshAutoTriangulation();
 					RenderSeries( false );
 					break;
 
 				case YMemberPathPropertyName:
+					RefreshAutoTriangulation();
 					if ( FastItemsSource != null )
 					{
 						FastItemsSource.DeregisterColumn( YColumn );
 						YColumn = FastItemsSource.RegisterColumn( YMemberPath );
 						InvalidateAxes();
 					}
-					RefreshAutoTriangulation();
 					RenderSeries( false );
 					break;
 
