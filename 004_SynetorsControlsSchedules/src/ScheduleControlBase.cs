@@ -481,10 +481,10 @@ namespace Synetors.Controls.Schedules
 
 			int index;
 			DateTime firstDateOfWeek = calHelper.GetFirstDayOfWeekForDate(anchorDate, startDay, out index);
-			// index is the anchor's position within its week, counted from startDay. Adding 6 -
-			// index gives the last day; for example, index 2 plus 4 days reaches position 6.
+			// firstDateOfWeek is the week's first day, counted from startDay, so its last day lies
+			// 6 days on, whichever day of the week the anchor is.
 			if (first == false)
-				firstDateOfWeek = firstDateOfWeek.AddDays(6 - index);
+				firstDateOfWeek = firstDateOfWeek.AddDays(6);
 
 			// The range uses the converted date; the visible dates are checked with the logical
 			// date.
