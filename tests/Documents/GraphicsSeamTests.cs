@@ -23,6 +23,20 @@ namespace Synetors.Tests.Documents
         }
 
         [Fact]
+        public void TurnedGradientBrushesTurnAboutTheirCenter()
+        {
+            Color from = new Color(255, 0, 0), to = new Color(0, 0, 255);
+            RadialGradientDirectBrush radial = (RadialGradientDirectBrush)new RadialGradientBrush(from, to, 90).SetBounds(0, 0, 100, 40);
+            Matrix m = radial.Matrix;
+            Assert.Equal(radial.Center.X, radial.Center.X * m.M11 + radial.Center.Y * m.M21 + m.Dx, 3);
+            Assert.Equal(radial.Center.Y, radial.Center.X * m.M12 + radial.Center.Y * m.M22 + m.Dy, 3);
+
+            m = ((LinearGradientDirectBrush)new LinearGradientBrush(from, to, 90).SetBounds(0, 0, 100, 40)).Matrix;
+            Assert.Equal(50, 50 * m.M11 + 20 * m.M21 + m.Dx, 3);
+            Assert.Equal(20, 50 * m.M12 + 20 * m.M22 + m.Dy, 3);
+        }
+
+        [Fact]
         public void PathReadsGdiPointTypesLinesCurvesAndClosedFigures()
         {
             System.Drawing.Drawing2D.GraphicsPath native = new System.Drawing.Drawing2D.GraphicsPath();

@@ -247,12 +247,12 @@ namespace Synetors.Documents.Reports.Graphics
 
 			// Prepare matrix.
 			matrix = new Matrix();
-			// Prepended so a point is moved to the center origin, scaled, rotated, then moved
+			// Appended so a point is moved to the center origin, scaled, rotated, then moved
 			// back.
-			matrix.Multiply(new Matrix(1, 0, 0, 1, -cx, -cy), MatrixOrder.Prepend);
-			matrix.Multiply(new Matrix(scaleX, 0, 0, scaleY, 0, 0), MatrixOrder.Prepend);
-			matrix.Multiply(new Matrix(cos, sin, -sin, cos, 0, 0), MatrixOrder.Prepend);
-			matrix.Multiply(new Matrix(1, 0, 0, 1, cx, cy), MatrixOrder.Prepend);
+			matrix.Multiply(new Matrix(1, 0, 0, 1, -cx, -cy), MatrixOrder.Append);
+			matrix.Multiply(new Matrix(scaleX, 0, 0, scaleY, 0, 0), MatrixOrder.Append);
+			matrix.Multiply(new Matrix(cos, sin, -sin, cos, 0, 0), MatrixOrder.Append);
+			matrix.Multiply(new Matrix(1, 0, 0, 1, cx, cy), MatrixOrder.Append);
 
 			return new LinearGradientDirectBrush(this._blend, new Rectangle(x, y, width, height), matrix);
 		}

@@ -500,11 +500,11 @@ namespace Synetors.Documents.Reports.Graphics
 
 			// Matrix.
 			matrix = new Matrix();
-			// Prepended in this order so a point is moved to the origin, rotated, then moved back,
+			// Appended in this order so a point is moved to the origin, rotated, then moved back,
 			// turning the gradient about its center.
-			matrix.Multiply(new Matrix(1, 0, 0, 1, -center.X, -center.Y), MatrixOrder.Prepend);
-			matrix.Multiply(new Matrix(cos, sin, -sin, cos, 0, 0), MatrixOrder.Prepend);
-			matrix.Multiply(new Matrix(1, 0, 0, 1, center.X, center.Y), MatrixOrder.Prepend);
+			matrix.Multiply(new Matrix(1, 0, 0, 1, -center.X, -center.Y), MatrixOrder.Append);
+			matrix.Multiply(new Matrix(cos, sin, -sin, cos, 0, 0), MatrixOrder.Append);
+			matrix.Multiply(new Matrix(1, 0, 0, 1, center.X, center.Y), MatrixOrder.Append);
 
 
 			return new RadialGradientDirectBrush(blend3, center, cd, cd2, focus, matrix)
