@@ -11,7 +11,7 @@ namespace Synetors.Documents.Reports.XPS
         int _index;
         int _relationId;
         protected Graphics.Image _image;
-        Graphics.Color _transparentColor;
+        protected Graphics.Color _transparentColor;
         
         public Image(int index, int relationId, Graphics.Image image, Graphics.Color transparentColor)
         {

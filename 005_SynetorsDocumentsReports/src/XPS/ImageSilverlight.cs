@@ -12,14 +12,15 @@ namespace Synetors.Documents.Reports.XPS
         }
 
         /// <summary>
-        /// JPEG images are returned as their stored bytes without re-encoding. All others are
-        /// rebuilt pixel by pixel as PNG.
+        /// JPEG images without a transparent color are written by their JPEG compressor, as
+        /// GetExtension names them .jpg. All others are rebuilt pixel by pixel as PNG, with the
+        /// pixels of the transparent color made transparent.
         /// </summary>
         public override MemoryStream GetData()
         {
-            if (_image.Preferences.Compressor.Type == CompressorType.JPEG)
+            if (_transparentColor == null && _image.Preferences.Compressor.Type == CompressorType.JPEG)
             {
-                return new MemoryStream(_image.Data);
+                return _image.Preferences.Compressor.Compress(_image, _image.Preferences.Converter);
             }
 
             Utils.EditableImage chnImage = new Utils.EditableImage(_image.Width, _image.Height);
@@ -43,6 +44,8 @@ namespace Synetors.Documents.Reports.XPS
                         g = (byte)Math.Min(255, g * 255 / alpha);
                         b = (byte)Math.Min(255, b * 255 / alpha);
                     }
+                    if (_transparentColor != null && r == _transparentColor.R && g == _transparentColor.G && b == _transparentColor.B)
+                        alpha = 0;
                     System.Windows.Media.Color newColor = new System.Windows.Media.Color
                                                               {
                                                                   A = alpha,
