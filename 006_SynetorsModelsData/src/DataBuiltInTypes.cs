@@ -417,11 +417,11 @@ namespace Synetors.Models.Data
 			{
 				// At exact midnight, with zero milliseconds, only the short date is written, for
 				// example "01/31/2010". Otherwise the general format adds the time to whole
-				// seconds, so milliseconds are lost on the round trip.
+				// seconds, and nonzero milliseconds follow them, as in "01/31/2010 13:45:30.250".
 				if (0 == value.Hour && 0 == value.Minute && 0 == value.Second && 0 == value.Millisecond)
 					return value.ToString("d", CultureInfo.InvariantCulture);
 
-				return value.ToString("G", CultureInfo.InvariantCulture);
+				return value.ToString(0 == value.Millisecond ? "G" : "MM/dd/yyyy HH:mm:ss.fff", CultureInfo.InvariantCulture);
 			}
 		}
 

@@ -61,6 +61,16 @@ namespace Synetors.Tests
             Assert.Equal(new[] { "a,b", "" }, type.Serializer.ObjectFromString(type, text));
         }
 
+        [Fact]
+        public void DateTextKeepsItsMilliseconds()
+        {
+            var type = DataTypeCatalog.GetDataType(typeof(DateTime));
+            var date = new DateTime(2010, 1, 31, 13, 45, 30, 250);
+            Assert.Equal(date, type.Serializer.ObjectFromString(type, type.Serializer.ObjectToString(type, date)));
+            Assert.Equal("01/31/2010 13:45:30", type.Serializer.ObjectToString(type, new DateTime(2010, 1, 31, 13, 45, 30)));
+            Assert.Equal(date.Date, type.Serializer.ObjectFromString(type, "01/31/2010"));
+        }
+
         [Flags]
         public enum Sides { Vertical = 5, Top = 1, Left = 2, Bottom = 4 }
 
