@@ -51,6 +51,11 @@ namespace Synetors.Tests
             Assert.Equal(Color.Green, back.Fill);
             Assert.Equal("a", back.Items.Single().Name);
             Assert.Same(back.Items[0], back.Child.Link);
+
+            // The reader maps a namespace declared on the root back to its prefix.
+            var reader = (IDataSerializationContext)Activator.CreateInstance(typeof(DataXmlReader).GetNestedType("Reader", System.Reflection.BindingFlags.NonPublic),
+                new System.IO.StringReader(xml.Replace("xmlns=", "xmlns:t=")), new DataXmlReaderSettings(), false);
+            Assert.Equal("t", reader.GetPrefix(Shape.DataTypeInstance));
         }
 
         [Fact]

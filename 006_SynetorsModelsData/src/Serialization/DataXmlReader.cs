@@ -547,22 +547,24 @@ namespace Synetors.Models.Data.Serialization
 
 			private void ReadPrefixByNamespaceTable()
 			{
-				if (_reader.MoveToElement())
+				// ReadVersion leaves the reader on the root element or just before it; the reader is
+				// put back on the element once its attributes are read.
+				if (_reader.MoveToContent() == XmlNodeType.Element)
 				{
 					while (_reader.MoveToNextAttribute())
 					{
 						if (_reader.Prefix == "xmlns")
 						{
-							// Dictionary.Add throws if a prefix is declared twice on the root.
-							_prefixByNamespace.Add(_reader.LocalName, _reader.Value);
+							// The table is keyed by namespace; a namespace declared under two prefixes keeps the last.
+							_prefixByNamespace[_reader.Value] = _reader.LocalName;
 						}
 						else if (string.IsNullOrEmpty(_reader.Prefix) && _reader.LocalName == "xmlns")
 						{
-							_prefixByNamespace.Add(string.Empty, _reader.Value);
+							_prefixByNamespace[_reader.Value] = string.Empty;
 						}
 					}
 
-					_reader.MoveToFirstAttribute();
+					_reader.MoveToElement();
 				}
 			}
 
