@@ -452,7 +452,7 @@ namespace Synetors.Models.Data
                             fromIndexInList = index;
                             notifyCount = 1;
                         } 
-                        else if (index != fromIndexInList)
+                        else if (index != fromIndexInList || i != listFromIndex + notifyCount)
                         {
                             NotifyRemoveItems(items, listFromIndex, notifyCount, fromIndexInList);
                             listFromIndex = i;
@@ -930,7 +930,7 @@ namespace Synetors.Models.Data
                             fromIndexInList = index;
                             notifyCount = 1;
                         } 
-                        else if (index != fromIndexInList)
+                        else if (index != fromIndexInList || i != listFromIndex + notifyCount)
                         {
                             NotifyRemoveItems(items, listFromIndex, notifyCount, fromIndexInList); 
                             listFromIndex = i;

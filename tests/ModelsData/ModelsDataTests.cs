@@ -32,6 +32,17 @@ namespace Synetors.Tests
             Assert.Single(added);
             Assert.Same(shape, item.Parent);
 
+            // A removed range reports the items it removed, not an absent one that lay between them.
+            var removed = new List<object>();
+            shape.Items.CollectionChanged += (s, e) => { if (e.OldItems != null) removed.AddRange(e.OldItems); };
+            Shape b = new Shape(), c = new Shape();
+            shape.Items.Add(b); shape.Items.Add(c);
+            shape.Items.RemoveRange(new[] { b, new Shape(), c });
+            shape.Items.Add(b); shape.Items.Add(c);
+            ((IDataCollection)shape.Items).RemoveRange(new object[] { b, new Shape(), c });
+            Assert.Equal(new object[] { b, c, b, c }, removed);
+
+
             Shape.SizeProperty.Reset(shape);
             Assert.Equal(1, shape.Size);
             Assert.Equal(new[] { "Size", "Name", "Child", "Size" }, changes);
