@@ -42,7 +42,6 @@ namespace Synetors.Tests
             ((IDataCollection)shape.Items).RemoveRange(new object[] { b, new Shape(), c });
             Assert.Equal(new object[] { b, c, b, c }, removed);
 
-
             Shape.SizeProperty.Reset(shape);
             Assert.Equal(1, shape.Size);
             Assert.Equal(new[] { "Size", "Name", "Child", "Size" }, changes);
@@ -62,6 +61,10 @@ namespace Synetors.Tests
             Assert.Equal(Color.Green, back.Fill);
             Assert.Equal("a", back.Items.Single().Name);
             Assert.Same(back.Items[0], back.Child.Link);
+
+            // Properties of a base type are written before those of the derived type.
+            string image = DataXmlWriter.SaveToString(new Synetors.Reports.Image { Name = "Logo", ImageName = "logo" });
+            Assert.True(image.IndexOf(" Name=") < image.IndexOf(" ImageName="), image);
 
             // The reader maps a namespace declared on the root back to its prefix.
             var reader = (IDataSerializationContext)Activator.CreateInstance(typeof(DataXmlReader).GetNestedType("Reader", System.Reflection.BindingFlags.NonPublic),

@@ -323,10 +323,10 @@ namespace Synetors.Models.Data.Serialization
 					{
 						// Order by base classes first.
 						if (prop1.OwnerDataType.IsBaseTypeOf(prop2.OwnerDataType))
-							return 1;
+							return -1;
 
 						if (prop2.OwnerDataType.IsBaseTypeOf(prop1.OwnerDataType))
-							return -1;
+							return 1;
 					}
 				}
 
