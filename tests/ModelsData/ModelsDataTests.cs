@@ -32,6 +32,16 @@ namespace Synetors.Tests
             Assert.Single(added);
             Assert.Same(shape, item.Parent);
 
+            // A removed range reports the items it removed, not an absent one that lay between them.
+            var removed = new List<object>();
+            shape.Items.CollectionChanged += (s, e) => { if (e.OldItems != null) removed.AddRange(e.OldItems); };
+            Shape b = new Shape(), c = new Shape();
+            shape.Items.Add(b); shape.Items.Add(c);
+            shape.Items.RemoveRange(new[] { b, new Shape(), c });
+            shape.Items.Add(b); shape.Items.Add(c);
+            ((IDataCollection)shape.Items).RemoveRange(new object[] { b, new Shape(), c });
+            Assert.Equal(new object[] { b, c, b, c }, removed);
+
             Shape.SizeProperty.Reset(shape);
             Assert.Equal(1, shape.Size);
             Assert.Equal(new[] { "Size", "Name", "Child", "Size" }, changes);
@@ -51,6 +61,15 @@ namespace Synetors.Tests
             Assert.Equal(Color.Green, back.Fill);
             Assert.Equal("a", back.Items.Single().Name);
             Assert.Same(back.Items[0], back.Child.Link);
+
+            // Properties of a base type are written before those of the derived type.
+            string image = DataXmlWriter.SaveToString(new Synetors.Reports.Image { Name = "Logo", ImageName = "logo" });
+            Assert.True(image.IndexOf(" Name=") < image.IndexOf(" ImageName="), image);
+
+            // The reader maps a namespace declared on the root back to its prefix.
+            var reader = (IDataSerializationContext)Activator.CreateInstance(typeof(DataXmlReader).GetNestedType("Reader", System.Reflection.BindingFlags.NonPublic),
+                new System.IO.StringReader(xml.Replace("xmlns=", "xmlns:t=")), new DataXmlReaderSettings(), false);
+            Assert.Equal("t", reader.GetPrefix(Shape.DataTypeInstance));
         }
 
         [Fact]
@@ -59,6 +78,16 @@ namespace Synetors.Tests
             var type = DataTypeCatalog.GetDataType(typeof(string[]));
             string text = type.Serializer.ObjectToString(type, new[] { "a,b", "" });
             Assert.Equal(new[] { "a,b", "" }, type.Serializer.ObjectFromString(type, text));
+        }
+
+        [Fact]
+        public void DateTextKeepsItsMilliseconds()
+        {
+            var type = DataTypeCatalog.GetDataType(typeof(DateTime));
+            var date = new DateTime(2010, 1, 31, 13, 45, 30, 250);
+            Assert.Equal(date, type.Serializer.ObjectFromString(type, type.Serializer.ObjectToString(type, date)));
+            Assert.Equal("01/31/2010 13:45:30", type.Serializer.ObjectToString(type, new DateTime(2010, 1, 31, 13, 45, 30)));
+            Assert.Equal(date.Date, type.Serializer.ObjectFromString(type, "01/31/2010"));
         }
 
         [Flags]
