@@ -318,13 +318,18 @@ namespace Synetors.Controls.Reports
 
                 // A page already returned is not returned again from cache when requested twice in
                 // a row. The code falls through and then only issues a server request if no
-                // in-flight range covers it.
+                // in-flight range covers it; the page no longer counts as returned, so that the
+                // server's reply reaches the callback.
                 if (_lastRequestedPage != _lastReturnedPage)
                 {
                     if (_cache.TryGet(pageNumber, out resultPage))
                     {
                         _lastReturnedPage = _lastRequestedPage;
                     }
+                }
+                else
+                {
+                    _lastReturnedPage = 0;
                 }
             }
 

@@ -307,6 +307,10 @@ namespace Synetors.Tests.Viewer
                 Assert.Contains("Item 369", DataXmlWriter.SaveToString(nine));
                 Assert.Equal(10, GetPage(ui, adapter, 10, out atOnce).PageNumber);
                 Assert.False(atOnce);
+
+                // Asked for again at once, page 10 is read from the server anew and comes back.
+                Assert.Equal(10, GetPage(ui, adapter, 10, out atOnce).PageNumber);
+                Assert.False(atOnce);
             }
         }
 
