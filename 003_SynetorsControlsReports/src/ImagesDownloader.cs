@@ -261,7 +261,16 @@ namespace Synetors.Controls.Reports
 
             retVal.ImageOpened += this.BitmapImageImageOpened;
             retVal.ImageFailed += this.BitmapImageImageFailed;        
-            retVal.UriSource = new Uri(uri, UriKind.RelativeOrAbsolute);
+
+            // A string that is no URI gives null, which DownloadImage reports as a failed image.
+            try
+            {
+                retVal.UriSource = new Uri(uri, UriKind.RelativeOrAbsolute);
+            }
+            catch (UriFormatException)
+            {
+                return null;
+            }
 
             return retVal;
         }
