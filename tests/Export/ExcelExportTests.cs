@@ -159,6 +159,16 @@ namespace Synetors.Tests.Export
             Assert.Equal(new[] { "A1:E1", "A2:B2", "C2:D2" }, merges.Take(3));
             Assert.Contains("B5:C5", merges);
             Assert.Contains("B11:C11", merges);
+
+            // The group header's two cells merged: the cell ends at the table's right edge, so the
+            // columns stay and it spans B to D.
+            var report = NewReport();
+            var table = report.Sections[2].Children.OfType<Table>().Single();
+            int header = table.RowsDefinition.Items.First(r => r.Type == RowType.GroupHeader).RowNumber;
+            table.MergeCells(new[] { table.GetCell(header, 0), table.GetCell(header, 1) });
+            sheet = Export(Process(report, Sales), format);
+            Assert.Equal(new[] { 1.0, 3, 1, 2, 1, 9 }, Enumerable.Range(0, 6).Select(c => Math.Round(sheet.GetColumnWidth(c) * 7 / 256 * 2.54 / 96, 1)));
+            Assert.Contains("B5:D5", Merges(sheet));
         }
         /// <summary>
         /// A report of one header section of the given width holding the labels.

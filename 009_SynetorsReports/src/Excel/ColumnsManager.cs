@@ -228,7 +228,7 @@ namespace Synetors.Reports.Excel
                 }
                 else
                 {
-                    width += _tabularColumns[i];
+                    width += _tabularColumns[i + 1];
                 }
             }
 
