@@ -170,6 +170,24 @@ namespace Synetors.Tests.Export
             Assert.Equal(new[] { 1.0, 3, 1, 2, 1, 9 }, Enumerable.Range(0, 6).Select(c => Math.Round(sheet.GetColumnWidth(c) * 7 / 256 * 2.54 / 96, 1)));
             Assert.Contains("B5:D5", Merges(sheet));
         }
+
+        [Fact]
+        public void ATableInAnOuterTablesCellLeavesTheOuterTablesLaterFieldsInTheirCells()
+        {
+            // An empty table over Sales in the group header's free cell, before the detail rows.
+            var report = NewReport();
+            var table = report.Sections[2].Children.OfType<Table>().Single();
+            int header = table.RowsDefinition.Items.First(r => r.Type == RowType.GroupHeader).RowNumber;
+            var inner = new Table { Width = Cm(2), Height = Cm(0.6), DataSourceName = "Sales" };
+            inner.AddColumn(0, Cm(2));
+            table.Cells.Remove(table.GetCell(header, 1));
+            inner.SetRow(header);
+            inner.SetColumn(1);
+            table.Cells.Add(inner);
+            var sheet = Export(Process(report, Sales), "XLSX");
+            Assert.Equal(new[] { "Office", "Pen", "Ink", "Sum", "Food", "Tea", "Sum" }, Enumerable.Range(4, 7).Select(r => sheet.GetRow(r).GetCell(1).StringCellValue));
+            Assert.Equal(new[] { 2.5, 4, 6.5 }, Enumerable.Range(5, 3).Select(r => sheet.GetRow(r).GetCell(3).NumericCellValue));
+        }
         /// <summary>
         /// A report of one header section of the given width holding the labels.
         /// </summary>

@@ -65,6 +65,12 @@ namespace Synetors.Reports.Excel
             if (excelDocument == null || table == null)
                 return Synetors.Reports.Instance.RenderResult.RenderFailed;
 
+            // A table in another table's field gives the outer table its span lists back for the
+            // outer fields still to come.
+            var field = table.Parent as Synetors.Reports.Instance.TableRecordField;
+            if (field != null)
+                return BeginRender(document, (Table)field.Parent.Parent);
+
             // Clearing the flag lets the next table pick its own first worksheet row and column.
             excelDocument.InTable = false;
             return Synetors.Reports.Instance.RenderResult.DoNotRender;
