@@ -469,6 +469,23 @@ namespace Synetors.Tests.Engine
             new DataCursorLocation(new IGroupItem[] { new LargeHashGroup(), new LargeHashGroup() }).GetHashCode();
         }
 
+        private class NoDataSources : IReportDataSourceManager
+        {
+            public IReportDataSource GetReportDataSource(string dataSourceName) { return null; }
+            public IEnumerable<string> GetQueryParameterNames(string dataSourceName) { return null; }
+            public IReportDataSource GetReportDataSource(DataSource reportDataSource) { return null; }
+            public void RemoveReportDataSources() { }
+            public Synetors.Reports.Expressions.IEvaluationContext ParametersParseEvaluationContext { get { return null; } }
+        }
+
+        [Fact]
+        public void AScopeThatNamesNoDataSourceGivesNoValues()
+        {
+            var accessor = new Synetors.Reports.Expressions.ReportDataSourceAccessor(new NoDataSources());
+            Assert.Empty(accessor.GetValues("Amount", "Nowhere"));
+            Assert.Empty(accessor.GetValues(r => r, "Nowhere"));
+        }
+
         [Fact]
         public void TheReportsFilterSortAndGroupShapeItsRecords()
         {

@@ -116,8 +116,7 @@ namespace Synetors.Reports.Expressions
 
 			if (externalDataSource == null)
 			{
-				// A missing scope yields one item, the empty sequence itself, not an empty result.
-				yield return Enumerable.Empty<object>();
+				// A missing scope yields no values.
 				yield break;
 			}
 
