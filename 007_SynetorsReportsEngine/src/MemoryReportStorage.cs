@@ -261,19 +261,23 @@ namespace Synetors.Reports.Engine
             String key
         )
         {
-            // The existence checks run outside the lock; the lock covers only the insertion.
-            if (!Storage.ModuleExists(module))
+            // The checks and insertions run under the storage lock, as one step, so two saves to
+            // a new module or key do not each put in a map of their own.
+            lock (Storage)
             {
-                lock (Storage)
+                if (!Storage.ModuleExists(module))
                 {
-                    Storage[module] = new ModuleStorage();
+                    lock (Storage)
+                    {
+                        Storage[module] = new ModuleStorage();
+                    }
                 }
-            }
-            if (!Storage[module].EntryExists(key))
-            {
-                lock (Storage[module])
+                if (!Storage[module].EntryExists(key))
                 {
-                    Storage[module][key] = new EntryStorage();
+                    lock (Storage[module])
+                    {
+                        Storage[module][key] = new EntryStorage();
+                    }
                 }
             }
         }

@@ -469,6 +469,39 @@ namespace Synetors.Tests.Engine
             new DataCursorLocation(new IGroupItem[] { new LargeHashGroup(), new LargeHashGroup() }).GetHashCode();
         }
 
+        [Fact]
+        public void ThreadsSavingToTheSameNewModuleAndKeyAtOnceKeepEveryValue()
+        {
+            var storage = new MemoryReportStorage("session");
+            var barrier = new Barrier(4);
+            Exception error = null;
+            var threads = Enumerable.Range(0, 4).Select(t => new Thread(() =>
+            {
+                try
+                {
+                    for (int i = 0; i < 5000; i++)
+                    {
+                        barrier.SignalAndWait();
+                        storage.Save("module " + i, "key " + t, 1 + t);
+                        storage.Save("module " + i, "shared", t, 1 + t);
+                    }
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                    barrier.RemoveParticipant();
+                }
+            })).ToList();
+            threads.ForEach(thread => thread.Start());
+            threads.ForEach(thread => thread.Join());
+            Assert.Null(error);
+            for (int i = 0; i < 5000; i++)
+            {
+                Assert.Equal(new[] { 1, 2, 3, 4 }, Enumerable.Range(0, 4).Select(t => storage.Restore<int>("module " + i, "key " + t)));
+                Assert.Equal(new[] { 1, 2, 3, 4 }, Enumerable.Range(0, 4).Select(t => storage.Restore<int>("module " + i, "shared", t)));
+            }
+        }
+
         private class NoDataSources : IReportDataSourceManager
         {
             public IReportDataSource GetReportDataSource(string dataSourceName) { return null; }
