@@ -161,11 +161,12 @@ namespace Synetors.Reports.Engine
     }
 
     /// <summary>
-    /// Filled by MEF through ImportMany with every exported provider and its capabilities.
+    /// Filled by MEF through ImportMany with every exported provider and its capabilities. Each
+    /// collector gets providers of its own, since its manager frees them when its report is done.
     /// </summary>
     internal class RuntimeServicesCollector
     {
-        [ImportMany]
+        [ImportMany(RequiredCreationPolicy = CreationPolicy.NonShared)]
         internal Lazy<IReportDataSourceProvider, IReportDataSourceProviderCapabilities>[] DataSourceProviders
         {
             get;

@@ -398,11 +398,18 @@ namespace Synetors.Tests.Engine
         }
 
         [ReportDataSourceExport(ReportSearchPattern = "^MefStock$")]
-        public class StockProvider : IReportDataSourceProvider
+        public class StockProvider : IReportDataSourceProvider, IDisposable
         {
+            private bool _disposed;
+
             public object GetDataSource(string name, IDictionary<string, ParameterValue> reportParameters)
             {
-                return name == "Items" ? Items(4) : null;
+                return name == "Items" && !_disposed ? Items(4) : null;
+            }
+
+            public void Dispose()
+            {
+                _disposed = true;
             }
         }
 
@@ -418,10 +425,14 @@ namespace Synetors.Tests.Engine
             processor.ProcessReport(null, PageData(report));
             Assert.Equal(ItemNames(3), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
 
+            // Each run has a provider of its own: the one that the last run freed is not asked.
             report.Name = "MefStock";
-            processor = NewProcessor(report, null);
-            processor.ProcessReport(null, PageData(report));
-            Assert.Equal(ItemNames(4), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
+            for (int run = 0; run < 2; run++)
+            {
+                processor = NewProcessor(report, null);
+                processor.ProcessReport(null, PageData(report));
+                Assert.Equal(ItemNames(4), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
+            }
         }
 
         [Fact]
