@@ -398,11 +398,18 @@ namespace Synetors.Tests.Engine
         }
 
         [ReportDataSourceExport(ReportSearchPattern = "^MefStock$")]
-        public class StockProvider : IReportDataSourceProvider
+        public class StockProvider : IReportDataSourceProvider, IDisposable
         {
+            private bool _disposed;
+
             public object GetDataSource(string name, IDictionary<string, ParameterValue> reportParameters)
             {
-                return name == "Items" ? Items(4) : null;
+                return name == "Items" && !_disposed ? Items(4) : null;
+            }
+
+            public void Dispose()
+            {
+                _disposed = true;
             }
         }
 
@@ -418,10 +425,14 @@ namespace Synetors.Tests.Engine
             processor.ProcessReport(null, PageData(report));
             Assert.Equal(ItemNames(3), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
 
+            // Each run has a provider of its own: the one that the last run freed is not asked.
             report.Name = "MefStock";
-            processor = NewProcessor(report, null);
-            processor.ProcessReport(null, PageData(report));
-            Assert.Equal(ItemNames(4), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
+            for (int run = 0; run < 2; run++)
+            {
+                processor = NewProcessor(report, null);
+                processor.ProcessReport(null, PageData(report));
+                Assert.Equal(ItemNames(4), Records(new[] { Read<Page>(cb => processor.GetPage(1, cb)) }));
+            }
         }
 
         [Fact]
@@ -467,6 +478,56 @@ namespace Synetors.Tests.Engine
         public void ACursorLocationOfGroupsWithLargeHashCodesHasAHashCode()
         {
             new DataCursorLocation(new IGroupItem[] { new LargeHashGroup(), new LargeHashGroup() }).GetHashCode();
+        }
+
+        [Fact]
+        public void ThreadsSavingToTheSameNewModuleAndKeyAtOnceKeepEveryValue()
+        {
+            var storage = new MemoryReportStorage("session");
+            var barrier = new Barrier(4);
+            Exception error = null;
+            var threads = Enumerable.Range(0, 4).Select(t => new Thread(() =>
+            {
+                try
+                {
+                    for (int i = 0; i < 5000; i++)
+                    {
+                        barrier.SignalAndWait();
+                        storage.Save("module " + i, "key " + t, 1 + t);
+                        storage.Save("module " + i, "shared", t, 1 + t);
+                    }
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                    barrier.RemoveParticipant();
+                }
+            })).ToList();
+            threads.ForEach(thread => thread.Start());
+            threads.ForEach(thread => thread.Join());
+            Assert.Null(error);
+            for (int i = 0; i < 5000; i++)
+            {
+                Assert.Equal(new[] { 1, 2, 3, 4 }, Enumerable.Range(0, 4).Select(t => storage.Restore<int>("module " + i, "key " + t)));
+                Assert.Equal(new[] { 1, 2, 3, 4 }, Enumerable.Range(0, 4).Select(t => storage.Restore<int>("module " + i, "shared", t)));
+            }
+        }
+
+        private class NoDataSources : IReportDataSourceManager
+        {
+            public IReportDataSource GetReportDataSource(string dataSourceName) { return null; }
+            public IEnumerable<string> GetQueryParameterNames(string dataSourceName) { return null; }
+            public IReportDataSource GetReportDataSource(DataSource reportDataSource) { return null; }
+            public void RemoveReportDataSources() { }
+            public Synetors.Reports.Expressions.IEvaluationContext ParametersParseEvaluationContext { get { return null; } }
+        }
+
+        [Fact]
+        public void AScopeThatNamesNoDataSourceGivesNoValues()
+        {
+            var accessor = new Synetors.Reports.Expressions.ReportDataSourceAccessor(new NoDataSources());
+            Assert.Empty(accessor.GetValues("Amount", "Nowhere"));
+            Assert.Empty(accessor.GetValues(r => r, "Nowhere"));
         }
 
         [Fact]
