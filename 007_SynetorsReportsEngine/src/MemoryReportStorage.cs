@@ -106,12 +106,13 @@ namespace Synetors.Reports.Engine
         {
             try
             {
-                // A missing module, key or index yields default(T) instead of an error.
-                if (!this.PathExists(moduleName, key, index))
-                    return default(T);
                 ItemDescriptor descriptor;
                 lock (Storage)
                 {
+                    // A missing module, key or index yields default(T) instead of an error. The
+                    // check runs under the lock, as a save's insertions do.
+                    if (!this.PathExists(moduleName, key, index))
+                        return default(T);
                     descriptor = Storage[moduleName][key][index];
                 }
                 // Restoring with a serializer when saved without one returns the stored object

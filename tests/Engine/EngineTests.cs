@@ -495,6 +495,7 @@ namespace Synetors.Tests.Engine
                         barrier.SignalAndWait();
                         storage.Save("module " + i, "key " + t, 1 + t);
                         storage.Save("module " + i, "shared", t, 1 + t);
+                        Assert.Equal(1 + t, storage.Restore<int>("module " + i, "key " + t));
                     }
                 }
                 catch (Exception e)
