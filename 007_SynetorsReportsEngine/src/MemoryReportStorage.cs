@@ -268,17 +268,11 @@ namespace Synetors.Reports.Engine
             {
                 if (!Storage.ModuleExists(module))
                 {
-                    lock (Storage)
-                    {
-                        Storage[module] = new ModuleStorage();
-                    }
+                    Storage[module] = new ModuleStorage();
                 }
                 if (!Storage[module].EntryExists(key))
                 {
-                    lock (Storage[module])
-                    {
-                        Storage[module][key] = new EntryStorage();
-                    }
+                    Storage[module][key] = new EntryStorage();
                 }
             }
         }
