@@ -48,6 +48,14 @@ namespace Synetors.Tests.Documents
 
             Path path = new Path(native);
             Assert.Equal("F0 M 0,0 L 10,0 C 12,2 12,8 10,10 L 0,0 Z M 20,20 L 30,20", Converter.ToString(path));
+
+            native = new System.Drawing.Drawing2D.GraphicsPath();
+            native.AddLine(0, 0, 10, 0);
+            native.StartFigure();
+            native.AddLine(20, 20, 30, 20);
+            path = new Path(native);
+            Assert.Equal("F0 M 0,0 L 10,0 M 20,20 L 30,20", Converter.ToString(path));
+            Assert.Equal(new byte[] { 0, 1, 0, 1 }, path.ToNative().PathTypes);
         }
     }
 }

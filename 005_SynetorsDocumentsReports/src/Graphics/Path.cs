@@ -303,16 +303,12 @@ namespace Synetors.Documents.Reports.Graphics
                 {
                     case CommandType.MoveTo:
                         MoveToCommand moveTo = (MoveToCommand)command;
-                        // Only the first MoveTo of an open figure sets its start point. A later
-                        // MoveTo just moves the pen position, without telling graphics, so the
-                        // next segment still continues from the last drawn point.
-                        if (!figure)
-                        {
-                            start_x = moveTo.X;
-                            start_y = moveTo.Y;
-                            graphics.MoveTo(start_x, start_y);
-                            figure = true;
-                        }
+                        // Every MoveTo starts a new figure at its point, leaving an open figure
+                        // open.
+                        start_x = moveTo.X;
+                        start_y = moveTo.Y;
+                        graphics.MoveTo(start_x, start_y);
+                        figure = true;
                         prev_x = moveTo.X;
                         prev_y = moveTo.Y;
                         break;
@@ -383,13 +379,10 @@ namespace Synetors.Documents.Reports.Graphics
                 {
                     case CommandType.MoveTo:
                         MoveToCommand moveTo = (MoveToCommand)command;
-                        if (!figure)
-                        {
-                            start_x = moveTo.X;
-                            start_y = moveTo.Y;
-                            graphicsPath.StartFigure();
-                            figure = true;
-                        }
+                        start_x = moveTo.X;
+                        start_y = moveTo.Y;
+                        graphicsPath.StartFigure();
+                        figure = true;
                         prev_x = moveTo.X;
                         prev_y = moveTo.Y;
                         break;
