@@ -310,6 +310,20 @@ namespace Synetors.Tests.Documents
             Assert.Equal(FontStyle.Italic, style(italic));
 
             Assert.Throws<InvalidDataException>(() => style(new byte[] { 0, 1, 0, 0 }));
+
+            // Stored metrics read back and write again as the same bytes.
+            Func<Synetors.Documents.Reports.TTF.FontSilverlight, byte[]> write = font =>
+            {
+                MemoryStream stream = new MemoryStream();
+                BinaryWriter writer = new BinaryWriter(stream);
+                writer.Write(1);
+                font.WriteDataTo(writer);
+                return stream.ToArray();
+            };
+            byte[] stored = write(new Synetors.Documents.Reports.TTF.FontSilverlight(new MemoryStream(regular)));
+            Synetors.Documents.Reports.Utils.CustomBinarySerializer serializer = new Synetors.Documents.Reports.Utils.CustomBinarySerializer();
+            serializer.Register(1, typeof(Synetors.Documents.Reports.TTF.FontSilverlight));
+            Assert.Equal(stored, write((Synetors.Documents.Reports.TTF.FontSilverlight)serializer.Deserialize(new MemoryStream(stored))));
         }
     }
 }

@@ -176,10 +176,6 @@ namespace Synetors.Documents.Reports.TTF
             _Writer.Write((double)this.Descriptor.FontBBox.Y);
             _Writer.Write(this.Symbolic);
             _Writer.Write((double)this.Descriptor.FontItalicAngle);
-            for (int i = 0; i < 32; i++)
-            {
-                _Writer.Write(this.Stream.ReadByte());
-            }
         }
 
         public void SetDataFrom(System.IO.BinaryReader _Reader)
