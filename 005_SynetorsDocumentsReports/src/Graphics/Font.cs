@@ -39,6 +39,7 @@ namespace Synetors.Documents.Reports.Graphics
         //This are cached results of ToNative() that should never be null after first call to ToNative
         //It acts as cache but remain null if code is executed in low trust environment such as Silverlight
         private PrivateFontCollection _pfc;
+        private IntPtr _pfcMemory;
         /// <summary>
         /// Held weakly so a cached native font can be collected; ToNativeUnsafe rebuilds it
         /// whenever the target is gone or the field was reset to null.
@@ -310,6 +311,17 @@ namespace Synetors.Documents.Reports.Graphics
             this._preferences = new FontPreferences();
         }
 
+        /// <summary>
+        /// Frees the cached font collection and the font data block that it reads.
+        /// </summary>
+        ~Font()
+        {
+            if (this._pfc != null)
+            {
+                this._pfc.Dispose();
+                MarshalProxy.FreeHGlobal(this._pfcMemory);
+            }
+        }
         #endregion // Constructor
 
 
@@ -831,25 +843,29 @@ namespace Synetors.Documents.Reports.Graphics
 
             if (this._data != null)
             {
-                int count = this._data.Length;
-                // The font data is copied into unmanaged memory because AddMemoryFont takes a
-                // pointer; the block is freed right after being added to the collection.
-                ptr = MarshalProxy.AllocHGlobal(Marshal.SizeOf(typeof(Byte)) * count);
-                Marshal.Copy(this._data, 0, ptr, count);
+                if (this._pfc == null)
+                {
+                    int count = this._data.Length;
+                    // The font data is copied into unmanaged memory because AddMemoryFont takes a
+                    // pointer; the collection reads the block as long as it lives, so the block is
+                    // freed with it, when this Font is finalized.
+                    ptr = MarshalProxy.AllocHGlobal(Marshal.SizeOf(typeof(Byte)) * count);
+                    Marshal.Copy(this._data, 0, ptr, count);
 
-                pfc = new PrivateFontCollection();
-                pfc.AddMemoryFont(ptr, count);
-                MarshalProxy.FreeHGlobal(ptr);
+                    pfc = new PrivateFontCollection();
+                    pfc.AddMemoryFont(ptr, count);
+
+                    // The collection is kept in a field so it stays alive as long as this Font, since
+                    // the native fonts are created from its family.
+                    this._pfc = pfc;
+                    this._pfcMemory = ptr;
+                }
 
                 // Instantiate native font from our font data
                 nativeFont = new Drawing.Font(
-                    pfc.Families[0],
+                    this._pfc.Families[0],
                     this._size,
                     fs);
-
-                // The collection is kept in a field so it stays alive as long as this Font, since
-                // the native font was created from its family.
-                this._pfc = pfc;
             }
             else
             {
