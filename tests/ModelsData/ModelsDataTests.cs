@@ -70,6 +70,12 @@ namespace Synetors.Tests
             var reader = (IDataSerializationContext)Activator.CreateInstance(typeof(DataXmlReader).GetNestedType("Reader", System.Reflection.BindingFlags.NonPublic),
                 new System.IO.StringReader(xml.Replace("xmlns=", "xmlns:t=")), new DataXmlReaderSettings(), false);
             Assert.Equal("t", reader.GetPrefix(Shape.DataTypeInstance));
+
+            // A dotted property element whose first child is a member or an object element.
+            var dotted = DataXmlReader.LoadFromString<Shape>("<Shape xmlns=\"urn:synetors-tests\"><Shape.Child><Items><Shape Name=\"i\" /></Items></Shape.Child>"
+                + "<Shape.Link><Shape Name=\"l\" /></Shape.Link></Shape>");
+            Assert.Equal("i", dotted.Child.Items.Single().Name);
+            Assert.Equal("l", dotted.Link.Name);
         }
 
         [Fact]

@@ -1584,7 +1584,7 @@ namespace Synetors.Models.Data.Serialization
 							}
 							if (string.IsNullOrEmpty(_reader.Prefix))
 							{
-								DataProperty contentProperty = GetProperty(property.Type, null, _reader.LocalName, false, dotIndex, string.Empty, _reader.NamespaceURI, property.Type);
+								DataProperty contentProperty = GetProperty(property.Type, null, _reader.LocalName, false, string.Empty, _reader.NamespaceURI, property.Type);
 								if (contentProperty != null)
 								{
 									object value = ReadObjectData(objectToUpdate, property.Type, null, initialDepth, objType, property.Type);
