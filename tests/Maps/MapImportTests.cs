@@ -26,7 +26,7 @@ namespace Synetors.Tests
                 // The second of the three parts is empty.
                 Record(2, Poly(3, new[] { 0, 2, 2 }, new Point(0, 0), new Point(1, 1), new Point(4, 4), new Point(5, 6))),
                 Record(3, Poly(5, new[] { 0 }, new Point(0, 0), new Point(10, 0), new Point(10, 10), new Point(0, 0)))));
-            var dbf = Temp(Database(new[] { "Alpha", "Beta", "Gamma" }, new[] { "4.5", "-12", "" }, new[] { "19990131", "20001231", "20240229" }));
+            var dbf = Temp(Database(new[] { "Alpha", "Beta", "Gamma" }, new[] { "4.5", "-12", "" }, new[] { "19990131", "20001231", "20240229" }, new[] { "T", "n", "?" }));
 
             var saved = CultureInfo.DefaultThreadCurrentCulture;
             var savedHere = Thread.CurrentThread.CurrentCulture;
@@ -62,6 +62,10 @@ namespace Synetors.Tests
                     // A blank number is left out.
                     Assert.False(records[2].Fields.ContainsKey("POP"));
                     Assert.Equal(new DateTime(2024, 2, 29), records[2].Fields["FOUNDED"]);
+                    Assert.Equal(true, records[0].Fields["WET"]);
+                    Assert.Equal(false, records[1].Fields["WET"]);
+                    // A logical not yet set is left out.
+                    Assert.False(records[2].Fields.ContainsKey("WET"));
                 }
             }
             finally
@@ -89,7 +93,7 @@ namespace Synetors.Tests
         [Fact]
         public void AnImportStillRunningWhenAnAddressChangesReadsTheFilesItStartedWith()
         {
-            var dbf = Temp(Database(new[] { "Alpha" }, new[] { "4.5" }, new[] { "19990131" }));
+            var dbf = Temp(Database(new[] { "Alpha" }, new[] { "4.5" }, new[] { "19990131" }, new[] { "T" }));
             var converter = new ShapefileConverter();
             var results = new List<AsyncCompletedEventArgs>();
             converter.ImportCompleted += (sender, e) => results.Add(e);
@@ -284,9 +288,9 @@ namespace Synetors.Tests
 
         // The .dbf layout (dBase III): a 32-byte header, a 32-byte descriptor per field, 0x0D, then
         // per record a marker byte and the fields' text, padded to their lengths.
-        private static byte[] Database(string[] names, string[] populations, string[] dates)
+        private static byte[] Database(string[] names, string[] populations, string[] dates, string[] wet)
         {
-            var fields = new[] { Tuple.Create("NAME", 'C', 10), Tuple.Create("POP", 'N', 8), Tuple.Create("FOUNDED", 'D', 8) };
+            var fields = new[] { Tuple.Create("NAME", 'C', 10), Tuple.Create("POP", 'N', 8), Tuple.Create("FOUNDED", 'D', 8), Tuple.Create("WET", 'L', 1) };
             var stream = new MemoryStream();
             var writer = new BinaryWriter(stream);
             writer.Write((byte)3);
@@ -307,7 +311,7 @@ namespace Synetors.Tests
             for (int i = 0; i < names.Length; i++)
             {
                 writer.Write((byte)' ');
-                writer.Write(System.Text.Encoding.ASCII.GetBytes(names[i].PadRight(10) + populations[i].PadLeft(8) + dates[i]));
+                writer.Write(System.Text.Encoding.ASCII.GetBytes(names[i].PadRight(10) + populations[i].PadLeft(8) + dates[i] + wet[i]));
             }
             return stream.ToArray();
         }

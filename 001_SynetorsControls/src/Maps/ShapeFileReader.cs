@@ -275,9 +275,16 @@ namespace Synetors.Controls.Maps
 							{
 								r.Fields.Add(field.Name, DateValue);
 							} break;
+                        case XBaseDataType.Logical:
+							// T, t, Y and y are true, F, f, N and n false; "?" or a blank is not
+							// initialized and is left out, as a blank number is.
+							if ("TtYyFfNn".IndexOf(fieldString[0]) >= 0)
+							{
+								r.Fields.Add(field.Name, "TtYy".IndexOf(fieldString[0]) >= 0);
+							} break;
 					default:
-							// Logical, Memo and the other mapped types that have no case here
-							// reject the whole record.
+							// Memo and the other mapped types that have no case here reject the
+							// whole record.
 							throw new Exception("Unrecognized field type");
                     }
                 }
