@@ -25,8 +25,12 @@ namespace Synetors.Tests
                 Record(1, Point(2, 3)),
                 // The second of the three parts is empty.
                 Record(2, Poly(3, new[] { 0, 2, 2 }, new Point(0, 0), new Point(1, 1), new Point(4, 4), new Point(5, 6))),
-                Record(3, Poly(5, new[] { 0 }, new Point(0, 0), new Point(10, 0), new Point(10, 10), new Point(0, 0)))));
-            var dbf = Temp(Database(new[] { "Alpha", "Beta", "Gamma" }, new[] { "4.5", "-12", "" }, new[] { "19990131", "20001231", "20240229" }, new[] { "T", "n", "?" }));
+                Record(3, Poly(5, new[] { 0 }, new Point(0, 0), new Point(10, 0), new Point(10, 10), new Point(0, 0))),
+                // A PolygonZ without its optional measures, then one with them.
+                Record(4, PolygonZ(false, new Point(0, 0), new Point(4, 0), new Point(4, 4), new Point(0, 0))),
+                Record(5, PolygonZ(true, new Point(0, 0), new Point(4, 0), new Point(4, 4), new Point(0, 0)))));
+            var dbf = Temp(Database(new[] { "Alpha", "Beta", "Gamma", "Delta", "Epsilon" }, new[] { "4.5", "-12", "", "1", "2" },
+                new[] { "19990131", "20001231", "20240229", "20240301", "20240302" }, new[] { "T", "n", "?", "Y", "F" }));
 
             var saved = CultureInfo.DefaultThreadCurrentCulture;
             var savedHere = Thread.CurrentThread.CurrentCulture;
@@ -49,11 +53,13 @@ namespace Synetors.Tests
                     Assert.Null(result.Error);
                     Assert.Equal(new Rect(0, 0, 10, 10), converter.WorldRect);
                     var records = (IList<ShapefileRecord>)converter;
-                    Assert.Equal(3, records.Count);
+                    Assert.Equal(5, records.Count);
                     Assert.Equal(new[] { new[] { new Point(2, 3) } }, Lists(records[0]));
                     Assert.Equal(new[] { new[] { new Point(0, 0), new Point(1, 1) }, new[] { new Point(4, 4), new Point(5, 6) } }, Lists(records[1]));
                     // A ring leaves out its first point, which its last repeats.
                     Assert.Equal(new[] { new[] { new Point(10, 0), new Point(10, 10), new Point(0, 0) } }, Lists(records[2]));
+                    Assert.Equal(new[] { new[] { new Point(4, 0), new Point(4, 4), new Point(0, 0) } }, Lists(records[3]));
+                    Assert.Equal(Lists(records[3]), Lists(records[4]));
 
                     Assert.Equal("Alpha", records[0].Fields["NAME"]);
                     Assert.Equal(4.5, records[0].Fields["POP"]);
@@ -283,6 +289,18 @@ namespace Synetors.Tests
                 writer.Write(point.X);
                 writer.Write(point.Y);
             }
+            return stream.ToArray();
+        }
+
+        // A one-ring PolygonZ: the polygon, then the Z range and values, and the measures' range
+        // and values only where asked.
+        private static byte[] PolygonZ(bool measured, params Point[] points)
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(Poly(15, new[] { 0 }, points));
+            for (int i = 0; i < (measured ? 2 : 1) * (2 + points.Length); i++)
+                writer.Write(7.0);
             return stream.ToArray();
         }
 

@@ -206,8 +206,9 @@ namespace Synetors.Controls.Maps
 		#region ReadShape
 		public static ShapefileRecord ReadShape(Header shapeHeader, BinaryReader shpReader, BinaryReader dbfReader)
         {
-            // The record number and content length are read only to advance the stream; the parser
-            // depends on each shape reader consuming exactly its own content.
+            // The record number is read only to advance the stream; the parser depends on each
+            // shape reader consuming exactly its own content, and PolygonZ uses the content length
+            // to tell whether its optional M block is there.
             int recordNumber = swap(shpReader.ReadInt32());
             int contentLength = swap(shpReader.ReadInt32());
             ShapeType shapeType = (ShapeType)shpReader.ReadInt32();
@@ -225,7 +226,7 @@ namespace Synetors.Controls.Maps
                     r = ReadSurface(shpReader);
                     break;
                 case ShapeType.PolygonZ:
-                    r = ReadSurfaceZ(shpReader);
+                    r = ReadSurfaceZ(shpReader, contentLength);
                     break;	
             }
             // Unhandled shape types, including None, Z, M and multipoint variants other than
@@ -408,9 +409,10 @@ namespace Synetors.Controls.Maps
 		#region ReadSurfaceZ
 		/// <summary>
 		/// The Z and M blocks are read and discarded only to keep the stream aligned with the next
-		/// record; the points stay 2D.
+		/// record; the points stay 2D. The M block is optional: it is there only when the content
+		/// length (in 16-bit words) runs past the Z block.
 		/// </summary>
-		private static ShapefileRecord ReadSurfaceZ(BinaryReader shpReader)
+		private static ShapefileRecord ReadSurfaceZ(BinaryReader shpReader, int contentLength)
         {
             int numParts;
             int numPoints;
@@ -422,11 +424,16 @@ namespace Synetors.Controls.Maps
             for (int i = 0; i < numPoints; i++)
                 shpReader.ReadDouble();	//Z - offsets
    
-            shpReader.ReadDouble();	//M - Bounds Mmin
-            shpReader.ReadDouble();	//M - Bounds Mmax
-            for (int i = 0; i < numPoints; i++)
+            // Shape type, box, counts, parts, points and the Z block come to 60 + 4 * numParts +
+            // 24 * numPoints bytes.
+            if ((long)contentLength * 2 > 60 + 4L * numParts + 24L * numPoints)
             {
-                shpReader.ReadDouble();	//M - offsets
+                shpReader.ReadDouble();	//M - Bounds Mmin
+                shpReader.ReadDouble();	//M - Bounds Mmax
+                for (int i = 0; i < numPoints; i++)
+                {
+                    shpReader.ReadDouble();	//M - offsets
+                }
             }
             return r;
         }
