@@ -25,8 +25,12 @@ namespace Synetors.Tests
                 Record(1, Point(2, 3)),
                 // The second of the three parts is empty.
                 Record(2, Poly(3, new[] { 0, 2, 2 }, new Point(0, 0), new Point(1, 1), new Point(4, 4), new Point(5, 6))),
-                Record(3, Poly(5, new[] { 0 }, new Point(0, 0), new Point(10, 0), new Point(10, 10), new Point(0, 0)))));
-            var dbf = Temp(Database(new[] { "Alpha", "Beta", "Gamma" }, new[] { "4.5", "-12", "" }, new[] { "19990131", "20001231", "20240229" }));
+                Record(3, Poly(5, new[] { 0 }, new Point(0, 0), new Point(10, 0), new Point(10, 10), new Point(0, 0))),
+                // A PolygonZ without its optional measures, then one with them.
+                Record(4, PolygonZ(false, new Point(0, 0), new Point(4, 0), new Point(4, 4), new Point(0, 0))),
+                Record(5, PolygonZ(true, new Point(0, 0), new Point(4, 0), new Point(4, 4), new Point(0, 0)))));
+            var dbf = Temp(Database(new[] { "Alpha", "Beta", "Gamma", "Delta", "Epsilon" }, new[] { "4.5", "-12", "", "1", "2" },
+                new[] { "19990131", "20001231", "20240229", "20240301", "20240302" }, new[] { "T", "n", "?", "Y", "F" }));
 
             var saved = CultureInfo.DefaultThreadCurrentCulture;
             var savedHere = Thread.CurrentThread.CurrentCulture;
@@ -49,11 +53,13 @@ namespace Synetors.Tests
                     Assert.Null(result.Error);
                     Assert.Equal(new Rect(0, 0, 10, 10), converter.WorldRect);
                     var records = (IList<ShapefileRecord>)converter;
-                    Assert.Equal(3, records.Count);
+                    Assert.Equal(5, records.Count);
                     Assert.Equal(new[] { new[] { new Point(2, 3) } }, Lists(records[0]));
                     Assert.Equal(new[] { new[] { new Point(0, 0), new Point(1, 1) }, new[] { new Point(4, 4), new Point(5, 6) } }, Lists(records[1]));
                     // A ring leaves out its first point, which its last repeats.
                     Assert.Equal(new[] { new[] { new Point(10, 0), new Point(10, 10), new Point(0, 0) } }, Lists(records[2]));
+                    Assert.Equal(new[] { new[] { new Point(4, 0), new Point(4, 4), new Point(0, 0) } }, Lists(records[3]));
+                    Assert.Equal(Lists(records[3]), Lists(records[4]));
 
                     Assert.Equal("Alpha", records[0].Fields["NAME"]);
                     Assert.Equal(4.5, records[0].Fields["POP"]);
@@ -62,6 +68,10 @@ namespace Synetors.Tests
                     // A blank number is left out.
                     Assert.False(records[2].Fields.ContainsKey("POP"));
                     Assert.Equal(new DateTime(2024, 2, 29), records[2].Fields["FOUNDED"]);
+                    Assert.Equal(true, records[0].Fields["WET"]);
+                    Assert.Equal(false, records[1].Fields["WET"]);
+                    // A logical not yet set is left out.
+                    Assert.False(records[2].Fields.ContainsKey("WET"));
                 }
             }
             finally
@@ -89,7 +99,7 @@ namespace Synetors.Tests
         [Fact]
         public void AnImportStillRunningWhenAnAddressChangesReadsTheFilesItStartedWith()
         {
-            var dbf = Temp(Database(new[] { "Alpha" }, new[] { "4.5" }, new[] { "19990131" }));
+            var dbf = Temp(Database(new[] { "Alpha" }, new[] { "4.5" }, new[] { "19990131" }, new[] { "T" }));
             var converter = new ShapefileConverter();
             var results = new List<AsyncCompletedEventArgs>();
             converter.ImportCompleted += (sender, e) => results.Add(e);
@@ -282,11 +292,23 @@ namespace Synetors.Tests
             return stream.ToArray();
         }
 
+        // A one-ring PolygonZ: the polygon, then the Z range and values, and the measures' range
+        // and values only where asked.
+        private static byte[] PolygonZ(bool measured, params Point[] points)
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(Poly(15, new[] { 0 }, points));
+            for (int i = 0; i < (measured ? 2 : 1) * (2 + points.Length); i++)
+                writer.Write(7.0);
+            return stream.ToArray();
+        }
+
         // The .dbf layout (dBase III): a 32-byte header, a 32-byte descriptor per field, 0x0D, then
         // per record a marker byte and the fields' text, padded to their lengths.
-        private static byte[] Database(string[] names, string[] populations, string[] dates)
+        private static byte[] Database(string[] names, string[] populations, string[] dates, string[] wet)
         {
-            var fields = new[] { Tuple.Create("NAME", 'C', 10), Tuple.Create("POP", 'N', 8), Tuple.Create("FOUNDED", 'D', 8) };
+            var fields = new[] { Tuple.Create("NAME", 'C', 10), Tuple.Create("POP", 'N', 8), Tuple.Create("FOUNDED", 'D', 8), Tuple.Create("WET", 'L', 1) };
             var stream = new MemoryStream();
             var writer = new BinaryWriter(stream);
             writer.Write((byte)3);
@@ -307,7 +329,7 @@ namespace Synetors.Tests
             for (int i = 0; i < names.Length; i++)
             {
                 writer.Write((byte)' ');
-                writer.Write(System.Text.Encoding.ASCII.GetBytes(names[i].PadRight(10) + populations[i].PadLeft(8) + dates[i]));
+                writer.Write(System.Text.Encoding.ASCII.GetBytes(names[i].PadRight(10) + populations[i].PadLeft(8) + dates[i] + wet[i]));
             }
             return stream.ToArray();
         }
