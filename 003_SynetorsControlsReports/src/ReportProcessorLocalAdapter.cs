@@ -133,12 +133,16 @@ namespace Synetors.Controls.Reports
                 AsyncError = ex =>
                 {
                     // A failed run is reported through ProcessReportCompleted with the engine
-                    // exception, not through the caller's callback; callers without a handler on
-                    // that event never learn of the failure.
+                    // exception; only when that event has no handler does it go to the caller's
+                    // callback.
                     var engineException = GetEngineException(ex, e => new ProcessingReportEngineError(e));
                     if (this.ProcessReportCompleted != null)
                     {
                         this.ProcessReportCompleted(null, new ReportProcessorEventArgs(engineException));
+                    }
+                    else if (callback != null && callback.AsyncError != null)
+                    {
+                        callback.AsyncError(engineException);
                     }
                 }
             };

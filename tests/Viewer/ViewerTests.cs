@@ -126,7 +126,13 @@ namespace Synetors.Tests.Viewer
             var failure = Assert.IsType<EngineException>(Process(engine, PageData(report)).Error);
             Assert.Contains(failure.Errors.SelectMany(e => e.ChildErrors ?? Enumerable.Empty<EngineError>()), e => e is ParseExpressionEngineError);
 
-            Exception error;
+            // With no handler on ProcessReportCompleted, the failure comes to the callback.
+            Exception error = null;
+            var failed = new ManualResetEvent(false);
+            LocalEngine(report).ProcessReport(new Dictionary<string, string> { { "Size", "2" } }, PageData(report), new AsyncReportProcessorAction<int> { Result = n => { }, AsyncError = e => { error = e; failed.Set(); } });
+            Assert.True(failed.WaitOne(30000));
+            Assert.IsType<EngineException>(error);
+
             Read<IEnumerable<Page>>(cb => engine.GetPageRange("3-x", cb), out error);
             Assert.IsType<EngineException>(error);
             Assert.Equal(new InvalidPageRangeEngineError().Message, error.Message);
