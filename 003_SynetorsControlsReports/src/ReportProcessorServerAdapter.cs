@@ -783,6 +783,9 @@ namespace Synetors.Controls.Reports
             _processingCompleted = false;
             _repaginateCallback = callback;
 
+            // A page count timer still running, such as processing's, stops before the new one.
+            this.StopGetPageCountTimer();
+
             // start query for page count every second.
             _getPageCountDispatcherTimer = new System.Windows.Threading.DispatcherTimer
             {

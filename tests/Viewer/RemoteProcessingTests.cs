@@ -252,7 +252,7 @@ namespace Synetors.Tests.Viewer
         public void TheAdapterProcessesOnTheServerAndReadsPagesThroughItsCacheAndPrefetchWindow()
         {
             var address = FreeLoopbackAddress();
-            using (new ReportServer(address, ReportFolder(NewReport("=Fields.Name", 1000)), typeof(Stock).Assembly))
+            using (var server = new ReportServer(address, ReportFolder(NewReport("=Fields.Name", 1000)), typeof(Stock).Assembly))
             using (var ui = new UiThread())
             {
                 IReportProcessor adapter = null;
@@ -311,6 +311,21 @@ namespace Synetors.Tests.Viewer
                 // Asked for again at once, page 10 is read from the server anew and comes back.
                 Assert.Equal(10, GetPage(ui, adapter, 10, out atOnce).PageNumber);
                 Assert.False(atOnce);
+
+                // Repaginated again while the first repagination's page count timer runs: both
+                // timers stop at the end, so none polls the server that is gone after it.
+                Exception polled = null;
+                var repaginated = new CountdownEvent(2);
+                ui.Invoke(() =>
+                {
+                    adapter.CancelProcessingCompleted += (s, e) => polled = e.Error;
+                    adapter.Repaginate(PageData(), Callback<int>(n => repaginated.Signal()));
+                    adapter.Repaginate(PageData(), Callback<int>(n => repaginated.Signal()));
+                });
+                Assert.True(repaginated.Wait(30000));
+                server.Dispose();
+                Thread.Sleep(3000);
+                Assert.Null(polled);
             }
         }
 
